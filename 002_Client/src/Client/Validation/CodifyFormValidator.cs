@@ -1,0 +1,10 @@
+namespace WELSAVEL.R2S.Core.Client.Validation;
+
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+
+public class CodifyFormValidator : ComponentBase
+{
+    [CascadingParameter]
+    public EditContext? CurrentEditContext { get; set; }
+}

@@ -1,0 +1,39 @@
+using WELSAVEL.R2S.Core.Client.Contexts;
+using WELSAVEL.R2S.Core.DataTransfer.Constants;
+using WELSAVEL.R2S.Core.Client.Localisation;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+
+namespace WELSAVEL.R2S.Core.Client.Shared;
+
+public class MainDropDownNavMenu : ComponentBase
+{
+    #region Instance Variables
+
+    #region Instance Properties
+
+    [Inject] private SecurityContext Security { get; set; }
+    
+    #endregion
+
+    #region Parameters
+
+    [Parameter] public RenderFragment MenuItems { get; set; }
+    [Parameter] public bool HasDefaultMenuOptions { get; set; }
+    
+    #endregion
+
+    #region Computed Variables
+
+    private bool HasAnyAdminPermission => false;
+
+    #endregion
+
+    #region Injectible Variables
+
+    [Inject] private IStringLocalizer<CoreClientStrings> Loc { get; set; }
+
+    #endregion
+
+    #endregion
+}

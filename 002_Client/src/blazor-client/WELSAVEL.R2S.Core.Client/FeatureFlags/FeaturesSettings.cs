@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Core.Client.FeatureFlags;
+
+public class FeaturesSettings : IFeatureFlags
+{
+    private Dictionary<string, bool> flagValues;
+    private string[] featureFlags;
+
+    public string[] FeatureFlags { get; set; }
+}

@@ -1,0 +1,16 @@
+using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
+
+namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup;
+
+public record ProjectGroupOverviewViewModel(ProjectGroupSearchDto dto)
+{
+    private readonly ProjectGroupSearchDto dto = dto;
+
+    public string Name { get; } = dto.Name;
+
+    public string Url { get; } = $"/admin/project-groups/{dto.ProjectGroupId.Value}";
+
+    public bool CanRequestMembership { get; } = dto.CanRequestMembership;
+
+    public bool IsEnabled { get; } = dto.IsEnabled;
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using Codify.Common.Validation;
+using WELSAVEL.R2S.Core.DataTransfer.Validations;
+
+namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects
+{
+    [DataContract]
+    public class MarkupPolygonDto
+    {
+        [DataMember(EmitDefaultValue = false)] public MarkupPolygonId? MarkupPolygonId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public Guid ResourceId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] [MustBeSelected] public ProjectId? ProjectId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] [MustBeSelected] public AssetId? ParentAssetId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public AssetId? AssociatedAssetId { get; set; }
+        [DataMember(EmitDefaultValue = false)] public string? AssociatedAssetName { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public TagId? AssociatedTagId { get; set; }
+        [DataMember(EmitDefaultValue = false)] public string? AssociatedTagName { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public TagDatasetId? AssociatedTagDatasetId { get; set; }
+        public int? AssociatedTagDatasetIntId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] [MustBeSelected] public string? Name { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public string? Description { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public int? LineColour { get; set; }
+        [DataMember(EmitDefaultValue = false)] [MustBeSelected] public MarkupType MarkupType { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public int? CreatedByUserId { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public int? ZIndex { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public bool IsPublic { get; set; }
+
+        [DataMember(EmitDefaultValue = false)] public bool IsLocked { get; set; }
+        [DataMember(EmitDefaultValue = false)] public byte[]? RowVersion { get; set; }
+        
+        [DataMember(EmitDefaultValue = false)] public IEnumerable<MarkupPolygonPointDto>? PolygonPoints { get; set; }
+
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Runtime.Serialization;
+using WELSAVEL.R2S.Core.DataTransfer.Validations;
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using Codify.Common.Validation;
+
+namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects
+{
+    [DataContract]
+    public class MeasurementPointDto
+    {
+        [DataMember] public MeasurementPointId? MeasurementPointId { get; set; }
+
+        [DataMember] public Guid ResourceId { get; set; }
+
+        [DataMember] [MustBeSelected] public ProjectId? ProjectId { get; set; }
+
+        [DataMember] [MustBeSelected] public MeasurementId? ParentMeasurementId { get; set; }
+
+        [DataMember] [MustBeSelected] public int? Index { get; set; }
+
+        [DataMember] [MustBeSelected] public Vector3Dto? Position { get; set; } 
+
+    }
+}

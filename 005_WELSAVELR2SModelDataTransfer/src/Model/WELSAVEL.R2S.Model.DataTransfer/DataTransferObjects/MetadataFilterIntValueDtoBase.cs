@@ -1,0 +1,16 @@
+using Codify.Common.Validation;
+using System.Runtime.Serialization;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Core.DataTransfer.Validations;
+using WELSAVEL.R2S.Core.DataTransfer.Filtering;
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
+
+namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects
+{
+    [DataContract(Namespace ="")]
+    public class MetadataFilterIntValueDtoBase : MetadataFilterValueDtoBase
+    {
+        [DataMember]
+        public int Value { get; set; }
+    }
+}

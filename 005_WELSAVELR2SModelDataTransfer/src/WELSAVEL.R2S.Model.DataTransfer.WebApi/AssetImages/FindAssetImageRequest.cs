@@ -1,0 +1,27 @@
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
+
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+
+namespace WELSAVEL.R2S.Model.DataTransfer.WebApi
+{
+    /// <summary>
+    /// Request object for searching images
+    /// </summary>
+    public class FindAssetImageRequest : PagedCollectionRequest
+    {
+        /// <summary>
+        /// The survey id to filter
+        /// </summary>
+        public Guid? SurveyId { get; set; }
+
+        /// <summary>
+        /// The asset class id to filter
+        /// </summary>
+        public Guid? AssetClassId { get; set; }
+
+        /// <summary>
+        /// List of Names to filter
+        /// </summary>
+        public IList<string> Names { get; set; }
+    }
+}

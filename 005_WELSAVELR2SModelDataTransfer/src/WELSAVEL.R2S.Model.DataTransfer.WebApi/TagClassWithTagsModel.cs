@@ -1,0 +1,13 @@
+namespace WELSAVEL.R2S.Model.DataTransfer.WebApi
+{
+    public class TagClassWithTagsModel
+    {
+        public string Name { get; set; }
+
+        public string TagClassId { get; set; }
+
+        public string ParentTagClassId { get; set; }
+
+        public IList<TagNameAndDatasetModel> Tags { get; set; }
+    }
+}

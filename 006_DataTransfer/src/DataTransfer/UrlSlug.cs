@@ -1,0 +1,13 @@
+namespace WELSAVEL.R2S.Core.DataTransfer;
+
+using WELSAVEL.R2S.Core.DataTransfer.Localisation;
+
+using System;
+
+[Serializable]
+public class UrlSlug
+{
+    private string urlSlug;
+
+    public string Value { get; }
+}

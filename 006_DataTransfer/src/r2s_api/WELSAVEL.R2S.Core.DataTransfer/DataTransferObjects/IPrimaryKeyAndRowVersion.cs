@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects
+{
+    public interface IPrimaryKeyAndRowVersion
+    {
+        int? PrimaryKey { get; }
+        byte[] RowVersion { get; set; }
+    }
+}

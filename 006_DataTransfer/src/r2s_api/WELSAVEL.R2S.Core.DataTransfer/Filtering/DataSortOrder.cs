@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Core.DataTransfer.Filtering
+{
+    public enum DataSortOrder
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
+
+public enum DatasetSearchEventSenderEnum
+{
+    None,
+    PositionSearch,
+    QuickSearch
+}

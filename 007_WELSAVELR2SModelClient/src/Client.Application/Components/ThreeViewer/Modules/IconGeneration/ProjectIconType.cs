@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Model.Client.Components;
+
+public enum ProjectIconType
+{
+    Tag,
+    Asset
+}

@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Model.Client.Components;
+
+public enum SettingsQuality
+{
+    Low,
+    Medium,
+    High,
+    Custom
+}

@@ -1,0 +1,13 @@
+namespace WELSAVEL.R2S.Model.Client;
+
+public enum AssetNavigationMode
+{
+    None,
+    Hotspot,
+    TreeView,
+    Url,
+    ViewTypeToolbar,
+    Markup,
+    TagPanel,
+    PositionSearch
+}

@@ -1,0 +1,74 @@
+using WELSAVEL.R2S.Mathematics;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measure.DistanceMeasure;
+using WELSAVEL.R2S.R2SViewer.Core.Viewer;
+using WELSAVEL.R2S.R2SViewer.ThreeCS.Viewport;
+using System.Numerics;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
+
+internal class PointCloudMeasurementMethod : IMeasurementMethod
+{
+    public async ValueTask<bool> AddPoint(ThreeViewer viewer, LayerManager layerManager, R2SScene scene, Vector2 mouse, IMeasurement measurement, PointCloudCrossHairManager pointCloudCrossHairManager, View view, ViewportManager viewportManager)
+    {
+        var positionAndNormal = await viewer.PointCloudViewer.GetPointPositionOfMouseOver(mouse);
+        var pointOnMesh = positionAndNormal?.Position?.ToVector3D();
+
+        if (pointOnMesh == null)
+            return false;
+
+        var posSpherical = SphericalCoordinate.FromVector3D(pointOnMesh.Value);
+        await measurement.AddPoint(
+            viewer,
+            pointOnMesh.Value,
+            pointOnMesh.Value,
+            posSpherical.Normalize(),
+            viewer.Scene.ImageScene);
+
+        if (!measurement.PrimaryMeasurementPointsComplete)
+            return false;
+
+        return true;
+    }
+
+    public async ValueTask CalculateMeasurementDistance(IMeasurement measurement, ThreeViewer viewer, R2SScene? scene, Vector2 mouse, LayerManager layerManager)
+    {
+        if (!measurement.IsMultiPointMeasurement)
+            return;
+
+        var line = measurement as MeasurementLine;
+        if (line.LowerMarker1 == null || line.LowerLineDrawable == null || line.LowerMarker2 != null)
+            return;
+
+        // Move 2nd point of distance measurment
+        var positionAndNormal = await viewer.PointCloudViewer.GetPointPositionOfMouseOver(mouse);
+        var pointOnMesh = positionAndNormal?.Position?.ToVector3D();
+
+        if (pointOnMesh == null)
+            return;
+
+        await line.LowerLineDrawable.SetPosition(pointOnMesh.Value);
+
+        await line.CalculateDistance(null, viewer, viewer.Scene.ImageScene, highlight: true);
+    }
+
+    public async Task AddMeasurementMethodMarkers(PointCloudViewer pointCloudViewer, WELSAVEL.R2S.Core.DataTransfer.Ids.PointCloudId[] alignedPointCloudIds, LayerManager layerManager, R2SScene? scene, PointCloudCrossHairManager pointCloudCrossHairManager, WELSAVEL.R2S.R2SViewer.Core.View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo)
+    {
+        await layerManager.Enable(scene!.PrimaryPerspectiveCamera!, Layer.Default, Layer.CrossHair);
+        await layerManager.Disable(scene.PrimaryPerspectiveCamera!, Layer.AlignedPointCloudMarkers);
+        await layerManager.Disable(scene.PrimaryPerspectiveCamera!, Layer.PointCloudMesh, Layer.PointCloudSelectable, Layer.PointCloudMeasurementArea);
+        await pointCloudCrossHairManager.SetupPointCloudCrossHairViewport(view, viewportManager, windowInfo, scene);
+        await Task.CompletedTask;
+
+    }
+
+    public async Task RemoveMeasurementMethodMarkers(PointCloudViewer pointCloudViewer, IMeasurement measurement, LayerManager layerManager, R2SScene? scene, PointCloudCrossHairManager pointCloudCrossHairManager, View view, ViewportManager viewportManager)
+    {
+        pointCloudCrossHairManager.RemovePointCloudCrossHairViewport(viewportManager);
+        await Task.CompletedTask;
+    }
+
+    public ValueTask<bool> HasClipPlane(IMeasurement measurement)
+    {
+        return ValueTask.FromResult(false);
+    }
+}

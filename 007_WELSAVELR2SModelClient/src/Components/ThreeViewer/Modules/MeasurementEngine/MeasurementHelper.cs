@@ -1,0 +1,22 @@
+using WELSAVEL.R2S.R2SViewer.ThreeCS;
+using Three;
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.CameraModule;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+
+internal static class MeasurementHelper
+{
+    private sealed class QuadrantPanAndTilt
+    {
+        public bool InvertXAxis { get; set; }
+
+        public bool InvertYAxis { get; set; }
+
+        public bool InvertZAxis { get; set; }
+
+        public double Tilt { get; set; } = CameraTiltPanSignHelper.TiltPositive;
+
+        public double Pan { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Model.Client.Components.DockPane;
+
+public enum DockPanePosition
+{
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight
+}

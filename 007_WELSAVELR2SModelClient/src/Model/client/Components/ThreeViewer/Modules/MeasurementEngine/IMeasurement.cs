@@ -1,0 +1,60 @@
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Mathematics;
+using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.R2SViewer.Core;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+
+public interface IMeasurement
+{
+    /// <summary>
+    /// Add a point to the measurement and work out what action is appropriate.
+    /// This will update the state of the object with appropriate data to define the measurement.
+    /// </summary>
+    ValueTask AddPoint(ThreeViewer viewer, Vector3D position, Vector3D displayPosition, SphericalCoordinate? coordinate, ThreeCS.Scene scene);
+
+    /// <summary>
+    /// Initialise the measurement from saved points (currently just distance measurement)
+    /// </summary>
+    ValueTask LoadSavedPoints(ThreeViewer viewer, IList<Vector3D> savedPositions, IList<Vector3D> savedDisplayPositions, ThreeCS.Scene scene, bool isPointCloudBased);
+
+    public List<Vector3D> GetPoints();
+
+    public double? GetCalculatedMeasurement();
+
+    public bool IsMultiPointMeasurement { get; }
+
+    public bool IsProjection { get; set; }
+
+    public bool IsSelected { get; set; }
+
+    public bool IsDeleted { get; set; }
+
+    public bool IsMouseOver { get; set; }
+
+    public bool IsPlanMeasurement { get; set; }
+
+    public bool PrimaryMeasurementPointsComplete { get; }
+
+    public bool IsComplete { get; }
+
+    public bool HasErrors { get; set; }
+
+    public string ErrorMessage { get; set; }
+
+    public Vector3D CalculateMidpoint();
+    public Vector3D GetFirstMeasurementPoint();
+
+    public Task CalculateDistance(Asset asset, ThreeViewer viewer, ThreeCS.Scene scene, bool isPointCloudBased);
+
+    public Task ClearDrawables(ThreeViewer viewer, ThreeCS.Scene scene);
+
+    Task Redraw(IViewer viewer);
+
+    IId? Id { get; }
+
+    int CurrentColour { get; }
+    double CurrentOpacity { get; }
+}

@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
+
+public enum MovementDirectionEnum
+{
+    Right,
+    Left,
+    Up,
+    Down
+}

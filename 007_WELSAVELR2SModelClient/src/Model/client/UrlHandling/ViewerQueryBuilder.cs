@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Http.Extensions;
+
+namespace WELSAVEL.R2S.Model.Client.UrlHandling;
+
+public class ViewerQueryBuilder
+{
+    private QueryBuilder qb;
+}

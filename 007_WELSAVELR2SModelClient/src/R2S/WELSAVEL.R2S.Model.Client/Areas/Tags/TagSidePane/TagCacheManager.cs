@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Codify.Common.Extensions;
+using WELSAVEL.R2S.Core.Client.Components.Workflows.Context;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Client.Pages;
+using WELSAVEL.R2S.Model.Tags;
+
+namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
+
+public class TagCacheManager
+{
+	private Stack<TagId> openTags = new();
+
+	public bool HasPreviousTag => openTags.Count > 0;
+}

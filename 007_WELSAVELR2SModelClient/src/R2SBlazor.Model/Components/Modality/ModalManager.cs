@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System;
+
+namespace WELSAVEL.R2S.Model.Client.Components.Modality;
+
+public class ModalManager
+{
+    private EventHandler<ModalOwner> modalHasStarted;
+    private EventHandler modalHasStopped;
+    private HashSet<ModalOwner> modalOwners;
+    private Stack<ModalOptions> modalOptions;
+
+    public bool IsModalModeEnabled { get; }
+    public ModalOptions ModalModeOptions { get; }
+    public event EventHandler<ModalOwner> ModalModeHasStarted;
+    public event EventHandler ModalModeHasStopped;
+    public HashSet<ModalOwner> ModalOwners { get; private set; }
+    private Stack<ModalOptions> ModalOptions { get; set; }
+}

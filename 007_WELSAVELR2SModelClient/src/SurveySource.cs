@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Assets;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation
+{
+    public static partial class SurveySource
+    {
+        readonly static System.Threading.SemaphoreSlim semaphore = new(1, 1);
+
+        public static int AssetIndex { get; set; }
+        public static SurveyId SurveyId { get; set; }
+        public static List<Asset>? SurveyAssets { get; set; }
+
+        static int assetIndex;
+
+        public static event EventHandler<EventArgs>? SurveyChanged;
+        public static event EventHandler<AssetId?>? ActiveImageChanged;
+
+        public static async Task SetSurveyAsync(Asset? asset)
+        {
+            await semaphore.WaitAsync();
+            try
+            {
+                if (asset?.IsImageAsset != true || asset?.SurveyId == null)
+                {
+                    ClearSurvey();
+                    return;
+                }
+                else if (asset.SurveyId == SurveyId && SurveyAssets?.Any() == true)
+                {
+                    UpdateIndex(asset);
+                    return;
+                }
+
+                SurveyId = asset.SurveyId.Value;
+
+                SurveyAssets = (await asset.GetPhotographicAssetsInSurvey()).ToList();
+
+                UpdateIndex(asset);
+
+                RaiseSurveyChanged();
+            }
+            finally
+            {
+                semaphore.Release();
+            }
+        }
+
+        public static AssetId? AssetId => SurveyAssets?.ElementAtOrDefault(AssetIndex)?.AssetId;
+    }
+}

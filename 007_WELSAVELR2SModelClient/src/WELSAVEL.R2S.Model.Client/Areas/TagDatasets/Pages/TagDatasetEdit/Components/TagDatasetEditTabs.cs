@@ -1,0 +1,29 @@
+#nullable enable
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.HierarchicClassificationSchemeEdit;
+using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit;
+using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagEdit;
+using WELSAVEL.R2S.Model.Client.Components.C3;
+using WELSAVEL.R2S.Model.Client.Layouts;
+using WELSAVEL.R2S.Model.Client.Localisation;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+
+namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit.Components;
+
+[Layout(typeof(IntegrateLayout))]
+public class TagDatasetEditTabs : ComponentBase
+{
+    [Inject] private IStringLocalizer<ModelClientStrings> Loc { get; set; } = default!;
+
+    [Parameter, EditorRequired]
+    public UrlSlug UrlSlug { get; set; }
+
+    [Parameter, EditorRequired]
+    public TagDatasetId? TagDatasetId { get; set; }
+
+    public string GeneralUrl => TaggingEditPage.GetUrl(UrlSlug, TagDatasetId);
+    public string SettingsUrl => TagDatasetEditPage.GetUrl(UrlSlug, TagDatasetId);
+    public string MetadataUrl => TagDatasetMetadataEditPage.GetUrl(UrlSlug, TagDatasetId);
+}

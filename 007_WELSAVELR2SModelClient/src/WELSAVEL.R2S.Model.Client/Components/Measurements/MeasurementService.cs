@@ -1,0 +1,11 @@
+using System;
+
+namespace WELSAVEL.R2S.Model.Client.Components.Measurements
+{
+    public class MeasurementService
+    {
+        public event Action? OnMeasurementChanged;
+        public event Action? ReloadMeasurementsEvent;
+
+    }
+}

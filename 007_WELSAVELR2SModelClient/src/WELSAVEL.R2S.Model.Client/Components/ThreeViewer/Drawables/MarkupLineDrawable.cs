@@ -1,0 +1,112 @@
+using System;
+using System.Threading.Tasks;
+using Telerik.Blazor.Components;
+using ThreeCS;
+using WELSAVEL.R2S.R2SViewer.Core;
+using static WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Enums;
+
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.R2SViewer.Core.DataTransfer;
+using WELSAVEL.R2S.R2SViewer.Core.Drawables;
+using WELSAVEL.R2S.R2SViewer.ThreeCS;
+using Thickness = WELSAVEL.R2S.Core.DataTransfer.Thickness;
+using Line = ThreeCS.Line;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
+{
+    internal class MarkupLineDrawable : MarkupDrawableBase<MarkupLine>, IPointerInteractive
+    {
+        private MarkupLineDrawable(IMarkupEngine markupEngine, MarkupLine markupLine) : base(markupEngine, markupLine)
+        {
+        }
+
+        private async Task<Mesh> CreateArrowMesh(Vector2D origin, Vector2D to)
+        {
+            var arrowPoints = GenerateArrowPoints(origin, to);
+            return await CreateFillMesh(true, (uint)Markup.Colour, arrowPoints, Markup.ZIndex ?? 0);
+        }
+
+        public static System.Collections.Generic.List<Vector2D> GenerateArrowPoints(Vector2D A, Vector2D B)
+        {
+            var C1 = new Vector2D(B.X + 0.01, B.Y + 0.03);
+            var C2 = new Vector2D(B.X + 0.01, B.Y - 0.03);
+            var C3 = new Vector2D(B.X + 0.01, B.Y);
+            return new System.Collections.Generic.List<Vector2D>() { C1, C2, C3, B, A };
+        }
+        
+        protected override async Task<Object3D> CreateThreeJSObject3D()
+        {
+            var A = new Vector2D(Markup.HeadXOrPan, Markup.HeadYOrTilt);
+            var B = new Vector2D(Markup.TailXOrPan, Markup.TailYOrTilt);
+            var points = new System.Collections.Generic.List<Vector2D>() { A, B };
+            var threeObject = await CreateLine(points, Markup.Colour, Markup.LineWidth, Markup.ZIndex);
+
+            threeObject.Layers.Set(24);
+            await SetIdentifier(threeObject, 1);
+            await markupObject.Add(threeObject);
+
+            if (Markup.IsHeadArrowVisible)
+            {
+                var headArrow = await CreateArrowMesh(A, B);
+                if (headArrow != null)
+                {
+                    headArrow.Layers.Set(24);
+                    await SetIdentifier(headArrow, 2);
+                    await markupObject.Add(headArrow);
+                }
+            }
+
+            if (Markup.IsTailArrowVisible)
+            {
+                var tailArrow = await CreateArrowMesh(B, A);
+                if (tailArrow != null)
+                {
+                    tailArrow.Layers.Set(24);
+                    await SetIdentifier(tailArrow, 3);
+                    await markupObject.Add(tailArrow);
+                }
+            }
+
+            return markupObject;
+        }
+        
+        /// <inheritdoc />
+        public override async Task OnMarkupClick()
+        {
+            await viewer.NotifyMarkupClick(Markup);
+        }
+        
+        public async Task OnMouseEnter(PointerInteractiveHoverEventArgs eventArgs)
+        {
+            await viewer.OnMarkupMouseEnter(eventArgs);
+        }
+
+        public async Task OnMouseExit(PointerInteractiveHoverEventArgs eventArgs)
+        {
+            await viewer.OnMarkupMouseExit(eventArgs);
+        }
+
+        public async Task OnMouseDown(PointerInteractiveClickEventArgs eventArgs)
+        {
+            await Task.CompletedTask;
+        }
+
+        public async Task OnMouseUp(PointerInteractiveClickEventArgs eventArgs)
+        {
+            await Task.CompletedTask;
+        }
+
+        private async Task SetIdentifier(IThreeReference reference, int? subType)
+        {
+            var identifier = new PointerInteractiveIdentifier(Id, Layer, nameof(MarkupLineDrawable), subType);
+            await Three.SetAsync(reference, "pointerInteractiveIdentifier", identifier);
+        }
+
+        internal static async Task<MarkupLineDrawable> Create(IMarkupEngine markupEngine, MarkupLine markupLine)
+        {
+            var markupLineDrawable = new MarkupLineDrawable(markupEngine, markupLine);
+            await markupLineDrawable.CreateMarkup();
+            return markupLineDrawable;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
+using System;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
+{
+    public class TileTextureLoadErrorEventArgs
+    {
+        private readonly TileInfo tileInfo;
+
+        private readonly Exception exception;
+
+        public TileInfo TileInfo => tileInfo;
+
+        public Exception Exception => exception;
+    }
+}

@@ -1,0 +1,103 @@
+using Codify.Common.Utility;
+using WELSAVEL.R2S.Core.Client.FeatureFlags;
+using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Components.Modality;
+using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.R2SViewer.Extensions;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+
+using View = WELSAVEL.R2S.R2SViewer.Core.View;
+
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.TopBar;
+
+public partial class ArchiveControls
+{
+    private bool isAttached;
+
+    [Parameter, EditorRequired]
+    public View View { get; set; }
+
+    [Parameter, EditorRequired]
+    public ImageGallery Gallery { get; set; }
+
+    [Parameter, EditorRequired]
+    public Areas.Projects.Pages.ProjectVisualModel.ProjectVisualModelPage ProjectVisualModelPage { get; set; }
+
+    [Parameter, EditorRequired]
+    public Asset Asset { get; set; }
+
+    [Inject]
+    public GlobalVisualSettings GlobalVisualSettings { get; set; }
+
+    public SpaceTimePointFilterSettings SpaceTimePointFilterSettings
+        => GlobalVisualSettings.SpaceTimePointFilterSettings;
+
+    [Inject]
+    public IFeatureFlags Features { get; set; }
+
+    [Inject]
+    public ModalManager ModalManager { get; set; }
+
+    [Inject]
+    private IStringLocalizer<ModelClientStrings> Loc { get; set; }
+
+    public bool IsArchivingEnabled => Asset.Archive.Enabled;
+
+    public bool IsFlatImageArchiving => Asset.Archive.IsFlatImageArchive;
+
+    public bool HasArchive => Asset.HasArchive();
+
+    public bool ProjectArchiveEnabled => Asset.Archive.Enabled;
+
+    public bool AnyDatesBefore { get; } = false;
+
+    public bool AnyDatesAfter { get; } = false;
+
+    public string ArchiveTargetDisplayDate => SpaceTimePointFilterSettings.TargetDateTime.ToShortDateString();
+
+    public string SphericalAssetDisplayDate => Asset.CreationDateTime.ToShortDateString();
+
+    public string ArchiveButtonText
+    {
+        get
+        {
+            if (ProjectArchiveEnabled)
+            {
+                return Loc["DetailsRegion.MoreDates"];
+            }
+            else if (IsFlatImageArchiving)
+            {
+                return Loc["DetailsRegion.MoreDrawings"];
+            }
+            else
+            {
+                return Loc["DetailsRegion.MorePanoramas"];
+            }
+        }
+    }
+
+    public bool ArchiveButtonActive => IsFlatImageArchiving || Features.IsPanoramaArchiveEnabled;
+
+
+    private async Task ToggleArchive()
+    {
+        SpaceTimePointFilterSettings.ArchiveGalleryVisible = !SpaceTimePointFilterSettings.ArchiveGalleryVisible;
+        Gallery.IsActive = SpaceTimePointFilterSettings.ArchiveGalleryVisible;
+
+        if (Gallery.IsActive && !IsFlatImageArchiving)
+        {
+            SpaceTimePointFilterSettings.IsEnabled = true;
+            SpaceTimePointFilterSettings.TargetDateTime = DateTime.Today;
+        }
+
+        bool isValidAutoArrowScroll = !IsFlatImageArchiving && Gallery.Images.Any() && !Gallery.Images[0].IsActive();
+        if (isValidAutoArrowScroll)
+        {
+            Gallery.Images[0].OnClick.InvokeIfNotNull();
+        }
+
+        await ProjectVisualModelPage.Refresh();
+    }
+}

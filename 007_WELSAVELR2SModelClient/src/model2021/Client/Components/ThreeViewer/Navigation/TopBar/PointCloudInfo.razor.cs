@@ -1,0 +1,17 @@
+using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.Model.Datatypes;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.TopBar;
+
+public partial class PointCloudInfo
+{
+    BoundingBox previousPointCloudBoundingBox;
+
+    [Parameter]
+    public BoundingBox PointCloudBoundingBox { get; set; }
+
+    [Inject]
+    private IStringLocalizer<ModelClientStrings> Loc { get; set; }
+}

@@ -1,0 +1,36 @@
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation;
+
+public class ViewModeSwitcherAnalyticsDecorator : IViewModeSwitcher
+{
+    private EventHandler<EventArgs> ChangedEvent;
+
+    public ViewModeSwitcherAnalyticsDecorator(IViewModeSwitcher inner)
+    {
+        Inner = inner;
+    }
+
+    public IViewModeSwitcher Inner { get; }
+
+    public event EventHandler<EventArgs> Changed
+    {
+        add
+        {
+            Inner.Changed += value;
+            ChangedEvent += value;
+        }
+
+        remove
+        {
+            Inner.Changed -= value;
+            ChangedEvent -= value;
+        }
+    }
+
+    public ProjectBoundingBox ProjectBoundingBox
+    {
+        get => Inner.ProjectBoundingBox;
+        set => Inner.ProjectBoundingBox = value;
+    }
+
+    public bool IsImageAsset => Inner.IsImageAsset;
+}

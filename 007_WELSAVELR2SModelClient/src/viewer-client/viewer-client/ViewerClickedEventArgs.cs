@@ -1,0 +1,9 @@
+using System;
+using WELSAVEL.R2S.Core.DataTransfer;
+
+namespace WELSAVEL.R2S.Model.Client;
+
+public class ViewerClickedEventArgs : EventArgs
+{
+    public Vector3D? Position { get; }
+}

@@ -1,0 +1,9 @@
+using System;
+using ThreeCS;
+
+namespace WELSAVEL.R2S.Model.Client;
+
+public class ViewerResizedEventArgs : EventArgs
+{
+    public WindowInfo WindowInfo { get; }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace WELSAVEL.R2S.Model;
+
+public interface ISpaceTimePoint
+{
+    DateTime? DateTime { get; set; }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel.DataAnnotations;
+
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Core.DataTransfer.Models;
+using WELSAVEL.R2S.Model.Source;
+using WELSAVEL.R2S.Model.Source.Extensions;
+
+
+namespace WELSAVEL.R2S.Model
+{
+    public class MetadataFilterPresetName
+    {
+        private readonly IProjectContext context;
+
+        private MetadataFilterPresetId? metadataFilterPresetId;
+        private string name;
+
+        public MetadataFilterPresetId? MetadataFilterPresetId
+        {
+            get => metadataFilterPresetId;
+            set => metadataFilterPresetId = value;
+        }
+
+        public int MetadataFilterPresetIntId => context.GetMetadataFilterPresetId(MetadataFilterPresetId);
+
+        public string Name
+        {
+            get => name;
+            set => name = value;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace WELSAVEL.R2S.Model
+{
+    public class ProjectVisualSettings
+    {
+        public double AssetHotspotRadius { get; set; }
+        public double TagHotspotRadius { get; set; }
+        public double TagSearchRadius { get; set; }
+        public double DefaultHotspotRange { get; private set; }
+        public bool IsHotspotRadiusDefault => AssetHotspotRadius == DefaultHotspotRange;
+    }
+}

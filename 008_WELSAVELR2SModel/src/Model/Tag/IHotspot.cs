@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Model;
+
+public interface IHotspot
+{
+    double? XOrPan { get; set; }
+    double? YOrTilt { get; set; }
+}

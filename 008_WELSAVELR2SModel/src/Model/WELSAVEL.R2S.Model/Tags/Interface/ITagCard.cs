@@ -1,0 +1,19 @@
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+
+namespace WELSAVEL.R2S.Model.Tags.Interface
+{
+    public interface ITagCard
+    {
+        TagId? TagId { get; set; }
+        TagDatasetId? TagDatasetId { get; set; }
+        string Name { get; set; }
+        string Description { get; set; }
+
+        int? BadgeColour { get; set; }
+
+        string BadgeText { get; set; }
+
+        bool HasAttachment { get; set; }
+    }
+
+}

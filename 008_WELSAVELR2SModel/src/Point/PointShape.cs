@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model;
+
+public enum PointShape
+{
+    Square,
+
+    Circle
+}

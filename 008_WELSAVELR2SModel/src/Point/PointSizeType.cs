@@ -1,0 +1,10 @@
+namespace WELSAVEL.R2S.Model;
+
+public enum PointSizeType
+{
+    Fixed,
+
+    Attenuated,
+
+    Adaptive
+}

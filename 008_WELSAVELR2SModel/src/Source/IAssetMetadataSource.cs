@@ -1,0 +1,12 @@
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Assets.Metadata;
+using System.Threading.Tasks;
+
+namespace WELSAVEL.R2S.Model.Source
+{
+    public interface IAssetMetadataSource
+    {
+        Task<IList<AssetMetadata>> GetAssetMetadata(Asset asset);
+    }
+}

@@ -1,0 +1,6 @@
+namespace WELSAVEL.R2S.Model.Tags.Metadata;
+
+public class BooleanTagMetadata : TagMetadata
+{
+    public bool? BoolValue { get; set; }
+}

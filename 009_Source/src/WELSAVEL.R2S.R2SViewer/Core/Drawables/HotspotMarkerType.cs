@@ -1,0 +1,8 @@
+public enum HotspotMarkerType
+{
+    Hotspot,
+    Tag,
+    Asset,
+    Group,
+    Tag2D,
+}

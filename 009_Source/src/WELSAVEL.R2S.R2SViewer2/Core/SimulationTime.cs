@@ -1,0 +1,13 @@
+namespace WELSAVEL.R2S.R2SViewer.Core;
+
+public struct SimulationTime
+{
+    public static readonly SimulationTime Zero = new SimulationTime
+    {
+        Time = TimeSpan.Zero,
+        TimeSinceLastUpdate = TimeSpan.Zero,
+    };
+
+    public TimeSpan Time;
+    public TimeSpan TimeSinceLastUpdate;
+}
