@@ -2,7 +2,6 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Components;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
 
 namespace WELSAVEL.R2S.Model.Source;
 

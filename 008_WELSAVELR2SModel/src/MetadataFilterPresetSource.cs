@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Filtering;
 
 namespace WELSAVEL.R2S.Model.Source;
 

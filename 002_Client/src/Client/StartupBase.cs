@@ -10,7 +10,6 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using ViewModels;
 
 /// <summary>
 ///     Provides a default startup base for configuring a client application, including service registration, configuration,
@@ -26,7 +25,7 @@ using ViewModels;
 public abstract class StartupBase
 {
     private static readonly IEnumerable<Assembly> defaultServiceProxyAssemblies =
-        [typeof(WebServices.BusinessInformationService).Assembly];
+        [typeof(WebServiceContracts.Services.ILoginService).Assembly];
 
     /// <summary>
     ///     Gets the collection of assemblies that contain service proxy classes.
@@ -114,7 +113,7 @@ public abstract class StartupBase
         var allAssemblies = defaultServiceProxyAssemblies.Union(ServiceProxyAssemblies);
 
         var serviceCallerTypes = allAssemblies.SelectMany(assembly => assembly.GetTypes().Where(t => t is {
-            IsAbstract: false, IsInterface: false
+            IsInterface: true
         }));
 
         var serviceCallerFactoryMethod = typeof(ServiceContext).GetMethod(nameof(ServiceContext.GetService))!;
@@ -134,7 +133,7 @@ public abstract class StartupBase
 
             object Factory(IServiceProvider s)
             {
-                return makeClosedMethod.Invoke(null, [s])!;
+                return makeClosedMethod.Invoke(s.GetRequiredService<ServiceContext>(), null)!;
             }
         }
     }
@@ -147,7 +146,7 @@ public abstract class StartupBase
     ///     The collection of assemblies to scan for view model types. Each non-abstract, non-interface type will be
     ///     registered as a transient service.
     /// </param>
-    private static void AddAllPageViewModels(IServiceCollection serviceCollection, IEnumerable<Assembly> assemblies)
+    protected static void AddAllPageViewModels(IServiceCollection serviceCollection, IEnumerable<Assembly> assemblies)
     {
         var foundViewmodelTypes = assemblies.SelectMany(x => x.GetTypes().Where(t => t is {
             IsAbstract: false, IsInterface: false

@@ -2,11 +2,10 @@ namespace WELSAVEL.R2S.Core.Client.Components;
 
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
-using WELSAVEL.R2S.Core.Client.Extensions;
 using WELSAVEL.R2S.Core.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Services;
 
-public class ClientVersionStatusBanner : ComponentBase
+public partial class ClientVersionStatusBanner : ComponentBase
 {
     private bool isShown;
     private string message;

@@ -8,7 +8,7 @@ using Microsoft.Extensions.Localization;
 /// <summary>
 /// Displays an image preview.
 /// </summary>
-public class ImagePreview : ComponentBase
+public partial class ImagePreview : ComponentBase
 {
     private bool shouldRender;
     private string base64;

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.Client.Localisation;
 
-public class Loader : ComponentBase
+public partial class Loader : ComponentBase
 {
     /// <summary>
     /// Message to show during the load operation.

@@ -1,13 +1,12 @@
 namespace WELSAVEL.R2S.Core.Client.Components;
 
 using Codify.Common.Utility;
-using WELSAVEL.R2S.Core.Client.Extensions;
 using WELSAVEL.R2S.Core.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 
-public class LoadingOverlay : ComponentBase
+public partial class LoadingOverlay : ComponentBase
 {
     private bool isShown;
     private string message;

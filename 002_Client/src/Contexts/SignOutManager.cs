@@ -9,7 +9,7 @@ namespace WELSAVEL.R2S.Core.Client.Contexts
     /// <summary>
     /// Manage operations for exiting from the application.
     /// </summary>
-    public class SignOutManager
+    public partial class SignOutManager
     {
         /// <summary>
         /// Security Context

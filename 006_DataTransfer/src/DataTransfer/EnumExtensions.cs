@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-public static class EnumExtensions
+public static partial class EnumExtensions
 {
     private static readonly Dictionary<Enum, object> attributeCache = [];
 

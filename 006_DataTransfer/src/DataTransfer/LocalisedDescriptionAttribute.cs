@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.Resources;
 
 [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
-public class LocalisedDescriptionAttribute : Attribute
+public partial class LocalisedDescriptionAttribute : Attribute
 {
     private readonly string resourceKey;
     private readonly ResourceManager resourceManager;

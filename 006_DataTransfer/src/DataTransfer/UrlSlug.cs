@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Localisation;
 using System;
 
 [Serializable]
-public class UrlSlug
+public partial class UrlSlug
 {
     private string urlSlug;
 

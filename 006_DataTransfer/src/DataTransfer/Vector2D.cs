@@ -8,7 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 /// <remarks>Vector2D is a value type that encapsulates X and Y components. It provides properties for commonly
 /// used vector constants, such as Zero, which represents the vector (0, 0).</remarks>
 [SuppressMessage("Style", "IDE0032:Use auto property", Justification = "Must match reference type.")]
-public struct Vector2D
+public partial struct Vector2D
 {
     /// <summary>
     /// Gets the zero vector, where both the X and Y components are equal to 0.

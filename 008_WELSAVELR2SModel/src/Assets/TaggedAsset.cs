@@ -4,8 +4,6 @@ using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Source;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Text.Json.Serialization;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
-using WELSAVEL.R2S.Model.Utils;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 
 namespace WELSAVEL.R2S.Model.Assets;
@@ -60,7 +58,7 @@ public class TaggedAsset : IAssetChipModel
 
     public bool IsSpherical => Pan.HasValue;
 
-    public virtual UrlSlug UrlSlug => Name.ToSlug();
+    public virtual UrlSlug UrlSlug => UrlSlug.FromString(Name);
 
     #endregion
 

@@ -4,5 +4,7 @@ public enum PointShape
 {
     Square,
 
-    Circle
+    Circle,
+
+    Parabolic
 }

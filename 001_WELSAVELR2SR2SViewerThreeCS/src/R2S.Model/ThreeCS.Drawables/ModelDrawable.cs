@@ -5,7 +5,7 @@ using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 
-public class ModelDrawable(Scene modelScene) : IDrawable, IPointerInteractive
+public partial class ModelDrawable(Scene modelScene) : IDrawable, IPointerInteractive
 {
     private readonly Scene modelScene = modelScene;
 

@@ -9,11 +9,10 @@ using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using ThreeCS;
 using WELSAVEL.R2S.Model.Tags;
-using WELSAVEL.R2S.R2SViewer.Core.Identifiers;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 {
-    public class TagHotspot3DDrawableFactory
+    public partial class TagHotspot3DDrawableFactory
     {
         #region Constants
 
@@ -36,7 +35,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 
         private const int Segments = 32;
 
-        private static readonly Layer layer = R2SViewer.Core.Layer.TrackedComponents;
+        private static readonly Layer layer = R2SViewer.Core.Layer.TagHotspot;
 
         #endregion
 

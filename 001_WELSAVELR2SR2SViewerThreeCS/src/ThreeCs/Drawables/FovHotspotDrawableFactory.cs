@@ -3,7 +3,6 @@ using System;
 using System.Threading.Tasks;
 using ThreeCS;
 using Color = System.Drawing.Color;
-using R2SColor = WELSAVEL.R2S.Mathematics.Color;
 using WELSAVEL.R2S.R2SViewer.Core;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
@@ -35,7 +34,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
         private const int Segments = 32;
         #endregion
 
-        private static readonly Layer layer = Layer.HotspotMarker0;
+        private static readonly Layer layer = Layer.FovCone;
 
         private bool isInitialised = false;
 

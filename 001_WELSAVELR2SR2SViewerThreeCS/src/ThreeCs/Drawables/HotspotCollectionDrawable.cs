@@ -1,5 +1,6 @@
 using ThreeCS;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
@@ -7,7 +8,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 /// <summary>
 /// Wrapper containing all loaded Hotspot of a project.
 /// </summary>
-public class HotspotCollectionDrawable : IDrawable
+public partial class HotspotCollectionDrawable : IDrawable
 {
     private readonly Object3D collectionObjetc;
     private readonly Dictionary<(HotspotMarkerType, int), IHotspotMarker> markersById;

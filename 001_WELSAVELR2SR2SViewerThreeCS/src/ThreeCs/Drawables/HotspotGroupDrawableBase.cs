@@ -7,7 +7,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 
-public class HotspotGroupDrawableBase<THotspot> : IHotspotMarker, IPointerInteractive
+public partial class HotspotGroupDrawableBase<THotspot> : IHotspotMarker, IPointerInteractive
     where THotspot : IId
 {
     protected HotspotGroupDrawableBase(Three three, THotspot id, Layer layer, IList<Model.IHotspot> hotspots, Object3D groupObject)

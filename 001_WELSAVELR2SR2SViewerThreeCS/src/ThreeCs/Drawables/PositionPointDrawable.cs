@@ -8,7 +8,7 @@ using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 
-public class PositionPointDrawable : IDrawable, IUpdateable, IAsyncDisposable
+public partial class PositionPointDrawable : IDrawable, IUpdateable, IAsyncDisposable
 {
     private const double DefaultMinimapWindowHeight = 225;
 

@@ -12,7 +12,7 @@ public partial class ThreeOrthographicCamera : OrthographicCamera
     /// <summary>
     /// Factory Method for Creating ThreeOrthographicCamera
     /// </summary>
-    public static async Task<ThreeOrthographicCamera> CreateThreeOrthographicCamera(ThreeViewerInterop three, float left, float right, float top, float bottom, float near, float far)
+    public static async Task<ThreeOrthographicCamera> CreateThreeOrthographicCamera(Three three, float left, float right, float top, float bottom, float near, float far)
     {
         ThreeOrthographicCamera camera = new(three);
         await camera.RegisterAsync(new object[] { left, right, top, bottom, near, far });

@@ -12,7 +12,7 @@ public partial class ThreePerspectiveCamera : PerspectiveCamera
     /// <summary>
     /// Factory Method for Creating ThreePerspectiveCamera
     /// </summary>
-    public static async Task<ThreePerspectiveCamera> CreateThreePerspectiveCamera(ThreeViewerInterop three, float fov, float aspect, float near, float far)
+    public static async Task<ThreePerspectiveCamera> CreateThreePerspectiveCamera(Three three, float fov, float aspect, float near, float far)
     {
         ThreePerspectiveCamera camera = new(three);
         await camera.RegisterAsync(new object[] { fov, aspect, near, far });

@@ -13,7 +13,7 @@ using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 {
-    public class AssetHotspotGroupDrawableFactory
+    public partial class AssetHotspotGroupDrawableFactory
     {
         private const float WebSize = 32f;
         private const float WebBorderThickness = 2f;
@@ -45,7 +45,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 
         private const int Segments = 32;
 
-        static readonly Core.Layer layer = Core.Layer.HotspotCloud;
+        static readonly Layer layer = Layer.AssetHotspotGroup;
         private bool isInitialised = false;
         private readonly Interop.R2SViewerInterop interop;
         private string viewerId;
@@ -62,7 +62,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
             var id = (AssetHotspotGroupId)chunkIndex;
             var identifier = new PointerInteractiveIdentifier(id, layer, nameof(AssetHotspotGroupDrawable));
 
-            var group = await HotspotGroup.CreateAsync(
+            var group = await Interop.HotspotGroup.CreateAsync(
                 R2SViewerInterop,
                 BaseShapeFillGeometry! /*Is always set by now.*/,
                 BaseShapeFillMaterial! /*Is always set by now.*/,
@@ -74,7 +74,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
                 position,
                 hotspots.Count,
                 fontSize: FontSize,
-                fontColour: $"#{FontColour:X}",
+                colour: $"#{FontColour:X}",
                 (int)layer,
                 identifier);
 

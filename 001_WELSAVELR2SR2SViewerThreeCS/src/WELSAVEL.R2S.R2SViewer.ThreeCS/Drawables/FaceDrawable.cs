@@ -9,7 +9,7 @@ using ThreeCS.Extras;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 {
-    public class FaceDrawable : IDrawable, IAsyncDisposable
+    public partial class FaceDrawable : IDrawable, IAsyncDisposable
     {
         readonly List<TileImageDrawable> children;
         readonly CubeFaces face;

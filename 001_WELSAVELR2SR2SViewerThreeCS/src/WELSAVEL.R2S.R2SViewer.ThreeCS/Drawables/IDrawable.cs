@@ -1,3 +1,4 @@
+using WELSAVEL.R2S.R2SViewer.Core;
 using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
@@ -6,4 +7,9 @@ public interface IDrawable
 {
     Task AddToThreeScene(Scene targetScene);
     Task RemoveFromThreeScene(Scene scene);
+
+    /// <summary>
+    /// Scales the drawable for the view's zoom; drawables of a fixed size do nothing.
+    /// </summary>
+    Task SetScale(IView view) => Task.CompletedTask;
 }

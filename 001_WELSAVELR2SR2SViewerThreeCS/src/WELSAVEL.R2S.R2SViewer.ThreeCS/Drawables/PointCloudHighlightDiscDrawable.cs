@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.PointCloudViewing;
 using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;

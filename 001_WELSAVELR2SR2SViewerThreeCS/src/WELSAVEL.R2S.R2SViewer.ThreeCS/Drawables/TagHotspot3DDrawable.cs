@@ -60,7 +60,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 
     public Task OnActive (IViewer viewer)
     {
-      return this.TagHotspot3D.OnClick();
+      return this.TagHotspot3D.OnClick().AsTask();
     }
 
     public async Task OnClick (IViewer viewer, PointerInteractionEventArgs eventArgs, bool deselectOtherTags = true)

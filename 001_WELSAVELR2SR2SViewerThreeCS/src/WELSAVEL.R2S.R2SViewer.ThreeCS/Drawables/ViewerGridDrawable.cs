@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Mathematics.Extensions;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using ThreeCS;

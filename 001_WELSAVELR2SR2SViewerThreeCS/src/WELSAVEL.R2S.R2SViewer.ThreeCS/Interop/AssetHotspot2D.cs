@@ -4,7 +4,7 @@ using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 
-public class AssetHotspot2D : Object3DUpdatable
+public partial class AssetHotspot2D : Object3DUpdatable
 {
     #region Constructors
 

@@ -4,5 +4,11 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 
 public interface IR2SViewerReference
 {
-    IJSObjectReference R2SViewerInteropReference { get; }
+    R2SViewerInterop? R2SViewerInterop { get; set; }
+
+    IJSObjectReference R2SViewerInteropReference { get; set; }
+
+    Task RegisterAsync(params object[] args);
+
+    ValueTask UnregisterAsync();
 }

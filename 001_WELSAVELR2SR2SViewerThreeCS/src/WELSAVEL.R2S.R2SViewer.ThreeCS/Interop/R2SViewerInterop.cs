@@ -11,7 +11,7 @@ using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
-public class R2SViewerInterop(IJSRuntime jSRuntime, Three three)
+public partial class R2SViewerInterop(IJSRuntime jSRuntime, Three three)
 {
 
     public virtual IJSRuntime JSRuntime { get; } = jSRuntime;

@@ -30,7 +30,7 @@ public sealed partial class RadialGradientTexture : ThreeReference
     /// <summary>
     /// Static factory for creating RadialGradientTexture
     /// </summary>
-    public static async Task<RadialGradientTexture> CreateRadialGradientTexture(ThreeViewerInterop r2sViewerInterop, float size, IEnumerable<Tuple<float, string>> colorStops)
+    public static async Task<RadialGradientTexture> CreateRadialGradientTexture(R2SViewerInterop r2sViewerInterop, float size, IEnumerable<Tuple<float, string>> colorStops)
     {
         RadialGradientTexture canvasTexture = new(r2sViewerInterop);
         await canvasTexture.RegisterAsync(new object[] { size, colorStops.Select(t => new { offset = t.Item1, color = t.Item2 }) });

@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Core.Client.Utility;
 
 namespace WELSAVEL.R2S.Core.Client.Authentication
 {
-    public class CustomRouteView : RouteView
+    public partial class CustomRouteView : RouteView
     {
         readonly RenderFragment renderPageDelegate;
 

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Components
 {
-    public class BarSplitter : ComponentBase
+    public partial class BarSplitter : ComponentBase
     {
         string BarContainingNavContainer;
         string NavContainer;        

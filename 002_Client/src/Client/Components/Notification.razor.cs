@@ -6,7 +6,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Components
 {
-    public class Notification : ComponentBase
+    public partial class Notification : ComponentBase
     {
         TelerikNotification ComponentNotification;
         [Inject]

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Components
 {
-    public class TabLink : ComponentBase
+    public partial class TabLink : ComponentBase
     {
         bool isSelected;
         string priorUrl;

@@ -53,7 +53,7 @@ namespace WELSAVEL.R2S.Core.Client.Services
                     navigationManager.NavigateTo("login");
                     break;
                 case Contexts.ClientOutOfDateException _:
-                    ShowError(Localisation.CoreClientStrings.ClientOutOfDate, $"{clientUpdateHandler.GetStatusMessage(DataTransfer.Constants.ClientVersionStatus.NeedsUpgradeRequired)} {clientUpdateHandler.DialogUpdateInstructions}");
+                    ShowError(Localisation.CoreClientStrings.ClientOutOfDate, $"{clientUpdateHandler.GetStatusMessage(DataTransfer.Constants.ClientVersionStatus.UpdateRequired)} {clientUpdateHandler.DialogUpdateInstructions}");
                     break;
                 case Contexts.ClientVersionCheckFailedException _:
                     ShowError(Localisation.CoreClientStrings.ClientOutOfDate, Localisation.CoreClientStrings.UnableToCheckClientVersion);

@@ -51,6 +51,15 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Localisation {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Active.
+        /// </summary>
+        public static string Active {
+            get {
+                return ResourceManager.GetString("Active", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Approved.
         /// </summary>
         public static string Approved {
@@ -74,6 +83,15 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Localisation {
         public static string CreateProjectGroup {
             get {
                 return ResourceManager.GetString("CreateProjectGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Disabled.
+        /// </summary>
+        public static string Disabled {
+            get {
+                return ResourceManager.GetString("Disabled", resourceCulture);
             }
         }
         
@@ -119,6 +137,15 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Localisation {
         public static string InvalidURL {
             get {
                 return ResourceManager.GetString("InvalidURL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invited.
+        /// </summary>
+        public static string Invited {
+            get {
+                return ResourceManager.GetString("Invited", resourceCulture);
             }
         }
         
@@ -290,6 +317,15 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Localisation {
         public static string Rejected {
             get {
                 return ResourceManager.GetString("Rejected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Requested.
+        /// </summary>
+        public static string Requested {
+            get {
+                return ResourceManager.GetString("Requested", resourceCulture);
             }
         }
         

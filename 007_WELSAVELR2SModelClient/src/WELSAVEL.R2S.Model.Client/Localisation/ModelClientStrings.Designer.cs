@@ -361,6 +361,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string CanUsePointCloudScope {
+            get {
+                return ResourceManager.GetString("CanUsePointCloudScope", resourceCulture);
+            }
+        }
+        
         internal static string Change {
             get {
                 return ResourceManager.GetString("Change", resourceCulture);
@@ -676,6 +682,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string CreateNewMeasurement {
             get {
                 return ResourceManager.GetString("CreateNewMeasurement", resourceCulture);
+            }
+        }
+        
+        internal static string CreatorOnly {
+            get {
+                return ResourceManager.GetString("CreatorOnly", resourceCulture);
             }
         }
         
@@ -1177,6 +1189,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string FirstPointToMeasure {
+            get {
+                return ResourceManager.GetString("FirstPointToMeasure", resourceCulture);
+            }
+        }
+        
         internal static string FlySpeed {
             get {
                 return ResourceManager.GetString("FlySpeed", resourceCulture);
@@ -1411,6 +1429,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
 
+        internal static string IsLegacyProjectCanUsePointCloudScope {
+            get {
+                return ResourceManager.GetString("IsLegacyProjectCanUsePointCloudScope", resourceCulture);
+            }
+        }
+        
         internal static string LabelledAssetsTooltip {
             get {
                 return ResourceManager.GetString("LabelledAssetsTooltip", resourceCulture);
@@ -1426,6 +1450,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string Labels {
             get {
                 return ResourceManager.GetString("Labels", resourceCulture);
+            }
+        }
+        
+        internal static string LastPointToMeasure {
+            get {
+                return ResourceManager.GetString("LastPointToMeasure", resourceCulture);
             }
         }
         
@@ -1471,6 +1501,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string LinearPreview {
+            get {
+                return ResourceManager.GetString("LinearPreview", resourceCulture);
+            }
+        }
+        
         internal static string Link {
             get {
                 return ResourceManager.GetString("Link", resourceCulture);
@@ -1480,6 +1516,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string LinkedAsset {
             get {
                 return ResourceManager.GetString("LinkedAsset", resourceCulture);
+            }
+        }
+        
+        internal static string LinkedAssetDescription {
+            get {
+                return ResourceManager.GetString("LinkedAssetDescription", resourceCulture);
             }
         }
         
@@ -1501,6 +1543,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string LinkedPlanDescription {
+            get {
+                return ResourceManager.GetString("LinkedPlanDescription", resourceCulture);
+            }
+        }
+        
         internal static string LinkedPlanValidation {
             get {
                 return ResourceManager.GetString("LinkedPlanValidation", resourceCulture);
@@ -1510,6 +1558,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string LinkedTag {
             get {
                 return ResourceManager.GetString("LinkedTag", resourceCulture);
+            }
+        }
+        
+        internal static string LinkedTagDescription {
+            get {
+                return ResourceManager.GetString("LinkedTagDescription", resourceCulture);
             }
         }
         
@@ -1528,6 +1582,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string LinkedTask {
             get {
                 return ResourceManager.GetString("LinkedTask", resourceCulture);
+            }
+        }
+        
+        internal static string LinkedTaskDescription {
+            get {
+                return ResourceManager.GetString("LinkedTaskDescription", resourceCulture);
             }
         }
         
@@ -1759,6 +1819,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string Measurement {
+            get {
+                return ResourceManager.GetString("Measurement", resourceCulture);
+            }
+        }
+        
         internal static string MeasurementFirstInstruction {
             get {
                 return ResourceManager.GetString("MeasurementFirstInstruction", resourceCulture);
@@ -1780,6 +1846,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string MeasurementMarkerLabelFormat {
             get {
                 return ResourceManager.GetString("MeasurementMarkerLabelFormat", resourceCulture);
+            }
+        }
+        
+        internal static string MeasurementMeasureDisabledInVr {
+            get {
+                return ResourceManager.GetString("MeasurementMeasureDisabledInVr", resourceCulture);
             }
         }
         
@@ -1870,6 +1942,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string MetadataDeleted {
             get {
                 return ResourceManager.GetString("MetadataDeleted", resourceCulture);
+            }
+        }
+        
+        internal static string MetadataFilterPreset {
+            get {
+                return ResourceManager.GetString("MetadataFilterPreset", resourceCulture);
             }
         }
         
@@ -2263,6 +2341,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string PointsLockedPointCloudScope {
+            get {
+                return ResourceManager.GetString("PointsLockedPointCloudScope", resourceCulture);
+            }
+        }
+        
         internal static string Polygon {
             get {
                 return ResourceManager.GetString("Polygon", resourceCulture);
@@ -2329,6 +2413,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string ProjectEditLayout_NewTitle {
+            get {
+                return ResourceManager.GetString("ProjectEditLayout_NewTitle", resourceCulture);
+            }
+        }
+        
         internal static string ProjectGroup {
             get {
                 return ResourceManager.GetString("ProjectGroup", resourceCulture);
@@ -2383,6 +2473,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
 
+        internal static string Public {
+            get {
+                return ResourceManager.GetString("Public", resourceCulture);
+            }
+        }
+        
         internal static string QuickSearch {
             get {
                 return ResourceManager.GetString("QuickSearch", resourceCulture);
@@ -2476,6 +2572,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string SaveLabel {
             get {
                 return ResourceManager.GetString("SaveLabel", resourceCulture);
+            }
+        }
+        
+        internal static string SaveMetadataFilterPreset {
+            get {
+                return ResourceManager.GetString("SaveMetadataFilterPreset", resourceCulture);
             }
         }
         
@@ -2983,6 +3085,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string ThreePointsToMeasure {
+            get {
+                return ResourceManager.GetString("ThreePointsToMeasure", resourceCulture);
+            }
+        }
+        
         internal static string ToggleAllAnnotations {
             get {
                 return ResourceManager.GetString("ToggleAllAnnotations", resourceCulture);
@@ -3040,6 +3148,18 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string ToggleHotspotTask {
             get {
                 return ResourceManager.GetString("ToggleHotspotTask", resourceCulture);
+            }
+        }
+        
+        internal static string ToUnlockPointsTapBackspace {
+            get {
+                return ResourceManager.GetString("ToUnlockPointsTapBackspace", resourceCulture);
+            }
+        }
+        
+        internal static string TwoPointsToMeasure {
+            get {
+                return ResourceManager.GetString("TwoPointsToMeasure", resourceCulture);
             }
         }
         
@@ -3208,6 +3328,15 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
         internal static string ZoomOut {
             get {
                 return ResourceManager.GetString("ZoomOut", resourceCulture);
+            }
+        }
+        
+        internal static class TagsStrings {
+            
+            internal static string AccordionParentTagSummary {
+                get {
+                    return ResourceManager.GetString("AccordionParentTagSummary", resourceCulture);
+                }
             }
         }
     }

@@ -1,9 +1,7 @@
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Utils;
 using System.Text.Json.Serialization;
 
 namespace WELSAVEL.R2S.Model.Assets.Metadata;

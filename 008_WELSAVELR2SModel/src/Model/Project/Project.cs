@@ -37,7 +37,7 @@ namespace WELSAVEL.R2S.Model
         readonly IProjectContext? projectContext;
         public virtual IProjectContext Context { get => projectContext!; }
 
-        public ProjectGroupType ProjectGroup { get; set; } = ProjectGroupType.NZ;
+        public ProjectGroupType ProjectGroup { get; set; } = ProjectGroupType.None;
 
         private ProjectVisualSettings visualSettings = new();
         public virtual ProjectVisualSettings VisualSettings
@@ -62,7 +62,7 @@ namespace WELSAVEL.R2S.Model
         public virtual ITagDatasetSource TagDatasets => Context.TagDatasets.BindToProject(this);
         public virtual ITagDatasetMetadataSchemaSource TagDatasetMetadataSchemas => Context.TagDatasetMetadataSchemas.BindToProject(this);
         public virtual ITagConnectionSource TagConnections => Context.TagConnections.BindToProject(this);
-        public virtual ICoverImageSource CoverImage => Context.CoverImages.BindToProject(this);
+        public virtual ICoverImageSource CoverImage => Context.CoverImage.BindToProject(this);
         public virtual ITagMetadataSource TagMetadatum => Context.TagMetadatum.BindToProject(this);
         public virtual IAssetMetadataSource AssetMetadata => Context.AssetMetadata.BindToProject(this);
         public virtual IPointCloudSource PointClouds => Context.PointClouds.BindToProject(this);

@@ -7,7 +7,7 @@ namespace WELSAVEL.R2S.Model
     public class RelativeDateFilterPeriod
     {
         public RelativeDateFilterPeriodId RelativeDateFilterPeriodId { get; set; }
-        public int RelativeDateFilterPeriodIntId => RelativeDateFilterPeriodId.ToInt32Unchecked();
+        public int RelativeDateFilterPeriodIntId => RelativeDateFilterPeriodId.Value;
         public Guid ResourceId { get; set; }
         public string Description { get; set; }
         public int Offset { get; set; }

@@ -1,4 +1,3 @@
-using WELSAVEL.Codify.Common;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;

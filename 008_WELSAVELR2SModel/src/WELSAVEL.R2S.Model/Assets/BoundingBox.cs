@@ -1,4 +1,3 @@
-using WELSAVEL.Codify.Common.Logging;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Source;
 

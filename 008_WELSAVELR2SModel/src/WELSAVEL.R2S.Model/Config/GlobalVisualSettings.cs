@@ -1,5 +1,3 @@
-using WELSAVEL.R2S.Model.Entity.Config;
-using WELSAVEL.R2S.Model.Entity.Config.PointViso;
 using System.Text.Json.Serialization;
 
 namespace WELSAVEL.R2S.Model;
@@ -68,7 +66,7 @@ public class GlobalVisualSettings
             MaximumDensityMethod = (int)MaximumDensityMethod.PercentageOfDistance,
             MaximumDensityPercentage = 2.5,
             MaximumDensityValue = 255, //specific only to DistanceBased method
-            PointSize = 1
+            PointCloudSize = 1
         }
     };
 
@@ -87,7 +85,7 @@ public class GlobalVisualSettings
             MaximumDensityMethod = (int)MaximumDensityMethod.PercentageOfDistance,
             MaximumDensityPercentage = 2.5,
             MaximumDensityValue = 255, //specific only to DistanceBased method
-            PointSize = 1
+            PointCloudSize = 1
         }  
        
     };
@@ -107,7 +105,7 @@ public class GlobalVisualSettings
             MaximumDensityMethod = (int)MaximumDensityMethod.NoneSpecified,
             MaximumDensityPercentage = 99.99,
             MaximumDensityValue = 65535, //maximum possible value (specific only to DistanceBased method)
-            PointSize = 2
+            PointCloudSize = 2
         }
     };
     #endregion // Constructors

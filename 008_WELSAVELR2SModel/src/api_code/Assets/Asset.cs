@@ -49,7 +49,7 @@ namespace WELSAVEL.R2S.Model.Assets
         /// <summary>
         /// Accessor for the current project's Resource ID.
         /// </summary>
-        public virtual Guid ProjectResourceId => this.projectContext.CurrentProjectResourceId;
+        public virtual Guid ProjectResourceId => this.projectContext.ResourceId;
 
         /// <summary>
         /// Capture date.
@@ -157,11 +157,11 @@ namespace WELSAVEL.R2S.Model.Assets
         /// <summary>
         /// Get associated project id.
         /// </summary>
-        public virtual ProjectId ProjectId => this.projectContext.CurrentProjectId;
+        public virtual ProjectId ProjectId => this.projectContext.ProjectId;
 
         /// <summary>
         /// Saved URL slug.
         /// </summary>
-        public virtual UrlSlug UrlSlug => this.projectContext.CurrentUrlSlug;
+        public virtual UrlSlug UrlSlug => this.projectContext.UrlSlug;
     }
 }

@@ -18,7 +18,7 @@ namespace WELSAVEL.R2S.Model.PointClouds
         /// <summary>
         /// Get the project resource id respective to the current scope.
         /// </summary>
-        public virtual Guid ProjectResourceId => this.projectContext.CurrentProjectResourceId;
+        public virtual Guid ProjectResourceId => this.projectContext.ResourceId;
 
         /// <summary>
         /// File Path to binary data.

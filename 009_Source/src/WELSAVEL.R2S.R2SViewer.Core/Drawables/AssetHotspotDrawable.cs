@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-public class AssetHotspotDrawable : IPointerInteractive
+public partial class AssetHotspotDrawable : IPointerInteractive
 {
     private readonly Hotspot hotspot;
     private readonly Layer layer;

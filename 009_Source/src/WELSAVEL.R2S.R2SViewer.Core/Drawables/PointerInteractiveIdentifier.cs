@@ -2,7 +2,7 @@ using System;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-public class PointerInteractiveIdentifier
+public partial class PointerInteractiveIdentifier
 {
     private int id;             // The unique id of a single object.  Not all objects will set this value
     private int layer;          // The primary identifier of envelope, hotspot, cavity, detection, etc

@@ -1,3 +1,4 @@
+using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using System.Threading;
 
@@ -36,6 +37,16 @@ public interface IView
     /// Gets or sets the roll.  Roll is a tilt to left and right.
     /// </summary>
     double Roll { get; set; }
+
+    /// <summary>
+    /// Gets or sets the position of the camera.
+    /// </summary>
+    Vector3D Position { get; set; }
+
+    /// <summary>
+    /// Gets or sets the position of the overlay camera.
+    /// </summary>
+    Vector3D OverlayCameraPosition { get; set; }
 
     double PixelZoomFactor { get; set; }
     double FieldOfView { get; set; }

@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.R2SViewer.Core;
 
-public struct SimulationTime
+public partial struct SimulationTime
 {
     public static readonly SimulationTime Zero = new SimulationTime
     {

@@ -4,9 +4,7 @@ using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Contracts;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
-using PNext.Three.Loader;
 using ThreeCS;
 using ThreeCS.Cameras;
 using ThreeCS.Math;
@@ -32,7 +30,7 @@ public partial class AssetHotspot2DDrawableFactory
     private const int BorderColour = 0xF2F2F3;
     private const int LabelColour = 0xF2F2F3;
     private const int Segments = 32;
-    private static readonly Layer layer = Layer.Processing;
+    private static readonly Layer layer = Layer.AssetHotspot;
 
     public async Task<AssetHotspot2DDrawable> CreateAsync(Model.Hotspot hotspot, Vector3D position)
     {

@@ -3,7 +3,7 @@ using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
 
-public interface IHotspotMarker : IDrawable, IPointerInteractive
+public interface IHotspotMarker : IDrawable, IPointerInteractive, IAsyncDisposable
 {
     IObject3D HotspotMarker { get; }
 }

@@ -30,7 +30,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
             await targetScene.Add(Container);
         }
 
-        public async ValueTask DisposeAsync()
+        public virtual async ValueTask DisposeAsync()
         {
             await Container.DisposeAsync();
         }

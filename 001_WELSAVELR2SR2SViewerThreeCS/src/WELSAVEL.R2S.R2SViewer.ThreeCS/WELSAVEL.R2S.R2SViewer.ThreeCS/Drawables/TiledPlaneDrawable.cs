@@ -22,7 +22,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
             var face = CubeFaces.Front;
             var faceObject = await Three.CreateObject3D();
             var faceDrawable = new FaceDrawable(face, faceObject);
-            RotationHelper.FromFace(face).ToYawPitchRoll(ref yaw, ref pitch, ref roll);
+            RotationHelper.FromFace(face).ToYawPitchRoll(out yaw, out pitch, out roll);
             await faceDrawable.FaceObject.SetRotation(pitch, roll, yaw, "ZXY");
             await Add(faceDrawable);
         }

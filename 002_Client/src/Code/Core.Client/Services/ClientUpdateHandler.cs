@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Core.Client.Services;
 
-public abstract class ClientUpdateHandler
+public abstract partial class ClientUpdateHandler
 {
     #region Properties
 

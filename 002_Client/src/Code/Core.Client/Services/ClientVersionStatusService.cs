@@ -3,7 +3,7 @@ using WELSAVEL.R2S.Core.Client.Utility;
 
 namespace WELSAVEL.R2S.Core.Client.Services;
 
-public class ClientVersionStatusService
+public partial class ClientVersionStatusService
 {
     #region Events
 

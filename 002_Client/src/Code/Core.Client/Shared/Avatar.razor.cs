@@ -4,7 +4,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
-public class Avatar : ComponentBase
+public partial class Avatar : ComponentBase
 {
     #region Instance Variables
 

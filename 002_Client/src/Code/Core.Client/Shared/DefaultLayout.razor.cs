@@ -6,7 +6,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
 [Layout(typeof(MainLayout))]
-public class DefaultLayout : LayoutComponentBase
+public partial class DefaultLayout : LayoutComponentBase
 {
     #region Injectible Variables
 

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
-public class LogoNavMenu : ComponentBase
+public partial class LogoNavMenu : ComponentBase
 {
     #region Injectible Variables
 

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
-public class MainDropDownNavMenu : ComponentBase
+public partial class MainDropDownNavMenu : ComponentBase
 {
     #region Instance Variables
 

@@ -4,7 +4,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
-public class NavMenu : ComponentBase
+public partial class NavMenu : ComponentBase
 {
     #region Parameters
 

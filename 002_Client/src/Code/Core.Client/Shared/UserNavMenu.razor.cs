@@ -6,7 +6,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Shared;
 
-public class UserNavMenu : ComponentBase
+public partial class UserNavMenu : ComponentBase
 {
     #region Instance Variables
 

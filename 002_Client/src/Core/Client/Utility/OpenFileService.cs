@@ -4,7 +4,7 @@ using Microsoft.JSInterop;
 
 namespace WELSAVEL.R2S.Core.Client.Utility
 {
-    public class OpenFileService
+    public partial class OpenFileService
     {
         private readonly IJSRuntime jSRuntime;
 

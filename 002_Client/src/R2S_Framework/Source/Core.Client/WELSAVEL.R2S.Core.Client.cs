@@ -83,7 +83,7 @@ namespace WELSAVEL.R2S.Core.Client.Utility
 }
 namespace WELSAVEL.R2S.Core.Client.Shared
 {
-    public class HelpNavMenu : Microsoft.AspNetCore.Components.ComponentBase
+    public partial class HelpNavMenu : Microsoft.AspNetCore.Components.ComponentBase
     {
 
         [Microsoft.AspNetCore.Components.Inject]

@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Core.Client.FeatureFlags;
 
-public class FeaturesSettings : IFeatureFlags
+public partial class FeaturesSettings : IFeatureFlags
 {
     private Dictionary<string, bool> flagValues;
     private string[] featureFlags;

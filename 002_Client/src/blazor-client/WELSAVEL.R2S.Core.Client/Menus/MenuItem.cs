@@ -2,7 +2,7 @@ using Codify.Common.Utility;
 
 namespace WELSAVEL.R2S.Core.Client.Menus;
 
-public class MenuItem
+public partial class MenuItem
 {
 	private string route;
 	private string titleResourceKey;

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Core.Client.Menus;
 
-public class NavMenuBuilder : MenuBuilder
+public partial class NavMenuBuilder : MenuBuilder
 {
     public static readonly string MainMenu = "MainMenu";
     public static readonly string HelpMenu = "HelpMenu";

@@ -5,7 +5,6 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using Codify.Common.Validation;
-using WELSAVEL.R2S.Core.DataTransfer.Validations;
 
 namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using WELSAVEL.R2S.Core.DataTransfer.Validations;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using Codify.Common.Validation;

@@ -1,7 +1,6 @@
 using Codify.Common.Validation;
 using System.Runtime.Serialization;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Validations;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 

@@ -5,6 +5,7 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Constants
         Latest,
         UpdateAvailable,
         UpdateRecommended,
-        UpdateRequired
+        UpdateRequired,
+        Unknown
     }
 }

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Extensions;
 using Codify.Common.Validation;
 
 namespace WELSAVEL.R2S.Model
@@ -45,7 +44,7 @@ namespace WELSAVEL.R2S.Model
 
         public IProjectContext Context { get; private set; }
 
-        public ProjectId? ProjectId => context?.GetProjectId();
+        public ProjectId? ProjectId => context?.ProjectId;
 
         [DataMember]
         public MeasurementId? MeasurementId

@@ -36,7 +36,7 @@ namespace WELSAVEL.R2S.Model
             set => resourceId = value;
         }
 
-        public ProjectId? ProjectId => context?.GetProjectId();
+        public ProjectId? ProjectId => context?.ProjectId;
 
         [DataMember]
         public MeasurementId? ParentMeasurementId

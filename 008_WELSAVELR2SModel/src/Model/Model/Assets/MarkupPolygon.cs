@@ -5,7 +5,6 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Extensions;
 using Codify.Common.Validation;
 
 namespace WELSAVEL.R2S.Model
@@ -67,7 +66,7 @@ namespace WELSAVEL.R2S.Model
             }
         }
 
-        public ProjectId? ProjectId => Context?.GetProjectId();
+        public ProjectId? ProjectId => Context?.ProjectId;
 
 
         #region Associated Assets

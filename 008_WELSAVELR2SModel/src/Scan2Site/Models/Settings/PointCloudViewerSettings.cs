@@ -3,7 +3,7 @@ using System.Text.Json.Serialization;
 
 namespace WELSAVEL.R2S.Model
 {
-    public class PointCloudViewerSettings
+    public partial class PointCloudViewerSettings
     {
         private EventHandler<EventArgs> _onPointCloudViewerSettingsChanged;
         private double pointCloudSize = 1;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using Three;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Navigation;
 

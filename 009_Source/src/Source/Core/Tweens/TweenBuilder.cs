@@ -5,7 +5,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Tweens;
 /// <summary>
 /// Used to build tween objects
 /// </summary>
-public class TweenBuilder
+public partial class TweenBuilder
 {
     private const float TargetSpeed = 1.4f;
 

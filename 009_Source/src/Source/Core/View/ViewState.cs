@@ -5,7 +5,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core;
 /// <summary>
 /// Represents the state of the viewer camera
 /// </summary>
-public class ViewState
+public partial class ViewState
 {
     /// <summary>
     /// Sets the yaw

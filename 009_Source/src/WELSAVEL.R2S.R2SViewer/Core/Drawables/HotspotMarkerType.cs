@@ -1,3 +1,5 @@
+namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
+
 public enum HotspotMarkerType
 {
     Hotspot,
@@ -5,4 +7,12 @@ public enum HotspotMarkerType
     Asset,
     Group,
     Tag2D,
+    H2D,
+    H3D,
+    TagHotspot,
+    LinkedTagHotspot,
+    Pixel,
+    Spatial,
+    Attachment,
+    Cluster,
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-public class PointerInteractionEventArgs : EventArgs
+public partial class PointerInteractionEventArgs : EventArgs
 {
     private readonly IPointerInteractive pointerInteractive;
     private readonly double x;

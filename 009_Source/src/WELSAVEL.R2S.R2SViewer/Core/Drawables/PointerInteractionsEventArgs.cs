@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-public class PointerInteractionsEventArgs : EventArgs
+public partial class PointerInteractionsEventArgs : EventArgs
 {
     private readonly List<IPointerInteractive> pointerInteractives;
     private readonly double x;

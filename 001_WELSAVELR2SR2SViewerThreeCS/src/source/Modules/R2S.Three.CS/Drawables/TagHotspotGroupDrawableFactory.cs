@@ -2,14 +2,13 @@ using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.HotspotEngine;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using WELSAVEL.R2S.Model;
 using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 
-public class TagHotspotGroupDrawableFactory
+public partial class TagHotspotGroupDrawableFactory
 {
     private const float WebSize = 32.0f;
     private const float WebBorderThickness = 2.0f;
@@ -32,7 +31,7 @@ public class TagHotspotGroupDrawableFactory
     private static readonly double borderOuterRadius = (BaseShapeSize / 2.0) - (BorderThickness / 2.0);
     private static readonly double borderInnerRadius = borderOuterRadius - BorderThickness;
 
-    private static readonly WELSAVEL.R2S.R2SViewer.Core.Layer layer = new WELSAVEL.R2S.R2SViewer.Core.Layer("AssetHotspotGroupDrawable", 3);
+    private static readonly WELSAVEL.R2S.R2SViewer.Core.Layer layer = WELSAVEL.R2S.R2SViewer.Core.Layer.TagHotspotGroup;
 
     private bool isInitialised;
 
@@ -74,7 +73,7 @@ public class TagHotspotGroupDrawableFactory
             nameof(AssetHotspotGroupDrawable),
             3);
 
-        var groupPlaneInterop = await HotspotGroup.CreateAsync(R2SViewerInterop, BaseShapeFillGeometry, BaseShapeFillMaterial, BaseShapeBorderGeometry, BaseShapeBorderMaterial, getCameraFunc(), 0.5, viewerId, position, hotspots.Count, FontSize, $"#{FontColour:X}", (int)layer, groupHotspotId);
+        var groupPlaneInterop = await Interop.HotspotGroup.CreateAsync(R2SViewerInterop, BaseShapeFillGeometry, BaseShapeFillMaterial, BaseShapeBorderGeometry, BaseShapeBorderMaterial, getCameraFunc(), 0.5, viewerId, position, hotspots.Count, FontSize, $"#{FontColour:X}", (int)layer, groupHotspotId);
 
         return new TagHotspotGroupDrawable(Three, drawableChunkIndex, layer, hotspots, groupPlaneInterop);
     }

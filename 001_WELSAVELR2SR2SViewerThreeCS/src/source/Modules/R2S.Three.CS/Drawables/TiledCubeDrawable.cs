@@ -1,8 +1,6 @@
 using ThreeCS;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Mathematics;
-using WELSAVEL.R2S.R2SViewer.Rendering;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
 using WELSAVEL.R2S.Core.DataTransfer;
 using RotationHelper = WELSAVEL.R2S.R2SViewer.Core.Mathematics.RotationHelper;
 

@@ -1065,6 +1065,20 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
             }
         }
         
+        internal static string NewUserInvites {
+            get {
+                object obj = ResourceManager.GetObject("NewUserInvites", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
+        internal static string NewUserInvitesAllowedDomainsIsFollowingNewUserList {
+            get {
+                object obj = ResourceManager.GetObject("NewUserInvitesAllowedDomainsIsFollowingNewUserList", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
         internal static string NewUserWarning {
             get {
                 object obj = ResourceManager.GetObject("NewUserWarning", resourceCulture);
@@ -1075,6 +1089,13 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
         internal static string NoDomainsSpecified {
             get {
                 object obj = ResourceManager.GetObject("NoDomainsSpecified", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
+        internal static string NoDomainsSpecifiedInAdminArea {
+            get {
+                object obj = ResourceManager.GetObject("NoDomainsSpecifiedInAdminArea", resourceCulture);
                 return ((string)(obj));
             }
         }
@@ -1369,6 +1390,13 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
         internal static string Requests {
             get {
                 object obj = ResourceManager.GetObject("Requests", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
+        internal static string RequestsToRegister {
+            get {
+                object obj = ResourceManager.GetObject("RequestsToRegister", resourceCulture);
                 return ((string)(obj));
             }
         }

@@ -1,9 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Models;
 using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Extensions;
 
 
 namespace WELSAVEL.R2S.Model
@@ -21,7 +19,7 @@ namespace WELSAVEL.R2S.Model
             set => metadataFilterPresetId = value;
         }
 
-        public int MetadataFilterPresetIntId => context.GetMetadataFilterPresetId(MetadataFilterPresetId);
+        public int MetadataFilterPresetIntId => MetadataFilterPresetId!.Value;
 
         public string Name
         {

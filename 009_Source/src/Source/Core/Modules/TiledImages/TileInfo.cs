@@ -6,7 +6,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
 /// <summary>
 /// A class that represents the metadata associated with a viewport tile.
 /// </summary>
-public sealed class TileInfo
+public sealed partial class TileInfo
 {
     private readonly TilePosition tilePosition;
 

@@ -2,7 +2,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Modules.HotspotEngine;
 
-public readonly record struct AssetHotspotGroupId : IId
+public readonly partial record struct AssetHotspotGroupId : IId
 {
 	public int Value { get; }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Modules.HotspotEngine;
 
-public class HotspotGroup
+public partial class HotspotGroup
 {
 	public bool IsAbsorbed { get; private set; }
 	public bool IsExcluded { get; }

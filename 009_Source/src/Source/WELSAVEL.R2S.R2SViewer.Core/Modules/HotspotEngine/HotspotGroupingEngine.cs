@@ -148,7 +148,7 @@ public partial class HotspotGroupingEngine
 		return anyMerged;
 	}
 
-	private class MergeGroupsSortComparer(int columnCount, int rowCount) : IComparer<KeyValuePair<GridCell, HotspotGroup>>, System.Collections.IComparer
+	private partial class MergeGroupsSortComparer(int columnCount, int rowCount) : IComparer<KeyValuePair<GridCell, HotspotGroup>>, System.Collections.IComparer
 	{
 		private readonly int centerColumn = (int)Math.Ceiling(columnCount / 2.0);
 		private readonly int centerRow = (int)Math.Ceiling(rowCount / 2.0);
@@ -157,7 +157,7 @@ public partial class HotspotGroupingEngine
 		public int RowCount { get; } = rowCount;
 	}
 
-	public readonly record struct GridCell(int X, int Y)
+	public readonly partial record struct GridCell(int X, int Y)
 	{
 		public readonly int X = X;
 		public readonly int Y = Y;

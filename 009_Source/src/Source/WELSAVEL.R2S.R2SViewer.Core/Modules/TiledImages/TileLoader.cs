@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Three;
 using Uri = System.Uri;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;

@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
 
-public class TileTextureLoadedEventArgs : EventArgs
+public partial class TileTextureLoadedEventArgs : EventArgs
 {
 	public TileInfo TileInfo { get; }
 	public Uri TextureUri { get; }

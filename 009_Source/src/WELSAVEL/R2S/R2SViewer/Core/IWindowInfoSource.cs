@@ -2,6 +2,6 @@ namespace WELSAVEL.R2S.R2SViewer.Core;
 
 public interface IWindowInfoSource
 {
-    ThreeCS.WindowInfo? WindowInfo { get; }
+    global::ThreeCS.WindowInfo? WindowInfo { get; }
 
 }

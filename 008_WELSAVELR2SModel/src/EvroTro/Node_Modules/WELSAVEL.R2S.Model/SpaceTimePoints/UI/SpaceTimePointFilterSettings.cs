@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Model
 {
-	public class SpaceTimePointFilterSettings
+	public partial class SpaceTimePointFilterSettings
 	{
 
 		public event System.EventHandler<System.EventArgs> OnSpaceTimePointFilterSettingsChanged;

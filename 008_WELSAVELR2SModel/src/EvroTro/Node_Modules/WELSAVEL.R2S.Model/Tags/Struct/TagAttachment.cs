@@ -1,7 +1,5 @@
 #nullable enable
 using System;
-using WELSAVEL.R2S.Code;
-using WELSAVEL.R2S.Model.Helpers;
 using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Tags

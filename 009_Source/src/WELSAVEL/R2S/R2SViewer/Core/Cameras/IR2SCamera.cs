@@ -1,4 +1,5 @@
 using System.Numerics;
+using WELSAVEL.R2S.Core.DataTransfer;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Cameras;
 
@@ -23,4 +24,8 @@ public interface IR2SCamera
     Task SetRotation(double pitch, double roll, double yaw, string order);
 
     Task SetZoom(double zoom);
+
+    void SetPosition(Vector3D position);
+
+    Task<Vector3D> GetPosition();
 }

@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Core.Client.Menus;
+
+public enum DropdownAlign
+{
+	Start,
+	End
+}

@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Core.Client.Pages;
+
+public abstract partial class PageViewModelBase
+{
+    public void RefreshPageTitle()
+    {
+        Title = GetPageTitle();
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace WELSAVEL.R2S.Model.DataTransfer.Constants;
+
+public enum AssetFileEntryType
+{
+    [EnumMember]
+    Metadata = 0,
+    [EnumMember]
+    ImageTile = 1,
+    [EnumMember]
+    FullSizeImage = 2,
+    [EnumMember]
+    ThumbnailImage = 3,
+    [EnumMember]
+    Other = 4
+}

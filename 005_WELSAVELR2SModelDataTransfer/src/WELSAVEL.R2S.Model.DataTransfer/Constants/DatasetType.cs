@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model.DataTransfer.Constants;
+
+public enum DatasetType
+{
+    Data,
+    Construction,
+    Inspection
+}

@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Model.DataTransfer.Constants;
+
+public enum StringMetadataType
+{
+    SingleLineString,
+    MultiLineString
+}

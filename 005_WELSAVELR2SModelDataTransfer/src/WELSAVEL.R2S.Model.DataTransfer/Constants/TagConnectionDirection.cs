@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model.DataTransfer.Constants;
+
+public enum TagConnectionDirection
+{
+    None,
+    Outgoing,
+    Incoming
+}

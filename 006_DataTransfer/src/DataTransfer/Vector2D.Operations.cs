@@ -1,0 +1,25 @@
+namespace WELSAVEL.R2S.Core.DataTransfer;
+
+using System;
+
+public partial struct Vector2D
+{
+    /// <summary>
+    /// Creates a vector whose components have the specified values.
+    /// </summary>
+    public Vector2D(double x, double y)
+    {
+        X = x;
+        Y = y;
+    }
+
+    /// <summary>
+    /// Computes the Euclidean distance between the two given points.
+    /// </summary>
+    public static double Distance(Vector2D value1, Vector2D value2)
+    {
+        var dx = value1.X - value2.X;
+        var dy = value1.Y - value2.Y;
+        return Math.Sqrt((dx * dx) + (dy * dy));
+    }
+}

@@ -1,0 +1,9 @@
+namespace WELSAVEL.R2S.Model
+{
+    public enum MaximumDensityMethod
+    {
+        NoneSpecified,
+        PercentageOfDistance,
+        DistanceBased
+    }
+}

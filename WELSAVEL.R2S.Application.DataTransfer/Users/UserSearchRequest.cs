@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace WELSAVEL.R2S.Application.DataTransfer.Users;
+
+/// <summary>
+/// A search of all users.
+/// </summary>
+[DataContract]
+public class UserSearchRequest
+{
+}

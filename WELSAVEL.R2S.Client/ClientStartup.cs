@@ -1,0 +1,111 @@
+using System.Reflection;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using WELSAVEL.R2S.Application.WebServiceContracts.Services;
+using WELSAVEL.R2S.Core.Client;
+using WELSAVEL.R2S.Core.Client.Contexts;
+using WELSAVEL.R2S.Core.Client.Dialogs;
+using WELSAVEL.R2S.Core.Client.FeatureFlags;
+using WELSAVEL.R2S.Core.Client.Properties;
+using WELSAVEL.R2S.Core.Client.Services;
+using WELSAVEL.R2S.Core.Client.Utility;
+using WELSAVEL.R2S.Model.WebServiceContracts.Services;
+
+namespace WELSAVEL.R2S.Client;
+
+/// <summary>
+/// Starts the R2S client: registers what its components inject and runs the WebAssembly host.
+/// </summary>
+public class ClientStartup : StartupBase
+{
+    private WebAssemblyHostBuilder builder;
+    private WebAssemblyHost host;
+
+    protected override IEnumerable<Assembly> ServiceProxyAssemblies =>
+        [typeof(IUserAdminService).Assembly, typeof(IProjectService).Assembly];
+
+    protected override IEnumerable<Assembly> ViewModelAssemblies => ClientAssemblies.Pages;
+
+    public async Task RunAsync(string[] args)
+    {
+        var services = CreateDefault(args);
+        var configuration = GetConfiguration();
+
+        // View models first: the services registered after them replace any of their types.
+        AddAllPageViewModels(services, ViewModelAssemblies);
+        AddSettings(services, configuration);
+        AddHttpClient(services, configuration);
+        AddAuthentication(services, configuration);
+        AddServices(services);
+        AddServiceProxies(services);
+
+        BuildServiceProvider();
+        await host.RunAsync();
+    }
+
+    protected override IServiceCollection CreateDefault(string[] args)
+    {
+        builder = WebAssemblyHostBuilder.CreateDefault(args);
+        builder.RootComponents.Add<App>("#app");
+        builder.RootComponents.Add<HeadOutlet>("head::after");
+
+        return builder.Services;
+    }
+
+    protected override IConfiguration GetConfiguration() => builder.Configuration;
+
+    protected override IServiceProvider BuildServiceProvider()
+    {
+        host = builder.Build();
+
+        return host.Services;
+    }
+
+    protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration)
+    {
+        // The server serves this client, so both share one origin and the login cookie travels with every call.
+        services.AddSingleton(new HttpClient(new ServiceUnauthorizedHandler { InnerHandler = new HttpClientHandler() })
+        {
+            BaseAddress = new Uri(builder.HostEnvironment.BaseAddress)
+        });
+    }
+
+    protected override void AddAuthentication(IServiceCollection services, IConfiguration configuration)
+    {
+        services.AddSettings<AuthenticationOptionsSettings>();
+        services.AddSingleton<AuthenticationStateProvider, SignedOutAuthenticationStateProvider>();
+        services.AddSingleton<AccessTokenWrapper>();
+    }
+
+    private static void AddSettings(IServiceCollection services, IConfiguration configuration)
+    {
+        WebApplicationSettings.Default = configuration.GetSettings<WebApplicationSettings>();
+
+        services.AddSettings<ApplicationSettings>();
+        services.AddSettings<ServerSettings>();
+        services.AddSettings<PendoAnalyticsSettings>();
+        services.AddSettings<ProductAnalyticsSettings>();
+        services.AddSettings<IconSettings>();
+        services.AddSettings<FeaturesSettings>();
+        services.AddSingleton<IFeatureFlags>(s => s.GetRequiredService<FeaturesSettings>());
+    }
+
+    private static void AddServices(IServiceCollection services)
+    {
+        services.AddLocalization();
+
+        services.AddSingleton<ServiceContext>();
+        services.AddSingleton<SecurityContext>();
+        services.AddSingleton<IPermissionChecker>(s => s.GetRequiredService<SecurityContext>());
+        services.AddSingleton<SignOutManager>();
+        services.AddSingleton<ErrorService>();
+        services.AddSingleton<BusyOverlayService>();
+        services.AddSingleton<PromptDialogService>();
+        services.AddSingleton<OpenFileService>();
+        services.AddSingleton<IVersionSource, AssemblyVersionSource>();
+        services.AddSingleton<ClientVersionStatusService>();
+        services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
+        services.AddSingleton<ILayoutComponents, ClientLayoutComponents>();
+    }
+}

@@ -1,0 +1,1 @@
+namespace WELSAVEL.R2S.Model.Mapping;

@@ -1,0 +1,8 @@
+using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
+
+namespace WELSAVEL.R2S.Model.WebServiceContracts.Services;
+
+public interface IRelativeDateFilterPeriodService
+{
+    Task<IList<RelativeDateFilterPeriodDto>> GetRelativeDateFilterPeriods();
+}
