@@ -8,5 +8,5 @@ namespace WELSAVEL.R2S.Client;
 /// </summary>
 public static class ClientAssemblies
 {
-    public static readonly IReadOnlyList<Assembly> Pages = [];
+    public static readonly IReadOnlyList<Assembly> Pages = [typeof(WELSAVEL.R2S.Application.Client.ApplicationRoutes).Assembly];
 }

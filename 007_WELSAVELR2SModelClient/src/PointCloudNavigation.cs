@@ -44,5 +44,18 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation
                 }
             }
         }
-    }
+
+        /// <summary>
+        /// Stops the fly navigation: forgets the pressed keys and removes the navigation from the scene's updates.
+        /// </summary>
+        public void Clear()
+        {
+            navigationUpdateable.PressedKeys.Clear();
+            if (isUpdateableActive)
+            {
+                scene.ScheduleRemove(navigationUpdateable);
+                isUpdateableActive = false;
+            }
+        }
+}
 }

@@ -17,4 +17,16 @@ public class ProjectGroupEditDto
 
     [DataMember(EmitDefaultValue = false)]
     public bool CanRequestMembership { get; set; }
+
+    /// <summary>
+    /// Gets or sets the projects the group's users have full access to; the server fills it, saving ignores it.
+    /// </summary>
+    [DataMember(EmitDefaultValue = false)]
+    public List<ProjectLookupDto> Projects { get; set; }
+
+    /// <summary>
+    /// Gets or sets the projects the group's users may only view; the server fills it, saving ignores it.
+    /// </summary>
+    [DataMember(EmitDefaultValue = false)]
+    public List<ProjectLookupDto> ViewOnlyProjects { get; set; }
 }

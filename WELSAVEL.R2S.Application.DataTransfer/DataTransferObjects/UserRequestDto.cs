@@ -20,4 +20,13 @@ public class UserRequestDto
 
     [DataMember(EmitDefaultValue = false)]
     public string EmailAddress { get; set; }
+
+    /// <summary>
+    /// Gets or sets the project groups the person asks to join.
+    /// </summary>
+    [DataMember(EmitDefaultValue = false)]
+    public List<ProjectGroupId> ProjectGroupIds { get; set; }
+
+    [DataMember(EmitDefaultValue = false)]
+    public string Justification { get; set; }
 }

@@ -8,6 +8,8 @@ namespace WELSAVEL.R2S.Application.WebServiceContracts.Services;
 
 public interface IProjectGroupAdminService
 {
+    Task<IList<ProjectGroupSearchDto>> GetAllProjectGroups();
+
     Task<ProjectGroupEditDto> GetProjectGroup(ProjectGroupId projectGroupId);
 
     Task<ProjectGroupEditDto> SaveProjectGroup(ProjectGroupEditDto projectGroup);

@@ -1,7 +1,6 @@
 namespace R2S.Tests;
 
 using System.Net;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Codify.Common.WebServices;
 using Microsoft.AspNetCore.Builder;
@@ -10,6 +9,7 @@ using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using R2S.Server.Hosting;
+using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Core.WebServiceContracts.Faults;
@@ -45,7 +45,7 @@ public sealed class CoreServicesTests : IAsyncLifetime
         await server.DisposeAsync();
     }
 
-    private GlobalFaultsServiceCaller<T> Caller<T>() => new(new Uri(httpClient.BaseAddress!, $"services/{typeof(T).Name}/"), httpClient);
+    private ServiceCaller<T> Caller<T>() => new ServiceContext(httpClient).GetService<T>();
 
     [Fact]
     public async Task Login_with_the_seeded_administrator_returns_its_login_reply()
@@ -149,12 +149,6 @@ public sealed class CoreServicesTests : IAsyncLifetime
 
         Assert.Equal("This server has no valid licence.", fault.Message);
         Assert.Equal(LicenceStatus.Invalid, Assert.IsType<LicenceFault>(fault.Detail).LicenceStatus);
-    }
-
-    // Knows the global faults, as the client's CustomDataContractHttpServiceCaller<T> does (used here until 002 builds).
-    private sealed class GlobalFaultsServiceCaller<T>(Uri serviceBaseUri, HttpClient httpClient) : DataContractHttpServiceCaller<T>(serviceBaseUri, httpClient)
-    {
-        protected override IEnumerable<Type> GetKnownFaultTypes(MethodInfo methodInfo) => base.GetKnownFaultTypes(methodInfo).Union(GlobalFaults.Types);
     }
 
     private sealed class LogCapture : ILoggerProvider

@@ -150,7 +150,7 @@ public abstract class StartupBase
     {
         var foundViewmodelTypes = assemblies.SelectMany(x => x.GetTypes().Where(t => t is {
             IsAbstract: false, IsInterface: false
-        }));
+        } && t.IsSubclassOf(typeof(Pages.ViewModelBase))));
 
         foreach (var viewmodel in foundViewmodelTypes)
         {

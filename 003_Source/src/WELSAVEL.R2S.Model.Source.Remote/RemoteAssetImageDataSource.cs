@@ -4,14 +4,13 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Codify.Common.Utility;
-using WELSAVEL.R2S.Core.WebApi.Client;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Mapping;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteAssetImageDataSource : IAssetImageDataSource
+public partial class RemoteAssetImageDataSource : IAssetImageDataSource
 {
     public async Task<Stream> GetImageTileStreamAsync(Asset asset, int subAssetIndex, int level, int face, int x, int y, CancellationToken ct = default)
     {

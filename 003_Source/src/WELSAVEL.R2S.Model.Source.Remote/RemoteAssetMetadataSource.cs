@@ -9,7 +9,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteAssetMetadataSource : IAssetMetadataSource
+public partial class RemoteAssetMetadataSource : IAssetMetadataSource
 {
     public async Task<IList<AssetMetadata>> GetAssetMetadataForAsset(Asset asset)
     {

@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Model.Measurements;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Mapping;
 using Codify.Common.WebServices;
@@ -8,7 +7,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteMeasurementSource : IMeasurementSource
+public partial class RemoteMeasurementSource : IMeasurementSource
 {
 	private readonly IProjectContext context;
 	private readonly IServiceCaller<IMeasurementService> measurementService;

@@ -52,7 +52,7 @@ public class AssetDto
 
     [DataMember(Name = "AssetType")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string AssetTypeString { get; set; }
+    public string AssetTypeString { get => AssetType.ToString(); set => AssetType = Enum.TryParse(value, out AssetType parsed) ? parsed : default; }
 
     [IgnoreDataMember]
     public AssetType AssetType { get; set; }

@@ -12,14 +12,14 @@ public class AssetFileInfoDto
 {
     [DataMember(Name = "ThumbnailFormat")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string ThumbnailFormatString { get; set; }
+    public string ThumbnailFormatString { get => ThumbnailFormat.ToString(); set => ThumbnailFormat = Enum.TryParse(value, out ImageFileFormat parsed) ? parsed : default; }
 
     [IgnoreDataMember]
     public ImageFileFormat ThumbnailFormat { get; set; }
 
     [DataMember(Name = "FullSizeFormat")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string FullSizeFormatString { get; set; }
+    public string FullSizeFormatString { get => FullSizeFormat.ToString(); set => FullSizeFormat = Enum.TryParse(value, out ImageFileFormat parsed) ? parsed : default; }
 
     [IgnoreDataMember]
     public ImageFileFormat FullSizeFormat { get; set; }

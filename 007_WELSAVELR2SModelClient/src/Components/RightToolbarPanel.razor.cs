@@ -20,8 +20,8 @@ namespace WELSAVEL.R2S.Model.Client.Components
         [Parameter] public string Style { get; set; }
 
         [Parameter] public Func<Task<bool>> ComfirmCanClose { get; set; }
-        [Parameter, EditorRequired] public ProjectVisualModel.RightToolbarTabState TabState { get; set; }
-        [Parameter, EditorRequired] public ProjectVisualModel.RightToolbarTabEnum TabType { get; set; }
+        [Parameter, EditorRequired] public Areas.Projects.Pages.ProjectVisualModel.RightToolbarTabState TabState { get; set; }
+        [Parameter, EditorRequired] public Areas.Projects.Pages.ProjectVisualModel.RightToolbarTabEnum TabType { get; set; }
         [Parameter] public Action Refresh { get; set; }
 
         public event EventHandler<bool> PanelVisiblityChanged;

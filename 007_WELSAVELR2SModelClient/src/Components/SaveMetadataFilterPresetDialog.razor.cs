@@ -1,5 +1,7 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using Codify.Common.Validation;
+using WELSAVEL.R2S.Core.Client.Dialogs;
+using WELSAVEL.R2S.Core.Client.Services;
 
 namespace WELSAVEL.R2S.Model.Client.Components;
 

@@ -1,10 +1,9 @@
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.Model.Mapping;
-using WELSAVEL.R2S.Model.WebServiceContracts.Contracts.Assets;
 
 namespace WELSAVEL.R2S.Model.Client;
 
-public class SvgIconCache(System.Net.Http.HttpClient httpClient, System.Net.Http.HttpClient httpWebClient, Microsoft.Extensions.Configuration.IConfiguration configuration) : ISvgIconCache
+public partial class SvgIconCache(System.Net.Http.HttpClient httpClient, System.Net.Http.HttpClient httpWebClient, Microsoft.Extensions.Configuration.IConfiguration configuration) : ISvgIconCache
 {
     private const string ClientIconsPath = "_content/WELSAVEL.R2S.Model.Client/images/svg-icons/";
 

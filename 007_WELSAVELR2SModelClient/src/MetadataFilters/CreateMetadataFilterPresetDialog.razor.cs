@@ -1,7 +1,6 @@
 using Codify.Common.Validation;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Services;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Model.Tags.MetadataFilters;
@@ -12,10 +11,6 @@ using System;
 using System.Collections.Generic;
 using Telerik.Blazor;
 using Telerik.DataSource;
-using WELSAVEL.R2S.Core.Client.Api;
-using WELSAVEL.R2S.Core.Client.Components.Tags;
-using WELSAVEL.R2S.Core.DataTransfer.Ids.Fields;
-using WELSAVEL.R2S.Model.Client.Repositories;
 using Telerik.DataSource.Extensions;
 using System.Threading.Tasks;
 using System.Linq;

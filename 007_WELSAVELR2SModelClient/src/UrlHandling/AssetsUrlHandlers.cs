@@ -3,12 +3,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.WebUtilities;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.R2SViewer.Core;
 using System.Web;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.CameraModule;
 using WELSAVEL.R2S.Core.Client;
 
 namespace WELSAVEL.R2S.Model.Client.UrlHandling;

@@ -26,4 +26,5 @@ public interface IAnnotationCard
     AssetId? ParentAssetId { get; set; }
     double? Pan { get; set; }
     double? Tilt { get; set; }
+    WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; }
 }

@@ -56,6 +56,8 @@ public class TaggedAsset : IAssetChipModel
 
     public double? Tilt { get; set; }
 
+    public Vector3D? Position { get; set; }
+
     public bool IsSpherical => Pan.HasValue;
 
     public virtual UrlSlug UrlSlug => UrlSlug.FromString(Name);

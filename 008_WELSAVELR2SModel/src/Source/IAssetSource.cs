@@ -1,3 +1,4 @@
+using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
@@ -34,6 +35,16 @@ public interface IAssetSource
     /// <param name="assetId"></param>
     /// <returns></returns>
     Task<AssetId?> GetContainingPlanIdForAsset(AssetId assetId);
+
+    /// <summary>
+    /// Get the Plan-type Asset whose floor contains the indicated position, if one exists
+    /// </summary>
+    Task<AssetId?> GetContainingPlanIdForPosition(Vector3D position);
+
+    /// <summary>
+    /// Get the assets seen from the indicated position, a page at a time
+    /// </summary>
+    Task<IList<PositionSearchModel>> GetPositionSearch(ProjectId projectId, Vector3D position, int skip, int take);
 
     /// <summary>
     /// Get bounding boxes for plans in project coordinate space

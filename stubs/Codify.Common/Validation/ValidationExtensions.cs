@@ -6,7 +6,4 @@ public static class ValidationExtensions
     /// <summary>The items that are not null, in order.</summary>
     public static List<T> WhereNotNull<T>(this IEnumerable<T> items)
         => items.Where(i => i != null).ToList();
-
-    /// <summary>True when the text holds something other than white space.</summary>
-    public static bool HasValue(this string? text) => !string.IsNullOrWhiteSpace(text);
 }

@@ -3,8 +3,12 @@
 using System.Reflection;
 using Codify.Common.WebServices;
 using Microsoft.AspNetCore.Authorization;
+using R2S.Server.Services.Application;
 using R2S.Server.Services.Core;
+using R2S.Server.Services.Model;
+using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.WebServiceContracts.Services;
+using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace R2S.Server.Hosting;
 
@@ -22,7 +26,43 @@ public static class ServiceContracts
             .AddServiceContract<ILoginService, LoginService>()
             .AddServiceContract<IUserPasswordService, UserPasswordService>()
             .AddServiceContract<IEulaService, EulaService>()
-            .AddServiceContract<ILicenceService, LicenceService>();
+            .AddServiceContract<ILicenceService, LicenceService>()
+            .AddServiceContract<ISecurityAdminService, SecurityAdminService>()
+            .AddServiceContract<IRoleAdminService, RoleAdminService>()
+            .AddServiceContract<IUserAdminService, UserAdminService>()
+            .AddServiceContract<IMyAccountService, MyAccountService>()
+            .AddServiceContract<IJobFieldService, JobFieldService>()
+            .AddServiceContract<IUserInviteService, UserInviteService>()
+            .AddServiceContract<IUserInviteCommandService, UserInviteCommandService>()
+            .AddServiceContract<IUserRequestService, UserRequestService>()
+            .AddServiceContract<IUserLoginHistoryService, UserLoginHistoryService>()
+            .AddServiceContract<IUserFailedLoginHistoryService, UserFailedLoginHistoryService>()
+            .AddServiceContract<IProjectGroupAdminService, ProjectGroupAdminService>()
+            .AddServiceContract<IProjectGroupApprovalService, ProjectGroupApprovalService>()
+            .AddServiceContract<IDatasetIconsAdminService, DatasetIconsAdminService>()
+            .AddServiceContract<IProjectService, ProjectService>()
+            .AddServiceContract<IProjectGroupService, ProjectGroupService>()
+            .AddServiceContract<IAssetService, AssetService>()
+            .AddServiceContract<IAssetClassService, AssetClassService>()
+            .AddServiceContract<IAssetMetadataService, AssetMetadataService>()
+            .AddServiceContract<IAnnotationService, AnnotationService>()
+            .AddServiceContract<IComponentService, ComponentService>()
+            .AddServiceContract<IHotspotService, HotspotService>()
+            .AddServiceContract<IIconService, IconService>()
+            .AddServiceContract<IMarkupService, MarkupService>()
+            .AddServiceContract<IMeasurementService, MeasurementService>()
+            .AddServiceContract<IMetadataFilterPresetService, MetadataFilterPresetService>()
+            .AddServiceContract<IPointCloudService, PointCloudService>()
+            .AddServiceContract<IRelativeDateFilterPeriodService, RelativeDateFilterPeriodService>()
+            .AddServiceContract<IStructureFolderService, StructureFolderService>()
+            .AddServiceContract<ISurveyService, SurveyService>()
+            .AddServiceContract<ITagAttachmentService, TagAttachmentService>()
+            .AddServiceContract<ITagConnectionService, TagConnectionService>()
+            .AddServiceContract<ITagDatasetMetadataSchemaService, TagDatasetMetadataSchemaService>()
+            .AddServiceContract<ITagDatasetService, TagDatasetService>()
+            .AddServiceContract<ITagHotspotService, TagHotspotService>()
+            .AddServiceContract<ITagMetadataService, TagMetadataService>()
+            .AddServiceContract<ITagService, TagService>();
     }
 
     public static void MapServiceContracts(this IEndpointRouteBuilder endpoints)

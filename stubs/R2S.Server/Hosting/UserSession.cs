@@ -3,6 +3,7 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Cookies;
+using R2S.Server.Services.Application;
 using R2S.Server.Store;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
@@ -10,7 +11,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace R2S.Server.Hosting;
 
-public class UserSession(IHttpContextAccessor httpContextAccessor, InMemoryStore store, EulaDocument eula)
+public class UserSession(IHttpContextAccessor httpContextAccessor, InMemoryStore store, ApplicationStore applicationStore, EulaDocument eula)
 {
     private HttpContext HttpContext => httpContextAccessor.HttpContext;
 
@@ -65,6 +66,7 @@ public class UserSession(IHttpContextAccessor httpContextAccessor, InMemoryStore
                     .Distinct()
                     .Select(permission => permission.ToString())
                     .ToArray(),
+                OwnedProjectGroups = AdministrationAccess.GetOwnedProjectGroupIds(applicationStore, user).ToHashSet(),
             };
         }
     }

@@ -28,6 +28,15 @@ public class UserRecord
 
     public List<RoleId> RoleIds { get; set; } = [];
 
+    public JobFieldId? JobFieldId { get; set; }
+
+    /// <summary>
+    /// Gets or sets the hash of the user's service API key; null when the user has none.
+    /// </summary>
+    public string ServiceApiKeyHash { get; set; }
+
+    public DateTime? LastActivityUtc { get; set; }
+
     /// <summary>
     /// Gets or sets the hash of the end user licence agreement the user last accepted.
     /// </summary>

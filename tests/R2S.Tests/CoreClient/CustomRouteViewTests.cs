@@ -35,7 +35,7 @@ public class CustomRouteViewTests : BunitContext
         navigationManager.NavigateTo(relativeUri);
 
         return Render<CustomRouteView>(parameters => parameters
-            .Add(v => v.RouteData, new RouteData(typeof(TPage), new Dictionary<string, object>())));
+            .Add(v => v.RouteData, new RouteData(typeof(TPage), new Dictionary<string, object?>())));
     }
 
     private static LoginReply User(bool isAcceptedEulaHashCurrent, params string[] permissions) => new()

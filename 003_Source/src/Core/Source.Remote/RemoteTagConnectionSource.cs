@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-	public class RemoteTagConnectionSource : ITagConnectionSource
+	public partial class RemoteTagConnectionSource : ITagConnectionSource
 	{
 		private readonly IProjectContext context;
 		private readonly Codify.Common.WebServices.IServiceCaller<ITagConnectionService> tagConnectionService;

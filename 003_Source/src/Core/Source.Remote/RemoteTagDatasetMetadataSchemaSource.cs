@@ -10,7 +10,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-	public class RemoteTagDatasetMetadataSchemaSource : ITagDatasetMetadataSchemaSource
+	public partial class RemoteTagDatasetMetadataSchemaSource : ITagDatasetMetadataSchemaSource
 	{
 		private readonly IProjectContext context;
 		private readonly Codify.Common.WebServices.IServiceCaller<ITagDatasetMetadataSchemaService> tagDatasetMetadataSchemaService;

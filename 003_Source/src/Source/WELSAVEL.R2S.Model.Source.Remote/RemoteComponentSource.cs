@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Codify.Common.WebServices;
-using WELSAVEL.R2S.Core.Data.Models.TypeIdentifiers;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Components;
 using WELSAVEL.R2S.Model.DataTransfer;
@@ -13,7 +12,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteComponentSource : IComponentSource
+public partial class RemoteComponentSource : IComponentSource
 {
     private readonly IProjectContext projectContext;
     private readonly IServiceCaller<IComponentService> componentServiceCaller;

@@ -6,7 +6,7 @@ using WELSAVEL.R2S.Model.Mapping;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
-public class RemoteCoverImageSource : ICoverImageSource
+public partial class RemoteCoverImageSource : ICoverImageSource
 {
     private readonly IProjectContext projectContext;
     private readonly IServiceCaller<IProjectService> projectServiceCaller;

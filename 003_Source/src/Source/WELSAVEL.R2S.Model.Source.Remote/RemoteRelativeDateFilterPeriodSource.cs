@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteRelativeDateFilterPeriodSource : IRelativeDateFilterPeriodSource
+public partial class RemoteRelativeDateFilterPeriodSource : IRelativeDateFilterPeriodSource
 {
   private readonly IProjectContext context;
   private readonly IServiceCaller<IRelativeDateFilterPeriodService> relativeDateFilterPeriodService;

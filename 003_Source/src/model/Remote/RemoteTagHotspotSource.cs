@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-    public class RemoteTagHotspotSource : ITagHotspotSource
+    public partial class RemoteTagHotspotSource : ITagHotspotSource
     {
         private readonly IProjectContext context;
 

@@ -17,7 +17,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-    public class RemoteTagMetadataSource : ITagMetadataSource
+    public partial class RemoteTagMetadataSource : ITagMetadataSource
     {
         private readonly IProjectContext context;
 

@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Model.Mapping;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteMarkupSource : IMarkupSource
+public partial class RemoteMarkupSource : IMarkupSource
 {
 	private readonly IProjectContext context;
 	private readonly Codify.Common.WebServices.IServiceCaller<WELSAVEL.R2S.Model.WebServiceContracts.Services.IMarkupService> markupService;

@@ -17,7 +17,7 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.UserFailedLoginHistory;
 
 
-public class UserFailedLoginHistoryRowViewModel {
+public partial class UserFailedLoginHistoryRowViewModel {
 
     private readonly UserFailedLoginHistoryDto dto;
 

@@ -14,6 +14,7 @@ using Telerik.DataSource;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.Client;
+using WELSAVEL.R2S.Core.Client.DataSource;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.UserInvites;
 
@@ -122,8 +123,8 @@ public partial class UserInvites {
 
     private async Task OnRead(GridReadEventArgs args) {
         await ErrorService.WithErrorHandlingAsync(async () => {
-            var result = await UserInviteService.CallAsync(service => service.SearchInvitations(grid: args));
-            args.Data = result.Data;
+            var result = await UserInviteService.CallAsync(service => service.SearchInvitations(grid: args.Request.ToFilterParameters<UserInviteModel>()));
+            args.Data = result.Data.Select(dto => new UserInviteModel { Item = dto, Loc = Loc }).ToList();
             args.Total = result.TotalCount;
         });
         StateHasChanged();

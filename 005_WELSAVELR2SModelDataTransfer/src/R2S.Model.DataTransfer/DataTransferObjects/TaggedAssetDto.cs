@@ -41,7 +41,7 @@ public class TaggedAssetDto
 
     [DataMember(Name = "AssetType")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string? AssetTypeString { get; set; }
+    public string? AssetTypeString { get => AssetType.ToString(); set => AssetType = Enum.TryParse(value, out AssetType parsed) ? parsed : default; }
 
     [IgnoreDataMember]
     public AssetType AssetType { get; set; }

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 
 [DataContract]
-public class Vector3Dto
+public partial class Vector3Dto
 {
     [DataMember(EmitDefaultValue = false)]
     public double X { get; set; }

@@ -3,7 +3,7 @@ using WELSAVEL.R2S.Model.DataTransfer.Constants;
 
 namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 
-public class ComponentDto
+public partial class ComponentDto
 {
     public int? ComponentId { get; set; }
     public Guid ResourceId { get; set; }

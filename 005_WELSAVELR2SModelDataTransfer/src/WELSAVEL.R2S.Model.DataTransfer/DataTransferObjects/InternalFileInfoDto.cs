@@ -21,7 +21,7 @@ public class InternalFileInfoDto
 
     [DataMember(Name = nameof(EntryType))]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string EntryTypeString { get; set; }
+    public string EntryTypeString { get => EntryType.ToString(); set => EntryType = Enum.TryParse(value, out AssetFileEntryType parsed) ? parsed : default; }
 
     [IgnoreDataMember]
     public AssetFileEntryType EntryType { get; set; }

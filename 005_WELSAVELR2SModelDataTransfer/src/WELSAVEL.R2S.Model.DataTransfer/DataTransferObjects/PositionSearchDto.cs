@@ -19,5 +19,5 @@ public class PositionSearchDto
     
     [DataMember(Name = "AssetType")]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public string AssetTypeString { get; set; }
+    public string AssetTypeString { get => AssetType.ToString(); set => AssetType = Enum.TryParse(value, out AssetType parsed) ? parsed : default; }
 }

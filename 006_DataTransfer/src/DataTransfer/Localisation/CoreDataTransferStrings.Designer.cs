@@ -321,6 +321,24 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Localisation {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Reminded by an administrator.
+        /// </summary>
+        public static string RemindedAdmin {
+            get {
+                return ResourceManager.GetString("RemindedAdmin", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reminded.
+        /// </summary>
+        public static string RemindedUser {
+            get {
+                return ResourceManager.GetString("RemindedUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Requested.
         /// </summary>
         public static string Requested {

@@ -8,6 +8,11 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Filtering
     {
         private readonly string memberName;
 
+        public DataFilterMemberAttribute(string memberName)
+        {
+            this.memberName = memberName;
+        }
+
         public string MemberName
         {
             get { return memberName; }

@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Filtering
     [KnownType(typeof (List<string>))]
     [KnownType(typeof (List<TagDatasetMetadataSchemaListOptionId>))]
     [Serializable]
-    public class TagMetadataFilterDescriptor :
+    public partial class TagMetadataFilterDescriptor :
         DataFilterDescriptorBase
     {
         private IList<TagDatasetMetadataSchemaId> tagDatasetMetadataSchemaIds;

@@ -1,19 +1,15 @@
 using System.Linq;
 using Codify.Common.Core.Commands;
-using WELSAVEL.R2S.Client.Source.Remote.Models;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Model.Client.Areas.Annotations.Components;
-using WELSAVEL.R2S.Model.Client.Commands.Model.Annotations;
 using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Source.Remote.Endpoints;
-using WELSAVEL.R2S.Model.Tags.Drawings;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
@@ -29,7 +25,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
     public Project CurrentProject { get; set; }
 
     [Parameter, EditorRequired]
-    public virtual Assets.Asset Asset { get; set; }
+    public virtual WELSAVEL.R2S.Model.Assets.Asset Asset { get; set; }
 
     [Parameter, EditorRequired]
     public Action Refresh { get; set; }
@@ -38,7 +34,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
     public Action ReloadMarkups { get; set; }
 
     [Parameter]
-    public virtual Components.ThreeViewer.ThreeViewer Viewer { get; set; }
+    public virtual WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer Viewer { get; set; }
 
     [Inject]
     public ModalManager ModalManager { get; set; }
@@ -78,7 +74,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
     [Inject]
     private IStringLocalizer<ModelClientStrings> Loc { get; set; }
     
-    private Assets.Asset lastAsset;
+    private WELSAVEL.R2S.Model.Assets.Asset lastAsset;
 
     private async Task Panel_VisibilityChanged(object sender, bool isVisible)
     {
@@ -171,7 +167,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
         }
         else
         {
-            var userHasBuildToolsPermission = SecurityContext.HasPermission(Permission.EditBuildTools);
+            var userHasBuildToolsPermission = SecurityContext.HasPermission(Permission.UseBuildTools);
 
             MarkupPolygonsInView = (await CurrentProject.Markups.GetPolygonsForAsset(Asset))
                 .Where(markup => !markup.HideInViewer || userHasBuildToolsPermission)
@@ -273,7 +269,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
         StateHasChanged();
     }
 
-    public async Task CloseEditOrCreateMode(bool shouldRefreshList = false)
+    public async Task CloseEditOrCreateMode(bool returnToView = false)
     {
         IsOpenAnimating = false;
         IsCloseAnimating = true;
@@ -282,7 +278,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
             EditPanel.HasCreatedOrLoadedEntity = false;
         }
 
-        if (shouldRefreshList)
+        if (returnToView)
         {
             await GetMarkupsInView();
         }

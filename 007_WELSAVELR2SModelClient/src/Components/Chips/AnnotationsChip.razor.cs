@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
-using WELSAVEL.R2S.Model.Client.Components.Tags;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.R2SViewer.Core;

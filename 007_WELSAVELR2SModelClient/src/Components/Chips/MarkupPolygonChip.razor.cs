@@ -1,9 +1,7 @@
-using WELSAVEL.R2S.Application.Client.ViewModels;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.CategoryEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using Majorsoft.Blazor.Components.Common.JsInterop.Scroll;

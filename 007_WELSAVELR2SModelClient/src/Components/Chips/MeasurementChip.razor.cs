@@ -1,8 +1,6 @@
-using WELSAVEL.R2S.Application.Client.ViewModels;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.CategoryEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;

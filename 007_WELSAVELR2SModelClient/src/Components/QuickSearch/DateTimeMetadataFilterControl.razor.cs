@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Client.Services;
-using WELSAVEL.R2S.Model.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor.Components;

@@ -18,6 +18,45 @@ public class Renderer
 
     public FrameStatistics Statistics { get; private set; }
 
+    public Renderer(IWindowInfoSource viewer, WebGlRenderer glRenderer)
+    {
+        Viewer = viewer;
+        GlRenderer = glRenderer;
+        Statistics = new FrameStatistics();
+    }
+
+    /// <summary>
+    /// Starts the statistics of a new frame.
+    /// </summary>
+    public FrameStatistics StartFrame()
+    {
+        Statistics = new FrameStatistics();
+        FrameStarted?.Invoke(this, EventArgs.Empty);
+        return Statistics;
+    }
+
+    public void CompleteFrame()
+    {
+        FrameCompleted?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// Renders a viewport: its image and 2D overlay scenes, then its heads-up display over them.
+    /// </summary>
+    public async Task Render(Viewport viewport, IR2SCamera overrideActiveCamera = null, IR2SCamera overrideOverlay2DCamera = null, IR2SCamera overrideHudCamera = null)
+    {
+        await OverlayViewport(viewport, overrideActiveCamera, overrideOverlay2DCamera);
+
+        var hudCamera = overrideHudCamera ?? viewport.Scene.PrimaryHudCamera;
+        if (viewport.Scene.HudScene != null && hudCamera is ICamera threeHudCamera)
+        {
+            var sw = Stopwatch.StartNew();
+            await GlRenderer.ClearDepth();
+            await GlRenderer.RenderAsync(viewport.Scene.HudScene, threeHudCamera);
+            Statistics.HudRenderMilliseconds += sw.ElapsedMilliseconds;
+        }
+    }
+
     public async Task Clear()
     {
         var stats = this.Statistics;

@@ -85,4 +85,52 @@ public class SplitViewerUtility : IDisposable
             this.viewerEventsAttached = false;
         }
     }
+
+    /// <summary>
+    /// Takes the primary and the secondary viewport (by their tags) from the viewer's viewports.
+    /// </summary>
+    public void Initalize(IReadOnlyList<Viewport> viewports)
+    {
+        PrimaryViewport = viewports.FirstOrDefault(v => "PrimaryView".Equals(v.Tag));
+        SecondaryViewport = viewports.FirstOrDefault(v => "SecondaryView".Equals(v.Tag));
+        CurrentViewport = PrimaryViewport;
+    }
+
+    /// <summary>
+    /// Splits the viewer: the primary view below, the secondary view above, which takes the input.
+    /// </summary>
+    public async Task OpenSplitScreen(IPointSelectionViewer viewer, WindowInfo windowInfo)
+    {
+        if (PrimaryViewport == null || SecondaryViewport == null)
+        {
+            Initalize(viewer.ViewportManager.Viewports);
+        }
+
+        await OnToggle(viewer, windowInfo);
+    }
+
+    /// <summary>
+    /// Shows the primary view alone again.
+    /// </summary>
+    public void CloseSplitScreen(View view)
+    {
+        view.IsViewSplit = false;
+
+        if (PrimaryViewport != null)
+        {
+            PrimaryViewport.ClientRect = null;
+            PrimaryViewport.ToneMappingExposure = ViewportEnabledExposure;
+        }
+
+        if (SecondaryViewport != null)
+        {
+            SecondaryViewport.Visible = false;
+        }
+
+        CurrentViewport = PrimaryViewport;
+        Dispose();
+        viewer?.RequestRedraw();
+    }
+
+    public Task SetViewportCursor(IViewer viewer, Viewport viewport) => OnInteract(viewport, viewer);
 }

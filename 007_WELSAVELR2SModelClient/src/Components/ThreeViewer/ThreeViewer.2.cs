@@ -3,42 +3,16 @@ using System.Text.Json;
 using Codify.Common.Utility;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using WELSAVEL.R2S.R2SViewer.Core.Comparers;
-using WELSAVEL.R2S.R2SViewer.Core.Particles;
-using WELSAVEL.R2S.R2SViewer.Core.Extensions;
-using WELSAVEL.R2S.R2SViewer.Core.Modules.Hotspots;
-using WELSAVEL.R2S.R2SViewer.Core.Modules.Hotspots.Canvases;
-using WELSAVEL.R2S.Model.Client.Components.Asset;
-using WELSAVEL.R2S.Model.Client.Components.Commenting;
-using WELSAVEL.R2S.Model.Client.Components.Commenting.Modes;
-using WELSAVEL.R2S.Model.Client.Components.Hotspots;
-using WELSAVEL.R2S.Model.Client.Components.Model;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Extensions;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measuring;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
-using WELSAVEL.R2S.Model.Client.Components.Timeline;
-using WELSAVEL.R2S.Model.Client.Services.AssetFilterState;
-using WELSAVEL.R2S.Model.Client.Services.Interaction;
 using WELSAVEL.R2S.Model.Client.Services.Overlays;
-using WELSAVEL.R2S.Model.Client.Utilities;
-using WELSAVEL.R2S.Model.ViewModel;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Shaders;
 using μ = WELSAVEL.R2S.Model.Client.Services.Overlays.ViewerOverlayKeys;
-using WELSAVEL.R2S.Core.DataTransfer.QueryDto;
-using THREE;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.R2SViewer.Core.Assets.Rendering;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Gestures;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
-using WELSAVEL.R2S.Model.Client.Utilities.Keypresses;
-using WELSAVEL.R2S.Model.Client.Utilities.Measurements;
 using WELSAVEL.R2S.Model.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.MappingExtensions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 
@@ -47,7 +21,6 @@ using Microsoft.JSInterop;
 using ThreeCS.Objects.Points;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
-using MathUtils = WELSAVEL.R2S.Mathematics.MathUtils;
 using Matrix4 = ThreeCS.Math.Matrix4;
 using Plane = ThreeCS.Core.Plane;
 using Vector3 = ThreeCS.Math.Vector3;
@@ -97,7 +70,7 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
     /// <summary>
     /// Whether this has an image loaded.
     /// </summary>
-    public virtual bool IsAssetImage => Asset is RemoteImageAsset;
+    public virtual bool IsAssetImage => Asset?.IsImage == true;
 
     /// <summary>
     /// Whether this has been disposed.
@@ -344,7 +317,7 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
 
     private async Task<bool> TryRerender(bool focus)
     {
-        if (Asset is DocumentAsset)
+        if (Asset?.AssetType == WELSAVEL.R2S.Model.DataTransfer.Constants.AssetType.OfficeDocument)
         {
             return false;
         }

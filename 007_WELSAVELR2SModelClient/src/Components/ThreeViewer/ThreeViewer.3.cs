@@ -3,52 +3,21 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
-using WELSAVEL.R2S.Model.Client.Components.Shared;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using WELSAVEL.R2S.R2SViewer.Core.Clipping;
-using WELSAVEL.R2S.R2SViewer.Core.Controls;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Controls;
-using WELSAVEL.R2S.Model.Client.KeyboardShortcutSupport;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages;
-using WELSAVEL.R2S.Model.Client.MeasurementsLogic.ThreeViewer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Persistence;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Persistence.ShowAndTell;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation;
-using WELSAVEL.R2S.R2SViewer.Core.Cameras.SphericalImageCameras;
-using WELSAVEL.R2S.R2SViewer.Core.Controls.InteractionModes;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
+using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using ThreeCS;
 using ThreeCS.Loaders;
 using ThreeCS.Maths;
 using ThreeCS.Scenes;
-using ToolTip = WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Persistence.ShowAndTell.ToolTip;
 
 using Microsoft.AspNetCore.WebUtilities;
-using WELSAVEL.R2S.Model.Client.ProjectConfiguration;
 using WELSAVEL.R2S.Core.Client;
-using WELSAVEL.R2S.R2SViewer.Core.Layers;
-using WELSAVEL.R2S.Model.Client.ThemePlugin;
-using R2SCore.Client.Utilities;
 using WELSAVEL.R2S.Core.Client.Utility;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measurement;
-using WELSAVEL.R2S.R2SViewer.Core.Measurements;
-using WELSAVEL.R2S.R2SViewer.Core.Controls.Navigation.Point;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.Controls.Calculators;
-using WELSAVEL.R2S.Core.Client.Extensions;
-using WELSAVEL.R2S.R2SViewer.Core.Annotations;
-using WELSAVEL.R2S.Model.Client.MeasurementsLogic;
-using WELSAVEL.R2S.Model.Client.SchallenErkennung.ThreeViewer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Views.Persistence;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.QrCodes;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TagFilter;
-using WELSAVEL.R2S.Model.Client.ClassificationFilter;
 using Microsoft.Extensions.DependencyInjection;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Analysis;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Minimap;
-using TextureCache = WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TextureCache;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Minimap.Cameras;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Annotations;
 using Microsoft.JSInterop;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
@@ -66,8 +35,27 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             await base.OnAfterRenderAsync(firstRender);
 
             // Bei erstem Aufruf Viewer initialisieren
-            if(firstRender)
+            if (firstRender)
+            {
+                Three = new Three(JsRuntime);
+                await Three.RegisterAsync();
+
+                R2SViewerInterop = new R2SViewerInterop(JsRuntime, Three);
+                await R2SViewerInterop.RegisterAsync();
+
+                dotNetObjectReference = DotNetObjectReference.Create(this);
+                await R2SViewerInterop.Reference.InvokeVoidAsync("registerDotNetObjectViewer", dotNetObjectReference);
+
                 await Initialize();
+
+                InitialiseHasCompleted = true;
+
+                if (Project != null)
+                {
+                    // subscribe to the visual settings change event
+                    Project.VisualSettingsChanged += Project_VisualSettingsChanged;
+                }
+            }
 
             // Falls durch Callback (z.B. RegisterListeners, bei Resize des Viewers) ein Update des Blazor UIs benötigt wurde
             // wird hier entschieden, ob das Blazor UI neu gerendert werden soll. 
@@ -87,7 +75,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             await Three.SetDefaultUp(WELSAVEL.R2S.Core.DataTransfer.Vector3D.UnitZ);
             WindowInfo windowInfo = await R2SViewerInterop.GetWindowInfo(Id);
             WindowInfo = windowInfo;
-            await InitializeWebGlRenderer();
+            webGlRenderer = await WebGlRenderer.CreateAsync(Three, true, true, false);
+            await webGlRenderer.SetPixelRatio(WindowInfo.DevicePixelRatio);
+            await webGlRenderer.SetSize(WindowInfo.Width, WindowInfo.Height);
+
+            await webGlRenderer.SetClearColour("#3D3F43");
+            await webGlRenderer.SetAutoClear(false);
+            await webGlRenderer.InsertIntoContainer(Id);
             InitializeRenderer();
             Stats = new PerformanceStatistics(Renderer);
 
@@ -227,6 +221,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             if (ComponentViewer is not null)
                 ComponentViewer.ComponentLoaded -= ComponentViewer_ComponentLoaded;
 
+            await DisposeAsyncCore();
+
             if (R2SViewerInterop is not null)
                 await R2SViewerInterop.OnDispose();
 
@@ -307,7 +303,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 await LayerManager.EnablePointCloud();
 
                 ActiveViewer = SphericalImageViewer;
-                await ViewerTooltipRef.HideTooltip();
+                await ViewerTooltipRef.HideTooltip(null);
                 HasFocussed = true;
 
                 PointerOnSurface?.Invoke(this, EventArgs.Empty);
@@ -358,7 +354,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 await LayerManager.EnablePointCloud();
 
                 ActiveViewer = SphericalImageViewer;
-                await ViewerTooltipRef.HideTooltip();
+                await ViewerTooltipRef.HideTooltip(null);
                 HasFocussed = true;
 
                 PointerOnSurface?.Invoke(this, EventArgs.Empty);

@@ -3,6 +3,7 @@ using System.Threading;
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.R2SViewer.Core;
+using WELSAVEL.R2S.Model.Client.Services;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 
@@ -183,7 +184,7 @@ public partial class ThreeViewer : ComponentBase, IAsyncDisposable, IWindowInfoS
     public bool isMeasurement360 => Project.Projections.FieldOfView?.ToUpperInvariant() == nameof(FieldOfView.Tphs);
 
     [Microsoft.AspNetCore.Components.Inject]
-    public WELSAVEL.R2S.Model.Client.Areas.Annotations.Components.MarkupPolygonChangedService MarkupPolygonChangedService { get; set; }
+    public WELSAVEL.R2S.Model.Client.Services.MarkupPolygonChangedService MarkupPolygonChangedService { get; set; }
 
     [Microsoft.AspNetCore.Components.Inject]
     public virtual WELSAVEL.R2S.Model.Client.Components.DatasetVisibility.IDatasetState DatasetState { get; set; }

@@ -1,35 +1,15 @@
-using WELSAVEL.R2S.Application.Client;
 using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Communication;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Input;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Model;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Model.Pipe;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measurement;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PathAnimation;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointSelection;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Popups;
 using WELSAVEL.R2S.Model.Client.Services;
-using WELSAVEL.R2S.Model.Client.Services.Message;
 using WELSAVEL.R2S.Model.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.Geometry;
-using WELSAVEL.R2S.Model.DataTransfer.Inspection;
-using WELSAVEL.R2S.Model.DataTransfer.Measurement;
-using WELSAVEL.R2S.Model.DataTransfer.Navigation;
-using WELSAVEL.R2S.Model.DataTransfer.Pipe;
-using WELSAVEL.R2S.Model.DataTransfer.Pipe.Axonometric;
-using WELSAVEL.R2S.Model.DataTransfer.RENTAN.AssetSurvey;
-using WELSAVEL.R2S.Model.Source.Remote;
-using WELSAVEL.R2S.Model.WebServiceContracts.Service;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Actions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using Majorsoft.Blazor.Components.Debounce;
 using Microsoft.AspNetCore.Components;
@@ -44,7 +24,6 @@ using System.Linq;
 using System.Numerics;
 using System.Threading.Tasks;
 using System.Web;
-using Three;
 using ThreeCS;
 using Vector3 = System.Numerics.Vector3;
 
@@ -120,7 +99,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 await SetCursor("default");
             }
 
-            ViewerTooltipRef?.HideTooltip();
+            ViewerTooltipRef?.HideTooltip(null);
         }
 
         private async Task HandleOnPointerEnterAlternative(PointerInteractionEventArgs eventArgs)
@@ -163,7 +142,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         private async Task HandleOnPointerEnterMarkupDrawable(PointerInteractionEventArgs eventArgs)
         {
 
-            IAssociatedAsset? markup = (eventArgs.Object as MarkupPolygonDrawable)?.Markup ?? (eventArgs.Object as MarkupLineDrawable)?.Markup;
+            IAssociatedAsset? markup = (IAssociatedAsset?)(eventArgs.Object as MarkupPolygonDrawable)?.Markup ?? (eventArgs.Object as MarkupLineDrawable)?.Markup;
             if((markup?.AssociatedAssetId != null) || (markup?.AssociatedTagId!= null))
             {
                 eventArgs.IsHandled = true;

@@ -18,7 +18,7 @@ using ThreeCS.Setters;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-internal abstract class MeasurementPointMarkerDrawable : IDrawable, IUpdateable
+internal abstract partial class MeasurementPointMarkerDrawable : IDrawable, IUpdateable
 {
     private readonly IMeasurement measurementPoint;
     private readonly Layer layer;
@@ -43,11 +43,11 @@ internal abstract class MeasurementPointMarkerDrawable : IDrawable, IUpdateable
 
     public R2SScene Scene { get; }
 
-    protected override void AddedToScene(Three three, Scene scene)
+    protected void AddedToScene(Three three, Scene scene)
     {
     }
 
-    protected override void RemovedFromScene(Three three, Scene scene)
+    protected void RemovedFromScene(Three three, Scene scene)
     {
     }
 

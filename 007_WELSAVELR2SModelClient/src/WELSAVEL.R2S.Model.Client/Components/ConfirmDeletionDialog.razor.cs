@@ -8,7 +8,6 @@ using System;
 using System.Formats.Asn1;
 
 using static WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings;
-using ConfirmDeletionStrings = WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings.ConfirmDeletionDialog;
 
 namespace WELSAVEL.R2S.Model.Client.Components {
     public partial class ConfirmDeletionDialog {

@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using static WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings;
 
 namespace WELSAVEL.R2S.Model.Client.Components {
-    using ModelIconNewDialogStrings = WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings.DatasetIconUploadDialog;
     public partial class DatasetIconNewDialog {
         [Parameter]
         public EventCallback<string> OnCompleted { get; set; }

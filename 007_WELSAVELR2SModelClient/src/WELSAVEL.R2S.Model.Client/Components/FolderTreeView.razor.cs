@@ -7,7 +7,6 @@ using WELSAVEL.R2S.Model.Components;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;

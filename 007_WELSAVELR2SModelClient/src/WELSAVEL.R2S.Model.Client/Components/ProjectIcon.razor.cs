@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.WebUtilities;
 using System.Globalization;
+using WELSAVEL.R2S.Core.Client.Properties;
 
 namespace WELSAVEL.R2S.Model.Client.Components
 {

@@ -1,12 +1,9 @@
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages;
-using WELSAVEL.R2S.Model.EntityFramework;
-using WELSAVEL.R2S.Model.Tags.Classes;
-using WELSAVEL.R2S.Model.Tags.Extensions;
 using WELSAVEL.R2S.Model.Tags.Interface;
 using System.Drawing;
-using static WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
+using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
 namespace WELSAVEL.R2S.Model.Client.Components
 {

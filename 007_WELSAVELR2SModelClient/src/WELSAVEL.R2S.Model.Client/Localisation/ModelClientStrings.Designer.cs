@@ -49,6 +49,42 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
 
+        internal static string DateModified {
+            get {
+                return ResourceManager.GetString("DateModified", resourceCulture);
+            }
+        }
+        
+        internal static string CoverImageFileSizeTooLarge {
+            get {
+                return ResourceManager.GetString("CoverImageFileSizeTooLarge", resourceCulture);
+            }
+        }
+        
+        internal static string CoverImageWrongFileExtension {
+            get {
+                return ResourceManager.GetString("CoverImageWrongFileExtension", resourceCulture);
+            }
+        }
+        
+        internal static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+        
+        internal static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
+            }
+        }
+        
+        internal static string AssetTypeNoFound {
+            get {
+                return ResourceManager.GetString("AssetTypeNoFound", resourceCulture);
+            }
+        }
+        
         internal static string Action {
             get {
                 return ResourceManager.GetString("Action", resourceCulture);

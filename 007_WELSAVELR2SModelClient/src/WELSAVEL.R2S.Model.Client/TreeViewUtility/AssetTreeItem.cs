@@ -1,11 +1,8 @@
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Structures;
-using WELSAVEL.R2S.R2SViewer.Core.DataTransferObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AssetFilters = WELSAVEL.R2S.Core.DataTransfer.DataConstants.AssetFilters;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 

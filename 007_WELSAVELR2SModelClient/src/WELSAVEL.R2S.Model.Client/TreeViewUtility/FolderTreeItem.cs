@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Core.Client.Resources;
 using WELSAVEL.R2S.Model.Client.Pages;
 using System.Collections.Generic;
 
@@ -21,12 +20,12 @@ public class FolderTreeItem : ITreeItem
 
     public int Id => this.item.Id;
 
-    public int Count => this.item.Count > 0 ? this.item.Count : 0;
+    public int Count => this.item.ChildItemCount > 0 ? this.item.ChildItemCount : 0;
 
     public string Name => this.isNameResolved ? this.name : $"{this.name} ({this.Count})";
 
     public string TreeDisplayName => this.isNameResolved ?
-                    $"{this.name} <span style='font-size:9px;font-weight:lighter'> {this.Item.Count}</span>" : $"{this.name} ({this.Count})";
+                    $"{this.name} <span style='font-size:9px;font-weight:lighter'> {this.Item.ChildItemCount}</span>" : $"{this.name} ({this.Count})";
 
     public string IconClass => this.item.Type switch
     {

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
 {
-    internal sealed class MeasurementAreaLabel2DDrawable(
+    internal sealed partial class MeasurementAreaLabel2DDrawable(
         IMeasurement measurementArea,
         ThreeViewer viewer,
         Layer layer
@@ -28,7 +28,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
         protected override Scene TargetScene => Viewer.Overlay2DScene;
     }
 
-    internal sealed class MeasurementDistance2DDrawable(
+    internal sealed partial class MeasurementDistance2DDrawable(
         IMeasurement measurementLine,
         ThreeViewer viewer,
         Layer layer
@@ -50,7 +50,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
         protected override Scene TargetScene => Viewer.Overlay2DScene;
     }
 
-    internal sealed class MeasurementDistance3DDrawable(
+    internal sealed partial class MeasurementDistance3DDrawable(
         IMeasurement measurementLine,
         ThreeViewer viewer,
         Layer layer

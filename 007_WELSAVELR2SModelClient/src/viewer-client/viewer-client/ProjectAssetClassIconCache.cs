@@ -7,7 +7,7 @@ using WELSAVEL.R2S.Model.Assets;
 
 namespace WELSAVEL.R2S.Model.Client;
 
-public class ProjectAssetClassIconCache
+public partial class ProjectAssetClassIconCache
 {
     private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);
     private readonly HashSet<ProjectId> loadedProjectIds = new();

@@ -7,7 +7,7 @@ using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client;
 
-public class ProjectTagDatasetIconCache
+public partial class ProjectTagDatasetIconCache
 {
     private const string DefaultTagIconResourceName = "ic_fluent_tag_24_filled";
     private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);

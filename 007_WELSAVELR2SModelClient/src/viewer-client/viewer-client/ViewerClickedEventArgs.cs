@@ -6,4 +6,9 @@ namespace WELSAVEL.R2S.Model.Client;
 public class ViewerClickedEventArgs : EventArgs
 {
     public Vector3D? Position { get; }
+
+    public ViewerClickedEventArgs(Vector3D? position)
+    {
+        Position = position;
+    }
 }

@@ -6,4 +6,9 @@ namespace WELSAVEL.R2S.Model.Client;
 public class ViewerResizedEventArgs : EventArgs
 {
     public WindowInfo WindowInfo { get; }
+
+    public ViewerResizedEventArgs(WindowInfo windowInfo)
+    {
+        WindowInfo = windowInfo;
+    }
 }

@@ -24,6 +24,8 @@ namespace WELSAVEL.R2S.Model
 
         public int StartIndex { get; private set; }
 
+        public int Offset => StartIndex;
+
         public int ItemCount { get; private set; }
 
         public int TotalItemCount { get; private set; }

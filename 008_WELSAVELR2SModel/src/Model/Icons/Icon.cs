@@ -3,7 +3,7 @@ using WELSAVEL.R2S.Model.Source;
 namespace WELSAVEL.R2S.Model
 {
 
-    public class Icon
+    public partial class Icon
     {
         #region Variables
         private readonly IProjectContext projectContext;

@@ -11,7 +11,7 @@ namespace WELSAVEL.R2S.Model;
 /// <remarks>While <see cref="MarkupPolygon"/>s are also 2D measurements, these
 /// markup lines could be put in either the "Measurements" or the new "Map Markups and Measurements" views.
 /// </remarks>
-public class MarkupLine : IAssociatedAsset
+public partial class MarkupLine : IAssociatedAsset
 {
     private readonly IProjectContext context;
 

@@ -14,6 +14,8 @@ namespace WELSAVEL.R2S.Model
 
         public AssetId? AssetId { get; set; }
 
+        public WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
+
         public PointCloudId? PointCloudId { get; set; }
 
         public string? Name { get; set; }

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model
 {
-    public class Project
+    public partial class Project
     {
         private ProjectBoundingBox? cachedProjectBoundingBox;
         private EventHandler? visualSettingsChanged;

@@ -29,5 +29,10 @@ namespace WELSAVEL.R2S.Model
         public AssetId? DefaultAssetId { get; set; }
 
         public UrlSlug UrlSlug { get; set; }
+
+        /// <summary>
+        /// The address of the project's cover image, when it has one.
+        /// </summary>
+        public string Thumbnail { get; set; }
     }
 }

@@ -80,5 +80,6 @@ public class AnnotationSearchModel : IAnnotationCard
     public AssetId? AssetId { get; set; }
     public double? Pan { get; set; }
     public double? Tilt { get; set; }
+    public WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
     #endregion // Specific derived properties
 }

@@ -5,7 +5,7 @@ namespace WELSAVEL.R2S.Model;
 /// <summary>
 /// Defines the configuration for hotspot placement
 /// </summary>
-public class AssetHotspotPlacementConfig
+public partial class AssetHotspotPlacementConfig
 {
     #region Variables
     private readonly IProjectContext context;

@@ -4,7 +4,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model;
 
-public class AssetPlanDetails
+public partial class AssetPlanDetails
 {
     #region Variables
     private readonly IProjectContext context;

@@ -11,7 +11,7 @@ namespace WELSAVEL.R2S.Model;
 /// If this is present, it is preferred over the <see cref="PointCloudRegion"/> to use as the bounds
 /// for a point cloud.
 /// </summary>
-public class BoundingBox
+public partial class BoundingBox
 {
     #region Variables
     private readonly IProjectContext context;

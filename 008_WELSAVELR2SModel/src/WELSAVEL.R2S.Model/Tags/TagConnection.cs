@@ -4,7 +4,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Tags;
 
-public class TagConnection
+public partial class TagConnection
 {
     private readonly IProjectContext context;
 

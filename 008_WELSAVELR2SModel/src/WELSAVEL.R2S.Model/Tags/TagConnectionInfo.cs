@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Model.Tags.Interface;
 
 namespace WELSAVEL.R2S.Model.Tags;
 
-public class TagConnectionInfo : ITagCard
+public partial class TagConnectionInfo : ITagCard
 {
     private readonly IProjectContext context;
 

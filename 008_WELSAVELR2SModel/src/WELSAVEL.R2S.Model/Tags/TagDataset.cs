@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Tags;
 
-public class TagDataset
+public partial class TagDataset
 {
     private readonly IProjectContext context;
 

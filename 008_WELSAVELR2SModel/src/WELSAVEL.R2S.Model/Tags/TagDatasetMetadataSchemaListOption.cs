@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace WELSAVEL.R2S.Model.Tags;
 
-public class TagDatasetMetadataSchemaListOption
+public partial class TagDatasetMetadataSchemaListOption
 {
     [CannotBeEmptyOrWhiteSpace]
     [StringLength(50)]

@@ -3,7 +3,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Tags;
 
-public class TagDatasetSettings
+public partial class TagDatasetSettings
 {
     private readonly IProjectContext context;
 

@@ -7,7 +7,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Components
 {
-    public class Component
+    public partial class Component
     {
         /// <summary>
         /// Injected project context manager.

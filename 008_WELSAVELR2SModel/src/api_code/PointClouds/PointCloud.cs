@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Model.PointClouds
     /// <summary>
     /// This is the first implemenation of a generalized minimal viable binary scan file draft.
     /// </summary>
-    public class PointCloud
+    public partial class PointCloud
     {
         /// <summary>
         /// Injected project context manager.

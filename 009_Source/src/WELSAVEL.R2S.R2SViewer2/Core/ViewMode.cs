@@ -15,6 +15,10 @@ public enum ViewMode
     PlanViewForVectorSelection = 10,
     Hotspot = 11,
     Asset = 12,
+    FrontElevation = 13,
+    LeftElevation = 14,
+    RightElevation = 15,
+    RearElevation = 16,
 
     Virtual360View = Spherical,
     Экстерьер360 = Spherical,
@@ -28,4 +32,5 @@ public enum ViewMode
     Orthogonal = Plan,
     Main = ThreeD,
     BirdsEye = PointCloudTopDown,
+    TopDown = PointCloudTopDown,
 }

@@ -3,6 +3,7 @@ using Codify.Common.WebServices;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Identity;
 using R2S.Server.Hosting;
+using R2S.Server.Services.Application;
 using R2S.Server.Store;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
@@ -11,7 +12,12 @@ using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 
 namespace R2S.Server.Services.Core;
 
-public class LoginService(InMemoryStore store, UserSession session, IPasswordHasher<UserRecord> passwordHasher) : ILoginService
+public class LoginService(
+    InMemoryStore store,
+    UserSession session,
+    IPasswordHasher<UserRecord> passwordHasher,
+    ApplicationStore applicationStore,
+    IHttpContextAccessor httpContextAccessor) : ILoginService
 {
     [AllowAnonymous]
     public async Task<LoginReply> Login(string loginName, string password, bool rememberMe)
@@ -29,10 +35,12 @@ public class LoginService(InMemoryStore store, UserSession session, IPasswordHas
             || user.PasswordHash == null
             || passwordHasher.VerifyHashedPassword(user, user.PasswordHash, password ?? string.Empty) == PasswordVerificationResult.Failed)
         {
+            UserLoginHistoryService.RecordFailure(store, applicationStore, httpContextAccessor.HttpContext, loginName);
             throw new FaultException("The user name or password is incorrect.", new AuthenticationFault { LoginName = loginName });
         }
 
         await session.SignInAsync(user, rememberMe);
+        UserLoginHistoryService.Record(store, applicationStore, user, httpContextAccessor.HttpContext, UserLoginHistoryService.FormsLoginMethod);
         return session.CreateLoginReply(user);
     }
 

@@ -9,7 +9,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteProjectAdminSource : IProjectAdminSource
+public partial class RemoteProjectAdminSource : IProjectAdminSource
 {
     private readonly IServiceCaller<IProjectService> projectServiceCaller;
     private readonly IServiceCaller<IProjectGroupService> projectGroupServiceCaller;

@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
-public class RemoteProjectOverviewSource : IProjectInfoSource
+public partial class RemoteProjectOverviewSource : IProjectInfoSource
 {
     private readonly IServiceCaller<IProjectService> projectServiceCaller;
     private readonly ProjectOverviewMapper mapper;

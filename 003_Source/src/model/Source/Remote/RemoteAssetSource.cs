@@ -6,7 +6,6 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Mapping;
-using WELSAVEL.R2S.Model.Reviews;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
@@ -14,7 +13,7 @@ namespace WELSAVEL.R2S.Model.Source.Remote
     /// <summary>
     ///     A design source for assets that uses a remote web service of the server to access asset data.
     /// </summary>
-    public class RemoteAssetSource : IAssetSource
+    public partial class RemoteAssetSource : IAssetSource
     {
         private readonly IProjectContext projectContext;
         private readonly IServiceCaller<IAssetService> assetServiceCaller;

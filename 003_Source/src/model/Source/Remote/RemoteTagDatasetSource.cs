@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-    public class RemoteTagDatasetSource : ITagDatasetSource
+    public partial class RemoteTagDatasetSource : ITagDatasetSource
     {
         private readonly IProjectContext context;
         private readonly IServiceCaller<ITagDatasetService> tagDatasetService;

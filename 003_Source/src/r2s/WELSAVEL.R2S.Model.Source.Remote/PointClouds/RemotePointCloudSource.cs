@@ -17,7 +17,7 @@ namespace WELSAVEL.R2S.Model.Source.Remote
     /// remote source to call the PointCloudService for PointCloud types, 
     /// and map the data to the model
     /// </summary>
-    public class RemotePointCloudSource : IPointCloudSource
+    public partial class RemotePointCloudSource : IPointCloudSource
     {
         private readonly IProjectContext projectContext;
         private readonly IServiceCaller<IPointCloudService> pointCloudServiceCaller;

@@ -1,7 +1,6 @@
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Core.Client.Presentation;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Contexts;
@@ -11,7 +10,6 @@ using WELSAVEL.R2S.Core.Client.Pages;
 using Codify.Common.Validation;
 using Codify.PasswordValidation;
 using WELSAVEL.R2S.Core.WebServiceContracts.Services;
-using WELSAVEL.R2S.Security;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root
 {

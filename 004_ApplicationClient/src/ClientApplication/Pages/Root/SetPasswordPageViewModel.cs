@@ -7,14 +7,12 @@ using Microsoft.AspNetCore.Components;
 
 using Codify.Common.Validation;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Core.Client.Presentation;
-using WELSAVEL.R2S.Security;
 using Codify.PasswordValidation;
 using Telerik.Blazor.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root
 {
-    public class SetPasswordPageViewModel : PageViewModelBase
+    public partial class SetPasswordPageViewModel : PageViewModelBase
     {
         #region Private Fields
 

@@ -1,9 +1,6 @@
 using WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Authentication;
-using WELSAVEL.R2S.Core.Client.Utils;
-using WELSAVEL.R2S.Core.DataTransfer.Common;
-using WELSAVEL.R2S.Core.DataTransfer.Objects;
 using WELSAVEL.R2S.Core.WebServiceContracts;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

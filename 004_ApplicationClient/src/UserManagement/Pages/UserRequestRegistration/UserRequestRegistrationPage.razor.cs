@@ -2,9 +2,6 @@ using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Core.Client.Utils;
-using WELSAVEL.R2S.Core.DataTransfer.Objects;
-using WELSAVEL.R2S.Core.WebServiceContracts.Objects;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 

@@ -14,13 +14,12 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
-using WELSAVEL.R2S.Security;
 using Microsoft.AspNetCore.Components;
 using Telerik.DataSource.Extensions;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
-public class SignUpPageViewModel : PageViewModelBase
+public partial class SignUpPageViewModel : PageViewModelBase
 {
     
     #region Fields

@@ -14,6 +14,18 @@ namespace WELSAVEL.R2S.Core.DataTransfer.Constants
         
         [EnumMember(Value = nameof(Pending))]
         [LocalisedDescription(nameof(Pending), typeof(CoreDataTransferStrings))]
-        Pending
+        Pending,
+
+        [EnumMember(Value = nameof(Invited))]
+        [LocalisedDescription(nameof(Invited), typeof(CoreDataTransferStrings))]
+        Invited,
+
+        [EnumMember(Value = nameof(RemindedAdmin))]
+        [LocalisedDescription(nameof(RemindedAdmin), typeof(CoreDataTransferStrings))]
+        RemindedAdmin,
+
+        [EnumMember(Value = nameof(RemindedUser))]
+        [LocalisedDescription(nameof(RemindedUser), typeof(CoreDataTransferStrings))]
+        RemindedUser
     }
 }

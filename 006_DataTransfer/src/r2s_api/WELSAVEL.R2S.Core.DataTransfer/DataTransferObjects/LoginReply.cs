@@ -136,7 +136,7 @@ namespace WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects
         [IgnoreDataMember]
         public ISet<ProjectGroupId> OwnedProjectGroups
         {
-            get => ownedProjectGroups;
+            get => ownedProjectGroups ??= ownedProjctAccessesValues?.Select(i => new ProjectGroupId(i)).ToHashSet();
             set
             {
                 ownedProjectGroups = value;

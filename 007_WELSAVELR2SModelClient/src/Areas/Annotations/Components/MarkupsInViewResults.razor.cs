@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.Localisation;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Assets;
 using WELSAVEL.R2S.Model.Client.Components;
@@ -11,7 +10,7 @@ using WELSAVEL.R2S.Model.Client.Components.Chips;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Services;
+using WELSAVEL.R2S.Model.Client.Services;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Annotations.Components;
 

@@ -1,23 +1,17 @@
 using WELSAVEL.R2S.Core.Client.Utility;
-using WELSAVEL.R2S.Core.DataTransfer.Enums;
 using WELSAVEL.R2S.Core.WebServiceContracts;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Pages;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Modules;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
 using System.Drawing;
 using ThreeCS.Math;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.AssetBlueprintEngine;
 using ThreeCS.Cameras;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages;
-using WELSAVEL.R2S.Model.Markups.ClipPlanes;
 using ThreeCS;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measurement;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.ClippingPlanes;
 using PNextThreeLoader;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules

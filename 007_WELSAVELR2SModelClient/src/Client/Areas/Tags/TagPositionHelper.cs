@@ -6,7 +6,6 @@ using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
 using WELSAVEL.R2S.Model.Tags.Interface;
-using WELSAVEL.R2S.Model.Views;
 using Microsoft.AspNetCore.Components;
 using ViewMode = WELSAVEL.R2S.R2SViewer.Core.ViewMode;
 

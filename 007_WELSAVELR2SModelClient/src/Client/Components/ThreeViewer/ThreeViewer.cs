@@ -5,9 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.Client.JsInterop;
 using WELSAVEL.R2S.Model.Client.Services;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.PointClouds;
 using WELSAVEL.R2S.Model.PointClouds;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
@@ -200,7 +198,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             await OnViewChangedComplete.InvokeAsync(this);
         }
 
-        async Task OnWindowResize()
+        public async Task OnWindowResize()
         {
             if (IsDisposed) return;
 

@@ -1,33 +1,20 @@
-using WELSAVEL.R2S.Application.Client.Extensions;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
-using WELSAVEL.R2S.Core.Client.Extensions;
 using WELSAVEL.R2S.Core.Client.FeatureFlags;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Areas.AppSecurity.Shared;
 using WELSAVEL.R2S.Model.Client.Areas.Measurements;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
-using WELSAVEL.R2S.Model.Client.Areas.Viewers.Shared.Modality;
-using WELSAVEL.R2S.Model.Client.Areas.Views.Shared;
-using WELSAVEL.R2S.Model.Client.Areas.Views.Shared.PanoramicSphere;
-using WELSAVEL.R2S.Model.Client.Areas.Views.Shared.PointCloud;
-using WELSAVEL.R2S.Model.Client.Areas.Views.Shared.SplatViewer;
-using WELSAVEL.R2S.Model.Client.CameraEngine;
 using WELSAVEL.R2S.Model.Client.Components;
-using WELSAVEL.R2S.Model.Client.Components.Inputs;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.Panels;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Services.Projects;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Tags;
-using WELSAVEL.R2S.Model.Tags.Services;
 using WELSAVEL.R2S.Model.WebServiceContracts;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
@@ -306,7 +293,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
             }
         }
 
-        public async Task CloseEditOrCreateMode(bool shouldRefreshList)
+        public async Task CloseEditOrCreateMode(bool returnToView)
         {
             IsOpenAnimating = false;
             IsCloseAnimating = true;
@@ -316,7 +303,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
                 EditPanel.HasCreatedOrLoadedEntity = false;
             }
 
-            if (shouldRefreshList)
+            if (returnToView)
             {
                 await GetMeasurementsInView(true);
             }

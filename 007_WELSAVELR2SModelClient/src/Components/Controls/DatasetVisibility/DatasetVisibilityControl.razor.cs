@@ -1,7 +1,5 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Caching;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Client.Common;
 using WELSAVEL.R2S.R2SViewer.Core;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
@@ -73,7 +71,7 @@ public partial class DatasetVisibilityControl : ComponentBase
 
     public List<IDatasetTreeItem> ToAssetClassTree(IDictionary<AssetClassDataset, DatasetVisibilityModel<IId>> assetClasses)
     {
-        var assetClassGroups = assetClasses.GroupBy(x => x.Key.AtType);
+        var assetClassGroups = assetClasses.GroupBy(x => x.Key.AssetType);
 
         var returnList = new List<IDatasetTreeItem>();
 
@@ -98,11 +96,11 @@ public partial class DatasetVisibilityControl : ComponentBase
                                             => DatasetState.SetAssetClassVisibility((AssetClassId)id, value)));
             }
 
-            assetTypeTreeItem.Items = items.OrderBy(a => a.Text).ToList();
+            assetTypeTreeItem.Items = items.OrderBy(a => a.TreeDisplayName).ToList();
             returnList.Add(assetTypeTreeItem);
         }
 
-        return returnList.OrderBy(i => i.Text).ToList();
+        return returnList.OrderBy(i => i.TreeDisplayName).ToList();
     }
 
     public bool IsAllTagDatasetsChecked => TagDatasets != null && TagDatasets.TreeSelect(x => x.IsVisible ?? false);
@@ -222,7 +220,7 @@ public partial class DatasetVisibilityControl : ComponentBase
 
             IList<IDatasetTreeItem> items = new List<IDatasetTreeItem>();
 
-            foreach (var survey in surveyGroup.OrderByDescending(i => i.Key.StartDate))
+            foreach (var survey in surveyGroup.OrderByDescending(i => i.Key.Date))
             {
                 items.Add(new IdTreeItem(survey.Value
                                         , survey.Key.Name
@@ -237,7 +235,7 @@ public partial class DatasetVisibilityControl : ComponentBase
             returnList.Add(surveyYearItem);
         }
 
-        return returnList.OrderByDescending(i => i.Text).ToList();
+        return returnList.OrderByDescending(i => i.TreeDisplayName).ToList();
     }
 
     public bool AllAnnotationsVisible => Annotations != null && Annotations.TreeSelect(x => x.IsVisible ?? false);

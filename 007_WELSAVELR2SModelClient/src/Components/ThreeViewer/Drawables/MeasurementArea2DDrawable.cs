@@ -1,5 +1,3 @@
-using WELSAVEL.R2S.Core.DataTransfer.Enums;
-using WELSAVEL.R2S.Core.DataTransfer.Mapping;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.DataTransfer;
 using WELSAVEL.R2S.R2SViewer.Core;
@@ -126,7 +124,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             await AddToThreeScene(TargetScene);
         }
 
-        private async Task AddToThreeScene(Scene scene)
+        public async Task AddToThreeScene(Scene scene)
         {
             if (!isAddedToScene)
             {
@@ -135,11 +133,14 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             }
         }
 
-        private async Task RemoveFromThreeScene(Scene scene)
+        public async Task RemoveFromThreeScene(Scene scene)
         {
             await scene.Remove(area!);
             isAddedToScene = false;
         }
+
+        // The area is redrawn when its lines change, so there is nothing to follow per frame.
+        public Task Update(IView view, SimulationTime time) => Task.CompletedTask;
 
         public static async Task<MeasurementArea2DDrawable> CreateAsync(MeasurementArea measurementArea, ThreeViewer viewer, Three three, R2SScene scene, Layer layer, bool isProjection)
         {

@@ -1,13 +1,10 @@
 using Codify.Blazor.Common.Services.Js;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Core.Services;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging.Services;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Interfaces;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using Microsoft.AspNetCore.Components.Web;
@@ -16,6 +13,8 @@ using System.Numerics;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Input
 {
+    using MeasurementPoint = WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementPoint;
+
     internal partial class PanTiltMouseHandler : PointerInputHandlerBase
     {
         private readonly PointCloudCrossHairManager pointCloudCrossHairManager;

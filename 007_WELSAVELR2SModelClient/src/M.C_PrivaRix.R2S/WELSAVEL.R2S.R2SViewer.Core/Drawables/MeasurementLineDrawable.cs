@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Core.Utility;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;

@@ -12,7 +12,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets
 {
     [Route("model/projects/{UrlSlug}/assets")]
     [Layout(typeof(ProjectLayout))]
-    [RequireAuthentication(Permission = Permission.ProjectViewer)]
+    [RequireAuthentication(Permission = Permission.ManageAssets)]
     public partial class AssetSearchPage : ComponentBase
     {
         private List<string?> fields;

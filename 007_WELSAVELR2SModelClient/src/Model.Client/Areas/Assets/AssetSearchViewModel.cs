@@ -2,22 +2,16 @@ using System.Collections;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.DataSource;
-using WELSAVEL.R2S.Application.Client.Constants;
 using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.DataSource;
-using WELSAVEL.R2S.Core.Client.Modals;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Areas.Assets.Modals;
-using WELSAVEL.R2S.Model.Client.Enums;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Messages;
 using WELSAVEL.R2S.Model.Client.Pages;
 using WELSAVEL.R2S.Model.Client.Services;
-using WELSAVEL.R2S.Model.Client.Validators;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Source;
 using Microsoft.AspNetCore.Components;
@@ -47,7 +41,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets
             set;
         }
 
-        public override async Task<PagedCollection<AssetRowViewModel>> SearchInternalAsync(DataSourceRequest request)
+        protected override async Task<PagedCollection<AssetRowViewModel>> SearchCoreAsync(DataSourceRequest request)
         {
             assetClassLookup = (await Project.AssetClasses.GetAllLookups())
                 .ToDictionary(al => (AssetClassId?)al.Id);

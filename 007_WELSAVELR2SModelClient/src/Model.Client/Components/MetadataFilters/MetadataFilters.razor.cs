@@ -204,7 +204,7 @@ public partial class MetadataFilters : Microsoft.AspNetCore.Components.Component
         builder.CloseElement();
         builder.CloseElement();
 
-        if (Security!.HasPermission(Permission.CreateMetadataFilterPreset))
+        if (Security!.HasPermission(Permission.ManageMetadataFilterPresets))
         {
             if (QuickSearchState.HasMetadataFilterPreset)
             {
@@ -294,7 +294,7 @@ public partial class MetadataFilters : Microsoft.AspNetCore.Components.Component
     {
         return QuickSearchState != null
                && QuickSearchState.IsValid
-               && Security!.HasPermission(Permission.CreateMetadataFilterPreset)
+               && Security!.HasPermission(Permission.ManageMetadataFilterPresets)
                && ProjectActiveTab is not null
                && ProjectActiveTab.HasTsmViewNavLink
                && CurrentProject is not null;

@@ -8,13 +8,10 @@ using ThreeCS.Geometries;
 using ThreeCS.Materials;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using CommonGeometries = WELSAVEL.R2S.R2SViewer.Core.Geometries;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Application.Client.ViewModels.CoordinatesAndElevations;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Cameras;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Geometries;
 using WELSAVEL.R2S.R2SViewer.Core.Tweens;
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 

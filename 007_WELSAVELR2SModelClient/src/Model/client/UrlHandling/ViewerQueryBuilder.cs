@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Http.Extensions;
 
 namespace WELSAVEL.R2S.Model.Client.UrlHandling;
 
-public class ViewerQueryBuilder
+public partial class ViewerQueryBuilder
 {
     private QueryBuilder qb;
 }

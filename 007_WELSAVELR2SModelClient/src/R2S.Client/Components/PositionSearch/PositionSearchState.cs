@@ -24,5 +24,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.PositionSearch
         public UrlSlug? LastSearchUrlSlug { get; set; }
         public Vector3D? LastSearchPosition { get; set; }
         public bool IsPointSelectionOpen { get; set; }
+
+        public bool HasSearchCriteria() => CurrentPosition.HasValue;
+
+        public void NotifySearchPositionChanged() => OnSearchPositionChanged?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
-using WELSAVEL.R2S.Model.Client.Components.Modality.Presets;
 using Microsoft.AspNetCore.Components;
 using System.Threading.Tasks;
 

@@ -1,29 +1,14 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Vector;
-using WELSAVEL.R2S.Model.Client.ApiAccess.PointClouds;
-using WELSAVEL.R2S.Model.Client.Components.PointCloudViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Extensions;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Geometry;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Three;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeJS;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.Common;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.PointClouds;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.Tags;
-using WELSAVEL.R2S.Model.Shared.Extensions;
-using WELSAVEL.R2S.Model.Shared.Types;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Rendering;
-using WELSAVEL.R2S.R2SViewer.Core.Slider;
-using WELSAVEL.R2S.R2SViewer.Core.Utility;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using Majorsoft.Blazor.Components.Debounce;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.JSInterop;
 using System.Drawing;
 using System.Numerics;
@@ -40,9 +25,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
     public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSource, IPointSelectionViewer, IViewer, IAsyncDisposable
     {
         #region Events
-        private async Task Viewer_OnPointerLeave(Drawable drawable, PointerInteractionEventArgs eventArgs)
+        private async Task Viewer_OnPointerLeave(WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.IDrawable drawable, PointerInteractionEventArgs eventArgs)
         {
-            var markup = (eventArgs.Object as MarkupPolygonDrawable)?.Markup
+            IAssociatedAsset? markup = (IAssociatedAsset?)(eventArgs.Object as MarkupPolygonDrawable)?.Markup
                         ?? (eventArgs.Object as MarkupLineDrawable)?.Markup;
 
             if (markup != null &&

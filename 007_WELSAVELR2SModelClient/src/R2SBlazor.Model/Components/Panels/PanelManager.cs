@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using WELSAVEL.R2S.Core.Client.Helpers;
 using Microsoft.Extensions.Logging;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

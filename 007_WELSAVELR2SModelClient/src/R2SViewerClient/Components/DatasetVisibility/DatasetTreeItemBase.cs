@@ -9,6 +9,19 @@ namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility
         private DatasetSearchEventSenderEnum _searchSender;
 
         public DatasetSearchEventSenderEnum SearchSender { get => _searchSender; set => _searchSender = value; }
+
+        public DatasetSearchEventSenderEnum SearchEventSender => _searchSender;
+
+        /// <summary>
+        /// Whether the search that changed still filters anything.
+        /// </summary>
+        public bool HasFilteringConstraints { get; set; }
+
+        public DatasetStateSearchEventArgs(DatasetSearchEventSenderEnum searchSender, bool hasFilteringConstraints = false)
+        {
+            _searchSender = searchSender;
+            HasFilteringConstraints = hasFilteringConstraints;
+        }
     }
     public abstract partial class DatasetTreeItemBase : IDatasetTreeItem
     {

@@ -3,12 +3,8 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
     using WELSAVEL.R2S.Core.Client.Contexts;
     using WELSAVEL.R2S.Core.Client.Pages;
     using WELSAVEL.R2S.Core.DataTransfer;
-    using WELSAVEL.R2S.Model.Client.Areas.Projects.Models;
     using WELSAVEL.R2S.Model.Client.Localisation;
-    using WELSAVEL.R2S.Model.Client.Pages.ProjectEdit;
     using WELSAVEL.R2S.Model.DataTransfer;
-    using WELSAVEL.R2S.Model.DataTransfer.SeismicData.BriletiaDocumentum;
-    using WELSAVEL.R2S.Plugins.BriletiaDocumentumDotNet.Client.SeismicData;
     using Microsoft.Extensions.Logging;
     using Microsoft.AspNetCore.Components;
     using Microsoft.AspNetCore.Components.Forms;

@@ -3,14 +3,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
     using WELSAVEL.R2S.Core.Client.Authentication;
     using WELSAVEL.R2S.Core.Client.Contexts;
     using WELSAVEL.R2S.Core.Client.Localisation;
-    using WELSAVEL.R2S.Core.Client.Options;
     using WELSAVEL.R2S.Core.Client.Pages;
     using WELSAVEL.R2S.Core.Client.Services;
     using WELSAVEL.R2S.Core.DataTransfer;
     using WELSAVEL.R2S.Core.DataTransfer.Security;
-    using WELSAVEL.R2S.Model.Client.Areas.Projects.Models;
     using WELSAVEL.R2S.Model.Client.Localisation;
-    using WELSAVEL.R2S.Model.Client.Pages.ProjectEdit;
     using WELSAVEL.R2S.Model.DataTransfer;
     using Microsoft.AspNetCore.Components;
     using Microsoft.Extensions.Localization;
@@ -18,7 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
     using System.Threading.Tasks;
 
     [Route("model/projects/{EditableEntityId}/edit/cover-image")]
-    [RequireAuthentication(Permission = Permission.Edit)]
+    [RequireAuthentication(Permission = Permission.ManageProjects)]
     [Layout(typeof(ProjectEditLayout))]
     public partial class ProjectCoverImagePage : ComponentBase
     {

@@ -6,16 +6,13 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectList
     using WELSAVEL.R2S.Core.Client.Localisation;
     using WELSAVEL.R2S.Core.Client.Pages;
     using WELSAVEL.R2S.Core.Client.Services;
-    using WELSAVEL.R2S.Core.DataTransfer.Search;
     using WELSAVEL.R2S.Model.Client.Components;
-    using WELSAVEL.R2S.Model.Client.Components.Projects;
     using WELSAVEL.R2S.Model.Client.Contexts;
     using WELSAVEL.R2S.Model.Client.Layouts;
     using WELSAVEL.R2S.Model.Client.Localisation;
     using WELSAVEL.R2S.Model.Source;
     using Microsoft.AspNetCore.Components;
     using Microsoft.AspNetCore.Components.Web;
-    using Microsoft.AspNetCore.Http.Extensions;
     using Microsoft.Extensions.Localization;
     using System;
     using System.Collections.Generic;
@@ -24,15 +21,15 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectList
     using Telerik.Blazor;
     using Telerik.Blazor.Components;
 
-    public class ProjectOverviewViewModel
+    public partial class ProjectOverviewViewModel
     {
         private readonly Uri baseUri;
         private readonly ProjectInfo projectInfo;
 
-        public string DisplayName { get { return projectInfo.DisplayName; } }
-        public bool IsLegacyProject { get { return projectInfo.IsLegacy; } }
+        public string DisplayName { get { return projectInfo.Title; } }
+        public bool IsLegacyProject { get { return projectInfo.IsLegacyProject; } }
         public string ModifiedByUser { get { return projectInfo.ModifiedByUser; } }
-        public DateTime DateModifiedLocal { get { return projectInfo.DateModifiedUtc.ToLocalTime(); } }
+        public DateTime DateModifiedLocal { get { return projectInfo.DateModified.ToLocalTime(); } }
 
         public string Url { get { return WebModelUrl.ForProject(baseUri, projectInfo).ToString(); } } 
         public string EditUrl { get { return WebModelUrl.ForEditProject(baseUri, projectInfo).ToString(); } }
@@ -93,7 +90,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectList
         public bool CanCreateProject { get; }
         public bool CanEditProject { get; }
 
-        protected override async Task<IEnumerable<ProjectOverviewViewModel>> FindDataAsync()
+        protected override async Task<IEnumerable<ProjectOverviewViewModel>> GetUnfilteredItemsAsync()
         {
             IList<ProjectInfo> result = await projectListSource.FindAll();
 

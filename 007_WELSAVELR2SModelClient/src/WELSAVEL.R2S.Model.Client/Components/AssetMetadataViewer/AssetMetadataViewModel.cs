@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Core.Mapping;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Assets.Metadata;
-using WELSAVEL.R2S.Model.Assets.Metadata.Values;
-using WELSAVEL.R2S.Model.DataTransfer.Assets.Metadata;
 using WELSAVEL.R2S.Model.Mapping;
 using WELSAVEL.R2S.Model.Source;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.Core.Client.Metadata.Columns;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Assets.Metadata;
-using WELSAVEL.R2S.Model.Assets.Metadata.Values;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Source;
 using Microsoft.AspNetCore.Components;

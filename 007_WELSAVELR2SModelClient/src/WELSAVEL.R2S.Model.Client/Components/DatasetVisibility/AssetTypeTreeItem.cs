@@ -3,7 +3,7 @@ using WELSAVEL.R2S.Model.DataTransfer.Constants;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
-public class AssetTypeTreeItem : DatasetTreeItemBase
+public partial class AssetTypeTreeItem : DatasetTreeItemBase
 {
     readonly AssetType assetType;
 

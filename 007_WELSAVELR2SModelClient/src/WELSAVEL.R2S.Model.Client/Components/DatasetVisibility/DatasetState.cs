@@ -8,14 +8,14 @@ using System.Threading;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
-public class CancellationTokenEventArgs : EventArgs
+public partial class CancellationTokenEventArgs : EventArgs
 {
     readonly CancellationToken cancellationToken;
 
     public CancellationToken Token => cancellationToken;
 }
 
-public class DatasetState : IDatasetState
+public partial class DatasetState : IDatasetState
 {
     #region Private fields
 

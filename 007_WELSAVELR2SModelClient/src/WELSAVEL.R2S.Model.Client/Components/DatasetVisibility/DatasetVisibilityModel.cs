@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
-public class DatasetVisibilityModel<T>
+public partial class DatasetVisibilityModel<T>
 {
     public T Identifier { get; set; }
     public bool IsVisible { get; set; }

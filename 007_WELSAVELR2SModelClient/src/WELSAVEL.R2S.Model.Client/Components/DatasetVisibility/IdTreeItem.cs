@@ -2,7 +2,7 @@ using System;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
-public class IdTreeItem : DatasetTreeItemBase
+public partial class IdTreeItem : DatasetTreeItemBase
 {
     private readonly DatasetVisibilityModel<IId> _model;
 

@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility
 {
-    public class SurveyYearTreeItem : DatasetTreeItemBase
+    public partial class SurveyYearTreeItem : DatasetTreeItemBase
     {
         private readonly int _surveyYear;
 

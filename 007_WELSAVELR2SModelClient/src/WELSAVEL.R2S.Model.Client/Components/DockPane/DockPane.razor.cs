@@ -9,7 +9,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DockPane;
 
-public partial class DockPane
+public partial class DockPane : ComponentBase
 {
     private int? beginHeight, beginWidth;
     private IJSObjectReference? reference;

@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Model.Client.Components.Measurements
 {
-    public class ImperialMeasurement : IMeasurementUnit
+    public partial class ImperialMeasurement : IMeasurementUnit
     {
         int feet;
         double inches;

@@ -1,6 +1,6 @@
 namespace WELSAVEL.R2S.Model.Client.Components.Measurements
 {
-    public class MetricMeasurement : IMeasurementUnit
+    public partial class MetricMeasurement : IMeasurementUnit
     {
         double meters;
         bool isPointCloudBased;

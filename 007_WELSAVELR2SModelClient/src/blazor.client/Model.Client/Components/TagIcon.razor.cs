@@ -9,7 +9,7 @@ using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Localisation;
 
-public partial class TagIcon
+public partial class TagIcon : ComponentBase
 {
     #region Parameters
 

@@ -9,10 +9,8 @@ using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.DataTransfer.Dtos;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Inputs.Cameras;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;

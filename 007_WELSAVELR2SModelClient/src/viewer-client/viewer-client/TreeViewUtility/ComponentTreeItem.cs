@@ -1,7 +1,6 @@
 using WELSAVEL.R2S.Model.Components;
 using System.Collections.Generic;
 using System.Linq;
-using ComponentFilter = WELSAVEL.R2S.Core.DataTransfer.DataConstants.ComponentFilter;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 

@@ -9,7 +9,7 @@ using System.Web;
 
 namespace WELSAVEL.R2S.Model.Client.UrlHandling;
 
-public class ViewerQueryParser
+public partial class ViewerQueryParser
 {
     public const string PointCloudPath = "/point-cloud";
     private Uri uri;

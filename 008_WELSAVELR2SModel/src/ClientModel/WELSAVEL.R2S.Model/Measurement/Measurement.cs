@@ -9,7 +9,7 @@ using Codify.Common.Validation;
 namespace WELSAVEL.R2S.Model
 {
     [DataContract]
-    public class Measurement
+    public partial class Measurement
     {
         private IProjectContext context;
 

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 namespace WELSAVEL.R2S.Model
 {
     [DataContract]
-    public class MeasurementPoint
+    public partial class MeasurementPoint
     {
         private readonly IProjectContext context;
 

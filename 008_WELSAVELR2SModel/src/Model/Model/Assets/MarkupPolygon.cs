@@ -10,7 +10,7 @@ using Codify.Common.Validation;
 namespace WELSAVEL.R2S.Model
 {
     [DataContract]
-    public class MarkupPolygon : IAssociatedAsset, IMarkupPolygonChipModel
+    public partial class MarkupPolygon : IAssociatedAsset, IMarkupPolygonChipModel
     {
         private IProjectContext context;
 

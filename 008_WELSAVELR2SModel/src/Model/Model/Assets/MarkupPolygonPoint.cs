@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 namespace WELSAVEL.R2S.Model
 {
     [DataContract]
-    public class MarkupPolygonPoint
+    public partial class MarkupPolygonPoint
     {
         private readonly IProjectContext context;
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Tags.Metadata;
 
-public class TagDatasetMetadataSchema
+public partial class TagDatasetMetadataSchema
 {
     private readonly IProjectContext context;
 

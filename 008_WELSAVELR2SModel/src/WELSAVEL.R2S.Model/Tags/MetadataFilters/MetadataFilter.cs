@@ -2,7 +2,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 
 namespace WELSAVEL.R2S.Model.Tags.MetadataFilters;
 
-public class MetadataFilter
+public partial class MetadataFilter
 {
     public DataFilterOperator Operator { get; set; }
     public TagDatasetMetadataFilterDetail? MetadataDetail { get; set; }

@@ -8,7 +8,7 @@ using System.Linq.Expressions;
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
 /// <summary>Hotspot data source when using web service communication.</summary>
-internal class RemoteHotspotSource : IHotspotSource
+internal partial class RemoteHotspotSource : IHotspotSource
 {
     #region Fields
     private readonly RemoteProjectContext projectContext;

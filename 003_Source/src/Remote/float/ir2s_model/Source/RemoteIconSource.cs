@@ -5,7 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace WELSAVEL.R2S.Model.Source.Remote;
 
 /// <summary>Icon data source when using web service communication.</summary>
-public class RemoteIconSource : IIconSource
+public partial class RemoteIconSource : IIconSource
 {
     #region Fields
     private readonly IProjectContext projectContext;

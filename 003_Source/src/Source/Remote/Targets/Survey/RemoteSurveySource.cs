@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebApi.Client.Extensions;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 using Codify.Common.WebServices;
 using WELSAVEL.R2S.Model.Assets;
@@ -11,7 +10,7 @@ namespace WELSAVEL.R2S.Model.Source.Remote;
 /// <summary>
 /// Provides remote access to survey data via web services.
 /// </summary>
-public class RemoteSurveySource : ISurveySource
+public partial class RemoteSurveySource : ISurveySource
 {
 	private readonly IProjectContext projectContext;
 	private readonly IServiceCaller<ISurveyService> surveyServiceCaller;

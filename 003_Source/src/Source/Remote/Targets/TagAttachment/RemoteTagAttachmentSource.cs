@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using WELSAVEL.R2S.Core.WebApi.Client.Extensions;
 using WELSAVEL.R2S.Model.Mapping;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
@@ -10,7 +9,7 @@ namespace WELSAVEL.R2S.Model.Source.Remote;
 /// <summary>
 /// Provides access to tag attachment data from a remote service.
 /// </summary>
-public class RemoteTagAttachmentSource : ITagAttachmentSource
+public partial class RemoteTagAttachmentSource : ITagAttachmentSource
 {
 	private readonly IProjectContext context;
 	private readonly IServiceCaller<ITagAttachmentService> tagAttachmentService;

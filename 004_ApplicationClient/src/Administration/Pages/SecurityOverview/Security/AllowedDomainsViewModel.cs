@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Security;
 /// <summary>
 /// The view-model data of the Allowed Domains Component.
 /// </summary>
-public class AllowedDomainsViewModel
+public partial class AllowedDomainsViewModel
 {
     #region Fields
 

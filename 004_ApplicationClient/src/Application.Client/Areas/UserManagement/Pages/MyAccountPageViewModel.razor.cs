@@ -1,14 +1,9 @@
-using WELSAVEL.R2S.Application.Client.Inputs;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Application.DataTransfer.MyAccount;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
-using WELSAVEL.R2S.Core.Client.Attributes;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Inputs;
-using WELSAVEL.R2S.Core.Client.Navigation;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Core.Client.StateManagement;
 using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.UserManagement.Pages;

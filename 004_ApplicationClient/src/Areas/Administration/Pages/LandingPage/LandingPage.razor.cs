@@ -8,12 +8,12 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.LandingPage;
 
 [Route("admin")]
-[RequireAuthentication(Permission = Permission.Login)]
-[RequireAuthentication(Permission = Permission.AdministerUsers)]
-[RequireAuthentication(Permission = Permission.AdministerInvites)]
-[RequireAuthentication(Permission = Permission.AdministerSecurity)]
-[RequireAuthentication(Permission = Permission.AdministerLoginHistory)]
-[RequireAuthentication(Permission = Permission.AdministerDatasetIcons)]
+[RequireAuthentication(Permission = Permission.None)]
+[RequireAuthentication(Permission = Permission.ManageUsers)]
+[RequireAuthentication(Permission = Permission.ManageAllUserInvites)]
+[RequireAuthentication(Permission = Permission.ManageServerSecuritySettings)]
+[RequireAuthentication(Permission = Permission.ViewAuditTrail)]
+[RequireAuthentication(Permission = Permission.ManageDatasetIcons)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Layout(typeof(Layouts.AdministrationLayout))]
 public partial class LandingPage
@@ -22,16 +22,16 @@ public partial class LandingPage
     public SecurityContext Context { get; set; } = null!;
     [Inject]
     private IStringLocalizer<ApplicationClientStrings> Loc { get; set; } = null!;
-    public bool CanManageUsers { get; } = false;
-    public bool CanManageInvites { get; } = false;
-    public bool CanManageRequests { get; } = false;
-    public bool CanManageRoles { get; } = false;
-    public bool CanManageProjectGroups { get; } = false;
-    public bool CanManageDatasetIcons { get; } = false;
-    public bool CanManageSecurity { get; } = false;
-    public bool CanManageLoginHistory { get; } = false;
-    public bool CanManageAnyUsers { get; } = false;
-    public bool CanManageAnyProjects { get; } = false;
-    public bool CanManageAnyServer { get; } = false;
-    public bool IsAdmin { get; } = false;
+    public bool CanManageUsers => Context.HasPermission(Permission.ManageUsers);
+    public bool CanManageInvites => Context.HasPermission(Permission.ManageAllUserInvites);
+    public bool CanManageRequests => Context.HasPermission(Permission.ManageServerSecuritySettings) || Context.OwnsAnyProjectGroups;
+    public bool CanManageRoles => Context.HasPermission(Permission.ManageUserRoles);
+    public bool CanManageProjectGroups => Context.HasPermission(Permission.ManageAllProjectGroups) || Context.OwnsAnyProjectGroups;
+    public bool CanManageDatasetIcons => Context.HasPermission(Permission.ManageDatasetIcons);
+    public bool CanManageSecurity => Context.HasPermission(Permission.ManageServerSecuritySettings);
+    public bool CanManageLoginHistory => Context.HasPermission(Permission.ViewAuditTrail);
+    public bool CanManageAnyUsers => CanManageUsers || CanManageInvites || CanManageRoles;
+    public bool CanManageAnyProjects => CanManageProjectGroups || CanManageRequests || CanManageDatasetIcons;
+    public bool CanManageAnyServer => CanManageSecurity || CanManageLoginHistory;
+    public bool IsAdmin => Context.IsDefaultAdministrator;
 }

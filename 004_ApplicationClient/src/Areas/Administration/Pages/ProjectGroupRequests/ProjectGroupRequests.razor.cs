@@ -2,7 +2,7 @@ using WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.Client.Shared;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.DataTransfer.EntityGridFilterDescriptors;
+using WELSAVEL.R2S.Application.DataTransfer.ProjectGroup;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Components;
@@ -12,7 +12,6 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.DataTransfer.Sorting;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor.Components;
@@ -20,7 +19,7 @@ using Telerik.Blazor.Components;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroupRequests
 {
     [Route("admin/group-requests")]
-    [RequireAuthentication(Permission = Permission.AdministerSecurity)]
+    [RequireAuthentication(Permission = Permission.ManageServerSecuritySettings)]
     [RequireAuthentication(RequiresOwnedProjectGroups = true)]
     [Layout(typeof(Layouts.AdministrationLayout))]
     public partial class ProjectGroupRequests
@@ -50,7 +49,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGrou
         protected override async Task OnInitializedAsync()
         {
             var projectGroups = await ProjectGroupAdminService.CallAsync(service => service.GetAllProjectGroupLookups());
-            ProjectGroupNameById = projectGroups.ToDictionary(pg => pg.Id, pg => pg.Name);
+            ProjectGroupNameById = projectGroups.ToDictionary(pg => pg.ProjectGroupId, pg => pg.Name);
         }
 
         protected override async Task OnParametersSetAsync()

@@ -58,7 +58,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Security
         #endregion
     }
 
-    public class DefaultRoleViewModel 
+    public partial class DefaultRoleViewModel 
     {
         #region Data Members
 

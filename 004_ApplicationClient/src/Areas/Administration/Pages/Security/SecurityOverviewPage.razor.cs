@@ -2,7 +2,6 @@ using WELSAVEL.R2S.Core.Client.Authentication;
 using Microsoft.AspNetCore.Components;
 using Domain = WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Application.Client.Layouts;
-using WELSAVEL.R2S.Core.Client.Services.Navigation;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using Microsoft.Extensions.Localization;
 using Codify.Common.Validation;
@@ -15,7 +14,7 @@ using System.Linq.Expressions;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Security;
 
 [Route("admin/security")]
-[RequireAuthentication(Permission = Domain.Permission.ManageSecurityConfiguration)]
+[RequireAuthentication(Permission = Domain.Permission.ManageServerSecuritySettings)]
 [Layout(typeof(AdministrationLayout))]
 public partial class SecurityOverviewPage : ComponentBase
 {
@@ -54,7 +53,7 @@ public partial class SecurityOverviewPage : ComponentBase
     }
 }
 
-public class SecurityOverviewPageViewModel: PageViewModelBase
+public partial class SecurityOverviewPageViewModel: PageViewModelBase
 {
     #region Data Members
 

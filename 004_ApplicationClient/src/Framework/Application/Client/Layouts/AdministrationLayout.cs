@@ -101,7 +101,7 @@ public partial class AdministrationLayout : LayoutComponentBase
                     __builder.AddComponentParameter(31, "href", item.Route ?? "#");
                     __builder.AddComponentParameter(32, "target", item.ShouldOpenInNewTab ? "_blank" : "_self");
                     __builder.AddComponentParameter(33, "Match", NavLinkMatch.Prefix);
-                    __builder.AddAttribute(34, "ChildContent", (RenderFragment)(childBuilder => childBuilder.AddContent(35, item.Label)));
+                    __builder.AddAttribute(34, "ChildContent", (RenderFragment)(childBuilder => childBuilder.AddContent(35, item.Title)));
                     __builder.CloseComponent();
 
                     __builder.CloseElement();

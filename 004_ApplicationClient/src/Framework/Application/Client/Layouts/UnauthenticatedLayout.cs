@@ -9,7 +9,7 @@ namespace WELSAVEL.R2S.Application.Client.Layouts;
 /// The unauthenticated layout.
 /// </summary>
 [Layout(typeof(MainLayout))]
-public class UnauthenticatedLayout : LayoutComponentBase
+public partial class UnauthenticatedLayout : LayoutComponentBase
 {
     [Inject]
     private NavigationManager NavigationManager { get; set; }

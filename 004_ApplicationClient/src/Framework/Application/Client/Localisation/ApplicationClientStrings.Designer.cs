@@ -12,7 +12,7 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ApplicationClientStrings {
+    public class ApplicationClientStrings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 /// <summary>
 /// Defines methods that the <see cref="UpdatePassword"/> component relies on to function.
 /// </summary>
-public class UpdatePasswordViewModel : PageViewModelBase
+public partial class UpdatePasswordViewModel : PageViewModelBase
 {
     private readonly ServiceCaller<IUserPasswordService> userPasswordServiceProxy;
     private readonly NavigationManager navigationManager;

@@ -2,11 +2,12 @@ using WELSAVEL.R2S.Core.Client.Pages;
 
 namespace WELSAVEL.R2S.Application.Client.Pages;
 
-public abstract class ServerSearchPageViewModelBase<TDto, TViewModel> : PageViewModelBase
+public abstract partial class ServerSearchPageViewModelBase<TDto, TViewModel> : PageViewModelBase
 {
     protected ServerSearchPageViewModelBase()
     {
         Items = new List<TViewModel>();
+        RefreshPageTitle();
     }
 
     public IList<TViewModel> Items { get; set; }

@@ -15,15 +15,12 @@ using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Application.Client.Localisation;
 
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects.Criteria;
-using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects.Filter;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
-using WELSAVEL.R2S.Core.Client.Inputs;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;

@@ -1,6 +1,5 @@
 using System.Security.Claims;
 using Codify.Common.Validation;
-using WELSAVEL.R2S.Application.Client.Areas.Administration.Shared;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
@@ -9,7 +8,6 @@ using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Core.DataTransfer.ActionResults;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 
@@ -25,10 +23,10 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGrou
 /// </summary>
 [Microsoft.AspNetCore.Components.Route("admin/project-groups/{EditableEntityId:int}")]
 [Microsoft.AspNetCore.Components.Route("admin/project-groups/new")]
-[RequireAuthentication(Permission = Permission.WriteAdminResearchProjectContent)]
+[RequireAuthentication(Permission = Permission.ManageAllProjectGroups)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Microsoft.AspNetCore.Components.Layout(typeof(ProjectGroupEditLayout))]
-public class ProjectGroupEditPage : ProjectGroupEditTabPage
+public partial class ProjectGroupEditPage : ProjectGroupEditTabPage
 {
   [Inject]
   private IStringLocalizer<ApplicationClientStrings> Loc { get; set; }

@@ -1,11 +1,10 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Helpers;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetList
 {
-    public class TagDatasetOverviewViewModel
+    public partial class TagDatasetOverviewViewModel
     {
         private readonly TagDataset dto;
         private readonly UrlSlug urlSlug;

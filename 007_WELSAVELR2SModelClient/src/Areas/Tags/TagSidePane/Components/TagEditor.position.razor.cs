@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Tags;
 using System;
 using System.Threading.Tasks;

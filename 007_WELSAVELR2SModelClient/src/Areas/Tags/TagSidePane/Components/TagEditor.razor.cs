@@ -4,7 +4,6 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.PointSelection;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Mapping;
@@ -18,7 +17,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
 
-public partial class TagEditor
+public partial class TagEditor : ComponentBase
 {
     private int? previousViewerHashCode;
     private TagDto? dto;
@@ -107,7 +106,7 @@ public partial class TagEditor
         await ProjectTagDatasetIconCache.Initialize(CurrentProject);
         var validIds = ProjectTagDatasetIconCache.ProjectActiveTagDatasetLookup[CurrentProject.ProjectId];
         var dss = ProjectTagDatasetIconCache.ProjectTagDatasetLookup[CurrentProject.ProjectId];
-        tagDatasetLookup = dss.Where(x => validIds.Contains(x.TagDatasetId)).OrderBy(x => x.Name).ToList();
+        tagDatasetLookup = dss.Where(x => x.TagDatasetId.HasValue && validIds.Contains(x.TagDatasetId.Value)).OrderBy(x => x.Name).ToList();
     }
 
 

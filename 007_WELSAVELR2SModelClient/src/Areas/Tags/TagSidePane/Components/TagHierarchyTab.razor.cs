@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.R2SUtil;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.Tags.Interface;
 using WELSAVEL.R2S.R2SViewer.Core;

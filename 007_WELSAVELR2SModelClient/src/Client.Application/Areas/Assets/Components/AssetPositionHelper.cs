@@ -8,7 +8,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Assets
 {
-    public static class AssetPositionHelper
+    public static partial class AssetPositionHelper
     {
         public static async Task NavigateToMarkupPolygon(NavigationManager navigationManager, Asset asset, IMarkupPolygonChipModel markupPolygon, ViewMode? currentViewMode)
         {

@@ -12,6 +12,8 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel
     {
         None,
         Tag,
-        Annotation
+        Annotation,
+        Image,
+        Tags = Tag
     }
 }

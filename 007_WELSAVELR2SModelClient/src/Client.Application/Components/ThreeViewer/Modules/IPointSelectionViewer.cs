@@ -38,6 +38,7 @@ public interface IPointSelectionViewer : IViewer
     WindowInfo WindowInfo { get; }
     PointDragEngine? PointDragEngine { get; set; }
     ViewerMeasurementEngine ViewerMeasurementEngine { get; }
+    ViewerMode Mode { get; set; }
 
 
     Three Three { get; }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 {
-    internal static class QuickSearchUtility
+    internal static partial class QuickSearchUtility
     {
         public static List<TagMetadataFilterDescriptor> ReplaceIrregularDescriptors(List<TagMetadataFilterDescriptor> original)
         {
@@ -14,28 +14,28 @@ namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 
             foreach (var fd in original)
             {
-                if (fd.Operator == DataFilterOperator.IsNotSet)
+                if (fd.Operator == DataFilterOperator.NotSet)
                 {
                     if (fd.Value != null && fd.Value2 != null)
                     {
                         result.Add(new TagMetadataFilterDescriptor(
                             fd.MetadataType
-                            , DataFilterOperator.GreaterThanOrEquals
+                            , DataFilterOperator.IsGreaterThanOrEqualTo
                             , fd.Value
                             , fd.TagDatasetMetadataSchemaIds));
 
                         result.Add(new TagMetadataFilterDescriptor(
                             fd.MetadataType
-                            , DataFilterOperator.LowerThanOrEquals
+                            , DataFilterOperator.IsLessThanOrEqualTo
                             , fd.Value2
                             , fd.TagDatasetMetadataSchemaIds));
                     }
                 }
-                else if (fd.MetadataType == MetadataType.Boolean && fd.Operator == DataFilterOperator.LowerThanOrEquals)
+                else if (fd.MetadataType == MetadataType.Boolean && fd.Operator == DataFilterOperator.IsLessThanOrEqualTo)
                 {
                     result.Add(new TagMetadataFilterDescriptor(
                             fd.MetadataType
-                            , DataFilterOperator.LowerThanOrEquals
+                            , DataFilterOperator.IsLessThanOrEqualTo
                             , fd.Value2
                             , fd.TagDatasetMetadataSchemaIds));
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.Core.Client.Log;
 using WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
@@ -9,11 +8,18 @@ using WELSAVEL.R2S.R2SViewer.Core.Layering;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 {
-    public class LayerManager : LayerManagerBase
+    public partial class LayerManager : LayerManagerBase
     {
         public virtual ThreeViewer Viewer { get; set; }
         public virtual View View { get; set; }
         public virtual R2SScene Scene { get; }
+
+        public LayerManager(ThreeViewer viewer)
+        {
+            Viewer = viewer;
+            View = viewer.View;
+            Scene = viewer.Scene;
+        }
 
         public async void UpdateVisibility()
         {

@@ -1,11 +1,9 @@
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
-using Three;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.CameraModule;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 
-internal static class MeasurementHelper
+internal static partial class MeasurementHelper
 {
     private sealed class QuadrantPanAndTilt
     {

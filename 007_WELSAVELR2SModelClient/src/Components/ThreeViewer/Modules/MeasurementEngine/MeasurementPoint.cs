@@ -1,23 +1,16 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using ThreeCS;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
-using WELSAVEL.R2S.Model.Client.Factories.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.Services.Threed;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Models;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.Sph;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using Telerik.Blazor;
 using Vector2D = WELSAVEL.R2S.Core.DataTransfer.Vector2D;
 using Vector3D = WELSAVEL.R2S.Core.DataTransfer.Vector3D;
 using System.Numerics;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
-using WELSAVEL.R2S.Model.Data.DataTransfer.DataTransferObjects.Panorama;
-using WELSAVEL.R2S.Application.Client.Core.Models;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MiddleClickProcessors;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.ViewerEngines.FlatImage;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine
 {
@@ -33,7 +26,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         {
             this.viewer = viewer;
             this.measurementService = Locator.Resolve<MeasurementService>();
-            this.Id = new Id(Guid.NewGuid());
+            this.Id = new BasicId(Guid.NewGuid());
         }
 
 

@@ -5,21 +5,13 @@ using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Mathematics;
-using WELSAVEL.R2S.Model.Client.Components.Common;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Services;
-using WELSAVEL.R2S.Model.Client.UserSettings;
-using WELSAVEL.R2S.Model.Client.Utility;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using WELSAVEL.R2S.R2SViewer.Core.Extensions;
-using WELSAVEL.R2S.R2SViewer.Core.Modules.Interaction;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.MeasurementEngine;
-using WELSAVEL.R2S.R2SViewer.Core.SplitScreen;
 
 using Microsoft.AspNetCore.Components.Forms;
 
@@ -601,7 +593,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
     /// Gets the measurement method.
     /// </summary>
     /// <returns></returns>
-    private IMeasurementMethod GetMeasurementMethod()
+    internal IMeasurementMethod GetMeasurementMethod()
     {
         if (!IsInCreateMode)
         {

@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Extensions;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.ServiceContracts;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using ThreeCS;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
 {
-    internal abstract class MeasurementLineMarkerDrawable : IDrawable, IUpdateable
+    internal abstract partial class MeasurementLineMarkerDrawable : IDrawable, IUpdateable
     {
         private readonly MeasurementLine measurementLine;
         private readonly Layer layer;

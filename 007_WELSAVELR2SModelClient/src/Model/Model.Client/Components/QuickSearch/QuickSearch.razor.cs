@@ -6,20 +6,12 @@ using System.Threading.Tasks;
 using Codify.Common.Utility;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.Client.Utility;
-using WELSAVEL.R2S.Core.DataTransfer.Contracts.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Mapping.Common;
 using WELSAVEL.R2S.Model.Client.Areas.Tags;
 using WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
-using WELSAVEL.R2S.Model.Client.Extensions;
-using WELSAVEL.R2S.Model.Client.Interop;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Shared;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.DataTransfer.WebService.RequestMessages.Projects;
-using WELSAVEL.R2S.Model.DataTransfer.WebService.ResponseMessages.Models;
-using WELSAVEL.R2S.Model.DataTransfer.WebService.ResponseMessages.Projects;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.Tags.Interface;
 using WELSAVEL.R2S.Model.Tags.MetadataFilters;
@@ -102,7 +94,7 @@ public partial class QuickSearch : ComponentBase, IAsyncDisposable
     public int FilterValueCount => (QuickSearchState.AnyMetadataFilterActive() ? 1 : 0) +
                                    (QuickSearchState.CheckedDatasets.Count == 0 ? 0 : 1) +
                                    (string.IsNullOrWhiteSpace(QuickSearchState.QuickSearchTerm) ? 0 : 1) +
-                                   (QuickSearchState.WithPosition ? 1 : 0);
+                                   (QuickSearchState.WithPosition == true ? 1 : 0);
 
     [Inject]
     private IStringLocalizer<ModelClientStrings> Loc { get; set; } = null!;
@@ -125,7 +117,7 @@ public partial class QuickSearch : ComponentBase, IAsyncDisposable
 
         var tagDatasets = ProjectTagDatasetIconCache.ProjectTagDatasetLookup[CurrentProject.ProjectId];
 
-        tagDatasetLookup = tagDatasets.Where(d => validIds.Contains(d.TagDatasetId)).OrderBy(c => c.Name).ToList();
+        tagDatasetLookup = tagDatasets.Where(d => d.TagDatasetId.HasValue && validIds.Contains(d.TagDatasetId.Value)).OrderBy(c => c.Name).ToList();
 
         metadatafilterPresetNames = await CurrentProject.MetadataFilterPresets.GetMetadataFilterPresetNames();
 

@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
-public interface IDatasetState
+public partial interface IDatasetState
 {
     event EventHandler? DatasetReset;
     event EventHandler? LayerSelectionChanged;

@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Model.Client.Model;
 
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 

@@ -16,5 +16,10 @@ enum RenderState
     /// <summary>
     /// If set, the renderer should not render a frame regardless of other criteria
     /// </summary>
-    Suspend
+    Suspend,
+
+    /// <summary>
+    /// The older name of <see cref="Force"/>.
+    /// </summary>
+    Render = Force
 }

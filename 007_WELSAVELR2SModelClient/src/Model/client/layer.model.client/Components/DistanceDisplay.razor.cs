@@ -1,14 +1,9 @@
-using WELSAVEL.R2S.Core.DataTransfer.Math;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Extensions;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Helpers;
-using WELSAVEL.R2S.R2SViewer.DataTransfer.Math;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using static WELSAVEL.R2S.Model.Client.Constants;
 
 namespace WELSAVEL.R2S.Model.Client.Components
 {

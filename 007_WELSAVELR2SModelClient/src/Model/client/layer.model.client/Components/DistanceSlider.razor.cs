@@ -1,9 +1,7 @@
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Helpers;
 
 namespace WELSAVEL.R2S.Model.Client.Components
 {

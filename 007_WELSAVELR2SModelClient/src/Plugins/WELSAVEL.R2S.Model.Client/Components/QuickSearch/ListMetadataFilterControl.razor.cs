@@ -1,7 +1,7 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Identification;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.Tags;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
@@ -9,7 +9,7 @@ using WELSAVEL.R2S.Core.Client.Services;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch;
 
-public partial class ListMetadataFilterControl
+public partial class ListMetadataFilterControl : ComponentBase
 {
     /// <summary>Semaphore slim</summary>
     private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1, 1);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Model.Source.Cached;
 using WELSAVEL.R2S.Model.Tags.Metadata;
 using WELSAVEL.R2S.Model.Mapping;
 using WELSAVEL.R2S.Model.Source;

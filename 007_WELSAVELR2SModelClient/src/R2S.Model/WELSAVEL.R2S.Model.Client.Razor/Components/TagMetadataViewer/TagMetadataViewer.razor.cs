@@ -5,14 +5,13 @@ using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.Client;
-using WELSAVEL.R2S.Core.Client.Data;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Tags.Metadata;
 
 namespace WELSAVEL.R2S.Model.Client.Components.TagMetadataViewer;
 
-public partial class TagMetadataViewer
+public partial class TagMetadataViewer : ComponentBase
 {
 	#region Parameters
 	[EditorRequired]

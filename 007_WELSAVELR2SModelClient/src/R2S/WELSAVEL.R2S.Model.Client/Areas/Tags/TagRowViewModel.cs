@@ -10,7 +10,7 @@ using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags;
 
-public class TagRowViewModel
+public partial class TagRowViewModel
 {
 	private readonly Tag item;
 	private readonly IDictionary<TagDatasetId?, LookupDto<TagDatasetId>> tagDatasetLookup;

@@ -2,14 +2,9 @@ using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.DataSource;
 using WELSAVEL.R2S.Model.Client.Pages;
-using WELSAVEL.R2S.Model.Client.ViewModels;
-using WELSAVEL.R2S.Model.DataTransfer.Colours;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Tags;
-using WELSAVEL.R2S.Model.Tags.Filtering;
-using Modules = WELSAVEL.R2S.Model.DataTransfer.Constants.ModuleConstants;
 using Telerik.DataSource;
-using Tailwind = WELSAVEL.R2S.Model.Client.Constants.ClientConstants.Tailwind;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags;
 
@@ -24,7 +19,7 @@ public partial class TagSearchViewModel : ModelSearchPageViewModelBase<TagRowVie
 
 	public bool CanEdit { get; }
 
-	protected override async Task<PagedCollection<TagRowViewModel>> FindItemsAsync(DataSourceRequest request)
+	protected override async Task<PagedCollection<TagRowViewModel>> SearchCoreAsync(DataSourceRequest request)
 	{
 		await ProjectTagDatasetIconCache.Initialize(Project);
 		

@@ -60,5 +60,38 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         /// Max value of fps
         /// </summary>
         private double critMaxFps;
+
+        public PerformanceStatistics(Renderer renderer)
+        {
+            startTime = DateTime.UtcNow;
+            previousTime = startTime;
+            critMinFrameTime = TimeSpan.MaxValue;
+            critMinFps = double.MaxValue;
+            renderer.FrameCompleted += Renderer_FrameCompleted;
+        }
+
+        /// <summary>
+        /// Counts a drawn frame: the time since the previous one, and the frames per second it makes.
+        /// </summary>
+        private void Renderer_FrameCompleted(object sender, EventArgs e)
+        {
+            var now = DateTime.UtcNow;
+            LastFrameTime = now - previousTime;
+            previousTime = now;
+            frames++;
+            totalTime = now - startTime;
+
+            critMinFrameTime = LastFrameTime < critMinFrameTime ? LastFrameTime : critMinFrameTime;
+            critMaxFrameTime = LastFrameTime > critMaxFrameTime ? LastFrameTime : critMaxFrameTime;
+            MinFrameTime = critMinFrameTime;
+            MaxFrameTime = critMaxFrameTime;
+
+            Fps = LastFrameTime.TotalSeconds > 0 ? 1 / LastFrameTime.TotalSeconds : 0;
+            totalFps += Fps;
+            critMinFps = Math.Min(critMinFps, Fps);
+            critMaxFps = Math.Max(critMaxFps, Fps);
+            MinFps = critMinFps;
+            MaxFps = critMaxFps;
+        }
     }
 }

@@ -3,11 +3,9 @@ using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Measurements;
 using WELSAVEL.R2S.R2SViewer.Core;
 using System;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Modules;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 {

@@ -10,7 +10,7 @@ using WELSAVEL.R2S.Core.Client.Validation;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Components.SelectList;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.Client.Components.TextPanel;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
@@ -47,7 +47,7 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
     protected MarkupPolygonChangedService MarkupPolygonChangedService { get; set; } = default!;
     
     private readonly IList<string> shapeTypes = Enum.GetValues<CreateMode>().Select(x => x.ToString()).ToList();
-    private string selectedMarkupShapeType = CreateMode.Rect.ToString();
+    private string selectedMarkupShapeType = CreateMode.Rectangle.ToString();
 
     public string SelectedMarkupShapeType
     {

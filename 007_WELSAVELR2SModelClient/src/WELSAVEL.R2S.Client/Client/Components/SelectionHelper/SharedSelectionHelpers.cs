@@ -1,13 +1,8 @@
 using WELSAVEL.R2S.Core.Client;
-using WELSAVEL.R2S.Core.Client.Services.Notification;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
-using WELSAVEL.R2S.Model.Client.Components.Shared;
-using WELSAVEL.R2S.Model.Client.Components.Shared.DistanceUtilities;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.PointCloudFlyTo.Services;
-using WELSAVEL.R2S.Model.Client.Source;
 using Microsoft.AspNetCore.Components;
 using ViewMode = WELSAVEL.R2S.R2SViewer.Core.ViewMode;
 

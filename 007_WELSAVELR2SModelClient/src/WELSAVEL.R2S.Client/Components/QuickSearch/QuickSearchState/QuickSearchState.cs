@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WELSAVEL.R2S.Core.Client.DataAccess.Source;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
@@ -11,7 +10,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 {
-    public class QuickSearchState
+    public partial class QuickSearchState
     {
         private string _quickSearchTerm;
         private int? _metadataFilterPresetIdInt;

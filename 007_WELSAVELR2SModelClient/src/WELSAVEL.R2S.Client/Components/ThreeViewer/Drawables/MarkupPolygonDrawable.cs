@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Core.Client.Extension;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
@@ -6,9 +5,7 @@ using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
 using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.Extensions;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Events;
 using System.Numerics;
 using ThreeCS;
 
@@ -20,16 +17,16 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         public MarkupPolygonDrawable(
             ViewerMarkupEngine markupEngine,
-            IMarkupPolygonChangedService markupPolygonChangedService,
+            MarkupPolygonChangedService markupPolygonChangedService,
             MarkupPolygon markupPolygon)
-            : base(markupEngine, markupPolygonChangedService, markupPolygon)
+            : base(markupEngine, markupPolygon)
         {
-
+            this.markupPolygonChangedService = markupPolygonChangedService;
         }
 
         public static async Task<MarkupPolygonDrawable> CreateAsync(
             ViewerMarkupEngine markupEngine,
-            IMarkupPolygonChangedService markupPolygonChangedService,
+            MarkupPolygonChangedService markupPolygonChangedService,
             MarkupPolygon markupPolygon)
         {
             var instance = new MarkupPolygonDrawable(markupEngine, markupPolygonChangedService, markupPolygon);
@@ -38,7 +35,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             return instance;
         }
 
-        protected override async Task<Object3D?> CreateMarkup()
+        protected override async Task<Object3D> CreateMarkupObject(Object3D markupObject)
         {
             if (this.Markup.PolygonPoints.Count == 0)
             {
@@ -248,7 +245,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             this.MouseOverPointType = MarkupPolygonSubType.Fill;
         }
 
-        public async Task OnPointerDown(IPointerEvent eventArgs)
+        public async Task OnPointerDown(PointerInteractionEventArgs eventArgs)
         {
             if (!this.IsDraggingActive && this.IsSelected == true)
             {
@@ -259,7 +256,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
 
 
-        public async Task OnDrag(IMouseEvent eventArgs)
+        public async Task OnDrag(PointerInteractionEventArgs eventArgs)
         {
             if (this.IsDraggingActive
                 && (this.MouseOverPointType == MarkupPolygonSubType.Point || this.MouseOverPointType == MarkupPolygonSubType.Line || this.MouseOverPointType == MarkupPolygonSubType.Fill)
@@ -269,7 +266,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             }
         }
 
-        public async Task OnDragStart(IStartDragEvent eventArgs)
+        public async Task OnDragStart(PointerInteractionEventArgs eventArgs)
         {
             if (this.IsSelected == true && this.Markup.IsLocked == false)
             {
@@ -328,7 +325,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         }
 
-        public async Task OnDragEnd(IEndDragEvent eventArgs, IViewer viewer)
+        public async Task OnDragEnd(PointerInteractionEventArgs eventArgs, IViewer viewer)
         {
             eventArgs.IsHandled = true;  
             if (!MarkupEngine.IsInCreateMode)
@@ -347,7 +344,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         }
 
-        public async Task OnPointerMove(IPointerEvent eventArgs, IViewer viewer)
+        public async Task OnPointerMove(PointerInteractionEventArgs eventArgs, IViewer viewer)
         {
             if (!this.MarkupEngine.IsInCreateMode)
             {
@@ -371,7 +368,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             
         }
 
-        public async Task OnPointerLeave(IPointerEvent eventArgs, IViewer viewer)
+        public async Task OnPointerLeave(PointerInteractionEventArgs eventArgs, IViewer viewer)
         {
             if (!this.IsDraggingActive && !this.MarkupEngine.IsInCreateMode)
             {
@@ -396,12 +393,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             }
         }
 
-        public async Task OnPointerDown(IPointerEvent eventArgs, Vector2D mouseDownSphericalCoordinate)
+        public async Task OnPointerDown(PointerInteractionEventArgs eventArgs, WELSAVEL.R2S.Mathematics.SphericalCoordinate mouseDownSphericalCoordinate)
         {
             await HandleMouseDown(new Vector2D(mouseDownSphericalCoordinate.Pan, mouseDownSphericalCoordinate.Tilt), eventArgs);
         }
 
-        public async Task OnPointerDrag(IMouseEvent eventArgs, Vector2D mouseDownSphericalCoordinate)
+        public async Task OnPointerDrag(PointerInteractionEventArgs eventArgs, Vector2D mouseDownSphericalCoordinate)
         {
             if (!this.MarkupEngine.IsInCreateMode)
             {
@@ -421,7 +418,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             }
         }
 
-        public async Task OnPointerDrag(IMouseEvent eventArgs, Vector2D mouseDownNdcPosition, Vector2D mouseDownWorldPosition)
+        public async Task OnPointerDrag(PointerInteractionEventArgs eventArgs, Vector2D mouseDownNdcPosition, Vector2D mouseDownWorldPosition)
         {
             await HandleMouseDown(new Vector2D(mouseDownNdcPosition.X, mouseDownNdcPosition.Y), eventArgs);
         }

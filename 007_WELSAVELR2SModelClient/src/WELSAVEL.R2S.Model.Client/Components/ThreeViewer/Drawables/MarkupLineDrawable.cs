@@ -3,22 +3,38 @@ using System.Threading.Tasks;
 using Telerik.Blazor.Components;
 using ThreeCS;
 using WELSAVEL.R2S.R2SViewer.Core;
-using static WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Enums;
 
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.R2SViewer.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
-using Thickness = WELSAVEL.R2S.Core.DataTransfer.Thickness;
 using Line = ThreeCS.Line;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 {
     internal class MarkupLineDrawable : MarkupDrawableBase<MarkupLine>, IPointerInteractive
     {
-        private MarkupLineDrawable(IMarkupEngine markupEngine, MarkupLine markupLine) : base(markupEngine, markupLine)
+        private MarkupLineDrawable(ViewerMarkupEngine markupEngine, MarkupLine markupLine) : base(markupEngine, markupLine)
         {
         }
+
+        private ThreeViewer viewer => MarkupEngine.Viewer;
+
+        public IId Id => Markup.MarkupLineId!.Value;
+
+        public Layer Layer => Layer.Markup;
+
+        public Task OnClicked(IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMarkupClick();
+
+        public Task OnEnter(IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseEnter(eventArgs);
+
+        public Task OnExit(IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseExit(eventArgs);
+
+        public Task OnMouseDown(System.Numerics.Vector2 mouseDownNdcPosition, System.Drawing.RectangleF clientRect, PointerInteractionEventArgs eventArgs) => OnMouseDown(eventArgs);
+
+        // A line markup is not dragged.
+        public Task OnMouseMove(System.Numerics.Vector2 deltaMouseNdcPosition, PointerInteractionEventArgs eventArgs) => Task.CompletedTask;
 
         private async Task<Mesh> CreateArrowMesh(Vector2D origin, Vector2D to)
         {
@@ -34,7 +50,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             return new System.Collections.Generic.List<Vector2D>() { C1, C2, C3, B, A };
         }
         
-        protected override async Task<Object3D> CreateThreeJSObject3D()
+        protected override async Task<Object3D> CreateMarkupObject(Object3D markupObject)
         {
             var A = new Vector2D(Markup.HeadXOrPan, Markup.HeadYOrTilt);
             var B = new Vector2D(Markup.TailXOrPan, Markup.TailYOrTilt);
@@ -71,27 +87,27 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
         }
         
         /// <inheritdoc />
-        public override async Task OnMarkupClick()
+        public async Task OnMarkupClick()
         {
             await viewer.NotifyMarkupClick(Markup);
         }
         
-        public async Task OnMouseEnter(PointerInteractiveHoverEventArgs eventArgs)
+        public async Task OnMouseEnter(PointerInteractionEventArgs eventArgs)
         {
             await viewer.OnMarkupMouseEnter(eventArgs);
         }
 
-        public async Task OnMouseExit(PointerInteractiveHoverEventArgs eventArgs)
+        public async Task OnMouseExit(PointerInteractionEventArgs eventArgs)
         {
             await viewer.OnMarkupMouseExit(eventArgs);
         }
 
-        public async Task OnMouseDown(PointerInteractiveClickEventArgs eventArgs)
+        public async Task OnMouseDown(PointerInteractionEventArgs eventArgs)
         {
             await Task.CompletedTask;
         }
 
-        public async Task OnMouseUp(PointerInteractiveClickEventArgs eventArgs)
+        public async Task OnMouseUp(PointerInteractionEventArgs eventArgs)
         {
             await Task.CompletedTask;
         }
@@ -102,7 +118,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             await Three.SetAsync(reference, "pointerInteractiveIdentifier", identifier);
         }
 
-        internal static async Task<MarkupLineDrawable> Create(IMarkupEngine markupEngine, MarkupLine markupLine)
+        internal static async Task<MarkupLineDrawable> Create(ViewerMarkupEngine markupEngine, MarkupLine markupLine)
         {
             var markupLineDrawable = new MarkupLineDrawable(markupEngine, markupLine);
             await markupLineDrawable.CreateMarkup();

@@ -88,6 +88,46 @@ public abstract class PointerInputHandlerBase : IPointerInputHandler
         Viewer.RequestRedraw();
     }
     
+    /// <summary>
+    /// Converts a client (pixel) position to normalised device coordinates of the given rectangle: -1 to 1, Y up.
+    /// </summary>
+    protected static Vector2 ToNormalizedDeviceCoordinates(System.Drawing.RectangleF clientRect, double clientX, double clientY) =>
+        new((float)(((clientX - clientRect.Left) / clientRect.Width * 2) - 1), (float)(1 - ((clientY - clientRect.Top) / clientRect.Height * 2)));
+
+    /// <summary>
+    /// Tells the objects under the pointer that it has entered or left them.
+    /// </summary>
+    protected Task HandleIntersection(IViewport viewport, Vector2 mouse, PointerEventArgs pointerEventArgs) =>
+        CheckForObjectIntersection(viewport, mouse, pointerEventArgs);
+
+    /// <summary>
+    /// Zooms the viewport's view in (wheel up) or out (wheel down), within the view's zoom limits.
+    /// </summary>
+    protected Task ZoomByWheel(Viewport viewport, WheelEventArgs wheelEventArgs)
+    {
+        var view = viewport.View;
+        var zoom = view.Zoom * Math.Exp(-wheelEventArgs.DeltaY * WheelDeltaToFovStep / 25);
+        view.SetZoom(Math.Clamp(zoom, View.MinZoom, View.MaxZoom), CancellationToken.None);
+        Viewer.RequestRedraw();
+        return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// Tells every object under the pointer that the pointer has left it.
+    /// </summary>
+    protected async Task ExitMouseOverObjects(MouseEventArgs mouseEventArgs)
+    {
+        foreach (var exitObject in MouseOverObjects.ToList())
+        {
+            var eventArgs = new PointerInteractionEventArgs(exitObject, mouseEventArgs.ClientX, mouseEventArgs.ClientY);
+            await exitObject.OnExit(Viewer, eventArgs);
+        }
+
+        MouseOverObjects.Clear();
+        MouseOverObjectRequestToExit.Clear();
+        Viewer.RequestRedraw();
+    }
+
     public ThreeViewer Viewer { get; }
     public IIntersectionTester IntersectionTester { get; }
 }

@@ -58,7 +58,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules {
         tagSource = tagSource.Union(tagSource2).ToList();
       }
 
-      hotspotSource = ViewerHotspotEngine.FilterAssetHotspots(hotspotSource, filterIfNoHotspotsFound: true);
+      hotspotSource = ViewerHotspotEngine.FilterAssetHotspots(hotspotSource, performSpatialFiltering: true);
       tagSource = ViewerHotspotEngine.FilterTagHotspots(tagSource);
 
       var hotspotsToRemove = Except(ViewerHotspotEngine.AssetHotspots, hotspotSource)

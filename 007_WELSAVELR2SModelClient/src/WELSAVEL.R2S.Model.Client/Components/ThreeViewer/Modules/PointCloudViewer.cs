@@ -6,18 +6,10 @@ using System.Threading.Tasks;
 using Codify.Common.Utility;
 using WELSAVEL.R2S.Core.Client.Utility;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping;
-using WELSAVEL.R2S.Model.Client.DataTransfer.ClipShapeRules;
-using WELSAVEL.R2S.Model.Client.ImageLoader;
-using WELSAVEL.R2S.Model.Client.ViewerApplication.Settings;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.PointClouds;
-using WELSAVEL.R2S.Model.DataTransfer.Payloads;
 using WELSAVEL.R2S.Model.PointClouds;
-using WELSAVEL.R2S.Model.PointClouds.Extensions;
 using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.R2SViewer.Core.Messaging;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using PNextThreeLoader;
 using ThreeCS;
@@ -385,7 +377,7 @@ public partial class PointCloudViewer
         }
     }
 
-    private async ValueTask<PositionAndNormal> GetPointPositionOfMouseOver(System.Numerics.Vector2 mouse)
+    internal async ValueTask<PositionAndNormal> GetPointPositionOfMouseOver(System.Numerics.Vector2 mouse)
     {
         if (this.IsPointCloudLoaded == false || this.potree is null)
         {

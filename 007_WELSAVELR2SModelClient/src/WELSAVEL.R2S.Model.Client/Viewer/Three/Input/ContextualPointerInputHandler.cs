@@ -12,6 +12,35 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Input {
 		private readonly PanTiltMouseHandler panTiltMouseHandler;
 		private readonly Pan2DMouseHandler pan2DMouseHandler;
 
+		public ContextualPointerInputHandler(ThreeViewer viewer, WELSAVEL.R2S.R2SViewer.Core.IIntersectionTester intersectionTester, Modules.MeasurementEngine.PointCloudCrossHairManager pointCloudCrossHairManager) {
+			this.viewer = viewer;
+			this.panTiltMouseHandler = new PanTiltMouseHandler(viewer, intersectionTester, pointCloudCrossHairManager);
+			this.pan2DMouseHandler = new Pan2DMouseHandler(viewer, intersectionTester);
+		}
+
+		private IPointerInputHandler Current => this.viewer.IsAssetFlat ? this.pan2DMouseHandler : this.panTiltMouseHandler;
+
+		public Task Click(Viewport viewport, MouseEventArgs mouseEventArgs) {
+			if (this.viewer.View == null) {
+				return Task.CompletedTask;
+			}
+			return this.Current.Click(viewport, mouseEventArgs);
+		}
+
+		public Task MouseWheel(Viewport viewport, WheelEventArgs wheelEventArgs) {
+			if (this.viewer.View == null) {
+				return Task.CompletedTask;
+			}
+			return this.Current.MouseWheel(viewport, wheelEventArgs);
+		}
+
+		public Task MouseOut(Viewport viewport, MouseEventArgs mouseEventArgs) {
+			if (this.viewer.View == null) {
+				return Task.CompletedTask;
+			}
+			return this.Current.MouseOut(viewport, mouseEventArgs);
+		}
+
 		public async Task PointerDown(Viewport viewport, PointerEventArgs pointerEventArgs) {
 			if (this.viewer.View == null) {
 				return;

@@ -4,10 +4,8 @@ using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Model.Tags.MetadataFilters;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.Common;
 using Telerik.Blazor.Components;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Components.MetadataValuesBuilder;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch;
 
@@ -20,7 +18,7 @@ public partial class MetadataFilterControl
     /// Type de métadonnée associé au contrôle.
     /// </summary>
     [Parameter]
-    public MetadataType MetadataType { get; set; } = MetadataType.Default;
+    public MetadataType MetadataType { get; set; } = MetadataType.None;
 
     /// <summary>
     /// L'opérateur de filtre choisi dans la liste déroulante

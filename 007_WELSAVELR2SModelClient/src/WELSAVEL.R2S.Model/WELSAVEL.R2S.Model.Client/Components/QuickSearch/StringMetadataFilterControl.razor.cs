@@ -7,10 +7,7 @@ using ComponentTelerik = Telerik.Blazor.Components;
 using Telerik.Blazor.Components;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Integration;
-using WELSAVEL.R2S.Core.Integration;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.Common;
 using WELSAVEL.R2S.Model.Client.Localisation;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch;
@@ -52,7 +49,7 @@ public partial class StringMetadataFilterControl
     private int searchVersion;
 
     private DataFilterOperatorDetail[] OperatorDetails => EnumHelper.GetValues<DataFilterOperator>()
-            .Where(x => x == Core.DataTransfer.Filtering.DataFilterOperator.Equals || x == Core.DataTransfer.Filtering.DataFilterOperator.NotEqual)
+            .Where(x => x == Core.DataTransfer.Filtering.DataFilterOperator.IsEqualTo || x == Core.DataTransfer.Filtering.DataFilterOperator.IsNotEqualTo)
             .Select(x => new DataFilterOperatorDetail(x, Loc[x.ToStringValue()]))
             .OrderByDescending(x => x.Operator)
             .ToArray();

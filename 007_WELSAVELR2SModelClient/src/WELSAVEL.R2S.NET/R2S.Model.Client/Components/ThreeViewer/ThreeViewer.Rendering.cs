@@ -1,11 +1,5 @@
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
-using WELSAVEL.R2S.Model.Client.Components.Modals.Common;
-using WELSAVEL.R2S.Model.Client.Components.ThreeIcons;
-using WELSAVEL.R2S.Model.Client.Components.Tooltips.Colors;
-using WELSAVEL.R2S.Model.Client.Components.Tooltips.Content;
-using WELSAVEL.R2S.Model.Client.Components.Tooltips.Customization.Content;
-using WELSAVEL.R2S.Model.Client.Custom;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
@@ -74,7 +68,7 @@ public partial class ThreeViewer
                 await OnAssetChangedFlat();
             }
 
-            await ViewerTooltipRef.HideTooltip();
+            await ViewerTooltipRef.HideTooltip(null);
             HasFocussed = true;
 
             onFocusus?.Invoke(this, EventArgs.Empty);

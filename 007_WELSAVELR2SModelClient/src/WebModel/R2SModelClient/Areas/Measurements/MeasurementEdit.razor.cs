@@ -8,6 +8,7 @@ using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.Client.Validation;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
+using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
@@ -15,6 +16,7 @@ using WELSAVEL.R2S.Model.Client.Components.SelectionHelper;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
 using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.R2SViewer.Core;
@@ -73,7 +75,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
         {
             PopulateMeasurementVisibility();
             var hasBuildTools = await Permissions.UserHasPermission(Permission.UseBuildTools);
-            var hasPreviewTools = await Permissions.UserHasPermission(Permission.UsePreviewTools);
+            var hasPreviewTools = await Permissions.UserHasPermission(Permission.UseBuildTools);
             if (hasBuildTools || hasPreviewTools)
             {
                 PopulateMeasurementVisibility(true);

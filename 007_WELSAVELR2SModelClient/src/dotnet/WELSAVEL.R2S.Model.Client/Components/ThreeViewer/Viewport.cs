@@ -84,5 +84,15 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 }
             }
         }
+
+        /// <summary>
+        /// The name a viewport is found by (like the point cloud cross hair's).
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Fits the cameras to the new window size.
+        /// </summary>
+        internal Task OnResize(WindowInfo windowInfo) => UpdateCameraAspectAsync(windowInfo);
     }
 }

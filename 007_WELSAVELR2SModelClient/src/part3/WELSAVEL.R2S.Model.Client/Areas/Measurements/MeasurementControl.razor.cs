@@ -64,7 +64,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
         #endregion
 
         #region Methods
-        public async Task SelectTab(MeasurementType tab, bool toEnable, Tags.Tag associatedTag = null)
+        public async Task SelectTab(MeasurementType tab, bool toEnable, WELSAVEL.R2S.Model.Tags.Tag associatedTag = null)
         {
             if (toEnable && SelectedTab != MeasurementType.NONE)
                 await SetTabSelection(SelectedTab, false);

@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Model.Tags.MetadataFilters;
 
 namespace WELSAVEL.R2S.Model
 {
-    public class MetadataFilterPreset
+    public partial class MetadataFilterPreset
     {
         private readonly IProjectContext context;
 

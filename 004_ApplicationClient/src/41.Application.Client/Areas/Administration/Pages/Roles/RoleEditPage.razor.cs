@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Core.WebServiceContracts.Settings;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.WebServiceContracts.Settings;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Contexts;
@@ -14,7 +12,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles
 {
     public partial class RoleEditPageViewModel : SingleEntityPageViewModelBase
     {
-        protected override async Task LoadNewRecordAsync()
+        protected async Task LoadNewRecordAsync()
         {
             this.Item = new RoleDto
             {
@@ -27,7 +25,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles
                 .ConfigureAwait(continueOnCapturedContext: false);
         }
 
-        protected override async Task LoadDataAsync()
+        protected async Task LoadDataAsync()
         {
             if (!this.IsNew)
             {
@@ -40,7 +38,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles
             }
         }
 
-        protected override async Task SaveItemAsync()
+        protected async Task SaveItemAsync()
         {
             if (this.IsNew)
             {
@@ -56,7 +54,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles
                            .ConfigureAwait(continueOnCapturedContext: false);
         }
 
-        protected override async Task DeleteItemAsync()
+        protected async Task DeleteItemAsync()
         {
             var roleId = this.Item?.RoleId;
             if (roleId != null)

@@ -13,7 +13,7 @@ using Telerik.Blazor.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcons
 {
-    public class DatasetIconNewDialog : ComponentBase
+    public partial class DatasetIconNewDialog : ComponentBase
     {
         [Parameter] public EventCallback OnCompleted { get; set; } = new();
         [Inject] protected PromptDialogService PromptDialogService { get; set; } = null!;
@@ -45,7 +45,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcon
         /// <returns>The task to await</returns>
         public async Task DisplayNewDialog()
         {
-            await InvokeAsync(() => Visible = true);
+            await InvokeAsync(() => { Visible = true; StateHasChanged(); });
         }
         /// <summary>
         /// Displays the edit dialog
@@ -67,7 +67,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcon
             NotificationReference = notificationReference;
             await ErrorService.WithErrorHandlingAsync(async () =>
             {
-                await InvokeAsync(() => Visible = true);
+                await InvokeAsync(() => { Visible = true; StateHasChanged(); });
             });
         }
         /// <summary>
@@ -118,15 +118,15 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcon
                         // Upload the image
                         IconPanel.IconUploader.UploadFiles();
                         // Save the new icon
-                        await SaveAsync();
+                        await ClosedAsync();
                         // Cleanup old image resource named used
                         if (!string.IsNullOrEmpty(IconPanel.ExistingIconName) && IconPanel.ExistingIconName != uploadName)
                         {
-                            await ViewModel.EditIconName(IconPanel.ExistingIconName, uploadName);
+                            await ViewModel.RenameDatasetIconAsync(IconPanel.ExistingIconName, uploadName);
                         }
                     }
                     // Save the outcome. This is for none error inducing operations listed in the above.
-                    await SaveAsync();
+                    await ClosedAsync();
                 }
             });
         }
@@ -156,9 +156,9 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcon
                     await ShowErrorDialog(uploadName);
                     return true;
                 }
-                await ViewModel.EditIconName(IconPanel.ExistingIconName, uploadName);
+                await ViewModel.RenameDatasetIconAsync(IconPanel.ExistingIconName, uploadName);
                 // Save any changes in case not having to wait for an upload
-                await SaveAsync();
+                await ClosedAsync();
                 // Display success message
                 NotificationReference.Show(new NotificationModel
                 {

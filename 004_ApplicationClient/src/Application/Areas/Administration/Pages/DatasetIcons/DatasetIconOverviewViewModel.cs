@@ -9,7 +9,7 @@ public record DatasetIconOverviewViewModel(DatasetIconDto dto)
     private readonly DatasetIconDto dto = dto;
     public string Name => dto.Name;
     public string FileName => dto.FileName;
-    public DateTime CreatedDateTimeUtc => dto.CreatedDateTimeUtc.ToDateTime();
+    public DateTime CreatedDateTimeUtc => dto.CreatedDateTimeUtc;
     public IList<string> InUseProjectTitles => dto.InUseProjectTitles;
     public bool IsSystem => dto.IsSystem;
     public bool IsReadOnly => dto.IsReadOnly;

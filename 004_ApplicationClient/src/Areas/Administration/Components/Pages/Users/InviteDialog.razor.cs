@@ -313,7 +313,7 @@ public partial class InviteDialog : ComponentBase
     await ErrorService.WithErrorHandlingAsync(async delegate
     {
       IList<ProjectGroupLookupDto> projectGroups = await ProjectGroupAdminServiceProxy.CallAsync((IProjectGroupAdminService service) => service.GetAllProjectGroupLookups());
-      ProjectGroups = projectGroups.Where((ProjectGroupLookupDto projectGroupLookupDto) => projectGroupLookupDto.Active).ToList();
+      ProjectGroups = projectGroups.Where((ProjectGroupLookupDto projectGroupLookupDto) => projectGroupLookupDto.IsEnabled).ToList();
       IList<RoleDto> roleDtos = await RoleAdminServiceProxy.CallAsync((IRoleAdminService service) => service.GetAllRoles());
       Roles = roleDtos.Where((RoleDto projectGroupTypeDto) => projectGroupTypeDto.Active).ToList();
       IList<SecurityDto> allowedDomains = await SecurityServiceProxy.CallAsync((ISecurityAdminService service) => service.GetAllSecurities());
@@ -331,6 +331,7 @@ public partial class InviteDialog : ComponentBase
       await InvokeAsync(delegate
       {
         Visible = true;
+        StateHasChanged();
       });
     });
   }

@@ -1,20 +1,15 @@
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.DataTransfer.Ids.RouteParameters;
 using WELSAVEL.R2S.Application.DataTransfer.Queries.UserLoginHistories;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Localisation.DataAnnotation;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Core.DataTransfer.Enums;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.DataTransfer.UserIdentity.WellKnownClaims;
-using WELSAVEL.R2S.Security;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
@@ -79,9 +74,9 @@ public class UserLoginHistoryRowViewModel
 /// </summary>
 [Route( "admin/user-login-history" )]
 [Route( "admin/user-login-history/{UserId:int}" )]
-[RequireAuthentication( Permission = Permission.CanViewUserLoginHistory )]
+[RequireAuthentication( Permission = Permission.ViewAuditTrail )]
 [Layout( typeof( AdministrationLayout ) )]
-public class UserLoginHistorySearchPage : ComponentBase
+public partial class UserLoginHistorySearchPage : ComponentBase
 {
    /// <summary>
    /// Route parameter for user.
@@ -147,7 +142,7 @@ public class UserLoginHistorySearchPage : ComponentBase
 /// <summary>
 /// Handles the user login history search page logic and state management.
 /// </summary>
-public class UserLoginHistorySearchViewModel: PageViewModelBase
+public partial class UserLoginHistorySearchViewModel: PageViewModelBase
 {
    private readonly ServiceCaller<IUserLoginHistoryService> userLoginHistoryService;
 
@@ -184,7 +179,7 @@ public class UserLoginHistorySearchViewModel: PageViewModelBase
 
 
    /// <inheritdoc />
-   protected override async Task OnSearchAsync()
+   protected async Task OnSearchAsync()
    {
       /* Query the server */
       var response = await userLoginHistoryService.CallAsync( s => s.GetUserLoginHistory( new UserLoginHistoryQuery(

@@ -1,7 +1,5 @@
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.DataTransfer.Ids.RouteParameters;
-using WELSAVEL.R2S.Core.Client.Services.UrlServices;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;

@@ -1,35 +1,17 @@
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.Client.Shared.Dialogs.InvitationDialog;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.DataTransfer.Ids.RouteParameters;
 using WELSAVEL.R2S.Application.DataTransfer.Users;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Localisation.DataAnnotation;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Core.DataTransfer.Enums;
-using WELSAVEL.R2S.Core.DataTransfer.Exceptions;
-using WELSAVEL.R2S.Core.DataTransfer.Filtering.WellKnownFilters.SearchScope;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.GetById;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.GetById.Logic.Interfaces;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.Search;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.Search.Logic.Interfaces;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.Search.Options;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.Search.Results;
-using WELSAVEL.R2S.Core.DataTransfer.Queries.Search.Results.WellKnownResults;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.DataTransfer.UserIdentity.WellKnownClaims;
 using WELSAVEL.R2S.Core.DataTransfer.Utilities;
-using WELSAVEL.R2S.Core.DataTransfer.Validation.AttributeValidationHelpers.Helpers;
-using WELSAVEL.R2S.Core.DataTransfer.WebServiceCalls.Infrastructure;
-using WELSAVEL.R2S.Core.WebServiceContracts.Infrastructure;
-using WELSAVEL.R2S.Security;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
@@ -47,7 +29,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users;
 /// Assumes permissions have been verified as appropriate for the user's role
 /// with respect to the logged-in user.
 /// </summary>
-public class UserOverviewViewModel
+public partial class UserOverviewViewModel
 {
    private readonly UserSearchResponseItem dto;
 
@@ -102,9 +84,9 @@ public class UserOverviewViewModel
 /// User search page.
 /// </summary>
 [Route( "admin/users" )]
-[RequireAuthentication( Permission = Permission.CanViewUsers )]
+[RequireAuthentication( Permission = Permission.ManageUsers )]
 [Layout( typeof( AdministrationLayout ) )]
-public class UserSearchPage : ComponentBase
+public partial class UserSearchPage : ComponentBase
 {
    /// <summary>
    /// Handles page logic and state management.

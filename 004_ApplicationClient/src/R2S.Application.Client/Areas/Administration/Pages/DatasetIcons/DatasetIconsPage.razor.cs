@@ -13,7 +13,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcons;
 
 [Route("admin/dataset-icons")]
-[RequireAuthentication(Permission = Permission.AdministerDatasetIcons)]
+[RequireAuthentication(Permission = Permission.ManageDatasetIcons)]
 [Layout(typeof(AdministrationLayout))]
 public partial class DatasetIconsPage
 {
@@ -57,12 +57,12 @@ public partial class DatasetIconsPage
 
     private async Task HandleNewClick(DatasetIconOverviewViewModel model)
     {
-        await DatasetIconNewDialog.ShowAsync(ViewModel.Items.Select(x => x.Icon).ToList(), NotificationReference, model);
+        await DatasetIconNewDialog.DisplayEditDialog(model, ViewModel.Items.Select(x => x.Name).ToList(), NotificationReference);
     }
 
     private async Task OnIconRemove(DatasetIconOverviewViewModel model)
     {
-        await ViewModel.RemoveIcon(model);
+        await ViewModel.DeleteItemAsync(model);
         await SearchAsync();
         NotificationReference.ShowSuccess(ApplicationClientStrings.RemovedIcon);
     }

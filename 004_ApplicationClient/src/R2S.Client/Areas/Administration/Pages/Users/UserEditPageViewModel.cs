@@ -1,11 +1,9 @@
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
 {
     using Core.Client.Pages;
-    using Core.Client.ProxyClasses;
     using Core.Client.Utility;
     using Core.DataTransfer.DataTransferObjects;
     using Core.DataTransfer.Ids;
-    using Core.Enumerations;
     using Core.WebServiceContracts.Services;
     using DataTransfer.DataTransferObjects;
     using Localisation;
@@ -15,14 +13,14 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
 
     public partial class UserEditPageViewModel : SingleEntityPageViewModelBase
     {
-        protected override async Task InitializeItem()
+        protected async Task InitializeItem()
         {
-            await this.LoadLookups();
+            await this.PrepareForCrud();
             this.Item = new()
             {
                 UserType = this.authenticationOptionsSettings.IsOAuthAuthenticationEnabled
-                    ? Constants.UserType.OAuth
-                    : Constants.UserType.System,
+                    ? Constants.UserType.SsoUser
+                    : Constants.UserType.FormsUser,
                 RoleIds = new List<RoleId>(),
                 ProjectGroupIds = new List<ProjectGroupId>(),
                 UserStatus = Constants.UserStatus.Active
@@ -31,7 +29,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
             this.FormsUserLogInWithEmailAddress = true;
             this.initialFormsUserLogInWithEmailAddress = true;
         }
-        protected override async Task DeleteItem()
+        protected async Task DeleteItem()
         {
             if (this.Item?.UserId is not null)
             {
@@ -40,19 +38,19 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
                 this.NavigationManager.NavigateTo("admin/users", false, false);
             }
         }
-        protected override async Task LoadItem()
+        protected async Task LoadItem()
         {
             if (this.IsNew == false)
             {
                 UserId user = (UserId)this.EditableEntityId!.Value;
                 Task<UserDto> getTask = this.userAdminServiceProxy.CallAsync(service => service.GetUser(user));
 
-                await Task.WhenAll(this.LoadLookups(), getTask);
+                await Task.WhenAll(this.PrepareForCrud(), getTask);
 
                 this.ReceiveItem(getTask.Result);
             }
         }
-        protected override async Task PrepareForCrud()
+        protected async Task PrepareForCrud()
         {
             Task<IList<RoleDto>> rolesTask = this.roleAdminServiceProxy.CallAsync(service => service.GetAllRoles());
 
@@ -83,9 +81,9 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
                 }
             }
         }
-        protected override async Task ProcessSubmit(EditContext editContext)
+        protected async Task ProcessSubmit(EditContext editContext)
         {
-            if (this.Item!.UserType == Constants.UserType.System && this.FormsUserLogInWithEmailAddress)
+            if (this.Item!.UserType == Constants.UserType.FormsUser && this.FormsUserLogInWithEmailAddress)
             {
                 this.Item.UserName = this.Item.EmailAddress!;
             }

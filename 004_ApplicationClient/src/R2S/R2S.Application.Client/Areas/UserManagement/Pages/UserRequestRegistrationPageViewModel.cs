@@ -5,25 +5,15 @@ using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Core.Client.Security;
 using WELSAVEL.R2S.Core.Client.Utility;
 using WELSAVEL.R2S.Core.Client.Validation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
-using WELSAVEL.R2S.Core.WebApi.Shareables.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Application.Client.Areas.UserManagement.Modals;
-using WELSAVEL.R2S.Application.Client.Areas.UserManagement.Widgets;
-using WELSAVEL.R2S.Application.WebServiceContracts.Requests.UserAdmin;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
-using WELSAVEL.R2S.Core.Client.Masking.Extensions;
-using WELSAVEL.R2S.Application.Client.Masking.Extensions;
-using WELSAVEL.R2S.Application.WebServiceContracts.Queries.Employees;
-using WELSAVEL.R2S.Application.WebServiceContracts.Queries.Provinces;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
 using System;
-using WELSAVEL.R2S.Application.Client.Services.UserSubscription;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 
 public partial class UserRequestRegistrationPageViewModel : SingleEntityPageViewModelBase<UserRequestDto>

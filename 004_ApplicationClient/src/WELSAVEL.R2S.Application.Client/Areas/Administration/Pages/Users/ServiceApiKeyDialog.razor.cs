@@ -9,7 +9,7 @@ using Telerik.Blazor.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users;
 
-public class ServiceApiKeyDialog : ComponentBase
+public partial class ServiceApiKeyDialog : ComponentBase
 {
     private string? _title;
     private string? _message;

@@ -6,7 +6,6 @@ using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.WebServiceContracts.ServiceApiKeys;
 using WELSAVEL.R2S.Core.Client;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
@@ -17,7 +16,7 @@ using WELSAVEL.R2S.Core.Client.Pages;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users
 {
-    [RequireAuthentication(Permission = Permission.ManageUserRecords)]
+    [RequireAuthentication(Permission = Permission.ManageUsers)]
     [Route("admin/users/{EditableEntityId:int}")]
     [Route("admin/users/new")]
     [Layout(typeof(AdministrationLayout))]

@@ -12,7 +12,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 [Route("about")]
 [RequireAuthentication]
 [Layout(typeof(DefaultLayout))]
-public class AboutPage : ComponentBase
+public partial class AboutPage : ComponentBase
 {
     [Inject]
     public AboutPageViewModel ViewModel { get; set; } = null!;

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Application.Client.Shared;
-public class SignUpWizardSteps : ComponentBase
+public partial class SignUpWizardSteps : ComponentBase
 {
     [Parameter]
     public int CurrentStepIndex { get; set; } = 0;

@@ -67,7 +67,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components
         #region CascadingParameters
 
         [CascadingParameter]
-        public virtual Types.Project CurrentProject { get; set; } = default!;
+        public virtual WELSAVEL.R2S.Model.Project CurrentProject { get; set; } = default!;
 
         #endregion CascadingParameters
 

@@ -1,5 +1,3 @@
-using WELSAVEL.R2S.Core.Client.Localization;
-using WELSAVEL.R2S.Model.Settings;
 using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Components

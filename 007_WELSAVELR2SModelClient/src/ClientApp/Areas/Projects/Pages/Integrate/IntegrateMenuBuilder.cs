@@ -8,7 +8,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.Integrate;
 
-public class IntegrateMenuBuilder : MenuBuilder
+public partial class IntegrateMenuBuilder : MenuBuilder
 {
     private FeaturesSettings _featuresSettings;
 

@@ -1,11 +1,9 @@
 using WELSAVEL.R2S.Core.Client.Authentication;
-using WELSAVEL.R2S.Core.Services;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages;
 using WELSAVEL.R2S.Model.Client.Layouts;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Source.Remote;
-using WELSAVEL.R2S.Model.Utilities;
 using Microsoft.Extensions.Localization;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;

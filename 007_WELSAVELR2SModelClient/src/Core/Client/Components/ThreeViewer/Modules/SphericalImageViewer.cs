@@ -4,12 +4,9 @@ using WELSAVEL.R2S.Core.Client.Properties;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages;
-using WELSAVEL.R2S.Model.Textures;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Visitors;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
-using WELSAVEL.R2S.R2SViewer.Core.Enums;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.TiledImages;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using ThreeCS.Loaders;
@@ -104,7 +101,7 @@ public partial class SphericalImageViewer : ImageViewerBase, IDisposable
             if (AssetLoadHelper.HasAssetFailedToLoad)
                 return;
 
-            TileManager = new(Viewer.ServerSettings, Viewer.Three, Viewer.R2SViewerInterop, asset, 1, Viewer.View, RootDrawable, await Three.CreateExrLoader(), Viewer.TileGeometryCache);
+            TileManager = new TileManager(Viewer.ServerSettings, Viewer.Three, Viewer.R2SViewerInterop, asset, 1, Viewer.View, RootDrawable, await Three.CreateExrLoader(), Viewer.TileGeometryCache);
 
             // Attach events
             TileManager.RedrawRequested += TileManagerOnRedrawRequested;
@@ -128,7 +125,7 @@ public partial class SphericalImageViewer : ImageViewerBase, IDisposable
 
     private void TileManager_TileImageLoaded(object? sender, TileInfo e)
     {
-        if (e.Index.Layer != 0)
+        if (e.TilePosition.Level != 0)
             return;
 
         this.levelZeroTexturesLoaded++;

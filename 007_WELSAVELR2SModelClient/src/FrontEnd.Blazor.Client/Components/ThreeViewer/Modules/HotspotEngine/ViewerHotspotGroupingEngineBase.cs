@@ -1,15 +1,15 @@
 using System.Diagnostics;
+using ThreeCS;
 using Codify.Common.Utility;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Ids.Extensions;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Modules.HotspotEngine;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
-using HotspotMarkerType = global::HotspotMarkerType;
-using IHotspot = WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.IHotspot;
+using HotspotMarkerType = WELSAVEL.R2S.R2SViewer.Core.Drawables.HotspotMarkerType;
+using IHotspot = WELSAVEL.R2S.Model.IHotspot;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine;
 

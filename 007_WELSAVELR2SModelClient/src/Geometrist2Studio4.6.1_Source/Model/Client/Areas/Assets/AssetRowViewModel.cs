@@ -1,16 +1,13 @@
-using WELSAVEL.R2S.Core.Client.Presenters;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Navigation;
 using System;
 using System.Collections.Generic;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Assets
 {
-    public class AssetRowViewModel
+    public partial class AssetRowViewModel
     {
         private readonly Project project;
         private readonly Asset item;

@@ -1,6 +1,5 @@
 using Codify.Common.Extensions;
 
-using WELSAVEL.R2S.Core.Client.Javascript;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
@@ -12,8 +11,6 @@ using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.DataTransfer.Attachments;
-using WELSAVEL.R2S.Model.DataTransfer.Tags;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Model;
@@ -31,7 +28,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
 public partial class TagSidePane : ComponentBase, IDisposable
     {
         [CascadingParameter]
-        public WELSAVEL.R2S.Model.Projects.Project CurrentProject { get; set; } = null!;
+        public WELSAVEL.R2S.Model.Project CurrentProject { get; set; } = null!;
 
         [Parameter, EditorRequired]
         public RightToolbarTabState RightToolbarTabState { get; set; } = null!;

@@ -12,7 +12,7 @@ using Microsoft.AspNetCore.Components.Forms;
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit;
 
 [Route("model/projects/{UrlSlug}/integrate/datasets/tags/{TagDatasetId:int}/settings")]
-[RequireAuthentication(Permission = Permission.CanManageTagsAndPublish)]
+[RequireAuthentication(Permission = Permission.ManageTagDatasets)]
 [Layout(typeof(TagDatasetEditLayout))]
 public partial class TagDatasetSettingsEditPage : TagDatasetEditTabPage
 {

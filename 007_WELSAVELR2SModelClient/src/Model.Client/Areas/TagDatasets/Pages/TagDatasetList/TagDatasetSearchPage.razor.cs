@@ -13,7 +13,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetList;
 
 [Route("model/projects/{UrlSlug}/integrate/datasets/tags")]
-[RequireAuthentication(Permission = Permission.Query)]
+[RequireAuthentication(Permission = Permission.ManageTagDatasets)]
 [Layout(typeof(IntegrateLayout))]
 public partial class TagDatasetSearchPage : ComponentBase
 {

@@ -30,7 +30,7 @@ public partial class TagDatasetSearchViewModel : SearchPageViewModelBase<TagData
 
     public bool CanEdit
     {
-        get => permissions.HasPermission(Permission.ModifyExperimentalData);
+        get => permissions.HasPermission(Permission.ManageTagDatasets);
     }
 
     public Project Project
@@ -38,7 +38,7 @@ public partial class TagDatasetSearchViewModel : SearchPageViewModelBase<TagData
         set => project = value;
     }
 
-    protected override async Task<IEnumerable<TagDatasetOverviewViewModel>> RetrieveAsync()
+    protected override async Task<IEnumerable<TagDatasetOverviewViewModel>> GetUnfilteredItemsAsync()
     {
         await ProjectTagDatasetIconCache.ForceRefresh(project);
 

@@ -15,7 +15,7 @@ using Microsoft.JSInterop;
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit;
 
 [Route("model/projects/{UrlSlug}/integrate/datasets/tags/{TagDatasetId:int}/metadata")]
-[RequireAuthentication(Permission = Permission.Write)]
+[RequireAuthentication(Permission = Permission.ManageTagDatasets)]
 [Layout(typeof(TagDatasetEditLayout))]
 public partial class TagDatasetMetadataEditPage : TagDatasetEditTabPage
 {

@@ -1,5 +1,3 @@
-using WELSAVEL.R2S.Core.DataTransfer.Application.DataSource.Events;
-using WELSAVEL.R2S.Model.Client.Plugins;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using PNextThreeLoader;
@@ -32,6 +30,13 @@ public class IconCache
     private readonly Three three;
     private readonly ThreeCS.Loaders.SvgLoader svgLoader;
     private readonly ISvgIconCache svgIconCache;
+
+    public IconCache(Three three, ThreeCS.Loaders.SvgLoader svgLoader, ISvgIconCache svgIconCache)
+    {
+        this.three = three;
+        this.svgLoader = svgLoader;
+        this.svgIconCache = svgIconCache;
+    }
 
     public Three Three => three;
 

@@ -1,18 +1,10 @@
-using WELSAVEL.R2S.Application.Client;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.PointCloud;
-using WELSAVEL.R2S.Core.Model.Events.Viewer;
-using WELSAVEL.R2S.JavaScriptLib.Client;
-using WELSAVEL.R2S.Mapping.DataTransfer;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping.Drawables;
-using WELSAVEL.R2S.Model.Client.GlobalEntities;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.R2SViewer.Core;
-using WELSAVEL.R2S.R2SViewer.Core.Layers;
-using WELSAVEL.R2S.R2SViewer.Core.MouseInput.Args;
 using WELSAVEL.R2S.R2SViewer.Core.Tweens;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using Microsoft.AspNetCore.Components;
@@ -109,16 +101,16 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
 
             this.loadingOverlay = loadingOverlay;
 
-            this.xTranslationLineId = new TranslationLineId("xTranslationLine");
-            this.yTranslationLineId = new TranslationLineId("yTranslationLine");
-            this.zTranslationLineId = new TranslationLineId("zTranslationLine");
+            this.xTranslationLineId = new TranslationLineId(TranslationLineDrawable.XAxis);
+            this.yTranslationLineId = new TranslationLineId(TranslationLineDrawable.YAxis);
+            this.zTranslationLineId = new TranslationLineId(TranslationLineDrawable.ZAxis);
 
-            this.x1ScaleHandleId = new ScaleHandleId("x1ScaleHandle");
-            this.x2ScaleHandleId = new ScaleHandleId("x2ScaleHandle");
-            this.y1ScaleHandleId = new ScaleHandleId("y1ScaleHandle");
-            this.y2ScaleHandleId = new ScaleHandleId("y2ScaleHandle");
-            this.z1ScaleHandleId = new ScaleHandleId("z1ScaleHandle");
-            this.z2ScaleHandleId = new ScaleHandleId("z2ScaleHandle");
+            this.x1ScaleHandleId = new ScaleHandleId(0);
+            this.x2ScaleHandleId = new ScaleHandleId(1);
+            this.y1ScaleHandleId = new ScaleHandleId(2);
+            this.y2ScaleHandleId = new ScaleHandleId(3);
+            this.z1ScaleHandleId = new ScaleHandleId(4);
+            this.z2ScaleHandleId = new ScaleHandleId(5);
         }
 #endregion
 
@@ -147,7 +139,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
         /// <returns></returns>
         private async Task EnableClippingMode()
         {
-            await viewer.LayerManager.Enable(viewer.Scene.PrimaryPerspectiveCamera, new[] { DemoLayers.DemoLayer_0, DemoLayers.PointCloud });
+            await viewer.LayerManager.Enable(viewer.Scene.PrimaryPerspectiveCamera, new[] { Layer.Default, Layer.PointCloud });
 
             await viewer.PointCloudCrossHairManager.SetupPointCloudCrossHairViewport(viewer.View, viewer.ViewportManager, viewer.WindowInfo, viewer.Scene);
             await viewer.SetCursor("crosshair");

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Codify.Common.Extensions;
-using WELSAVEL.R2S.Core.Client.Components.Workflows.Context;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Pages;
 using WELSAVEL.R2S.Model.Tags;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ProjectList;
 using WELSAVEL.R2S.Model.Client.Localisation;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList;

@@ -31,6 +31,7 @@ public partial class ThreeViewer
     /// </summary>
     /// <param name="timestamp">The timestamp in milliseconds.</param>
     /// <returns></returns>
+    [JSInvokable]
     public async Task RenderFrame(double timestamp)
     {
         if (RenderState == RenderState.Suspend)

@@ -9,7 +9,6 @@ using WELSAVEL.R2S.Model;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
-using Three;
 
 namespace WELSAVEL.R2S.Model.Client.Components;
 

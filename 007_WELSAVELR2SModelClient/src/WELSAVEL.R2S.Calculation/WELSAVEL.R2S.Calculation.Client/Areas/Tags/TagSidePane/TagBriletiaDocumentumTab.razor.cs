@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.Model.Client.Areas.SystemAdministration.DictionaryInheritance;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using WELSAVEL.R2S.Model.Client.Localisation;

@@ -28,15 +28,15 @@ public class MetadataFilterPresetOverviewViewModel
     this.dto = dto;
   }
 
-  public MetadataFilterPresetId MetadataFilterPresetId => dto.Id;
+  public MetadataFilterPresetId MetadataFilterPresetId => dto.MetadataFilterPresetId;
   public string Name => dto.Name;
   public string Description => dto.Description;
-  public DateTime DateModified => dto.DateModified;
-  public string? CreatedByUser => dto.ContactPerson?.Name;
+  public DateTime DateModified => dto.LastModifiedUtc.ToLocalTime();
+  public string? CreatedByUser => dto.CreatedByUser;
 }
 
 [Route("model/projects/{UrlSlug}/integrate/datasets/metadata-presets")]
-[RequireAuthentication(Permission = Permission.ReadModels)]
+[RequireAuthentication(Permission = Permission.ManageMetadataFilterPresets)]
 [Layout(typeof(IntegrateLayout))]
 public partial class MetadataFilterPresetSearchPage : ComponentBase
 {

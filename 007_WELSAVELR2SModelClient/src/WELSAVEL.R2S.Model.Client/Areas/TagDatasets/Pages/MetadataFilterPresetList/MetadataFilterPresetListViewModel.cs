@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.MetadataFilterPresetList;
 
-public class MetadataFilterPresetViewModel : SearchPageViewModelBase<MetadataFilterPresetOverviewViewModel>
+public partial class MetadataFilterPresetViewModel : SearchPageViewModelBase<MetadataFilterPresetOverviewViewModel>
 {
     private IMetadataFilterPresetSource metadataFilterPresetSource = default!;
     private Project project;
@@ -20,7 +20,7 @@ public class MetadataFilterPresetViewModel : SearchPageViewModelBase<MetadataFil
         set => metadataFilterPresetSource = value;
     }
 
-    public bool CanEdit => permissions.Has(Permission.EditModels);
+    public bool CanEdit => permissions.Has(Permission.ManageMetadataFilterPresets);
 
     public Project Project
     {
@@ -37,7 +37,7 @@ public class MetadataFilterPresetViewModel : SearchPageViewModelBase<MetadataFil
         await MetadataFilterPresetSource.SaveMetadataFilterPresetSummary(metadataFilterPresetId, name, description);
     }
     
-    protected override async Task<IEnumerable<MetadataFilterPresetOverviewViewModel>> GetEntriesAsync()
+    protected override async Task<IEnumerable<MetadataFilterPresetOverviewViewModel>> GetUnfilteredItemsAsync()
     {
         var metadataFilters = await MetadataFilterPresetSource.GetAllMetadataFilters();
         return metadataFilters.Select(dto => new MetadataFilterPresetOverviewViewModel(dto));

@@ -8,6 +8,7 @@ using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components.TagAttachmentP
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.Tags;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -166,7 +167,7 @@ public partial class TagAttachmentsTab : ComponentBase, IDisposable
         }
         builder.CloseElement();
 
-        if (Security.HasPermission(Permission.Write))
+        if (Security.HasPermission(Permission.ManageTags))
         {
             builder.OpenElement(75, "button");
             builder.AddAttribute(76, "id", "attach-files");
@@ -214,7 +215,7 @@ public partial class TagAttachmentsTab : ComponentBase, IDisposable
             builder.AddContent(110, Loc["DownloadAll"].Value);
             builder.CloseElement();
 
-            if (Security.HasPermission(Permission.Write))
+            if (Security.HasPermission(Permission.ManageTags))
             {
                 builder.OpenElement(111, "button");
                 builder.AddAttribute(112, "onclick", (Func<Task>)(() => OnDeleteAllTagAttachmentsPressed()));
@@ -264,7 +265,7 @@ public partial class TagAttachmentsTab : ComponentBase, IDisposable
     #region Events
     public async virtual Task OnDeleteAllTagAttachmentsPressed()
     {
-        if (Security.HasPermission(Permission.Write))
+        if (Security.HasPermission(Permission.ManageTags))
         {
             var userIsSure = await PromptDialogService.ShowWarningMessageBoxAsync(ModelClientStrings.DeleteAllAttachments, ModelClientStrings.TagAttachmentDeleteAllWarning, ModelClientStrings.Delete, DialogButtonClass.Danger);
 
@@ -281,7 +282,7 @@ public partial class TagAttachmentsTab : ComponentBase, IDisposable
     }
     public async virtual Task OnTagAttachmentRemove(TagAttachment? tagAttachment)
     {
-        if (Security.HasPermission(Permission.Write))
+        if (Security.HasPermission(Permission.ManageTags))
         {
             var userIsSure = await PromptDialogService.ShowWarningMessageBoxAsync(ModelClientStrings.DeleteThisAttachment, ModelClientStrings.TagAttachmentDeleteWarning, ModelClientStrings.Delete, DialogButtonClass.Danger);
 

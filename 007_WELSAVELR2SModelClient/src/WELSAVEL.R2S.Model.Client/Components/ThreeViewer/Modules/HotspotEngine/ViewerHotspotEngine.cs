@@ -1,30 +1,18 @@
-using WELSAVEL.R2S.Core.Client.Services.Contracts;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.WebServiceContracts.TagHotspot;
-using WELSAVEL.R2S.Core.DataTransfer.WebServiceContracts.Treatment;
-using WELSAVEL.R2S.Model.Client.Resources;
 using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.Database.Ids;
-using WELSAVEL.R2S.Model.DataTransfer.Renovation;
-using WELSAVEL.R2S.Model.DataTransfer.WebServiceContracts;
-using WELSAVEL.R2S.Model.DataTransfer.WebServiceContracts.TagHotspot;
-using WELSAVEL.R2S.Model.DataTransfer.WebServiceContracts.Treatment;
 using WELSAVEL.R2S.Model.WebServiceContracts;
-using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Services.Contracts;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Environment;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using System.Collections.Concurrent;
 using System.Numerics;
 using System.Threading;
-using WelsavelVector3D = WELSAVEL.R2S.Mathematics.Vector3D;
-using HotspotMarkerType = WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.HotspotMarker3DDrawable.HotspotMarkerType;
+using HotspotMarkerType = WELSAVEL.R2S.R2SViewer.Core.Drawables.HotspotMarkerType;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine;
 
@@ -228,11 +216,11 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         await RemoveHotspots(flatHotspots);
     }
 
-    private async Task ClearSelectedTagHotspots()
+    public async Task ClearSelectedTags()
     {
         foreach (var tagHotspot in TagHotspots)
         {
-            var markerType = tagHotspot.TagHotspotId.HasValue ? HotspotMarkerType.MarkerDrawingLinked : HotspotMarkerType.MarkerUnlinked;
+            var markerType = tagHotspot.TagHotspotId.HasValue ? HotspotMarkerType.LinkedTagHotspot : HotspotMarkerType.TagHotspot;
             var index = tagHotspot.TagHotspotId?.Value ?? tagHotspot.TagId.Value.Value;
             if (!TryGetTagHotspot((markerType, index), out var hotspot))
                 continue;
@@ -241,7 +229,7 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         }
     }
 
-    private async Task GenerateTagHotspots(CancellationToken callerCancellationToken)
+    public async Task GenerateTagHotspots(CancellationToken callerCancellationToken)
     {
         if (!TryCancelTagHotspotGeneration(out var tagHotspotGenerationCancellationToken))
             return;
@@ -271,7 +259,7 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         }
     }
 
-    private async Task GenerateAssetHotspots(CancellationToken callerCancellationToken)
+    public async Task GenerateAssetHotspots(CancellationToken callerCancellationToken)
     {
         if (!TryCancelAssetHotspotGeneration(out var assetHotspotGenerationCancellationToken))
             return;
@@ -369,14 +357,14 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         Viewer.HotspotStateHasChanged();
     }
 
-    private async Task ClearAssetHotspotsFromScene(bool createNewDrawable = true)
+    protected async Task ClearAssetHotspotsFromScene(bool createNewDrawable = true)
     {
         await Viewer.Scene.Remove(AssetHotspotCollectionDrawable, TargetScene);
         if (createNewDrawable)
             AssetHotspotCollectionDrawable = new Drawables.HotspotCollectionDrawable(null);
     }
 
-    private async Task ClearTagHotspotsFromScene(bool createNewDrawable = true)
+    protected async Task ClearTagHotspotsFromScene(bool createNewDrawable = true)
     {
         await Viewer.Scene.Remove(TagHotspotCollectionDrawable, TargetScene);
         if (createNewDrawable)
@@ -413,10 +401,10 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         await TagHotspotCollectionDrawable.Remove(tagHotspotList);
     }
 
-    private async Task SelectTag(IViewer viewer, TagId tagId)
+    public async Task SelectTag(IViewer viewer, TagId tagId)
     {
-        if (TryGetTagHotspot((HotspotMarkerType.MarkerUnlinked, tagId.Value), out var hotspot) ||
-            TryGetTagHotspot((HotspotMarkerType.MarkerDrawingLinked, tagId.Value), out hotspot))
+        if (TryGetTagHotspot((HotspotMarkerType.TagHotspot, tagId.Value), out var hotspot) ||
+            TryGetTagHotspot((HotspotMarkerType.LinkedTagHotspot, tagId.Value), out hotspot))
         {
             await (hotspot as TagHotspot3DDrawable).HighlightTag(viewer);
             return;
@@ -434,7 +422,7 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
             bool cond = true;
             foreach (var tagHotspotId in hotspotList)
             {
-                if (!TryGetTagHotspot((HotspotMarkerType.MarkerDrawingLinked, tagHotspotId.Value), out var hotspot))
+                if (!TryGetTagHotspot((HotspotMarkerType.LinkedTagHotspot, tagHotspotId.Value), out var hotspot))
                     continue;
 
                 await (hotspot as TagHotspot3DDrawable).HighlightTag(viewer, cond);

@@ -848,7 +848,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		/// <param name="scene">the scene.</param>
 		/// <param name="isPointCloudBased">used for auto update.</param>
 		/// <returns>a <see cref="Task"/>.</returns>
-		internal async Task CalculateDistance(Asset asset, ThreeViewer viewer, Scene scene, bool isPointCloudBased)
+		public async Task CalculateDistance(Asset asset, ThreeViewer viewer, Scene scene, bool isPointCloudBased)
 		{
 			this.IsPointCloudBased = isPointCloudBased;
 			this.Distance = MeasurementHelper.CalculateDistance(this, asset, isPointCloudBased);
@@ -941,7 +941,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		/// </summary>
 		/// <param name="viewer">the viewer.</param>
 		/// <returns>a <see cref="Task"/>.</returns>
-		private async Task Redraw(IViewer viewer)
+		public async Task Redraw(IViewer viewer)
 		{
 			if (this.IsDeleted)
 			{
@@ -1030,7 +1030,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		/// Calculates the midpoint depending on whether or not there's two measurement points.
 		/// </summary>
 		/// <returns>The <see cref="Vector3D"/> of the midpoint.</returns>
-		private Vector3D CalculateMidpoint() =>
+		public Vector3D CalculateMidpoint() =>
 			this.LowerMeasurementPoint2 != null ?
 				(this.LowerMeasurementPoint1.Value + this.LowerMeasurementPoint2.Value) / 2 :
 				(this.LowerMeasurementPoint1.Value + this.LowerLineDrawable.Point2.Value) / 2;

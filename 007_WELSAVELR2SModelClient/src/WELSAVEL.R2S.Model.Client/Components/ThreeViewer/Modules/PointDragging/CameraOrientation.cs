@@ -6,6 +6,11 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging
     {
         private double cameraOrientationDegrees;
 
+        public CameraOrientation(double cameraOrientationDegrees)
+        {
+            CameraOrientationDegrees = cameraOrientationDegrees;
+        }
+
         public virtual double CameraOrientationDegrees
         {
             get

@@ -9,6 +9,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging
 
         private Vector2 mouseEndPosition;
 
+        public MouseMovement(Vector2 mouseStartPosition, Vector2 mouseEndPosition)
+        {
+            this.mouseStartPosition = mouseStartPosition;
+            this.mouseEndPosition = mouseEndPosition;
+        }
+
         private Vector2 mouseMovementVector
         {
             get

@@ -9,6 +9,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
 
         private readonly Exception exception;
 
+        public TileTextureLoadErrorEventArgs(TileInfo tileInfo, Exception exception)
+        {
+            this.tileInfo = tileInfo;
+            this.exception = exception;
+        }
+
         public TileInfo TileInfo => tileInfo;
 
         public Exception Exception => exception;

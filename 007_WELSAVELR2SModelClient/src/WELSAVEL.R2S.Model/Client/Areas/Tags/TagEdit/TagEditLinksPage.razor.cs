@@ -1,7 +1,6 @@
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Source;
 using WELSAVEL.R2S.Model.Source;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
@@ -45,11 +44,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
             if (tag.TagDatasetId != null)
             {
                 var settings = await this.CurrentProject.TagDatasets.GetTagDatasetSettings(tag.TagDatasetId.Value);
-                this.CanEdit = this.SecurityContext.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.TagEdit) && settings.CanEditTags && settings.CanEditLinks;
+                this.CanEdit = this.SecurityContext.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.ManageTags) && settings.CanEditTags && settings.CanEditLinks;
             }
             else
             {
-                this.CanEdit = this.SecurityContext.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.TagEdit);
+                this.CanEdit = this.SecurityContext.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.ManageTags);
             }
         }
     }

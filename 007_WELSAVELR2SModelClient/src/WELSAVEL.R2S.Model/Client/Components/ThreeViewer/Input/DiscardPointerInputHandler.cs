@@ -1,4 +1,3 @@
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Primitives.Interaction;
 using Microsoft.JSInterop;
 using ThreeCS.Geometries;
 using ThreeCS.Math;
@@ -13,4 +12,14 @@ internal class DiscardPointerInputHandler : IPointerInputHandler
    {
       Instance = new DiscardPointerInputHandler();
    }
+
+   public Task PointerDown(Viewport viewport, Microsoft.AspNetCore.Components.Web.PointerEventArgs pointerEventArgs) => Task.CompletedTask;
+
+   public Task Click(Viewport viewport, Microsoft.AspNetCore.Components.Web.MouseEventArgs mouseEventArgs) => Task.CompletedTask;
+
+   public Task MouseWheel(Viewport viewport, Microsoft.AspNetCore.Components.Web.WheelEventArgs wheelEventArgs) => Task.CompletedTask;
+
+   public ValueTask PointerMove(Viewport viewport, bool canPan, Microsoft.AspNetCore.Components.Web.PointerEventArgs pointerEventArgs) => ValueTask.CompletedTask;
+
+   public Task MouseOut(Viewport viewport, Microsoft.AspNetCore.Components.Web.MouseEventArgs mouseEventArgs) => Task.CompletedTask;
 }

@@ -7,8 +7,6 @@ using Telerik.SvgIcons;
 using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.FeatureFlags;
-using WELSAVEL.R2S.Core.Client.Storage;
-using WELSAVEL.R2S.Core.DataTransfer.Plugins.BriletiaDocumentum;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Annotations;
 using WELSAVEL.R2S.Model.Client.Areas.Measurements;
@@ -18,22 +16,10 @@ using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.Navigation;
 using WELSAVEL.R2S.Model.Client.Components.Panels;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping;
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Services.Authorization;
-using WELSAVEL.R2S.Model.Client.Validations;
 using WELSAVEL.R2S.Model.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.ProjectComponents.Model;
-using WELSAVEL.R2S.Model.Measurements.Storage;
-using WELSAVEL.R2S.Model.Projects;
 using WELSAVEL.R2S.Model.Tags;
-using WELSAVEL.R2S.Model.Tags.Source;
-using WELSAVEL.R2S.Model.Tags.ViewModel;
-using WELSAVEL.R2S.Model.WebServiceContracts.ProjectContract;
 using WELSAVEL.R2S.R2SViewer.Core;
-using WELSAVEL.R2S.R2SViewer.Core.Geometric;
-using WELSAVEL.R2S.R2SViewer.Core.Measurements;
-using WELSAVEL.R2S.R2SViewer.Core.Projections;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using Task = System.Threading.Tasks.Task;
 
@@ -294,7 +280,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             }
         }
 
-        public bool IsImageAsset => viewer.Asset?.ModelType == ModelAssetType.Image;
+        public bool IsImageAsset => viewer.Asset?.IsImage == true;
 
         /// <summary>
         /// Gets the icon for the current view level.
@@ -303,7 +289,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         {
             get
             {
-                if (viewer.Asset.ModelType == ModelAssetType.Image)
+                if (viewer.Asset.IsImage)
                     return "photo";
                 else if (viewer.ActiveViewMode == ViewMode.PointCloudTopDown)
                     return "plan";
@@ -318,7 +304,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         {
             get
             {
-                if (viewer.Asset.ModelType == ModelAssetType.Image)
+                if (viewer.Asset.IsImage)
                     return Loc["Viewer.ViewModeAssetSubAssetToolbar.ImageAsset"] + ": " + viewer.Asset.FileName;
                 else if (viewer.ActiveViewMode == ViewMode.PointCloudTopDown)
                     return Loc["Viewer.ViewModeAssetSubAssetToolbar.PointCloudLevel"];
@@ -343,7 +329,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 
         public bool IsPointCloudViewMode => viewer.IsPointCloudViewMode && viewer.ActiveViewMode != ViewMode.PlanViewForVectorSelection;
 
-        public bool IsExportFeatureEnabled => features.IsAbcExportEnabled && !viewer.IsSphericalAsset && (viewer.Asset.HasPointCloud || viewer.Asset.ModelType == ModelAssetType.Image) && viewer.HasMeshes;
+        public bool IsExportFeatureEnabled => features.IsAbcExportEnabled && !viewer.IsSphericalAsset && (viewer.Asset.HasPointCloud || viewer.Asset.IsImage) && viewer.HasMeshes;
 
         public string ToggleMeasurementDialogPanelTooltipText { get; }
 
@@ -383,13 +369,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 
         public string AddTagHighlightClass => viewer.HasPaneVisible(nameof(AddTagHighlightClass)) ? "j-panel-highlight" : "";
 
-        public bool CanAddTag => projectActiveTab.CanAddTags() && (!viewer.IsViewingTopDown) && viewer.Asset.ModelType != ModelAssetType.Image;
+        public bool CanAddTag => projectActiveTab.CanAddTags() && (!viewer.IsViewingTopDown) && !viewer.Asset.IsImage;
 
         public bool CanViewMarkups => projectActiveTab.IsReadOnlyOrResponsibleForCurrentActiveTab();
 
         public bool CanAddMeasurement => !viewer.IsSphericalAsset && projectActiveTab.IsResponsibleForCurrentActiveTab();
 
-        public bool CanToggleSubAssetIndex => !viewer.IsSphericalAsset && viewer.Asset.ModelType != ModelAssetType.Image;
+        public bool CanToggleSubAssetIndex => !viewer.IsSphericalAsset && !viewer.Asset.IsImage;
 
         public bool CanOpenSettings => viewer.IsPointCloudViewMode && viewer.ActiveViewMode != ViewMode.PlanViewForVectorSelection;
 

@@ -1,6 +1,5 @@
 using System.Numerics;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.Core.Client.Extensions;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
@@ -12,7 +11,7 @@ using ThreeCS.Extensions;
 
 namespace WELSAVEL.R2S.R2SViewer.Core.Drawables;
 
-internal abstract class MeasurementLabelDrawable : IDrawable, IUpdateable
+internal abstract partial class MeasurementLabelDrawable : IDrawable, IUpdateable
 {
     private readonly IMeasurement measurement;
     private readonly Layer layer;

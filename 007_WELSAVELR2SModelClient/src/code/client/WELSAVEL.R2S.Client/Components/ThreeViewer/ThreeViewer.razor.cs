@@ -172,7 +172,7 @@ public partial class ThreeViewer : IPointSelectionViewer
       RequestRedraw();
    }
 
-   private async Task UpdateTagPositionPointDrawable(Vector3D position)
+   public async Task UpdateTagPositionPointDrawable(Vector3D position)
    {
       await RemoveTagPositionPointDrawable();
 

@@ -33,4 +33,16 @@ public class ViewModeSwitcherAnalyticsDecorator : IViewModeSwitcher
     }
 
     public bool IsImageAsset => Inner.IsImageAsset;
+
+    public bool CanSwitchToPointCloud() => Inner.CanSwitchToPointCloud();
+
+    public bool CanNavigateFromFlatToSphericalOnViewer() => Inner.CanNavigateFromFlatToSphericalOnViewer();
+
+    public bool CanSwitchToPlan() => Inner.CanSwitchToPlan();
+
+    public Task SwitchToPlan() => Inner.SwitchToPlan();
+
+    public Task SwitchToPointCloud() => Inner.SwitchToPointCloud();
+
+    public Task SwitchToSpherical() => Inner.SwitchToSpherical();
 }

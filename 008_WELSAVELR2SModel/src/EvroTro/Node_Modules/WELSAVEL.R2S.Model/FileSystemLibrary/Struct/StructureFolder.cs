@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Model
     /// <summary>
     /// Summary of a structure folder.
     /// </summary>
-    public class StructureFolder : IStructureFolderItem
+    public partial class StructureFolder : IStructureFolderItem
     {
         private readonly IProjectContext projectContext;
 

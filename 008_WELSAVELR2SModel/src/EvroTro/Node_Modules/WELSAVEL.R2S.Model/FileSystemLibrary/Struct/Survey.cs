@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Model
 	/// <summary>
 	/// Represents a survey collection any number of datasets.
 	/// </summary>
-	public class Survey
+	public partial class Survey
 	{
 		private readonly IProjectContext projectContext;
 

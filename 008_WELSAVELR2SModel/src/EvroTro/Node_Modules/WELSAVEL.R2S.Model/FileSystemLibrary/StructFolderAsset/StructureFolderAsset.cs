@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Model
 	///
 	/// so a gallery can be populated rapidly
 	/// </summary>
-	public class StructureFolderAsset : IStructureFolderItem
+	public partial class StructureFolderAsset : IStructureFolderItem
 	{
 		private readonly IProjectContext projectContext;
 

@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Model.Tags
 	/// <summary>
 	/// A datatag with its hierarchy, badge, location and audit details.
 	/// </summary>
-	public class Tag : ITagCard
+	public partial class Tag : ITagCard
 	{
 		private readonly IProjectContext context;
 

@@ -4,7 +4,7 @@ using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Tags
 {
-    public class TagAttachment
+    public partial class TagAttachment
     {
         private readonly IProjectContext context;
 

@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Model
 	/// <summary>
 	/// Model Struct containing the Tag attributes required to hydrate an overlaid object
 	/// </summary>
-	public class TagHotspot : IHotspot
+	public partial class TagHotspot : IHotspot
 	{
 		private readonly IProjectContext projectContext;
 

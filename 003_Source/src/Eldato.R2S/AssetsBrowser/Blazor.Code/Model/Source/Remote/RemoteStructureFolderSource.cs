@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Source.Remote
 {
-    public class RemoteStructureFolderSource : IStructureFolderSource
+    public partial class RemoteStructureFolderSource : IStructureFolderSource
     {
         private readonly IProjectContext projectContext;
         private readonly IServiceCaller<IStructureFolderService> structureFolderServiceCaller;

@@ -13,7 +13,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.UserFailedL
 /// Target component to swap the routed content to.
 /// </summary>
 [Route("admin/user-failed-login-history")]
-[RequireAuthentication(Permission = Permission.SecurityAdmin)]
+[RequireAuthentication(Permission = Permission.ManageServerSecuritySettings)]
 #pragma warning disable SCS0002
 [Layout(typeof(AdministrationLayout))]
 #pragma warning restore SCS0002

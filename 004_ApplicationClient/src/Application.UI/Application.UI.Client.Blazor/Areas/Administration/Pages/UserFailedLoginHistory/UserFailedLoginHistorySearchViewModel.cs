@@ -9,7 +9,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.UserFailedL
 /// <summary>
 /// Encapsulates the view-model data for the User Failed Login History search page.
 /// </summary>
-public class UserFailedLoginHistorySearchViewModel : PageViewModelBase
+public partial class UserFailedLoginHistorySearchViewModel : PageViewModelBase
 {
     #region Fields
 

@@ -4,7 +4,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroupRequests;
 
-public class ProjectGroupRequestModel
+public partial class ProjectGroupRequestModel
 {
     private readonly ProjectGroupRequestGridRowDto dto;
 

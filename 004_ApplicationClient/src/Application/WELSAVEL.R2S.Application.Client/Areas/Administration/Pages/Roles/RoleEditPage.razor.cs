@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.WebServiceContracts.ServiceInterfaces;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Core.Client.Services;
@@ -16,7 +15,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles;
 
 [Route("admin/roles/new")]
 [Route("admin/roles/{EditableEntityId:int}")]
-[RequireAuthentication(Permission = Permission.RoleMaintenance)]
+[RequireAuthentication(Permission = Permission.ManageUserRoles)]
 [Layout(typeof(AdministrationLayout))]
 public partial class RoleEditPage
 {

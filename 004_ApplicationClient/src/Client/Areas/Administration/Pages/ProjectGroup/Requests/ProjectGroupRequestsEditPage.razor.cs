@@ -12,7 +12,6 @@ using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Organisation;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Application.Client.Shared;
 using WELSAVEL.R2S.Core.Client.Components;
@@ -22,7 +21,7 @@ using Codify.Common.Text;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup.Requests;
 
 [Route("admin/project-groups/{EditableEntityId:int}/requests")]
-[RequireAuthentication(Permission = Permission.ReadWrite)]
+[RequireAuthentication(Permission = Permission.ManageAllProjectGroups)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Layout(typeof(ProjectGroupEditLayout))]
 public partial class ProjectGroupRequestsEditPage

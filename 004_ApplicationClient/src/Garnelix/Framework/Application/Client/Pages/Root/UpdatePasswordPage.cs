@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 [Route("update-password")]
 [RequireAuthentication]
 [Layout(typeof(DefaultLayout))]
-public class UpdatePasswordPage : ComponentBase
+public partial class UpdatePasswordPage : ComponentBase
 {
     [Inject]
     public UpdatePasswordViewModel ViewModel { get; set; }

@@ -17,7 +17,7 @@ using Telerik.DataSource;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup.Users;
 
-[RequireAuthentication(Permission = Permission.SuperAdministrator | Permission.ProjectGroupOwner)]
+[RequireAuthentication(Permission = Permission.ManageAllProjectGroups)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Route("admin/project-groups/{EditableEntityId:int}/users")]
 [Layout(typeof(ProjectGroupEditLayout))]

@@ -1,6 +1,5 @@
 using System.Linq;
 using Codify.Common.Text;
-using WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Organisation;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.Client.Shared;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;

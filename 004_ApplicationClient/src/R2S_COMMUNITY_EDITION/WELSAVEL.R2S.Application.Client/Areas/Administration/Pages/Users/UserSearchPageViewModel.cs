@@ -2,13 +2,12 @@ using WELSAVEL.R2S.Application.Client.Pages;
 using WELSAVEL.R2S.Application.DataTransfer.Users;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.DevAdmin;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Users;
 
-public class UserSearchPageViewModel(IStringLocalizer<Localisation.ApplicationClientStrings> loc) : ServerSearchPageViewModelBase<UserSearchResponseItem, UserOverviewViewModel>
+public partial class UserSearchPageViewModel(IStringLocalizer<Localisation.ApplicationClientStrings> loc) : ServerSearchPageViewModelBase<UserSearchResponseItem, UserOverviewViewModel>
 {
     private readonly ServiceCaller<IUserAdminService> userAdminServiceProxy;
 

@@ -5,7 +5,6 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
-using WELSAVEL.R2S.Core.DataTransfer.Dialogs;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;

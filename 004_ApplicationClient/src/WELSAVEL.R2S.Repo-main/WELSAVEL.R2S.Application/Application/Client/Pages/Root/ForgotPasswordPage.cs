@@ -11,7 +11,7 @@ using Telerik.Blazor.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
-public class ForgotPasswordPageViewModel : PageViewModelBase
+public partial class ForgotPasswordPageViewModel : PageViewModelBase
 {
     private readonly NavigationManager navigationManager;
     private readonly PromptDialogService promptDialogService;

@@ -7,7 +7,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
 [RequireAuthentication]
-public class HomePage : ComponentBase
+public partial class HomePage : ComponentBase
 {
     private HomePageViewModel viewModel = default!;
 

@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 [Route("login")]
 [RequireNoAuthentication]
 [Layout(typeof(UnauthenticatedLayout))]
-public class LoginPage : ComponentBase
+public partial class LoginPage : ComponentBase
 {
     private LoginPageViewModel viewModel = default!;
     private ErrorService errorService = default!;

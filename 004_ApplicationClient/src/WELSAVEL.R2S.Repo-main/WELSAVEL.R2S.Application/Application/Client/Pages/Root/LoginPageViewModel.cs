@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
-public class LoginPageViewModel : PageViewModelBase
+public partial class LoginPageViewModel : PageViewModelBase
 {
     private readonly NavigationManager navigationManager;
     private readonly SecurityContext securityContext;
@@ -52,7 +52,7 @@ public class LoginPageViewModel : PageViewModelBase
             Param.RequireNotNull(reply.UserId, nameof(reply));
 
             // Record the logged in user.
-            await securityContext.SetUserDetailsAsync(reply, keepSecurityManagerInvariantCulture: false);
+            await securityContext.SetUserDetailsAsync(reply, isSsoUser: false);
 
             // Redirect to the return URL, or the home page.
             navigationManager.RedirectToReturnUrlOrHome();

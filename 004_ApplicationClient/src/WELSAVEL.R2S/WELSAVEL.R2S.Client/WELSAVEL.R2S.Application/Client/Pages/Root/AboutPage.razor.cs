@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
-public class AboutPageViewModel : PageViewModelBase
+public partial class AboutPageViewModel : PageViewModelBase
 {
     private readonly string applicationVersion = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyFileVersionAttribute>()!.Version;
     public LicenceDto LicenceDetail { get; private set; } = null!;
@@ -15,6 +15,9 @@ public class AboutPageViewModel : PageViewModelBase
     public AboutPageViewModel(ServiceCaller<ILicenceService> licenceServiceProxy)
     {
         this.licenceServiceProxy = licenceServiceProxy;
+        VersionNumber = applicationVersion;
+        CurrentCultureNativeName = System.Globalization.CultureInfo.CurrentUICulture.NativeName;
+        CopyrightNotice = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyCopyrightAttribute>()?.Copyright;
     }
 
     public string VersionNumber { get; }

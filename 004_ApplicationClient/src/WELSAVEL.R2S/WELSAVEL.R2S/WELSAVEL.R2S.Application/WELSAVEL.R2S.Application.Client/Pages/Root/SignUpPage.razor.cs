@@ -1,10 +1,7 @@
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.Client.Pages.User;
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Core.Client.Telerik.TelerikComponents;
 using WELSAVEL.R2S.Core.Client.Utility;
-using WELSAVEL.R2S.Core.DataTransfer.Metadata;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -14,13 +11,9 @@ using System;
 using System.Linq;
 using System.Security.Claims;
 using System.Threading.Tasks;
-using WELSAVEL.R2S.Core.Client.Metadata;
-using WELSAVEL.R2S.Core.DataTransfer.Identity;
 using WELSAVEL.R2S.Core.Client;
-using WELSAVEL.R2S.Core.Client.Identity;
 using Microsoft.AspNetCore.Components.Authorization;
 using WELSAVEL.R2S.Application.Client.Layouts;
-using WELSAVEL.R2S.Core.DataTransfer.Identity.SignUp;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
@@ -68,14 +61,14 @@ public partial class SignUpPage : ComponentBase
         if (new Uri(NavigationManager.Uri).Segments.Contains("complete-registration/"))
         {
             //show the user details form
-            await ViewModel.ShowUserDetails();
+            await ViewModel.InitializeAccountDetailsAsync();
             return;
         }
 
 
         await ErrorService.WithErrorHandlingAsync(async () =>
         {
-            await ViewModel.BeginOrResumeSignUpAsync(Key);
+            await ViewModel.InitializeAsync(Key);
         });
 
         if (ViewModel.IsInvalidInvite)
@@ -91,7 +84,7 @@ public partial class SignUpPage : ComponentBase
         await ErrorService.WithErrorHandlingAsync(async () =>
         {
             //attempt to create the account using the registration URl flow
-            await ViewModel.CreateFormsAccountAsync();
+            await ViewModel.SubmitFormsAccountAsync();
         });
     }
 
@@ -100,7 +93,7 @@ public partial class SignUpPage : ComponentBase
         await ErrorService.WithErrorHandlingAsync(async () =>
         {
             //perform account completion and person creation
-            await ViewModel.CompleteRegistration();
+            await ViewModel.SaveMyAccountAsync();
         });
     }
 }

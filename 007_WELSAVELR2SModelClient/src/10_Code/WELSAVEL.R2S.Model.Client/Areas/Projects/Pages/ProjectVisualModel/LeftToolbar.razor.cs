@@ -1,7 +1,4 @@
 using WELSAVEL.R2S.Core.Client.FeatureFlags;
-using WELSAVEL.R2S.Model.Client.Areas.Modelling;
-using WELSAVEL.R2S.Model.Client.Components.Interoperability;
-using WELSAVEL.R2S.Model.Client.Components.Menu;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping;
 using WELSAVEL.R2S.Model.Client.Localisation;

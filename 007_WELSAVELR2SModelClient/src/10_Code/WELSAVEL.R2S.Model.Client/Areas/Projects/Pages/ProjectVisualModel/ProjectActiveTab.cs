@@ -1,12 +1,10 @@
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Areas.Modelling;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
-using WELSAVEL.R2S.Model.Client.UrlHandling.QueryParameters;
 using System;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
-public class ProjectActiveTab
+public partial class ProjectActiveTab
 {
     private int searchActiveTabIndex = 0;
 

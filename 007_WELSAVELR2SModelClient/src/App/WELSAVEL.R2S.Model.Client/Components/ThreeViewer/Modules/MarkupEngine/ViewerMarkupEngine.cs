@@ -3,8 +3,6 @@ using EarcutNet;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Extensions;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Services;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
@@ -256,7 +254,7 @@ public abstract partial class ViewerMarkupEngine : IEnginePointerInteractive, ID
         await r2sScene.RemoveAll(this.TargetScene, this.markupLinesById.Values, true);
     }
 
-    private async Task GenerateMarkups(CancellationToken ct)
+    internal async Task GenerateMarkups(CancellationToken ct)
     {
         if (this.Polygons.Any() || this.Lines.Any())
         {

@@ -8,14 +8,13 @@ using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit;
 
-[RequireAuthentication(Permission = Permission.CanViewAndEditAllTemplates)]
+[RequireAuthentication(Permission = Permission.ManageTagDatasets)]
 [Route("model/projects/{UrlSlug}/integrate/datasets/tags/{TagDatasetId:int}")]
 [Route("model/projects/{UrlSlug}/integrate/datasets/tags/new")]
 [Layout(typeof(TagDatasetEditLayout))]

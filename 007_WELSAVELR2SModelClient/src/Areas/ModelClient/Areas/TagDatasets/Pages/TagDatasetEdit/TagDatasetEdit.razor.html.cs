@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.Client.Validation;
-using WELSAVEL.R2S.Model.Client.Areas.Application.Pages.Project;
 using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;

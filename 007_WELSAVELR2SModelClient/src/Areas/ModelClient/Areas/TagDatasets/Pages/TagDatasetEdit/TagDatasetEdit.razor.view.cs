@@ -1,8 +1,5 @@
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Services;
-using WELSAVEL.R2S.Model.Client.Areas.Application.Pages.Project;
-using WELSAVEL.R2S.Model.Client.Areas.Application.Pages.Project.TagDataset;
-using WELSAVEL.R2S.Model.Client.Areas.Basemaps.AppComponents;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using Microsoft.AspNetCore.Components;

@@ -4,5 +4,8 @@ public enum DatasetSearchEventSenderEnum
 {
     None,
     PositionSearch,
-    QuickSearch
+    QuickSearch,
+    TagSearch,
+    AssetClassSearch,
+    LayerSearch
 }

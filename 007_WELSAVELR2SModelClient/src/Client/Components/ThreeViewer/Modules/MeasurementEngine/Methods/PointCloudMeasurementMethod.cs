@@ -1,7 +1,4 @@
 using WELSAVEL.R2S.Mathematics;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.Measure.DistanceMeasure;
-using WELSAVEL.R2S.R2SViewer.Core.Viewer;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Viewport;
 using System.Numerics;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
@@ -71,4 +68,18 @@ internal class PointCloudMeasurementMethod : IMeasurementMethod
     {
         return ValueTask.FromResult(false);
     }
+
+    WELSAVEL.R2S.Core.DataTransfer.Vector3D IMeasurementMethod.GetDisplayPosition(ThreeViewer viewer, WELSAVEL.R2S.Core.DataTransfer.Vector3D? position) => position.GetValueOrDefault();
+
+    public Task StartMeasurement(View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo, LayerManager layerManager, PointCloudViewer pointCloudViewer, PointCloudCrossHairManager pointCloudCrossHairManager, WELSAVEL.R2S.Core.DataTransfer.Ids.PointCloudId[] alignedPointCloudIds, R2SScene scene) =>
+        AddMeasurementMethodMarkers(pointCloudViewer, alignedPointCloudIds, layerManager, scene, pointCloudCrossHairManager, view, viewportManager, windowInfo);
+
+    public Task StopMeasurement(View view, ViewportManager viewportManager, LayerManager layerManager, PointCloudCrossHairManager pointCloudCrossHairManager, R2SScene scene, bool userCancelled) =>
+        RemoveMeasurementMethodMarkers(null, null, layerManager, scene, pointCloudCrossHairManager, view, viewportManager);
+
+    public ValueTask OnMouseMove(ThreeViewer viewer, Viewport viewport, IMeasurement currentMeasurement, Vector2 mouse) =>
+        CalculateMeasurementDistance(currentMeasurement, viewer, viewer.Scene, mouse, viewer.LayerManager);
+
+    public ValueTask<bool> OnMouseClick(ThreeViewer viewer, Viewport viewport, Vector2 mouse, IMeasurement currentMeasurement) =>
+        AddPoint(viewer, viewer.LayerManager, viewer.Scene, mouse, currentMeasurement, viewer.PointCloudCrossHairManager, viewer.View, viewer.ViewportManager);
 }

@@ -45,6 +45,24 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
     public IId Id { get; }
     public Layer Layer { get; }
 
+    internal ScaleHandleDrawable(PointCloudClippingEngine pointCloudClippingEngine, ScaleHandleId resourceId, int colour, float opacity, bool isNegativeHandle, Scene targetScene, Three three)
+    {
+        this.pointCloudClippingEngine = pointCloudClippingEngine;
+        this.resourceId = resourceId;
+        this.colour = colour;
+        this.opacity = opacity;
+        this.isNegativeHandle = isNegativeHandle;
+        this.targetScene = targetScene;
+        this.three = three;
+        Id = resourceId;
+        Layer = Layer.ThreeContent;
+    }
+
+    /// <summary>
+    /// The older name of <see cref="MoveAsync"/>.
+    /// </summary>
+    internal ValueTask SetPosition(Vector3D point) => MoveAsync(point);
+
     private async Task DrawSphere()
     {
         this.sphere = await this.GetSphere(this.Colour, this.Opacity, this.Point!.Value);
@@ -75,7 +93,7 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         await AddToThreeScene(this.TargetScene);
     }
 
-    async Task IPointerInteractive.OnMoveAsync(PointerInteractionEventArgs eventArgs)
+    public async Task OnClicked(IViewer viewer, PointerInteractionEventArgs eventArgs)
     {
         eventArgs.IsHandled = true;
         this.pointCloudClippingEngine.IsDragActive = false;
@@ -84,7 +102,7 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         this.pointCloudClippingEngine.MoveCameraToPosition(500);
     }
 
-    async Task IPointerInteractive.OnDragStartAsync(PointerInteractionEventArgs eventArgs)
+    public async Task OnEnter(IViewer viewer, PointerInteractionEventArgs eventArgs)
     {
         if (this.pointCloudClippingEngine.IsDragActive)
             return;
@@ -95,8 +113,8 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         await this.Redraw();
     }
 
-    async Task IPointerInteractive.OnDrag(PointerInteractionEventArgs eventArgs,
-        SphericalCoordinate deltaMouseSphericalCoordinate)
+    public async Task OnMouseMove(SphericalCoordinate deltaMouseSphericalCoordinate,
+        PointerInteractionEventArgs eventArgs)
     {
         if (!this.pointCloudClippingEngine.IsDragActive ||
             !this.dragStartSphericalCoordinate.HasValue)
@@ -156,7 +174,7 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         await Task.CompletedTask;
     }
 
-    async Task IPointerInteractive.OnDragEnd(PointerInteractionEventArgs eventArgs)
+    public async Task OnExit(IViewer viewer, PointerInteractionEventArgs eventArgs)
     {
         if (this.pointCloudClippingEngine.IsDragActive)
             return;
@@ -164,7 +182,27 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         await this.pointCloudClippingEngine.ClearSelected();
     }
 
-    private async Task Redraw()
+    public Task OnMouseDown(SphericalCoordinate mouseDownSphericalCoordinate, PointerInteractionEventArgs eventArgs)
+    {
+        if (!this.Selected)
+            return Task.CompletedTask;
+
+        eventArgs.IsHandled = true;
+        this.dragStartSphericalCoordinate = mouseDownSphericalCoordinate;
+        this.dragStartCenter = this.pointCloudClippingEngine.Center!.Value;
+        this.dragStartWidth = this.pointCloudClippingEngine.Width;
+        this.dragStartDepth = this.pointCloudClippingEngine.Depth;
+        this.dragStartHeight = this.pointCloudClippingEngine.Height;
+        this.pointCloudClippingEngine.IsDragActive = true;
+        return Task.CompletedTask;
+    }
+
+    // The handles are dragged in the 3D view only, by spherical coordinate.
+    public Task OnMouseDown(System.Numerics.Vector2 mouseDownNdcPosition, System.Drawing.RectangleF clientRect, PointerInteractionEventArgs eventArgs) => Task.CompletedTask;
+
+    public Task OnMouseMove(System.Numerics.Vector2 deltaMouseNdcPosition, PointerInteractionEventArgs eventArgs) => Task.CompletedTask;
+
+    internal async Task Redraw()
     {
         if (this.sphere is not null)
             await RemoveFromThreeScene(this.TargetScene);
@@ -172,7 +210,7 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         await AddToThreeScene(this.TargetScene);
     }
 
-    private async Task AddToThreeScene(Scene targetScene)
+    public async Task AddToThreeScene(Scene targetScene)
     {
         if (this.isAddedToScene)
             return;
@@ -180,7 +218,7 @@ internal class ScaleHandleDrawable : IDrawable, IPointerInteractive
         this.isAddedToScene = true;
     }
 
-    private async Task RemoveFromThreeScene(Scene scene)
+    public async Task RemoveFromThreeScene(Scene scene)
     {
         await scene.Remove(this.sphere);
         this.isAddedToScene = false;

@@ -8,7 +8,6 @@ using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Tags;
-using WELSAVEL.R2S.Model.TagType;
 using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using WELSAVEL.R2S.Common.Localisation;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Mathematics;
@@ -37,7 +36,7 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
 
     protected double Opacity => 0.8;
 
-    protected TranslationLineId ResourceId { get; set; } = null!;
+    protected TranslationLineId ResourceId { get; set; }
     public R2SScene Scene { get; }
 
     protected Three Three { get; init; }
@@ -230,7 +229,7 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
     /// <returns>The <see cref="Vector3D"/> representing the cylinder.</returns>
     protected abstract Vector3D GetCylinderPosition(Vector3D point1, Vector3D point2);
 
-    private async Task AddToThreeScene(Scene targetScene)
+    public async Task AddToThreeScene(Scene targetScene)
     {
         await semaphore.WaitAsync();
 
@@ -248,7 +247,7 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
         }
     }
 
-    private async Task RemoveFromThreeScene(Scene scene)
+    public async Task RemoveFromThreeScene(Scene scene)
     {
         await semaphore.WaitAsync();
 
@@ -351,4 +350,45 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
     }
 
     public abstract Task OnMouseMove(Vector2 deltaMouseNdcPosition, PointerInteractionEventArgs eventArgs);
+
+    protected PointDragTranslationLineDrawable(ThreeViewer viewer, Three three, R2SScene scene, TranslationLineAxisEnum axis, int colour)
+    {
+        Viewer = viewer;
+        Three = three;
+        Scene = scene;
+        Axis = axis;
+        Colour = colour;
+        ResourceId = new TranslationLineId((int)axis);
+    }
+
+    public Task OnClicked(WELSAVEL.R2S.R2SViewer.Core.IViewer viewer, PointerInteractionEventArgs eventArgs) => OnClicked(eventArgs);
+
+    public Task OnEnter(WELSAVEL.R2S.R2SViewer.Core.IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseEnter(eventArgs);
+
+    public Task OnExit(WELSAVEL.R2S.R2SViewer.Core.IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseExit(eventArgs);
+
+    public Task OnMouseDown(Vector2 mouseDownNdcPosition, RectangleF clientRect, PointerInteractionEventArgs eventArgs) =>
+        OnMouseDown(mouseDownNdcPosition, eventArgs, clientRect);
+
+    public Task Update(WELSAVEL.R2S.R2SViewer.Core.IView view, WELSAVEL.R2S.R2SViewer.Core.SimulationTime time) => OnFrameUpdate();
+
+    /// <summary>
+    /// The older name of <see cref="SetData"/>.
+    /// </summary>
+    public ValueTask SetPosition(Vector3D position, Vector3D height) => SetData(position, height);
+
+    /// <summary>
+    /// Where a point is drawn: the point itself in 3D, its place on the canvas on a plan.
+    /// </summary>
+    protected virtual Vector3D GetDrawPosition(Vector3D point) => point;
+
+    /// <summary>
+    /// The size of the arrow follows the zoom, so that it keeps its size on screen.
+    /// </summary>
+    protected float GetZoomScale() => (float)(Viewer?.View?.GetZoomScale() ?? 1);
+
+    /// <summary>
+    /// Tells the listeners that the line has been dragged.
+    /// </summary>
+    protected Task OnMouseMoveBase() => InvokeMouseMove();
 }

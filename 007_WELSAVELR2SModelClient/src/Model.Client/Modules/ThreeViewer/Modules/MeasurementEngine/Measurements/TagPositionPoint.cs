@@ -201,7 +201,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 			}
 		}
 
-		public async Task<MeasurementPointMarkerDrawable> CreateMarker(ThreeViewer viewer, Layer layer, int markerNumber)
+		internal async Task<MeasurementPointMarkerDrawable> CreateMarker(ThreeViewer viewer, Layer layer, int markerNumber)
 		{
 			if (this.IsPlanMeasurement)
 				return await MeasurementPointMarker2DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
@@ -209,7 +209,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 			return await MeasurementPointMarker3DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
 		}
 
-		public virtual async Task<MeasurementLabelDrawable> CreateLabelDrawable(ThreeViewer viewer,Layer layer, string initialText)
+		internal virtual async Task<MeasurementLabelDrawable> CreateLabelDrawable(ThreeViewer viewer,Layer layer, string initialText)
 		{
 			await Task.CompletedTask;
 			return null;
@@ -226,7 +226,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 			return true;
 		}
 
-		private async Task ClearDrawables(ThreeViewer viewer, Scene scene)
+		public async Task ClearDrawables(ThreeViewer viewer, Scene scene)
 		{
 			if (LowerMarker != null)
 			{

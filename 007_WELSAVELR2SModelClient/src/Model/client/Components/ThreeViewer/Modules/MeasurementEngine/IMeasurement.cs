@@ -55,6 +55,16 @@ public interface IMeasurement
 
     IId? Id { get; }
 
+    /// <summary>
+    /// The kind of measurement.
+    /// </summary>
+    WELSAVEL.R2S.Model.DataTransfer.Constants.MeasurementType MeasurementType { get; }
+
+    /// <summary>
+    /// The id of a measurement that is stored (or will be), the <see cref="Id"/> it was made with.
+    /// </summary>
+    MeasurementId? MeasurementId => Id is MeasurementId measurementId ? measurementId : null;
+
     int CurrentColour { get; }
     double CurrentOpacity { get; }
 }

@@ -5,5 +5,9 @@ public enum MovementDirectionEnum
     Right,
     Left,
     Up,
-    Down
+    Down,
+    Rightwards = Right,
+    Leftwards = Left,
+    Upwards = Up,
+    Downwards = Down
 }

@@ -4,5 +4,6 @@ public enum TranslationLineAxisEnum
 {
     X,
     Y,
-    Z
+    Z,
+    None
 }

@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages;
 /// An interface describing all the thing that are needed to use a <c>TileLoader</c>. Any tile
 /// renderers will need to create objects implementing this interface.
 /// </summary>
-public interface ITileManager
+public interface ITileManager : IDisposable
 {
     /// <summary>
     /// An array containing the number of tiles in the rendered for each zoom level.

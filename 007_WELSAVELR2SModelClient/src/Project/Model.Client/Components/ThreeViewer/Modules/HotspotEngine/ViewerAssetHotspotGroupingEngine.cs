@@ -79,7 +79,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
         }
 
         /// <inheritdoc/>
-        protected override async Task<IHotspotMarker> CreateFormHotspotDrawable(Hotspot hotspot, Vector3D position)
+        protected override async Task<IHotspotMarker> CreateHotspotDrawable(Hotspot hotspot, Vector3D position, ThreeCS.ICamera? camera = null)
         {
             return await AssetHotspot2DDrawableFactory.CreateDrawableFor(hotspot, position);
         }

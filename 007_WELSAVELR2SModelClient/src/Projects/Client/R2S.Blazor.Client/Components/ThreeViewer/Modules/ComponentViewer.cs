@@ -24,6 +24,17 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
         private HashSet<ComponentId> loadingComponentIds;
         private Dictionary<ComponentId, ModelDrawable> modelDrawables;
 
+        public ComponentViewer(ThreeViewer viewer, IComponentSource componentSource, Uri baseUri, AccessTokenWrapper accessTokenWrapper)
+        {
+            this.viewer = viewer;
+            this.componentSource = componentSource;
+            this.baseUri = baseUri;
+            this.accessTokenWrapper = accessTokenWrapper;
+            this.semaphore = new SemaphoreSlim(1, 1);
+            this.loadingComponentIds = new HashSet<ComponentId>();
+            this.modelDrawables = new Dictionary<ComponentId, ModelDrawable>();
+        }
+
 
         public event EventHandler<ComponentLoadedEventArgs> ComponentLoaded;
 
@@ -198,5 +209,17 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
 
             }
         }
-    }
+
+        /// <summary>
+        /// Gets the project's components ready to be shown.
+        /// </summary>
+        public Task Focus() => Refresh();
+
+        public Task Unfocus() => ClearComponents();
+
+        /// <summary>
+        /// Loads and shows the given components of the project.
+        /// </summary>
+        public Task LoadComponentsFromProject(HashSet<ComponentId> componentIds) => ReloadComponents(componentIds);
+}
 }

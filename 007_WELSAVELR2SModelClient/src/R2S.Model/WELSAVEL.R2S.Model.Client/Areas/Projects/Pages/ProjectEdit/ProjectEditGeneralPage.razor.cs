@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit;
 
 [Route("model/projects/new")]
 [Route("model/projects/{EditableEntityId}/edit/general")]
-[RequireAuthenticationAttribute(Permission = Permission.AdminR2S)]
+[RequireAuthenticationAttribute(Permission = Permission.ManageProjects)]
 [Layout(typeof(ProjectEditLayout))]
 public partial class ProjectEditGeneralPage : ComponentBase
 {

@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Core.Client.Authentication;
 using WELSAVEL.R2S.Core.Client.Dialogs;
-using WELSAVEL.R2S.Core.Client.Providers;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Localisation;
@@ -41,7 +40,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
         public ProjectAssetClassIconCache ProjectAssetClassIconCache { get; set; }        
 
         [CascadingParameter]
-        public Components.Notification NotificationReference { get; set; }
+        public WELSAVEL.R2S.Core.Client.Components.Notification NotificationReference { get; set; }
 
         [Inject]
         private IStringLocalizer<ModelClientStrings> Loc { get; set; }

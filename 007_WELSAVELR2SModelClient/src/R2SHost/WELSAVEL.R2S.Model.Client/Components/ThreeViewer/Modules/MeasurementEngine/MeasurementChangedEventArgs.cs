@@ -25,4 +25,14 @@ public class MeasurementChangedEventArgs : EventArgs
     /// Gets the position of the marker to be associated with the measurement.
     /// </summary>
     public Vector3D? Position { get; init; }
+
+    public MeasurementChangedEventArgs(MeasurementChangedTrigger trigger, Vector3D? position, IMeasurement measurement)
+    {
+        _changeTrigger = trigger;
+        _position = position;
+        _measurement = measurement;
+        Trigger = trigger;
+        Position = position;
+        Measurement = measurement;
+    }
 }

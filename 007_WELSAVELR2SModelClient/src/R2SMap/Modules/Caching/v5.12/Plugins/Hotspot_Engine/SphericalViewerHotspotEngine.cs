@@ -2,9 +2,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
 {
     using Codify.Common.Utility;
     using WELSAVEL.R2S.Core.DataTransfer;
-    using WELSAVEL.R2S.Core.DataTransfer.Extensions;
-    using WELSAVEL.R2S.R2SViewer.Core.Components.ThreeViewer.Input.Processing;
     using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
+    using HotspotMarkerType = WELSAVEL.R2S.R2SViewer.Core.Drawables.HotspotMarkerType;
     using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
     using System.Numerics;
 
@@ -19,6 +18,44 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
         public AssetHotspot2DDrawableFactory AssetHotspot2DDrawableFactory { get => assetHotspot2DDrawableFactory; }
 
         public AssetHotspot3DDrawableFactory AssetHotspot3DDrawableFactory { get => assetHotspot3DDrawableFactory; }
+
+        public SphericalViewerHotspotEngine(ThreeViewer viewer, TagHotspot3DDrawableFactory tagHotspot3DDrawableFactory,
+            AssetHotspot2DDrawableFactory assetHotspot2DDrawableFactory, AssetHotspot3DDrawableFactory assetHotspot3DDrawableFactory)
+            : base(viewer, tagHotspot3DDrawableFactory)
+        {
+            this.assetHotspot2DDrawableFactory = assetHotspot2DDrawableFactory;
+            this.assetHotspot3DDrawableFactory = assetHotspot3DDrawableFactory;
+            this.semaphoreSlim = new SemaphoreSlim(1, 1);
+        }
+
+        /// <summary>
+        /// Gets the point at the given pan and tilt (of the world), the given distance from the view position.
+        /// </summary>
+        public override Vector3D GetCoordsFromPanAndTilt(double? xOrPan, double? yOrTilt, double radius = 1)
+        {
+            var direction = new WELSAVEL.R2S.Mathematics.SphericalCoordinate(xOrPan ?? 0, yOrTilt ?? 0, radius).ToVector3D();
+            return Viewer.View.Position + direction;
+        }
+
+        internal override Vector3D? TransformAssetHotspotPosition(double? referenceAngle, Hotspot assetHotspot)
+        {
+            return GetCoordsFromPanAndTilt(assetHotspot.XOrPan - (referenceAngle ?? 0), assetHotspot.YOrTilt, 2.0);
+        }
+
+        internal override Vector3D? TransformTagHotspotPosition(double? referenceAngle, TagHotspot tagHotspot)
+        {
+            return GetCoordsFromPanAndTilt(tagHotspot.XOrPan - (referenceAngle ?? 0), tagHotspot.YOrTilt, 2.0);
+        }
+
+        protected override void SetAndPrepareAssetHotspots(IEnumerable<Hotspot> hotspots)
+        {
+            // 2D hotspots get their position from pan and tilt when they are generated.
+            ((ICollection<Hotspot>)AllAssetHotspots).AddRange(hotspots);
+        }
+
+        protected override Task GenerateAssetHotspotsTask(CancellationToken ct) => GenerateAssetHotspots(AssetHotspots, ct);
+
+        protected override Task GenerateTagHotspotsTask(CancellationToken ct) => GenerateTagHotspots(TagHotspots, ct);
 
         protected override void SetAndPrepareTagHotspots(IEnumerable<TagHotspot> tagHotspots)
         {

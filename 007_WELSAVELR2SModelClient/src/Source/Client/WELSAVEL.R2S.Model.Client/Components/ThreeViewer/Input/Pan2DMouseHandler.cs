@@ -5,14 +5,76 @@ using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging.Drawables;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using Viewport = WELSAVEL.R2S.R2SViewer.Core.Viewport;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Input;
+
+using MeasurementPoint = WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementPoint;
 
 internal class Pan2DMouseHandler : PointerInputHandlerBase
 {
     private Vector2 lastClient;
     private IPointerInteractive pointerDownInteractive;
+
+    public Pan2DMouseHandler(ThreeViewer viewer, IIntersectionTester intersectionTester) : base(viewer, intersectionTester)
+    {
+    }
+
+    /// <inheritdoc />
+    public override async Task PointerDown(Viewport viewport, PointerEventArgs pointerEventArgs)
+    {
+        if (pointerEventArgs.Buttons == 2)
+        {
+            await ProcessRightButtonClick(viewport, pointerEventArgs);
+        }
+
+        await ProcessLeftPointerDown(viewport, pointerEventArgs);
+    }
+
+    /// <inheritdoc />
+    public override Task Click(Viewport viewport, MouseEventArgs mouseEventArgs) => ProcessLeftButtonClick(viewport, mouseEventArgs);
+
+    /// <inheritdoc />
+    public override Task MouseWheel(Viewport viewport, WheelEventArgs wheelEventArgs) => ZoomByWheel(viewport, wheelEventArgs);
+
+    /// <inheritdoc />
+    public override ValueTask PointerMove(Viewport viewport, bool canPan, PointerEventArgs pointerEventArgs) => ProcessMove(viewport, pointerEventArgs, canPan);
+
+    /// <summary>
+    /// Moves the plan with the pointer while the primary button is held down (and no object took the pointer).
+    /// </summary>
+    private bool TryPan(Viewport viewport, PointerEventArgs pointerEventArgs)
+    {
+        var client = new Vector2((float)pointerEventArgs.ClientX, (float)pointerEventArgs.ClientY);
+        if (pointerEventArgs.Buttons != 1 || pointerDownInteractive != null)
+        {
+            lastClient = default;
+            return false;
+        }
+
+        if (lastClient != default)
+        {
+            var clientRect = viewport.ClientRect ?? Viewer.WindowInfo.AsRectangleF();
+            var view = viewport.View;
+            var aspect = clientRect.Width / clientRect.Height;
+            var delta = client - lastClient;
+            var zoom = Math.Max(view.Zoom, WELSAVEL.R2S.R2SViewer.Core.View.MinZoom);
+            view.Position += new WELSAVEL.R2S.Core.DataTransfer.Vector3D(
+                -delta.X / clientRect.Width * 2 * aspect / zoom,
+                delta.Y / clientRect.Height * 2 / zoom,
+                0);
+            Viewer.RequestRedraw();
+        }
+
+        lastClient = client;
+        return true;
+    }
+
+    /// <inheritdoc />
+    public override Task MouseOut(Viewport viewport, MouseEventArgs mouseEventArgs)
+    {
+        pointerDownInteractive = null;
+        return ExitMouseOverObjects(mouseEventArgs);
+    }
 
     /// <inheritdoc />
     public virtual bool CanHandleIntersection { get; }
@@ -36,7 +98,7 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
     }
 
     /// <inheritdoc />
-    public override async Task ProcessLeftButtonClick(Viewport viewport, MouseEventArgs mouseEventArgs)
+    public async Task ProcessLeftButtonClick(Viewport viewport, MouseEventArgs mouseEventArgs)
     {
         if (Viewer.PreventInteraction) return;
 
@@ -123,7 +185,7 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
     }
 
     /// <inheritdoc />
-    public override async Task ProcessRightButtonClick(Viewport viewport, PointerEventArgs pointerEventArgs)
+    public async Task ProcessRightButtonClick(Viewport viewport, PointerEventArgs pointerEventArgs)
     {
         if (Viewer.PreventInteraction) return;
 
@@ -191,7 +253,7 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
 
 
     /// <inheritdoc />
-    public override async Task ProcessLeftPointerDown(Viewport viewport, PointerEventArgs pointerEventArgs)
+    public async Task ProcessLeftPointerDown(Viewport viewport, PointerEventArgs pointerEventArgs)
     {
         if (pointerEventArgs.Buttons == 2)
         {
@@ -239,7 +301,7 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
             
 
     /// <inheritdoc />
-    public override async ValueTask ProcessMove(Viewport viewport, PointerEventArgs pointerEventArgs, bool canPan)
+    public async ValueTask ProcessMove(Viewport viewport, PointerEventArgs pointerEventArgs, bool canPan)
     {
         if (Viewer.PreventInteraction) return;
         if (viewport.Scene.PrimaryPerspectiveCamera == null) return;

@@ -1,12 +1,8 @@
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Model.Assets.Videos;
 using WELSAVEL.R2S.Model.Client.Areas.Assets.Videos;
 using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
 using WELSAVEL.R2S.Model.Components;
-using WELSAVEL.R2S.Model.Json;
 using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Pnext.Plugin;
-using WELSAVEL.R2S.Model.Threes;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Codify.Common.Extensions;
@@ -15,8 +11,6 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Assets.Assemblies;
-using WELSAVEL.R2S.Model.Assets.Assemblies.Orientations;
 using WELSAVEL.R2S.Model.Assets.Metadata;
 using WELSAVEL.R2S.Model.Client.TreeViewUtility;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
@@ -29,7 +23,6 @@ using Microsoft.AspNetCore.Components;
 using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Rail;
 using Telerik.Blazor.Components.TreeView;
-using WELSAVEL.R2S.Core.Client.Data;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
@@ -255,7 +248,7 @@ public partial class ProjectVisualModelPageViewModel : PageViewModelBase
         }
     }
 
-    public override async Task Initialize()
+    public async Task Initialize()
     {
         await ProjectAssetClassIconCache.Initialize(CurrentProject);
     }

@@ -1,10 +1,7 @@
 #nullable enable
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.HierarchicClassificationSchemeEdit;
 using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit;
-using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagEdit;
-using WELSAVEL.R2S.Model.Client.Components.C3;
 using WELSAVEL.R2S.Model.Client.Layouts;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using Microsoft.AspNetCore.Components;

@@ -46,7 +46,7 @@ public partial class TagEditGeneralViewModel : SingleEntityPageViewModelBase
 
             await TagSource.DeleteTag(Item);
 
-            NavigationManager.NavigateTo(Core.Client.ModelRoutes.GetTagsRoute(Project.UrlSlug));
+            NavigationManager.NavigateTo(ModelRoutes.GetTagsRoute(Project.UrlSlug));
         }
     }
 

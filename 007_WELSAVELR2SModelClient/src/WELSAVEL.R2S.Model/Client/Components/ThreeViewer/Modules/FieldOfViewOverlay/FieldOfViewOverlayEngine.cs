@@ -1,10 +1,7 @@
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Statuses;
-using WELSAVEL.R2S.Model.DataTransfer.Hotspots;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Primitives.Interaction;
 using Microsoft.JSInterop;
 using ThreeCS.Lights;
 using ThreeCS.Math;
@@ -139,5 +136,37 @@ public class FieldOfViewOverlayEngine
       fieldOfViewAngle = fieldOfView;
       this.viewMode = viewMode;
       await TryUpdateFovOverlay(jsRuntime);
+   }
+
+   public void SetAssetPlanDetails(AssetPlanDetails assetPlanDetails)
+   {
+      AssetPlanDetails = assetPlanDetails;
+      shouldUpdateOrigin = true;
+   }
+
+   /// <summary>
+   /// Draws the field of view cone of the minimap again.
+   /// </summary>
+   public Task GenerateFovCone(IJSRuntime jsRuntime, CancellationToken ct)
+   {
+      ct.ThrowIfCancellationRequested();
+      return RecreateFovOverlay(jsRuntime);
+   }
+
+   /// <summary>
+   /// Forgets the origin and hotspots and removes the cone.
+   /// </summary>
+   public void Clear()
+   {
+      hotspots = null;
+      OriginAssetId = null;
+      OriginPosition = null;
+      origin = null;
+      if (fovCone is not null)
+      {
+         var cone = fovCone;
+         fovCone = null;
+         _ = viewer.Scene.Remove(cone, TargetScene);
+      }
    }
 }

@@ -1,6 +1,6 @@
+using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.SceneObjects;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -23,13 +23,62 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
         private static readonly double assetDrawDistance;
         private static readonly double tagDrawDistance;
 
-        public override ThreeCS.Scene TargetScene { get; } = new FlatImageScene();
+        public override ThreeCS.Scene TargetScene => Viewer?.Scene?.Overlay2DScene;
 
         private readonly ViewerAssetHotspotGroupingEngine assetHotspotGroupingEngine;
         internal ViewerAssetHotspotGroupingEngine AssetHotspotGroupingEngine { get => assetHotspotGroupingEngine; }
 
         private readonly ViewerTagHotspotGroupingEngine tagHotspotGroupingEngine;
         internal ViewerTagHotspotGroupingEngine TagHotspotGroupingEngine { get => tagHotspotGroupingEngine; }
+
+        internal FlatImageViewerHotspotEngine(ThreeViewer viewer, TagHotspot3DDrawableFactory tagHotspot3DDrawableFactory,
+            ViewerAssetHotspotGroupingEngine assetHotspotGroupingEngine, ViewerTagHotspotGroupingEngine tagHotspotGroupingEngine)
+            : base(viewer, tagHotspot3DDrawableFactory)
+        {
+            this.assetHotspotGroupingEngine = assetHotspotGroupingEngine;
+            this.tagHotspotGroupingEngine = tagHotspotGroupingEngine;
+        }
+
+        /// <summary>
+        /// On a plan, pan and tilt are the plan coordinates.
+        /// </summary>
+        public override Vector3D GetCoordsFromPanAndTilt(double? xOrPan, double? yOrTilt, double radius = 1)
+        {
+            return new Vector3D(xOrPan ?? 0, yOrTilt ?? 0, 0);
+        }
+
+        internal override Vector3D? TransformAssetHotspotPosition(double? referenceAngle, Hotspot assetHotspot)
+        {
+            return TransformPosition(referenceAngle, assetHotspot.Position);
+        }
+
+        internal override Vector3D? TransformTagHotspotPosition(double? referenceAngle, TagHotspot tagHotspot)
+        {
+            return TransformPosition(referenceAngle, tagHotspot.Position);
+        }
+
+        private Vector3D? TransformPosition(double? referenceAngle, Vector3D? position)
+        {
+            if (position is null || AssetPlanDetails is null)
+            {
+                return null;
+            }
+
+            var planPosition = FlatImagePositionUtility.TransformPosition(referenceAngle, AssetPlanDetails, position.Value);
+            return new Vector3D(planPosition.X, planPosition.Y, 0);
+        }
+
+        private void SetTagHotspotPositionFromPanAndTilt(double? referenceAngle, TagHotspot tagHotspot)
+        {
+            var planPosition = TransformTagHotspotPosition(referenceAngle, tagHotspot);
+            if (planPosition is null)
+            {
+                return;
+            }
+
+            tagHotspot.XOrPan = planPosition.Value.X;
+            tagHotspot.YOrTilt = planPosition.Value.Y;
+        }
 
         public override async Task GenerateInitialHotspotsAndSetupScene()
         {
@@ -44,7 +93,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
             await base.GenerateAssetHotspotsAndSetupScene(isGenerating);
             if (!isGenerating)
             {
-                AssetHotspotGroupingEngine.TrySetHashCode();//Temporary forcing the hash. Hopefully do the job.
+                AssetHotspotGroupingEngine.TrySetHashCode(null);//Temporary forcing the hash. Hopefully do the job.
             }
         }
 
@@ -53,7 +102,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
             await base.GenerateTagHotspotsAndSetupScene(hasHotspots);
             if (!hasHotspots)
             {
-                TagHotspotGroupingEngine.TrySetHashCode();//Temporary forcing the hash. Hopefully do the job.
+                TagHotspotGroupingEngine.TrySetHashCode(null);//Temporary forcing the hash. Hopefully do the job.
             }
         }
 
@@ -93,13 +142,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
             }
         }
 
-        public override async Task GenerateAssetHotspots(CancellationToken ct)
+        protected override async Task GenerateAssetHotspotsTask(CancellationToken ct)
         {
             await ClearAssetHotspotsFromScene(true);
             AssetHotspotCollectionDrawable = await AssetHotspotGroupingEngine.GenerateHotspotGroups(AssetHotspots, ct);
         }
 
-        public override async Task GenerateTagHotspots(CancellationToken ct)
+        protected override async Task GenerateTagHotspotsTask(CancellationToken ct)
         {
             await ClearTagHotspotsFromScene(true);
             TagHotspotCollectionDrawable = await TagHotspotGroupingEngine.GenerateHotspotGroups(TagHotspots, ct);

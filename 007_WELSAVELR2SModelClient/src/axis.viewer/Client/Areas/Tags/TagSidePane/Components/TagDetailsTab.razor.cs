@@ -8,15 +8,10 @@ using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Annotations;
 using WELSAVEL.R2S.Model.Client.Areas.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Measurements;
-using WELSAVEL.R2S.Model.Client.Areas.Notes;
-using WELSAVEL.R2S.Model.Client.Areas.Tags.State;
-using WELSAVEL.R2S.Model.Client.Components.IntegratedPinpoint;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.PointSelection;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
-using WELSAVEL.R2S.Model.Client.Extensions;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Pages.Gallery;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.PointClouds;
 using WELSAVEL.R2S.Model.Tags;
@@ -30,7 +25,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
 
-public partial class TagDetailsTab
+public partial class TagDetailsTab : ComponentBase
 {
     private TagId tagId;
 

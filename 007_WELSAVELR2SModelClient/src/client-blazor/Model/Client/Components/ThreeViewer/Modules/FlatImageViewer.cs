@@ -1,20 +1,14 @@
 using System.Numerics;
 using WELSAVEL.R2S.Core.Client.Properties;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Core.DataTransfer.Extensions;
 using WELSAVEL.R2S.Model.Assets;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Helpers;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.HotspotManagement;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.FieldOfViewOverlay;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages;
-using WELSAVEL.R2S.Model.DataTransfer.Extensions;
-using WELSAVEL.R2S.Model.DataTransfer.Interfaces.DataTransfer;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.Core;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Interop;
 using ThreeCS;
 using ThreeCS.Cameras;
@@ -103,7 +97,7 @@ public partial class FlatImageViewer
         }
     }
 
-    public override async Task FocusAsync(Asset? asset)
+    public async Task FocusAsync(Asset? asset)
     {
         if (Asset == asset && AssetFileInfo is not null)
             return;
@@ -253,7 +247,7 @@ public partial class FlatImageViewer
         Viewer.PreventInteraction = false;
     }
 
-    public override async Task Unfocus()
+    public async Task Unfocus()
     {
         await DisposeRootDrawable();
 

@@ -1,16 +1,8 @@
 using WELSAVEL.R2S.Core.Client;
-using WELSAVEL.R2S.Core.Client.Authorization;
-using WELSAVEL.R2S.Core.Client.CommonWebTasks.FileHandling;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DomainModel;
-using WELSAVEL.R2S.Core.DomainModel.Authorization;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.DataTransfer.Helpers;
-using WELSAVEL.R2S.Model.DomainModel.Areas.Assets.FileHandling;
-using WELSAVEL.R2S.Model.DomainModel.Assets;
-using WELSAVEL.R2S.Model.DomainModel.Projects.AssetClasses;
 using WELSAVEL.R2S.Model.Source;
 using System;
 using System.Linq;
@@ -26,7 +18,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit
 
 
         //create
-        public override async Task CreateItemAsync()
+        public override async Task CreateNewEntityAsync()
         {
             await LoadLookups();
 
@@ -77,7 +69,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit
         }
 
         //comes from create/update button
-        public override async Task SaveItemAsync()
+        public override async Task SaveAsync()
         {
             var item = Item;
             Mapper.CopyToModelItem(Dto, item);

@@ -3,7 +3,6 @@ using WELSAVEL.R2S.Core.Client.FeatureFlags;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.R2SViewer.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 

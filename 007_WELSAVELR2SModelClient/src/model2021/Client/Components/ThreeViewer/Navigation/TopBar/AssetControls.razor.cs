@@ -1,7 +1,6 @@
 using WELSAVEL.R2S.Core.Client.FeatureFlags;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Datatypes;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 

@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Datatypes;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 

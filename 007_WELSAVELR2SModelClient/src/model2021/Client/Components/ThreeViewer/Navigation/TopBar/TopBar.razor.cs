@@ -1,13 +1,8 @@
-using Plans = WELSAVEL.R2S.Model.Assets.Plans;
 
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Assets.Metadata;
-using WELSAVEL.R2S.Model.Assets.Metadata.Optionsets;
-using WELSAVEL.R2S.Model.Assets.Metadata.UI;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping;
 using WELSAVEL.R2S.Model.Client.Localisation;
-using WELSAVEL.R2S.Model.Client.Utilities.DateTime;
-using WELSAVEL.R2S.R2SViewer.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Telerik.Blazor.Components;
@@ -42,7 +37,7 @@ public partial class TopBar
 
     public bool IsImageAsset => ViewModeSwitcher.IsImageAsset;
 
-    public bool IsPlan => Asset is Plans.Plan;
+    public bool IsPlan => Asset?.IsPlan == true;
 
     [Inject]
     private IStringLocalizer<ModelClientStrings> Loc { get; set; }

@@ -14,17 +14,16 @@ using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.WebServiceContracts.Exceptions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup.Owners;
 
 [Route("admin/project-groups/{EditableEntityId:int}/owners")]
-[RequireAuthentication(Permission = Permission.ModifyProjectGroup)]
+[RequireAuthentication(Permission = Permission.ManageAllProjectGroups)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Layout(typeof(ProjectGroupEditLayout))]
-public class ProjectGroupOwnersEditPage : ProjectGroupEditTabPage
+public partial class ProjectGroupOwnersEditPage : ProjectGroupEditTabPage
 {
     private IList<UserLookupDto> userLookup;
     public HashSet<UserId> OwnerIds { get; set; }
@@ -66,7 +65,7 @@ public class ProjectGroupOwnersEditPage : ProjectGroupEditTabPage
         Param.RequireNotNull(user, nameof(user));
         Param.RequireNotNull(user.UserId, nameof(user.UserId));
 
-        if (user.UserId == Security.UserId && !Security.HasPermission(Permission.ModifyProjectGroup))
+        if (user.UserId == Security.UserId && !Security.HasPermission(Permission.ManageAllProjectGroups))
         {
             return;
         }

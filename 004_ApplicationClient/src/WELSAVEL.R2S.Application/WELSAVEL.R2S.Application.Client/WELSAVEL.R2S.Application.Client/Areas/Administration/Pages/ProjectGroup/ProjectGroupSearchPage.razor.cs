@@ -1,8 +1,5 @@
-using WELSAVEL.R2S.Application.Client.Areas.Administration.ViewModels.ProjectGroup;
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.Client.Helpers;
 using WELSAVEL.R2S.Application.DataTransfer.ProjectGroup;
-using WELSAVEL.R2S.Application.Client.Authentication;
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Authentication;
@@ -10,8 +7,6 @@ using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.DataTransfer.Validation;
-using WELSAVEL.R2S.Security.Abstract.Authentication;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;
@@ -19,7 +14,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup
 {
     [Route("admin/project-groups")]
-    [RequireAuthentication(Permission = Permission.Add | Permission.Edit | Permission.Delete)]
+    [RequireAuthentication(Permission = Permission.ManageAllProjectGroups)]
     [RequireAuthentication(RequiresOwnedProjectGroups = true)]
     [Layout(typeof(AdministrationLayout))]
     public partial class ProjectGroupSearchPage

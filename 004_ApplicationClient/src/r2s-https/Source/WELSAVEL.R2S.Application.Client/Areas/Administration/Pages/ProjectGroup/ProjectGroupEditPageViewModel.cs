@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGrou
 
 public partial class ProjectGroupEditPageViewModel : SingleEntityPageViewModelBase
 {
-	public override async Task NewInstance()
+	public async Task NewInstance()
 	{
 		await LoadLookups();
 		Item = new ProjectGroupEditDto
@@ -19,7 +19,7 @@ public partial class ProjectGroupEditPageViewModel : SingleEntityPageViewModelBa
 		await Task.CompletedTask;
 	}
 
-	protected override async Task LoadInstance()
+	protected async Task LoadInstance()
 	{
 		if (!IsNew)
 		{
@@ -34,12 +34,12 @@ public partial class ProjectGroupEditPageViewModel : SingleEntityPageViewModelBa
 		projectLookup = await projectGroupAdminServiceProxy.CallAsync(service => service.GetAllProjectLookups());
 	}
 
-	protected override async Task SaveInstance()
+	protected async Task SaveInstance()
 	{
 		Item = await projectGroupAdminServiceProxy.CallAsync(service => service.SaveProjectGroup(Item));
 	}
 
-	protected override async Task DeleteInstance()
+	protected async Task DeleteInstance()
 	{
 		if (Item?.ProjectGroupId is not null)
 		{

@@ -1,6 +1,3 @@
-using WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Project;
-using WELSAVEL.R2S.Application.DataTransfer.Common;
-using WELSAVEL.R2S.Application.DataTransfer.Common.Authorisation.MissingRequirements;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;

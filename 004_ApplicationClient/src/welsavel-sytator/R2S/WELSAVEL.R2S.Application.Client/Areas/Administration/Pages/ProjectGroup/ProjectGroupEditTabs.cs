@@ -1,6 +1,5 @@
 using WELSAVEL.R2S.Application.Client.Layouts;
 using WELSAVEL.R2S.Application.Client.Localisation;
-using WELSAVEL.R2S.Application.DataTransfer.Common.Authorisation.MissingRequirements;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using Microsoft.AspNetCore.Components;
@@ -9,7 +8,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup;
 
 [Layout(typeof(AdministrationLayout))]
-public class ProjectGroupEditTabs : ComponentBase
+public partial class ProjectGroupEditTabs : ComponentBase
 {
     private ProjectGroupId? previousProjectGroupId;
     private ProjectGroupEditDto? previousProjectGroupItem;
@@ -24,7 +23,7 @@ public class ProjectGroupEditTabs : ComponentBase
 
     public bool IsNew => this.ProjectGroupId is null;
 
-    public string GeneralUrl => $"admin/project-groups/{this.ProjectGroupId}/details";
+    public string GeneralUrl => $"admin/project-groups/{this.ProjectGroupId}";
 
     public string ProjectsUrl => $"admin/project-groups/{this.ProjectGroupId}/projects";
 

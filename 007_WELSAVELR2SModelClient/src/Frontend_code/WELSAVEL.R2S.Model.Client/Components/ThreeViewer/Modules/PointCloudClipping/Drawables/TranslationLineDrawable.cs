@@ -1,9 +1,6 @@
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.SacBase;
 using WELSAVEL.R2S.Mathematics;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Common;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping.Common;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using System;
@@ -86,15 +83,15 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
 
             switch (this.ResourceId.Value)
             {
-                case TranslationLineId.X:
+                case XAxis:
                     pointCloudClippingEngine.Center = new Vector3D(this.dragStartCenter.X + (direction.X * distanceModifier * averageSize), pointCloudClippingEngine.Center!.Value.Y, pointCloudClippingEngine.Center!.Value.Z);
                     break;
 
-                case TranslationLineId.Y:
+                case YAxis:
                     pointCloudClippingEngine.Center = new Vector3D(pointCloudClippingEngine.Center!.Value.X, this.dragStartCenter.Y - (direction.Y * distanceModifier * averageSize), pointCloudClippingEngine.Center!.Value.Z);
                     break;
 
-                case TranslationLineId.Z:
+                case ZAxis:
                     pointCloudClippingEngine.Center = new Vector3D(pointCloudClippingEngine.Center!.Value.X, pointCloudClippingEngine.Center!.Value.Y, this.dragStartCenter.Z - (direction.Z * distanceModifier * averageSize));
                     break;
             }
@@ -140,7 +137,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
             await this.AddToThreeScene(this.TargetScene);
         }
 
-        internal async Task RemoveFromThreeScene(Scene scene)
+        public async Task RemoveFromThreeScene(Scene scene)
         {
             await scene.Remove(line!);
             isAddedToScene = false;

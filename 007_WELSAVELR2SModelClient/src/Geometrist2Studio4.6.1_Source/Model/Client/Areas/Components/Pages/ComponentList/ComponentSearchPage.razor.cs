@@ -12,9 +12,7 @@ using WELSAVEL.R2S.Core.Client.Utility;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Layouts;
-using WELSAVEL.R2S.Model.Client.Utility;
 using WELSAVEL.R2S.Model.Components;
-using WELSAVEL.R2S.Model.WebServiceContracts.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Telerik.Blazor;
@@ -26,7 +24,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList
 {
     [Route("model/projects/{UrlSlug}/integrate/components")]
-    [RequireAuthentication(Permission = Permission.Project_Model_Read | Permission.Project_Model_Write)]
+    [RequireAuthentication(Permission = Permission.ManageComponents)]
     [Layout(typeof(IntegrateLayout))]
     public partial class ComponentSearchPage : ComponentBase
     {

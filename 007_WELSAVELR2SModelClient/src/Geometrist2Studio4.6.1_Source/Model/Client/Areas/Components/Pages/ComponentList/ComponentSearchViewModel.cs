@@ -6,14 +6,13 @@ using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Model.Client.Areas.Assets;
-using WELSAVEL.R2S.Model.Client.Navigation;
 using WELSAVEL.R2S.Model.Components;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList
 {
-    public class ComponentSearchViewModel : SearchPageViewModelBase<ComponentOverviewViewModel>
+    public partial class ComponentSearchViewModel : SearchPageViewModelBase<ComponentOverviewViewModel>
     {
         private IComponentSource components;
         private Project project;
@@ -31,7 +30,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList
             return components.Select(a => new ComponentOverviewViewModel(a));
         }
 
-        public bool CanEdit => permissions.HasPermission(Permission.Project_Model_Write);
+        public bool CanEdit => permissions.HasPermission(Permission.ManageComponents);
 
         public Project Project { set { project = value; permissions = project.Permissions; } }
     }

@@ -1,19 +1,12 @@
-using WELSAVEL.R2S.Core.Api.Dto;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Stereoscopic;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Stereoscopic.Impl;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Stereoscopic.Impl.Markers;
-using WELSAVEL.R2S.R2SViewer.Core.Tween;
-using WELSAVEL.R2S.R2SViewer.Core.Tween.Easing;
 using WELSAVEL.R2S.R2SViewer.Core.Tweens;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using WELSAVEL.R2S.Model.Client.Helper;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
 

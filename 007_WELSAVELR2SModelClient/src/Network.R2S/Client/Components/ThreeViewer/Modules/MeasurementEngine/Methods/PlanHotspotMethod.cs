@@ -1,8 +1,8 @@
 using WELSAVEL.R2S.Core.DataTransfer;
+using ThreeCS;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
-using WELSAVEL.R2S.R2SViewer.Core.DataTransfer;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 
@@ -41,4 +41,15 @@ internal class PlanHotspotMethod : IMeasurementMethod
     {
         await Task.CompletedTask;
     }
+
+    // The hotspot is placed at the clicked NDC position, which is also where it is drawn.
+    WELSAVEL.R2S.Core.DataTransfer.Vector3D IMeasurementMethod.GetDisplayPosition(ThreeViewer viewer, WELSAVEL.R2S.Core.DataTransfer.Vector3D? position) => position.GetValueOrDefault();
+
+    public Task StartMeasurement(View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo, LayerManager layerManager, PointCloudViewer pointCloudViewer, PointCloudCrossHairManager pointCloudCrossHairManager, WELSAVEL.R2S.Core.DataTransfer.Ids.PointCloudId[] alignedPointCloudIds, R2SScene scene) => OpenCanvases();
+
+    public Task StopMeasurement(View view, ViewportManager viewportManager, LayerManager layerManager, PointCloudCrossHairManager pointCloudCrossHairManager, R2SScene scene, bool userCancelled) => CloseCanvases(layerManager, scene);
+
+    public ValueTask OnMouseMove(ThreeViewer viewer, Viewport viewport, IMeasurement currentMeasurement, System.Numerics.Vector2 mouse) => ValueTask.CompletedTask;
+
+    public ValueTask<bool> OnMouseClick(ThreeViewer viewer, Viewport viewport, System.Numerics.Vector2 mouse, IMeasurement currentMeasurement) => AddPoint(currentMeasurement, viewer, viewer.WindowInfo, viewport);
 }

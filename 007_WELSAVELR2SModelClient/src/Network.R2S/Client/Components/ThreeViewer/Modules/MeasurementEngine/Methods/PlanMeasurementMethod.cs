@@ -5,10 +5,6 @@ using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Stereoscopic;
-using WELSAVEL.R2S.R2SViewer.Core.Drawables.Stereoscopic.Impl.Markers;
-using WELSAVEL.R2S.R2SViewer.Core.Tween;
-using WELSAVEL.R2S.R2SViewer.Core.Tween.Easing;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using DataTransferVector3D = WELSAVEL.R2S.Core.DataTransfer.Vector3D;
@@ -73,4 +69,15 @@ public class PlanMeasurementMethod : IMeasurementMethod
     {
         await Task.CompletedTask;
     }
+
+    WELSAVEL.R2S.Core.DataTransfer.Vector3D IMeasurementMethod.GetDisplayPosition(ThreeViewer viewer, WELSAVEL.R2S.Core.DataTransfer.Vector3D? position) =>
+        PlanCoordinateHelpers.ConvertPlanXYZToNDC(viewer.FlatImageViewer, position.GetValueOrDefault()) ?? position.GetValueOrDefault();
+
+    public Task StartMeasurement(View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo, LayerManager layerManager, PointCloudViewer pointCloudViewer, PointCloudCrossHairManager pointCloudCrossHairManager, WELSAVEL.R2S.Core.DataTransfer.Ids.PointCloudId[] alignedPointCloudIds, R2SScene scene) => OpenCanvases();
+
+    public Task StopMeasurement(View view, ViewportManager viewportManager, LayerManager layerManager, PointCloudCrossHairManager pointCloudCrossHairManager, R2SScene scene, bool userCancelled) => CloseCanvases(layerManager, scene);
+
+    public ValueTask OnMouseMove(ThreeViewer viewer, Viewport viewport, IMeasurement currentMeasurement, System.Numerics.Vector2 mouse) => UpdateMeasurementLine(currentMeasurement, mouse, viewport, viewer);
+
+    public ValueTask<bool> OnMouseClick(ThreeViewer viewer, Viewport viewport, System.Numerics.Vector2 mouse, IMeasurement currentMeasurement) => AddPoint(currentMeasurement, viewer);
 }

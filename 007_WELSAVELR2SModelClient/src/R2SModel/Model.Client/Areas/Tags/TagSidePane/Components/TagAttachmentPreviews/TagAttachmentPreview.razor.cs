@@ -5,6 +5,7 @@ using Microsoft.JSInterop;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Localisation;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components.TagAttachmentPreviews

@@ -7,7 +7,7 @@ using WELSAVEL.R2S.Model.Client.Components.Chips;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
-using WELSAVEL.R2S.Model.Client.Services.Assets;
+using WELSAVEL.R2S.Model.Client.Services;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.R2SViewer.Core;
 using Microsoft.AspNetCore.Components;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Codify.Common.Utility;
-using WELSAVEL.R2S.Core.Client.Errors;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using Microsoft.AspNetCore.Components.Forms;

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Model.Components.ProjectCards;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Tags;
@@ -20,7 +19,7 @@ public partial class TagDatasetEditViewModel : SingleEntityPageViewModelBase
 
             await TagDatasetSource.DeleteTagDataset(Item);
 
-            NavigationManager.NavigateTo(Core.Client.ModelRoutes.GetTagDatasetsRoute(Project.UrlSlug));
+            NavigationManager.NavigateTo(ModelRoutes.GetTagDatasetsRoute(Project.UrlSlug));
         }
     }
 

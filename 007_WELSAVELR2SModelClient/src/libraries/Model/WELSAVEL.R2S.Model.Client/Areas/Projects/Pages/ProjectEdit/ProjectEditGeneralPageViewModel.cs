@@ -1,12 +1,6 @@
 using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.Client.Pages;
-using WELSAVEL.R2S.Core.DomainModel;
-using WELSAVEL.R2S.Core.DomainModel.Authorization;
-using WELSAVEL.R2S.Core.DomainModel.Exceptions;
-using WELSAVEL.R2S.Model.Client.Messages;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.DomainModel.Admin;
-using WELSAVEL.R2S.Model.DomainModel.Projects;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
@@ -34,7 +28,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
         }
 
 
-        public override async System.Threading.Tasks.Task CreateItemAsync()
+        public override async System.Threading.Tasks.Task CreateNewEntityAsync()
         {
             Regions = await projectAdminSource.GetUniqueRegions();
             await InitializeNewItemAsync();
@@ -51,7 +45,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
             }
         }
 
-        public override async Task SaveItemAsync()
+        public override async Task SaveAsync()
         {
             if (IsNew)
             {

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client.Authentication;
-using WELSAVEL.R2S.Core.Client.Constants;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.Client.Properties;

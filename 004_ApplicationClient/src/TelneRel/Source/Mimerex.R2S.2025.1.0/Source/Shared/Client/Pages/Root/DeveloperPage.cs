@@ -14,7 +14,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 /// </summary>
 [Route("developer")]
 [RequireAuthentication]
-public class DeveloperPage : ComponentBase
+public partial class DeveloperPage : ComponentBase
 {
     [Inject]
     public DeveloperPageViewModel ViewModel { get; set; }
@@ -23,7 +23,7 @@ public class DeveloperPage : ComponentBase
     private IStringLocalizer<ApplicationClientStrings> Loc { get; set; }
 }
 
-public class DeveloperPageViewModel : PageViewModelBase
+public partial class DeveloperPageViewModel : PageViewModelBase
 {
     private const int ArraySize = 120000;
 

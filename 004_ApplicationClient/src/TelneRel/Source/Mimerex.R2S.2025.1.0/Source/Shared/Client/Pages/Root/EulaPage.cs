@@ -6,7 +6,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
 [Route("eula")]
 [Layout(typeof(UnauthenticatedLayout))]
-public class EulaPage : ComponentBase
+public partial class EulaPage : ComponentBase
 {
     [Inject]
     public EulaPageViewModel ViewModel { get; set; }

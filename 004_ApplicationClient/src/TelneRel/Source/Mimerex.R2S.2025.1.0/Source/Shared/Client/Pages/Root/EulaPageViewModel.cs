@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 
 namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
-public class EulaPageViewModel : PageViewModelBase
+public partial class EulaPageViewModel : PageViewModelBase
 {
     private readonly ServiceCaller<IEulaService> eulaServiceProxy;
     private readonly NavigationManager navigationManager;

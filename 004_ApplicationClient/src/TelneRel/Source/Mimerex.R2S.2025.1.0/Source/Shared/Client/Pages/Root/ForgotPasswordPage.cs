@@ -7,7 +7,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root;
 
 [Route("forgot-password")]
 [Layout(typeof(UnauthenticatedLayout))]
-public class ForgotPasswordPage : ComponentBase
+public partial class ForgotPasswordPage : ComponentBase
 {
     [Inject]
     public ForgotPasswordPageViewModel ViewModel { get; set; }

@@ -1,5 +1,3 @@
-using WELSAVEL.R2S.Application.Client.Areas.Administration.ViewModels.ProjectGroup;
-using WELSAVEL.R2S.Application.Client.Helpers;
 using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Application.DataTransfer.ProjectGroup;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
@@ -8,7 +6,6 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
-using WELSAVEL.R2S.Core.DataTransfer.Validation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.Localization;

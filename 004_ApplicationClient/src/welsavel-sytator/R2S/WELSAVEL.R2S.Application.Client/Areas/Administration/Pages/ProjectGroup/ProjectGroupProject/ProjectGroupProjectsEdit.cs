@@ -12,10 +12,10 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup;
 
 [Route("admin/project-groups/{EditableEntityId:int}/projects")]
-[RequireAuthentication(Permission = Permission.ReadProjects | Permission.AddProject | Permission.UpdateProject)]
+[RequireAuthentication(Permission = Permission.ManageProjects)]
 [RequireAuthentication(RequiresOwnedProjectGroups = true)]
 [Microsoft.AspNetCore.Components.Layout(typeof(ProjectGroupEditLayout))]
-public class ProjectGroupProjectsEdit : ProjectGroupEditTabPage
+public partial class ProjectGroupProjectsEdit : ProjectGroupEditTabPage
 {
     [Inject]
     protected ServiceCaller<IProjectGroupAdminService> ProjectGroupAdminService { get; set; } = default!;   

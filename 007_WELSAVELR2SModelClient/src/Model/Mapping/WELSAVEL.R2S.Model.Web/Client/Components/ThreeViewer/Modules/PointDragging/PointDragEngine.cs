@@ -1,15 +1,9 @@
-using WELSAVEL.R2S.Core.Client.Components.ThreeViewer.Modules;
-using WELSAVEL.R2S.Core.Client.Components.ThreeViewer.Modules.RayCasting;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging.Drawables;
-using WELSAVEL.R2S.Model.Client.Rendering.ThreeS;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Extensions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Shapes;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using System;
@@ -17,7 +11,6 @@ using System.Numerics;
 using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
-using ThreeViewer = WELSAVEL.R2S.R2SViewer.ThreeCS.ThreeViewer;
 
 public partial class PointDragEngine
 {

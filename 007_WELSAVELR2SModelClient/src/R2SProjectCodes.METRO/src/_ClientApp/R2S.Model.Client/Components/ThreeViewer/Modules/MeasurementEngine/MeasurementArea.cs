@@ -1,12 +1,8 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.DataTransfer.Measurements;
-using WELSAVEL.R2S.Core.DataTransfer.Views;
+using ThreeCS;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Interfaces;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.InternalInterfaces;
-using WELSAVEL.R2S.Model.Spatial;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
@@ -15,13 +11,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Three = WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Three;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.DataTransfer.FlatImage;
-using R2SViewer.FlatImageViewer.FlatImageViewer.Models;
 using WELSAVEL.R2S.Mathematics;
-using WELSAVEL.R2S.Model.DataTransfer.Documents;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.InteractionHandlers;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine
 {
@@ -79,7 +70,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         public bool IsMultiPointMeasurement => true;
         public int HighlightColour { get; } = MeasurementDrawingAttributes.HighlightedColour;
         public int CurrentColour { get; } = MeasurementDrawingAttributes.CurrentColour;
-        public double CurrentOpacity { get; } = Three.MeasurementLine2DDrawable.defaultOpacity;
+        public double CurrentOpacity { get; } = MeasurementLine2DDrawable.defaultOpacity;
         public bool IsComplete => this.CompletedLineCount == this.Lines.Count;
         public int CompletedLineCount => this.Lines.Count(i => i.IsComplete);
 
@@ -96,6 +87,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         /// </summary>
         public bool IsSelected
         {
+            get => isSelected;
             set
             {
                 isSelected = value;
@@ -112,6 +104,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         /// </summary>
         public bool IsDeleted
         {
+            get => isDeleted;
             set
             {
                 this.isDeleted = value;
@@ -470,7 +463,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         /// </summary>
         /// <param name="isMouseOver"></param>
         /// <returns></returns>
-        private async Task UpdateMouseOver(bool isMouseOver)
+        internal async Task UpdateMouseOver(bool isMouseOver)
         {
             //let's count the mouse ons.  Due to dragable elements..
             //we can get an extra mouseover firing on another item, but not mouse off.

@@ -5,14 +5,12 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcons;
-public class DatasetIconsPageViewModel : ServerSearchPageViewModelBase<DatasetIconDto, DatasetIconOverviewViewModel>
+public partial class DatasetIconsPageViewModel : ServerSearchPageViewModelBase<DatasetIconDto, DatasetIconOverviewViewModel>
 {
 		private readonly ServiceCaller<IDatasetIconsAdminService> datasetIconsAdminServiceProxy;
-		public DatasetIconsPageViewModel(IDatasetIconsAdminService datasetIconsAdminService, IPromptDialogService promptDialogService, NavigationManager navigationManager, IApplicationSyncService applicationSyncService, IAnalyticsService analyticsService)
-		:
-		base(promptDialogService, navigationManager, applicationSyncService, analyticsService)
+		public DatasetIconsPageViewModel(ServiceCaller<IDatasetIconsAdminService> datasetIconsAdminServiceProxy)
 		{
-				this.datasetIconsAdminServiceProxy = new(() => new(datasetIconsAdminService));
+				this.datasetIconsAdminServiceProxy = datasetIconsAdminServiceProxy;
 		}
 	public override Task LoadMoreItemsAsync()
 	{

@@ -5,14 +5,12 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup;
-public class ProjectGroupSearchPageViewModel : ServerSearchPageViewModelBase<ProjectGroupSearchDto, ProjectGroupOverviewViewModel>
+public partial class ProjectGroupSearchPageViewModel : ServerSearchPageViewModelBase<ProjectGroupSearchDto, ProjectGroupOverviewViewModel>
 {
 		private readonly ServiceCaller<IProjectGroupAdminService> projectGroupAdminServiceProxy;
-		public ProjectGroupSearchPageViewModel(IProjectGroupAdminService projectGroupAdminService, IPromptDialogService promptDialogService, NavigationManager navigationManager, IApplicationSyncService applicationSyncService, IAnalyticsService analyticsService)
-		:
-		base(promptDialogService, navigationManager, applicationSyncService, analyticsService)
+		public ProjectGroupSearchPageViewModel(ServiceCaller<IProjectGroupAdminService> projectGroupAdminServiceProxy)
 		{
-				this.projectGroupAdminServiceProxy = new(() => new(projectGroupAdminService));
+				this.projectGroupAdminServiceProxy = projectGroupAdminServiceProxy;
 		}
 		public override string CreateFilter()
 		{

@@ -1,20 +1,12 @@
-using WELSAVEL.R2S.Core.Client.Components.ThreeViewer.Modules;
-using WELSAVEL.R2S.Core.Client.ExtensionMethods;
-using WELSAVEL.R2S.Core.Client.Rendering.ThreeS;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Views;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
-using WELSAVEL.R2S.R2SViewer.Core.Extensions;
 using WELSAVEL.R2S.R2SViewer.ThreeCS;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Extensions;
-using WELSAVEL.R2S.R2SViewer.ThreeCS.Shapes;
 using System;
 using System.Numerics;
 using System.Threading.Tasks;
 using ThreeCS.Math;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging.Drawables;
-using ThreeViewer = WELSAVEL.R2S.R2SViewer.ThreeCS.ThreeViewer;
 
 internal sealed partial class PointDragTranslationLine2DDrawable : PointDragTranslationLineDrawable
 {
@@ -33,7 +25,7 @@ internal sealed partial class PointDragTranslationLine2DDrawable : PointDragTran
 		return new PointDragTranslationLine2DDrawable(viewer, three, scene, axis, colour, engine);
 	}
 
-	public override async Task OnMouseMove(PointerInteractionEventArgs eventArgs, System.Numerics.Vector2 deltaMouseNdcPosition)
+	public override async Task OnMouseMove(System.Numerics.Vector2 deltaMouseNdcPosition, PointerInteractionEventArgs eventArgs)
 	{
 		if (this.pointDragEngine.IsDragActive && this.startMouseCoordinate.HasValue)
 		{

@@ -5,13 +5,12 @@ using WELSAVEL.R2S.Core.Client.Contexts;
 using Microsoft.AspNetCore.Components;
 
 namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.Roles;
-public class RoleSearchPageViewModel : ServerSearchPageViewModelBase<RoleDto, RoleOverviewViewModel>
+public partial class RoleSearchPageViewModel : ServerSearchPageViewModelBase<RoleDto, RoleOverviewViewModel>
 {
   private readonly ServiceCaller<IRoleAdminService> roleAdminServiceProxy;
 
-  public RoleSearchPageViewModel(IRoleAdminService roleAdminService, IPromptDialogService promptDialogService, NavigationManager navigationManager, IApplicationSyncService applicationSyncService, IAnalyticsService analyticsService)
-    : base(promptDialogService, navigationManager, applicationSyncService, analyticsService)
+  public RoleSearchPageViewModel(ServiceCaller<IRoleAdminService> roleAdminServiceProxy)
   {
-    this.roleAdminServiceProxy = new(() => new(roleAdminService));
+    this.roleAdminServiceProxy = roleAdminServiceProxy;
   }
 }

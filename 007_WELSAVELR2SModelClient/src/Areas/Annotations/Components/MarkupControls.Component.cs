@@ -1,0 +1,5 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Annotations.Components;
+
+public partial class MarkupControls : ComponentBase
+{
+}

@@ -1,0 +1,5 @@
+namespace WELSAVEL.R2S.Model.Client.Components.Positions;
+
+public partial class PositionInput : ComponentBase
+{
+}

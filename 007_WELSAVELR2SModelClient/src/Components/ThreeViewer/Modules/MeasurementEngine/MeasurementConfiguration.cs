@@ -1,0 +1,11 @@
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+
+/// <summary>
+/// Which measurement methods are used for new measurements; with both off, measurements use the point cloud.
+/// </summary>
+public static class MeasurementConfiguration
+{
+    public static bool UsePhotogramtry { get; set; }
+
+    public static bool UsePlan { get; set; }
+}

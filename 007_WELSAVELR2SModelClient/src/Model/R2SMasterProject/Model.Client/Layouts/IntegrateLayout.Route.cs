@@ -1,0 +1,14 @@
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+
+namespace WELSAVEL.R2S.Model.Client.Layouts;
+
+public partial class IntegrateLayout
+{
+    [Inject]
+    public required NavigationManager NavigationManager { get; set; }
+
+    private ProjectId? GetProjectIdFromRoute() => NavigationManager.GetProjectIdFromRoute();
+
+    private UrlSlug? GetUrlSlugFromRoute() => NavigationManager.GetUrlSlugFromRoute();
+}

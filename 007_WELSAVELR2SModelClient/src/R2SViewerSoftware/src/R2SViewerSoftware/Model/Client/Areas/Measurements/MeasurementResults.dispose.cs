@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Measurements;
+
+public partial class MeasurementResults
+{
+    public void Dispose()
+    {
+    }
+}

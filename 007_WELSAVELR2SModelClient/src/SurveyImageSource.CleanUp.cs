@@ -1,0 +1,11 @@
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation
+{
+    public partial class SurveyImageSource
+    {
+        public void CleanUp()
+        {
+            Images = [];
+            ImageGalleryChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace WELSAVEL.R2S.Model.Client.Components;
+
+public partial class PointCloudViewerSettingsPanel : ComponentBase
+{
+    public partial string Height => "max-content";
+
+    public partial PointCloudViewerSettings PointCloudViewerSettings => GlobalVisualSettings.PointCloudViewerSettings;
+
+    public void Dispose()
+    {
+        if (Panel is not null)
+        {
+            Panel.PanelVisiblityChanged -= Panel_VisibilityChanged;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
+
+public enum PointCloudClippingPlaneTypeEnum
+{
+    disabled,
+    useSelection,
+}

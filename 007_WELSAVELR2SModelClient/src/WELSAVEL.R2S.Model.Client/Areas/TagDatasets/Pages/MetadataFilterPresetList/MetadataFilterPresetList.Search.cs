@@ -1,0 +1,6 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.MetadataFilterPresetList;
+
+public partial class MetadataFilterPresetSearchPage
+{
+    private Task SearchAsync() => ErrorService.WithErrorHandlingAsync(ViewModel.SearchAsync);
+}

@@ -1,0 +1,8 @@
+namespace WELSAVEL.R2S.Model.Client.Components.Navigation;
+
+public partial class ViewTypeToolbar
+{
+    public void Dispose()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit;
+
+public partial class AssetEditPage
+{
+    [Inject]
+    public AssetEditViewModel ViewModel { get; set; } = null!;
+}

@@ -1,0 +1,79 @@
+using Codify.Common.Utility;
+using Microsoft.AspNetCore.Components;
+using WELSAVEL.R2S.Core.Client.Dialogs;
+using WELSAVEL.R2S.Core.Client.Services;
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Model.Source;
+
+namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
+{
+    public partial class ProjectEditGeneralPageViewModel
+    {
+        private readonly IProjectAdminSource projectAdminSource;
+
+        public ProjectEditGeneralPageViewModel(
+            IProjectAdminSource projectAdminSource,
+            NavigationManager navigationManager,
+            BusyOverlayService busyOverlayService,
+            PromptDialogService promptDialogService)
+            : base(navigationManager, busyOverlayService, promptDialogService)
+        {
+            this.projectAdminSource = projectAdminSource;
+        }
+
+        public ProjectEditModel Item { get; private set; } = new();
+
+        public IList<string> Regions { get; private set; } = new List<string>();
+
+        public IList<ProjectGroupLookupModel> AvailableProjectGroups { get; private set; } = new List<ProjectGroupLookupModel>();
+
+        public IList<ProjectGroupId> ProjectGroupIds { get; private set; } = new List<ProjectGroupId>();
+
+        /// <summary>
+        /// Gets or sets the project groups a new project is given to.
+        /// </summary>
+        public IEnumerable<ProjectGroupLookupModel> SelectedProjectGroups
+        {
+            get => AvailableProjectGroups.Where(x => ProjectGroupIds.Contains(x.ProjectGroupId));
+            set => ProjectGroupIds = (value ?? Enumerable.Empty<ProjectGroupLookupModel>()).Select(x => x.ProjectGroupId).ToList();
+        }
+
+        public string? Slug
+        {
+            get => Item.UrlSlug?.Value;
+            set => Item.UrlSlug = string.IsNullOrWhiteSpace(value) ? null : UrlSlug.FromString(value);
+        }
+
+        public bool IsLegacyProject
+        {
+            get => Item.IsLegacyProject;
+            set => Item.IsLegacyProject = value;
+        }
+
+        public IEnumerable<ValueAndDescription<DisplayMeasurementUnit>> DisplayUnits =>
+            Enum.GetValues<DisplayMeasurementUnit>().Select(x => new ValueAndDescription<DisplayMeasurementUnit>(x, x.ToString()));
+
+        public override bool CanDelete => !IsNew;
+
+        public override bool CanSave => true;
+
+        protected override string EntityTypeDescription => ModelClientStrings.Project;
+
+        protected override string? EntityDisplayName => Item?.Title;
+
+        protected override string GeneratePageUrl() => $"model/projects/{Item.UrlSlug}/edit/general";
+
+        protected override string GetPageTitle() => IsNew ? ModelClientStrings.ProjectEditLayout_NewTitle : ModelClientStrings.EditProject;
+
+        public Task LoadOrCreateEntityAsync() => CreateOrLoadEntityAsync();
+
+        public override Task DeleteAsync() => Delete();
+
+        private void ReceiveWrapper(ProjectEditModel result)
+        {
+            Item = result;
+        }
+    }
+}

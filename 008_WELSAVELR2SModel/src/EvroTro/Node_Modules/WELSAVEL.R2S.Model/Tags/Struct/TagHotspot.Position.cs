@@ -1,0 +1,10 @@
+namespace WELSAVEL.R2S.Model
+{
+    public partial class TagHotspot
+    {
+        /// <summary>
+        /// Where the viewer draws the tag, worked out from <see cref="XOrPan"/> and <see cref="YOrTilt"/>.
+        /// </summary>
+        public WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
+    }
+}

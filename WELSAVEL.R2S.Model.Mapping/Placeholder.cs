@@ -1,1 +1,0 @@
-namespace WELSAVEL.R2S.Model.Mapping;
