@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.TagDatasets;
 
 namespace WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects
 {
-public class TagDatasetMetadataSchemaDto : DataTransferObjectBase
+public partial class TagDatasetMetadataSchemaDto : DataTransferObjectBase
     
         {
         [Obsolete]

@@ -49,6 +49,6 @@ namespace WELSAVEL.R2S.Model.Client.Components
             return await (ComfirmCanClose?.Invoke() ?? Task.FromResult(true));
         }
 
-        public bool IsOpen { get; }
+        public bool IsOpen { get; private set; }
     }
 }

@@ -18,6 +18,7 @@ public interface IAssetChipModel
     DateTime? SurveyDate { get; set; }
     double? Pan { get; set; }
     double? Tilt { get; set; }
+    WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
 }
 
 public interface IMarkupPolygonChipModel

@@ -8,7 +8,7 @@ using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 
 namespace WELSAVEL.R2S.Model.Assets;
 
-public class TaggedAsset : IAssetChipModel
+public partial class TaggedAsset : IAssetChipModel
 {
     public TaggedAsset(IProjectContext projectContext)
     {

@@ -3,6 +3,7 @@
 using System.Runtime.Serialization;
 using Codify.Common.WebServices;
 using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 
@@ -14,6 +15,11 @@ public class ModelStore
     private long lastRowVersion;
 
     public List<ProjectRecord> Projects { get; } = [];
+
+    /// <summary>
+    /// The project groups that projects can be put in (kept by the project group administration).
+    /// </summary>
+    public List<ProjectGroupLookupDto> ProjectGroups { get; } = [];
 
     public List<AssetRecord> Assets { get; } = [];
 

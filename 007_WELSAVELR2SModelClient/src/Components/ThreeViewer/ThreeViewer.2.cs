@@ -259,12 +259,12 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
 
     private async void HandleSearchPositionChanged(object? s, EventArgs e)
     {
-        await PositionSearchState_OnSearchPositionChanged(s, e);
+        PositionSearchState_OnSearchPositionChanged(s, e);
     }
 
     private async void HandleTileViewChanged(object? s, EventArgs e)
     {
-        await PositionSearchState_OnSearchPositionChanged(s, e);
+        PositionSearchState_OnSearchPositionChanged(s, e);
     }
 
     private async Task RemoveCrosshair()

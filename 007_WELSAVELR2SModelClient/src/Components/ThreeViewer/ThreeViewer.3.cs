@@ -201,6 +201,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 View.ViewMode == ViewMode.Spherical;
 
             UrlUpdater?.CancelToken();
+            viewHasChanged = true;
             if (ImageViewpointDescription.Enabled != shouldBeEnabled)
                 await ImageViewpointDescription.SetEnabled(shouldBeEnabled);
         }
@@ -297,7 +298,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 
             try
             {
-                PerspectiveCamera perspectiveCamera = Scene.PrimaryPerspectiveCamera = Scene.Perspective3DCamera;
+                IR2SPerspectiveCamera perspectiveCamera = Scene.PrimaryPerspectiveCamera = Scene.Perspective3DCamera;
                 View.CurrentSubAssetIndex = 0;
                 await LayerManager.Set(perspectiveCamera);
                 await LayerManager.EnablePointCloud();
@@ -347,7 +348,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 
                 await MeasurementService.DeactivateMeasurementAction(NavigationMode.Point, force: true);
 
-                PerspectiveCamera perspectiveCamera = Scene.PrimaryPerspectiveCamera = Scene.Perspective3DCamera;
+                IR2SPerspectiveCamera perspectiveCamera = Scene.PrimaryPerspectiveCamera = Scene.Perspective3DCamera;
                 View.CurrentSubAssetIndex = 0;
                 await LayerManager.Set(perspectiveCamera);
 

@@ -103,8 +103,16 @@ public partial class ThreeViewer
 
     private Task UnfocusOldViewer() => ResetPointProjectionsAsync();
 
-    private static string GetPositionString(Vector3D position) =>
-        MeasurementEngineHelpers.GetClosestStringRepresentation(false, position, false);
+    private static PositionString GetPositionString(Vector3D position)
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        return new PositionString
+        {
+            X = position.X.ToString("0.000", culture),
+            Y = position.Y.ToString("0.000", culture),
+            Z = position.Z.ToString("0.000", culture),
+        };
+    }
 
     /// <summary>
     /// A position label is shown where the real position is known.

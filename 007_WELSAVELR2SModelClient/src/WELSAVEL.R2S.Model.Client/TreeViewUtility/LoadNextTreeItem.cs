@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 
-public class LoadNextTreeItem : ITreeItem
+public partial class LoadNextTreeItem : ITreeItem
 {
     private readonly IStructureFolderItem item;
     private ITreeItem parentTreeItem;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 
-public class LoadPreviousTreeItem : ITreeItem
+public partial class LoadPreviousTreeItem : ITreeItem
 {
     private readonly IStructureFolderItem item;
     private ITreeItem parentTreeItem;

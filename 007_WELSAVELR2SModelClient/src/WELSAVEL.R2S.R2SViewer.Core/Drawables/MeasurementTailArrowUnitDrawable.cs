@@ -10,7 +10,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
         IMeasurement measurementArea,
         ThreeViewer viewer,
         Layer layer
-    ) : MeasurementLabelDrawable(viewer, layer)
+    ) : MeasurementLabelDrawable(measurementArea, viewer, layer)
     {
         public static async Task<MeasurementAreaLabel2DDrawable> FromMeasurementAreaAsync(
             IMeasurement measurementArea,
@@ -32,7 +32,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
         IMeasurement measurementLine,
         ThreeViewer viewer,
         Layer layer
-    ) : MeasurementLabelDrawable(viewer, layer)
+    ) : MeasurementLabelDrawable(measurementLine, viewer, layer)
     {
         public static async Task<MeasurementDistance2DDrawable> FromMeasurementDistanceAsync(
             IMeasurement measurementLine,
@@ -54,7 +54,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
         IMeasurement measurementLine,
         ThreeViewer viewer,
         Layer layer
-    ) : MeasurementLabelDrawable(viewer, layer)
+    ) : MeasurementLabelDrawable(measurementLine, viewer, layer)
     {
         public static async Task<MeasurementDistance3DDrawable> FromMeasurementDistanceAsync(
             MeasurementLine measurementLine,

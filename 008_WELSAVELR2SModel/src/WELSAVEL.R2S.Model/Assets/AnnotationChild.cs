@@ -11,7 +11,7 @@ namespace WELSAVEL.R2S.Model;
 /// be attached to an <see cref="Annotation"/> instead, but our current data model doesn't support this idea.
 /// To help make sure we're consistent, we can attach <see cref="AnnotationChild"/>s to both sides currently.
 /// </summary>
-public class AnnotationChild : IAssetChipModel
+public partial class AnnotationChild : IAssetChipModel
 {
     #region Id
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Components
 {
-    public class ComponentItem
+    public partial class ComponentItem
     {
         /// <summary>
         /// Database key element.

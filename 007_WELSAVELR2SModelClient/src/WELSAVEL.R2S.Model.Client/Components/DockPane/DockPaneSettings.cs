@@ -10,5 +10,6 @@ namespace WELSAVEL.R2S.Model.Client.Components.DockPane
         public int MinWidth { get; set; }
         public bool IsExpanded { get; set; }
         public DockPanePosition DockPanePosition { get; set; }
+        public bool OpenLeft => IsExpanded && DockPanePosition is DockPanePosition.TopLeft or DockPanePosition.BottomLeft;
     }
 }

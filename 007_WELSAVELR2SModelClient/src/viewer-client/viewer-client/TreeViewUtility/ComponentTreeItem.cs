@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 
-public class ComponentTreeItem
+public partial class ComponentTreeItem
 {
     private const string GroupTypeName = "group";
     private const string MeshTypeName = "mesh";

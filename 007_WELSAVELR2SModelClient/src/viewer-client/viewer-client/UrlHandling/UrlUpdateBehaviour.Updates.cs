@@ -89,6 +89,12 @@ public partial class UrlUpdateBehaviour
         UrlViewState.ViewMode = urlViewState.ViewMode ?? UrlViewState.ViewMode;
         UrlViewState.AssetId = urlViewState.AssetId ?? UrlViewState.AssetId;
 
+        if (urlViewState.View is { } settings && View is not null)
+        {
+            View.MoveSpeed = settings.MoveSpeed;
+            View.NearFarOverride = settings.NearFarOverride;
+        }
+
         NotifyUrlChanged(true);
         return Task.CompletedTask;
     }

@@ -3,7 +3,7 @@ using WELSAVEL.R2S.R2SViewer.Core;
 
 namespace WELSAVEL.R2S.Model.Client.UrlHandling;
 
-public class UrlViewState : ViewState
+public partial class UrlViewState : ViewState
 {
     public AssetId? AssetId { get; set; }
 }

@@ -56,7 +56,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
 
         #endregion
 
-        private async Task DrawSphere()
+        protected async Task DrawSphere()
         {
             var meshMaterial =
                 await MeshBasicMaterial.CreateAsync(this.Three, this.colour, opacity: this.opacity, transparent: true);

@@ -35,7 +35,7 @@ public partial class ThreeViewer
 
         HasFocussed = false;
         hadPointCloudLoaded = false;
-        IsAssetFlat = Asset is PlanImageAsset or FlatImageAsset;
+        IsAssetFlat = Asset is { IsPlan: true } or FlatImageAsset;
 
         if (IsAssetFlat)
             View.ViewMode = ViewMode.Overlay2D;
@@ -134,7 +134,7 @@ public partial class ThreeViewer
         View.Pitch = 0D;
         View.Yaw = 0D;
 
-        await Scene.PrimaryPerspectiveCamera.SetRotation(0, 0, 0);
+        await Scene.PrimaryPerspectiveCamera.SetRotation(0, 0, 0, "ZXY");
 
 
         await LayerManager.Set(Scene.PrimaryPerspectiveCamera,

@@ -14,6 +14,16 @@ namespace WELSAVEL.R2S.Model.Tags.Interface
         string BadgeText { get; set; }
 
         bool HasAttachment { get; set; }
+
+        /// <summary>
+        /// Where the tag is, when it has a position.
+        /// </summary>
+        WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position => null;
+
+        /// <summary>
+        /// Whether the tag belongs to a dataset that is hidden.
+        /// </summary>
+        bool IsHidden => false;
     }
 
 }

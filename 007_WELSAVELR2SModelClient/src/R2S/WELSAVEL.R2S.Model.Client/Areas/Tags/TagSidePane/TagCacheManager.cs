@@ -6,7 +6,7 @@ using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
 
-public class TagCacheManager
+public partial class TagCacheManager
 {
 	private Stack<TagId> openTags = new();
 

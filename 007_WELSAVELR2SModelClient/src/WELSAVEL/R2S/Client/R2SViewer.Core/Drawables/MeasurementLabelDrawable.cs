@@ -76,7 +76,7 @@ internal abstract partial class MeasurementLabelDrawable : IDrawable, IUpdateabl
             (float)sc.Tilt
         );
 
-        _ = object3D.SetPosition(Position);
+        object3D.SetPosition(Position);
         await SetScale(viewer.View);
         Viewer.RequestRedraw();
     }
@@ -100,7 +100,7 @@ internal abstract partial class MeasurementLabelDrawable : IDrawable, IUpdateabl
             newPos = Position + new Vector3D(0, 0, scaleFactor * 0.07);
         }
 
-        _ = object3D.SetPosition(newPos);
+        object3D.SetPosition(newPos);
         await object3D.SetScale(scaleFactor);
     }
 

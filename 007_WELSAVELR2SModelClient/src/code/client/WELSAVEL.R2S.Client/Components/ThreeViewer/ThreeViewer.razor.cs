@@ -45,7 +45,7 @@ public partial class ThreeViewer : IPointSelectionViewer
          // * in case view mode is not specified, handle the default cases by using the asset type
          if (!urlViewState.ViewMode.HasValue && Asset != null && !isAlignedPcd && !isPointCloud)
          {
-            urlViewState.ViewMode = Asset is PlanImageAsset or FlatImageAsset
+            urlViewState.ViewMode = Asset is { IsPlan: true } or FlatImageAsset
                                        ? ViewMode.Planimetry
                                        : ViewMode.Spherical;
          }
@@ -55,7 +55,7 @@ public partial class ThreeViewer : IPointSelectionViewer
          }
          else if (!urlViewState.ViewMode.HasValue && Asset != null)
          {
-            urlViewState.ViewMode = Asset is PlanImageAsset or FlatImageAsset
+            urlViewState.ViewMode = Asset is { IsPlan: true } or FlatImageAsset
                                        ? ViewMode.Planimetry
                                        : ViewMode.Spherical;
          }

@@ -45,6 +45,11 @@ namespace WELSAVEL.R2S.Model
 		/// This propagates to the user interface.
 		/// </summary>
 		public bool IsSelected { get; set; }
+
+		/// <summary>
+		/// Where the datatag is.
+		/// </summary>
+		public WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
 		#endregion Properties
 
 		#region ITagCard

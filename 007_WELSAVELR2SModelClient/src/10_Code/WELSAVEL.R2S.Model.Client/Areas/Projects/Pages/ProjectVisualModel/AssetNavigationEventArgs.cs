@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
-public class AssetNavigationEventArgs:CancelEventArgs
+public partial class AssetNavigationEventArgs:CancelEventArgs
 {
     private readonly Asset asset;
     private readonly string query;

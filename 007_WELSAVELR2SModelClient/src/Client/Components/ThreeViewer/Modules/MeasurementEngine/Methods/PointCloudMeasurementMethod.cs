@@ -45,7 +45,7 @@ internal class PointCloudMeasurementMethod : IMeasurementMethod
 
         await line.LowerLineDrawable.SetPosition(pointOnMesh.Value);
 
-        await line.CalculateDistance(null, viewer, viewer.Scene.ImageScene, highlight: true);
+        await line.CalculateDistance(null, viewer, viewer.Scene.ImageScene, isPointCloudBased: true);
     }
 
     public async Task AddMeasurementMethodMarkers(PointCloudViewer pointCloudViewer, WELSAVEL.R2S.Core.DataTransfer.Ids.PointCloudId[] alignedPointCloudIds, LayerManager layerManager, R2SScene? scene, PointCloudCrossHairManager pointCloudCrossHairManager, WELSAVEL.R2S.R2SViewer.Core.View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo)

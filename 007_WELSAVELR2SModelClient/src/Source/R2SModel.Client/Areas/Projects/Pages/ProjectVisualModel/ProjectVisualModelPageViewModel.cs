@@ -139,7 +139,7 @@ public partial class ProjectVisualModelPageViewModel : PageViewModelBase
         }
     }
 
-    private async Task<ComponentTreeItem> ConvertComponentToTreeItem(Component component)
+    internal async Task<ComponentTreeItem> ConvertComponentToTreeItem(Component component)
     {
         var componentItem = new ComponentItem()
         {

@@ -48,7 +48,7 @@ public class PlanMeasurementMethod : IMeasurementMethod
                 if (viewer.FlatImageViewer.MouseOverPosition is {} pointWorld)
                 {
                     await measurementLine.LowerLineDrawable.SetPosition(pointWorld);
-                    await measurement.CalculateDistance(viewer.Asset, viewer, viewer.Scene.Overlay2DScene);
+                    await measurement.CalculateDistance(viewer.Asset, viewer, viewer.Scene.Overlay2DScene, false);
                 }
             }
         }

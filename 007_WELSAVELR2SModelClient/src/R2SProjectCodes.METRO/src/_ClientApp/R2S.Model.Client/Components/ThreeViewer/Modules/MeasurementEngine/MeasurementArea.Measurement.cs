@@ -84,6 +84,11 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         ValueTask IMeasurement.AddPoint(ThreeViewer viewer, Vector3D position, Vector3D displayPosition, SphericalCoordinate? coordinate, Scene scene) =>
             this.AddPoint(viewer, position, displayPosition, coordinate ?? SphericalCoordinate.FromVector3D(position).Normalize(), scene);
 
+        /// <summary>
+        /// The line being drawn (the last one started).
+        /// </summary>
+        internal MeasurementLine GetLastMeasurementLine() => this.latestMeasurement;
+
         public ValueTask LoadSavedPoints(ThreeViewer viewer, IList<Vector3D> savedPositions, IList<Vector3D> savedDisplayPositions, Scene scene, bool isPointCloudBased) =>
             this.AddPointSerial(viewer, savedPositions, savedDisplayPositions, scene);
 
