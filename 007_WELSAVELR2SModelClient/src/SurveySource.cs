@@ -51,5 +51,31 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation
         }
 
         public static AssetId? AssetId => SurveyAssets?.ElementAtOrDefault(AssetIndex)?.AssetId;
+
+        /// <summary>
+        /// Forgets the survey shown.
+        /// </summary>
+        static void ClearSurvey()
+        {
+            SurveyId = default;
+            SurveyAssets = null;
+            AssetIndex = 0;
+            RaiseSurveyChanged();
+        }
+
+        /// <summary>
+        /// Points the index at the asset, and tells the listeners when it moved.
+        /// </summary>
+        static void UpdateIndex(Asset asset)
+        {
+            var index = SurveyAssets?.FindIndex(a => a.AssetId == asset.AssetId) ?? -1;
+            if (index < 0 || index == AssetIndex)
+                return;
+
+            AssetIndex = index;
+            ActiveImageChanged?.Invoke(null, asset.AssetId);
+        }
+
+        static void RaiseSurveyChanged() => SurveyChanged?.Invoke(null, EventArgs.Empty);
     }
 }

@@ -33,4 +33,14 @@ public interface IPointCloudSource
     /// <param name="assetId"></param>
     /// <returns></returns>
     Task<IEnumerable<PointCloud>> GetAlignedPointCloudsForAsset(AssetId assetId);
+
+    /// <summary>
+    /// Get point clouds that hold the position (the remote source implements it)
+    /// </summary>
+    Task<IEnumerable<PointCloud>> GetPointCloudsForPositionAsync(WELSAVEL.R2S.Core.DataTransfer.Vector3D position);
+
+    /// <summary>
+    /// The older name of <see cref="GetPointCloudsForPositionAsync"/>.
+    /// </summary>
+    Task<IEnumerable<PointCloud>> GetPointCloudsForPosition(WELSAVEL.R2S.Core.DataTransfer.Vector3D position) => GetPointCloudsForPositionAsync(position);
 }

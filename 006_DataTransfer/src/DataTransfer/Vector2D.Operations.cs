@@ -22,4 +22,12 @@ public partial struct Vector2D
         var dy = value1.Y - value2.Y;
         return Math.Sqrt((dx * dx) + (dy * dy));
     }
+
+    public static Vector2D operator +(Vector2D left, Vector2D right) => new(left.X + right.X, left.Y + right.Y);
+
+    public static Vector2D operator -(Vector2D left, Vector2D right) => new(left.X - right.X, left.Y - right.Y);
+
+    public static bool operator ==(Vector2D left, Vector2D right) => left.X == right.X && left.Y == right.Y;
+
+    public static bool operator !=(Vector2D left, Vector2D right) => !(left == right);
 }

@@ -36,6 +36,21 @@ public partial class Panel
         StateHasChanged();
     }
 
+    /// <summary>
+    /// Opens the panel when it is closed and closes it when it is open.
+    /// </summary>
+    public void ToggleVisibility()
+    {
+        if (isOpen)
+        {
+            Close();
+        }
+        else
+        {
+            Open();
+        }
+    }
+
     private void CompleteClose()
     {
         isOpen = false;

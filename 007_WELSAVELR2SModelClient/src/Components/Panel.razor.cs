@@ -44,7 +44,7 @@ public partial class Panel : ComponentBase
     /// <summary>
     /// Returns true when the panel is open.
     /// </summary>
-    public bool IsOpen => isOpen;
+    public bool IsOpen { get => isOpen; set => isOpen = value; }
 
     /// <summary>
     /// The desired minWidth of the panel.

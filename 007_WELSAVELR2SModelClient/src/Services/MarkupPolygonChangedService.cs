@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace WELSAVEL.R2S.Model.Client.Services;
 
-public class MarkupPolygonChangedService
+public partial class MarkupPolygonChangedService
 {
     private readonly DebounceService debounceService;
     public event EventHandler MarkupPolygonChanged;

@@ -11,7 +11,7 @@ using WELSAVEL.R2S.Core.Client;
 
 namespace WELSAVEL.R2S.Model.Client.UrlHandling;
 
-internal static class AssetViewLookAtTargetHelper
+internal static partial class AssetViewLookAtTargetHelper
 {
     public static async Task<string> GetAssetViewLookAtTargetUrlForAssociationWith(
             Asset asset,

@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
         private double coi;
 
         /// <inheritdoc/>
-        public override ThreeCS.Scene TargetScene => Viewer.Scene.Perspective3DCameraScene;
+        public override ThreeCS.Scene TargetScene => Viewer.Scene.ImageScene;
 
 
         /// <inheritdoc/>
@@ -24,9 +24,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
             get
             {
                 // Calculate the spherical distance from target to origin
-                return (Viewer.SceneSize.Width * -150) //default distance to sphere radius
-                    - Viewer.SceneSize.Width * Viewer.SceneSize.Height * Viewer.Controls.Zoom * 1.7 //minus zoom
-                    - Viewer.Controls.Position.Length();
+                return (Viewer.WindowInfo.Width * -150) //default distance to sphere radius
+                    - Viewer.WindowInfo.Width * Viewer.WindowInfo.Height * Viewer.View.Zoom * 1.7 //minus zoom
+                    - Vector3D.Distance(Viewer.View.Position, Vector3D.Zero);
             }
 
             set
@@ -41,7 +41,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
             get
             {
                 //Depth 0-100; 0 close-big font        100 far -small font
-                return coi * (Viewer.InitialSceneSize.Height * 0.0007);//little bit bigger as normal due visibility when zoomed
+                return coi * (Viewer.WindowInfo.Height * 0.0007);//little bit bigger as normal due visibility when zoomed
             }
         }
 
@@ -50,7 +50,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
         {
             get
             {
-                return LabelScaleProtection(coi * Viewer.InitialSceneSize.Width * 0.03527777777);
+                return LabelScaleProtection(coi * Viewer.WindowInfo.Width * 0.03527777777);
             }
         }
 

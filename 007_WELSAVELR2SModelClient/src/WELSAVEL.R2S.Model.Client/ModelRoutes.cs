@@ -17,8 +17,10 @@ public static class ModelRoutes
 
     public static string GetTagDatasetsRoute(UrlSlug urlSlug) => $"model/projects/{urlSlug}/integrate/datasets/tags";
 
-    public static string GetAssetViewRoute(UrlSlug urlSlug, AssetId assetId, string? query) =>
-        $"model/projects/{urlSlug}/visual-model/asset/{assetId}{AsQuery(query)}";
+    public static string GetAssetViewRoute(UrlSlug urlSlug, AssetId? assetId, string? query) =>
+        assetId is { } id
+            ? $"model/projects/{urlSlug}/visual-model/asset/{id}{AsQuery(query)}"
+            : GetAssetViewPointCloudRoute(urlSlug, query);
 
     public static string GetAssetViewPointCloudRoute(UrlSlug urlSlug, string? query) =>
         $"model/projects/{urlSlug}/visual-model{ViewerQueryParser.PointCloudPath}{AsQuery(query)}";

@@ -19,6 +19,11 @@ public interface IAssetChipModel
     double? Pan { get; set; }
     double? Tilt { get; set; }
     WELSAVEL.R2S.Core.DataTransfer.Vector3D? Position { get; set; }
+
+    /// <summary>
+    /// The assets the chip stands for.
+    /// </summary>
+    AssetId[] Assets => AssetId is { } assetId ? [assetId] : [];
 }
 
 public interface IMarkupPolygonChipModel

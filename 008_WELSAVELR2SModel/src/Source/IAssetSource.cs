@@ -67,4 +67,13 @@ public interface IAssetSource
     /// <param name="tagId"></param>
     /// <returns></returns>
     Task<IList<TaggedAsset>> GetClosestAssetsForTag(TagId tagId);
+
+    /// <summary>
+    /// The spherical image asset whose position is closest to a world position, or null when no spherical asset has a position.
+    /// </summary>
+    async Task<Asset> GetClosestAssetToPosition(Vector3D position) =>
+        (await FindAll())
+            .Where(asset => asset.IsSpherical && asset.Position.HasValue)
+            .OrderBy(asset => Vector3D.Distance(asset.Position!.Value, position))
+            .FirstOrDefault();
 }

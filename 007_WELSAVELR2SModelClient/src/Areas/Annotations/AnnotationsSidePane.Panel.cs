@@ -1,4 +1,5 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Annotations;
 
@@ -10,12 +11,24 @@ public partial class AnnotationsSidePane
         Refresh?.Invoke();
     }
 
-    public async Task OpenInEditMode(MarkupPolygonId markupPolygonId)
+    public void Open()
     {
         if (!Panel.IsOpen)
         {
             ToggleVisibility();
         }
+    }
+
+    public async Task OpenInCreateMode(Tag? currentTag, bool isTagTypeTask)
+    {
+        Open();
+
+        await OpenForCreateEditTag(currentTag, isTagTypeTask);
+    }
+
+    public async Task OpenInEditMode(MarkupPolygonId markupPolygonId)
+    {
+        Open();
 
         await OpenForEditSelectedMarkup(markupPolygonId);
     }

@@ -91,11 +91,9 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
                 return false;
             }
 
-            var isInMeasurementMode =
-                Overlay?.Style != nameof(Overlay) &&
-                MeasurementModule.ActiveMeasuringTools is not (μ.MeasuringTools.None or μ.MeasuringTools.Off);
+            var isInMeasurementMode = ViewerMeasurementEngine?.IsInMeasurementMode == true;
 
-            var isAreaMeasuring = MeasurementModule.ActiveMeasuringTool == MeasureTool.Area;
+            var isAreaMeasuring = ViewerMeasurementEngine is { IsMeasuring: true, MeasurementType: WELSAVEL.R2S.Model.DataTransfer.Constants.MeasurementType.Area };
 
             var isMeasuring = isInMeasurementMode || isAreaMeasuring;
 
@@ -126,10 +124,8 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
     /// Whether the placement button should be visible.
     /// </summary>
     public virtual bool CanMeasure
-        => AssetFilterState.GetOverlayItem(DisplayRuleGroup.AssetGroup, μ.AssetFilters.Measurements).Checked
-           && HasFocus
+        => HasFocus
            && IsAssetM360 == false
-           && Overlay?.Style != nameof(Overlay)
            && IsAssetImage == false
            && PreventInteraction == false;
 
@@ -152,19 +148,15 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
     /// Whether the required stuff has loaded.
     /// </summary>
     public bool IsAssetPointCloudAlignedSpherical =>
-        Asset is { Type: "P360" } assetP360
-        && assetP360.ElevationInDegrees.HasValue
-        && assetP360.HasCentrePlaneLocation
-        && assetP360.Has3dCentrePointLocation;
+        Asset is { IsSpherical: true, Position: not null }
+        && AlignedPointCloudIds is { Length: > 0 };
 
     /// <summary>
     /// Whether the asset is a plan with coordinates.
     /// </summary>
     public bool IsAssetAPlanWithCoordinates
-        => Asset is { Type: "2D" }
-           && Asset.ElevationInDegrees.HasValue == false
-           && Asset.HasLocationValues
-           && Asset.HasRotation;
+        => Asset is { IsPlan: true }
+           && FlatImageViewer?.AssetPlanDetails is { PlanCenterX: not null, PlanCenterY: not null };
 
     /// <summary>
     /// Whether the asset is in an M360.
@@ -186,7 +178,7 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
     /// <summary>
     /// Whether the point selection within an M360 is activated.
     /// </summary>
-    public bool IsAssetM360PointSelectionAllowed => IsAssetM360 && AssetFilterState.GetCheckboxState(μ.AssetFilters.SphericalModel);
+    public bool IsAssetM360PointSelectionAllowed => IsAssetM360 && AlignedPointCloudIds is { Length: > 0 };
 
     /// <summary>
     /// Whether the positions were loaded from the URL.

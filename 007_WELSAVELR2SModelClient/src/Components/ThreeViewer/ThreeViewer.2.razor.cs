@@ -38,7 +38,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             if (Asset.SurveyId is not null)
             {
                 IEnumerable<PointCloud> pointClouds = await Asset.GetAlignedPointClouds();
-                AlignedPointCloudIds = pointClouds?.Select(pc => pc.PointCloudId).ToArray();
+                AlignedPointCloudIds = pointClouds?.Where(pc => pc.PointCloudId.HasValue).Select(pc => pc.PointCloudId!.Value).ToArray();
             }
         }
 

@@ -238,7 +238,6 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             WELSAVEL.R2S.Core.DataTransfer.RendererSettings rendererSettings = new Core.DataTransfer.RendererSettings()
             {
                 Antialias = GlobalVisualSettings.Antialias,
-                BackgroundColor = View.GuiViewSettings.BackgroundColor
             };
 
             return R2SViewerInterop.InitializeWebGlRenderer(Id, rendererSettings);

@@ -37,7 +37,7 @@ public partial class ThreeViewer
     /// <summary>
     /// Whether the asset is a 360° image.
     /// </summary>
-    public bool IsPanoramaAsset => Asset?.IsSpherical == true;
+    public bool IsPanoramaAsset => Asset?.AssetType == WELSAVEL.R2S.Model.DataTransfer.Constants.AssetType.Panorama;
 
     /// <summary>
     /// Syncs the hotspots around the view position now, whether or not the view has moved.
@@ -99,7 +99,7 @@ public partial class ThreeViewer
         FlatImageViewer?.Cts?.Cancel();
     }
 
-    private Task UnfocusAllViewers() => ResetRepositionsAsync();
+    public Task UnfocusAllViewers() => ResetRepositionsAsync();
 
     private Task UnfocusOldViewer() => ResetPointProjectionsAsync();
 

@@ -181,7 +181,7 @@ public partial class ThreeViewer : ComponentBase, IAsyncDisposable, IWindowInfoS
 
     [Microsoft.AspNetCore.Components.Inject]
     public virtual WELSAVEL.R2S.Model.Client.Components.Measurements.MeasurementService MeasurementService { get; set; }
-    public bool isMeasurement360 => Project.Projections.FieldOfView?.ToUpperInvariant() == nameof(FieldOfView.Tphs);
+    public bool isMeasurement360 => IsAssetPointCloudAlignedSpherical; // a measurable (FieldOfView.Tphs) 360° image: one aligned with a point cloud
 
     [Microsoft.AspNetCore.Components.Inject]
     public WELSAVEL.R2S.Model.Client.Services.MarkupPolygonChangedService MarkupPolygonChangedService { get; set; }

@@ -106,10 +106,8 @@ public partial class ViewerRightClickMenu : ComponentBase
 
     private void BuildMarkupMenu(PointerInteractionsEventArgs args)
     {
-        bool userHasBuildToolsPermission = this.SecurityContext.HasPermission(Permission.Tools);
-
         this.markupPolygons.Clear();
-        var markups = args.PointerInteractives.OfType<MarkupPolygonDrawable>().Select(x => x.MarkupPolygon).Where(x =>x.VisibleToYearID == null ||  userHasBuildToolsPermission || x.VisibleToYearID == this.MeasurementSidePane.Viewer.CurrentYearId.Value);
+        var markups = args.PointerInteractives.OfType<MarkupPolygonDrawable>().Select(x => x.MarkupPolygon);
         foreach (var markup in markups)
         {
             this.markupPolygons.TryAdd(markup.MarkupPolygonId!.Value, markup.Name!);
@@ -130,7 +128,7 @@ public partial class ViewerRightClickMenu : ComponentBase
     private void BuildMeasurementMenu(PointerInteractionsEventArgs args)
     {
         this.measurements.Clear();
-        foreach (var measurementId in args.PointerInteractives.OfType<IMeasurement>().Select(x => x.MeasurementId))
+        foreach (var measurementId in args.PointerInteractives.OfType<IMeasurement>().Where(x => x.MeasurementId.HasValue).Select(x => x.MeasurementId!.Value))
         {
             MeasurementId? measurementAreaId = null;
 

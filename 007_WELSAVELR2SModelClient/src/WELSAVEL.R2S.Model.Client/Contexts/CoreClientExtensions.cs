@@ -3,6 +3,8 @@ using System.Net.Http;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer.Security;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Client;
 
@@ -18,6 +20,16 @@ public static class CoreClientExtensions
         public bool HasEditMeasurements => securityContext.IsAuthenticated;
 
         public bool HasUnlockMeasurement => securityContext.HasPermission(Permission.ManageAnnotations);
+
+        public bool HasManageAnnotations => securityContext.HasPermission(Permission.ManageAnnotations);
+    }
+
+    extension(IProjectContext projectContext)
+    {
+        /// <summary>
+        /// The signed-in user's permissions, which apply in every project they can open.
+        /// </summary>
+        public SecurityContext Permissions => Locator.Resolve<SecurityContext>();
     }
 
     extension(ErrorService errorService)
@@ -27,5 +39,8 @@ public static class CoreClientExtensions
 
         public Task ShowException(Exception ex)
             => errorService.WithErrorHandlingAsync(() => Task.FromException(ex));
+
+        public Task WithErrorHandlingAsync(Func<Task> getTask, Action<Exception> errorMessageCallback)
+            => errorService.WithErrorHandlingAsync(getTask, errorMessageCallback);
     }
 }

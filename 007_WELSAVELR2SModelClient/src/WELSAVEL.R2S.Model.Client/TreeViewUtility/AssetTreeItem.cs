@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 
-public class AssetTreeItem : ITreeItem
+public partial class AssetTreeItem : ITreeItem
 {
     private readonly IStructureFolderItem item;
     private ITreeItem parentTreeItem;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Client.TreeViewUtility;
 
-public class FolderTreeItem : ITreeItem
+public partial class FolderTreeItem : ITreeItem
 {
     private readonly IStructureFolderItem item;
     private ITreeItem parentTreeItem;

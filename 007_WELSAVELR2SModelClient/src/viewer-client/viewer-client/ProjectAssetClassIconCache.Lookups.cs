@@ -17,6 +17,6 @@ public partial class ProjectAssetClassIconCache
     /// <summary>
     /// The icon of an asset class, or null when it has none (callers then show the icon of the asset type).
     /// </summary>
-    public string? GetIconResourceName(AssetClassId assetClassId) =>
-        iconResourceNamesByAssetClassId.TryGetValue(assetClassId, out var iconResourceName) ? iconResourceName : null;
+    public string? GetIconResourceName(AssetClassId? assetClassId) =>
+        assetClassId is { } id && iconResourceNamesByAssetClassId.TryGetValue(id, out var iconResourceName) ? iconResourceName : null;
 }

@@ -6,6 +6,13 @@ namespace WELSAVEL.R2S.Model
     public partial class Project
     {
         /// <summary>
+        /// A project that is not loaded (yet): it has no sources.
+        /// </summary>
+        public Project()
+        {
+        }
+
+        /// <summary>
         /// Whether the project has plans to show in the minimap (known once the bounding boxes are loaded).
         /// </summary>
         public bool HasMinimap => cachedProjectBoundingBox?.SecondAssetsBoundingBoxes.Count > 0;

@@ -5,6 +5,7 @@ namespace WELSAVEL.R2S.Model
         public double AssetHotspotRadius { get; set; }
         public double TagHotspotRadius { get; set; }
         public double TagSearchRadius { get; set; }
+        public bool SplatHasMesh { get; set; }
         public double DefaultHotspotRange { get; private set; }
         public bool IsHotspotRadiusDefault => AssetHotspotRadius == DefaultHotspotRange;
     }

@@ -14,6 +14,11 @@ public class GlobalVisualSettings
     #endregion // Events
 
     #region Properties
+    public double PointSize { get; set; } = 1;
+
+    /// <summary> Whether the viewer renderer smooths edges. </summary>
+    public bool Antialias { get; set; } = true;
+
     public double PointCloudRenderDistance
     {
         get

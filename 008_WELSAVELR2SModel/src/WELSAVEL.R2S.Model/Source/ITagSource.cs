@@ -141,4 +141,24 @@ public interface ITagSource
     /// Sets a list metadata value of the tag and saves to the database
     /// </summary>
     Task SetListMetadata(TagId tagId, TagDatasetMetadataSchemaId? tagDatasetMetadataSchemaId, TagMetadataId? tagMetadataId, IList<TagDatasetMetadataSchemaListOptionId> integerValue);
+
+    /// <summary>
+    /// Tags positioned within the given radius of a world position (the remote source implements it).
+    /// </summary>
+    Task<IEnumerable<TagHotspot>> GetTagsForPositionAsync(WELSAVEL.R2S.Core.DataTransfer.Vector3D position, double hotspotRadius);
+
+    /// <summary>
+    /// The older name of <see cref="GetTagsForPositionAsync"/>.
+    /// </summary>
+    Task<IEnumerable<TagHotspot>> GetTagsForPosition(WELSAVEL.R2S.Core.DataTransfer.Vector3D position, double hotspotRadius) => GetTagsForPositionAsync(position, hotspotRadius);
+
+    /// <summary>
+    /// Sets the position of the tag and saves it (the remote source implements it).
+    /// </summary>
+    Task SetPositionAsync(TagId tagId, WELSAVEL.R2S.Core.DataTransfer.Vector3D position);
+
+    /// <summary>
+    /// The older name of <see cref="SetPositionAsync"/>.
+    /// </summary>
+    Task SetPosition(TagId tagId, WELSAVEL.R2S.Core.DataTransfer.Vector3D position) => SetPositionAsync(tagId, position);
 }

@@ -1,5 +1,6 @@
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer.Constants;
+using WELSAVEL.R2S.Core.DataTransfer.Security;
 using WELSAVEL.R2S.Core.Client.Localisation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
@@ -25,7 +26,8 @@ public partial class MainDropDownNavMenu : ComponentBase
 
     #region Computed Variables
 
-    private bool HasAnyAdminPermission => false;
+    private bool HasAnyAdminPermission => Security.OwnsAnyProjectGroups
+        || new[] { Permission.ManageUsers, Permission.ManageAllUserInvites, Permission.ManageUserRoles, Permission.ManageAllProjectGroups, Permission.ManageDatasetIcons, Permission.ManageServerSecuritySettings, Permission.ViewAuditTrail }.Any(Security.HasPermission);
 
     #endregion
 

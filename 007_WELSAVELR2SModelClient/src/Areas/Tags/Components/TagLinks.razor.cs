@@ -64,7 +64,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.Components
             IsLoading = false;
         }
 
-        private async Task Refresh()
+        public async Task Refresh()
         {
             await SearchAsync();
         }

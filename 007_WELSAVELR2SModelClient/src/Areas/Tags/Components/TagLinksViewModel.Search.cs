@@ -10,5 +10,16 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.Components
             await Project.TagConnections.GetTagConnections(TagId);
 
         protected override TagConnectionInfo AsViewModel(TagConnectionInfo dto) => dto;
+
+        /// <summary>
+        /// The links found by the last search.
+        /// </summary>
+        public IEnumerable<TagConnectionInfo> Collection => Items ?? new List<TagConnectionInfo>();
+    }
+
+    internal static class TagConnectionInfoEnumerableExtensions
+    {
+        public static IEnumerable<TagConnectionInfo> Filter(this IEnumerable<TagConnectionInfo> items, Func<TagConnectionInfo, bool> predicate) =>
+            items.Where(predicate);
     }
 }

@@ -133,10 +133,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
             // calculate number of levels
             //get all ifs grouped by level
             var levels = AssetFileInfo.InternalFiles
-                .Where(inf => inf.Face != null).OrderBy(inf => inf.Face)
+                .Where(inf => inf.FaceNumber != null).OrderBy(inf => inf.FaceNumber)
                 .ThenBy(inf => inf.Level)
-                .ThenBy(inf => inf.Column).ThenBy(inf => inf.Row)
-                .Select(inf => (Face: inf.Face ?? 0, Level: inf.Level ?? 0, Col: inf.Column ?? 0, Row: inf.Row ?? 0, TileWidth: inf.ImageWidth ?? 0, TileHeight: inf.ImageHeight ?? 0)).ToList();
+                .ThenBy(inf => inf.XIndex).ThenBy(inf => inf.YIndex)
+                .Select(inf => (Face: inf.FaceNumber ?? 0, Level: inf.Level ?? 0, Col: inf.XIndex ?? 0, Row: inf.YIndex ?? 0, TileWidth: inf.ImageDimensions?.Width ?? 0, TileHeight: inf.ImageDimensions?.Height ?? 0)).ToList();
             NumberOfLevels = levels.Select(l => l.Level).Distinct().Count();
             var overallHeight = 0;
             var overallWidth = 0;

@@ -1,4 +1,6 @@
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
 {
@@ -27,6 +29,16 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
         }
 
         public async Task ToggleVisibility() => await ToggleVisibilityAndRefreshAsync();
+
+        public async Task OpenInCreateMode(MeasurementType measurementType, Tag? associatedTag = null)
+        {
+            if (!IsOpen)
+            {
+                OpenDialog();
+            }
+
+            await SelectTab(measurementType, true, associatedTag);
+        }
 
         public async Task OpenInEditMode(MeasurementId measurementId)
         {

@@ -43,7 +43,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             Viewer = viewer;
             Three = three;
             Scene = scene;
-            TargetScene = isProjection ? Scene.ProjectionHypergraph : Scene.Hypergraph;
+            TargetScene = Scene.Overlay2DScene;
             this.layer = layer;
             this.isProjection = isProjection;
         }
@@ -148,5 +148,24 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
             return new MeasurementArea2DDrawable(measurementArea, viewer, three, scene, layer, isProjection);
         }
-    }
+
+        /// <summary>
+        /// The older name of <see cref="CreateAsync"/>.
+        /// </summary>
+        public static Task<MeasurementArea2DDrawable> Create(MeasurementArea measurementArea, ThreeViewer viewer, Three three, R2SScene scene, Layer layer, bool isProjection) =>
+            CreateAsync(measurementArea, viewer, three, scene, layer, isProjection);
+
+        /// <summary>
+        /// Makes the area's mesh from the corners of the area.
+        /// </summary>
+        public async Task SetPosition()
+        {
+            if (area != null)
+            {
+                await RemoveFromThreeScene(TargetScene);
+            }
+
+            await DrawMesh();
+        }
+}
 }

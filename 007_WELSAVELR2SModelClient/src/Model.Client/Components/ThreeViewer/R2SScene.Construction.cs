@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ThreeCS;
 using WELSAVEL.R2S.R2SViewer.Core;
+using WELSAVEL.R2S.R2SViewer.Core.Cameras;
 using WELSAVEL.R2S.R2SViewer.Core.Drawables;
 using WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables;
 using WELSAVEL.R2S.R2SViewer.Core.Tweens;
@@ -35,6 +36,11 @@ public partial class R2SScene
         if (updateable is MoveAndRotateTween tween)
             tweens.Add(tween);
     }
+
+    /// <summary>
+    /// Adds something that lasts a while, a tween say (the older name of <see cref="AddUpdateable"/>).
+    /// </summary>
+    public void AddDuration(IUpdateable updateable) => AddUpdateable(updateable);
 
     /// <summary>
     /// Removes an updateable at the end of the frame (see <see cref="CleanUp"/>), as it may be removed while the frame updates it.
@@ -70,4 +76,15 @@ public partial class R2SScene
     /// Removes every drawable from the scene but those of the given types.
     /// </summary>
     public ValueTask RemoveExceptType(Scene scene, params Type[] types) => RemoveAll(scene, false, types);
+
+    /// <summary>
+    /// The name of one of the scene's cameras, for the log.
+    /// </summary>
+    private string GetCameraName(IR2SPerspectiveCamera camera) =>
+        camera == PrimaryPerspectiveCamera ? "Primary perspective camera"
+        : camera == SecondaryPerspectiveCamera ? "Secondary perspective camera"
+        : camera == PointCloudCrossHairCamera ? "Point cloud cross hair camera"
+        : camera == Perspective2DCamera ? "2D perspective camera"
+        : camera == Perspective3DCamera ? "3D perspective camera"
+        : "Perspective camera";
 }

@@ -17,6 +17,11 @@ public interface ITreeItem
 
     string? TreeDisplayName { get; }
 
+    /// <summary>
+    /// The text the item is sorted by: its name.
+    /// </summary>
+    string? Text => Name;
+
     string? IconClass { get; }
 
     /// <summary>

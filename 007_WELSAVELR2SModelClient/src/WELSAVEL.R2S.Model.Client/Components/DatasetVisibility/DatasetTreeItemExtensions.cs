@@ -1,3 +1,5 @@
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+
 namespace WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
 
 /// <summary>
@@ -27,4 +29,12 @@ public static class DatasetTreeItemExtensions
 
     private static IEnumerable<IDatasetTreeItem> Leaves(IEnumerable<IDatasetTreeItem> items) =>
         items.SelectMany(x => x.HasChildren && x.Items is not null ? Leaves(x.Items) : new[] { x });
+}
+
+public static class IdExtensions
+{
+    /// <summary>
+    /// The key of the id, and whether it has one.
+    /// </summary>
+    public static (int Key, bool HasKey) TryToGetKeyForGuid(this IId id) => id is null ? (0, false) : (id.Value, true);
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace WELSAVEL.R2S.Model.Client.Components.Measurements
 {
-    public class MeasurementService
+    public partial class MeasurementService
     {
         public event Action? OnMeasurementChanged;
         public event Action? ReloadMeasurementsEvent;

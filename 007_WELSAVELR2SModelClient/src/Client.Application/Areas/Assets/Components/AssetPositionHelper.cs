@@ -94,7 +94,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets
                 url = queryBuilder.ToString();
             }
 
-            navigationManager.NavigateTo(ModelRoutes.GetAssetViewRoute(asset.UrlSlug, (Guid)asset.AssetId, url), false, currentViewMode == ViewMode.DoubleScreen);
+            navigationManager.NavigateTo(ModelRoutes.GetAssetViewRoute(asset.UrlSlug, asset.AssetId!.Value, url), false, currentViewMode == ViewMode.DoubleScreen);
 
         }
         public static async Task NavigateToPointCloudMeasurement(NavigationManager navigationManager, UrlSlug urlSlug, Measurement measurement, ViewMode? currentViewMode)

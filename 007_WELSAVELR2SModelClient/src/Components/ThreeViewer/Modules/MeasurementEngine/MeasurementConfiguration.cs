@@ -8,4 +8,9 @@ public static class MeasurementConfiguration
     public static bool UsePhotogramtry { get; set; }
 
     public static bool UsePlan { get; set; }
+
+    /// <summary>
+    /// Whether measurement points are drawn on the one sprite layer, also when a point cloud extends the scene.
+    /// </summary>
+    public static bool NormalisedMeasurementLayers { get; set; }
 }

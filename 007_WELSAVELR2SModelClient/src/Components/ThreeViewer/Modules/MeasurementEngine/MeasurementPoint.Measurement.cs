@@ -72,5 +72,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         public Task OnEnter(IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseEnter(viewer, eventArgs);
 
         public Task OnExit(IViewer viewer, PointerInteractionEventArgs eventArgs) => OnMouseOut(viewer, eventArgs);
-    }
+
+        /// <summary>
+        /// Shows the point in its highlight colour (while the mouse is over it or it is dragged).
+        /// </summary>
+        private void HighlightPoint()
+        {
+            IsHighlighted = true;
+        }
+}
 }

@@ -49,7 +49,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         public string DisplayText =>
             $"{MeasurementEngineHelpers.GetClosestStringRepresentation(viewer.FlatImageViewer is not null, Position, this.IsProjection)}";
 
-        public IId Id { get; }
+        public IId Id { get; set; }
 
         public Vector3D Position { get; set; }
 
@@ -85,7 +85,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 
         public string? ErrorMessage { get; set; }
 
-        public Layer Layer => IsPlanMeasurement ? Layer.Plan2DLine : Setting.NormalisedMeasurementLayers
+        public Layer Layer => IsPlanMeasurement ? Layer.Plan2DLine : MeasurementConfiguration.NormalisedMeasurementLayers
             ? Layer.Sprites : WorldPositionHelpers.IsInExtendedScene(viewer)
                 ? Layer.UpperWorldSprites : Layer.Sprites;
 

@@ -90,7 +90,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
     public bool IsInCreateMode { get; set; }
 
     /// <inheritdoc cref="IMeasurementEngine.CanPointMeasure" />
-    public virtual bool CanPointMeasure => (measurementMethod as PointCloudMeasurementMethod)?.AlignedPointCloud == null || Viewer.Asset?.GetParameter(ParameterName.PointMeasurement) == true;
+    public virtual bool CanPointMeasure => measurementMethod is not PointCloudAlignedMeasurementMethod;
 
     /// <summary>
     /// Starts or cancels the measurement.
@@ -252,7 +252,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
             foreach (Measurement measurement in measurements)
             {
                 await LoadMeasurement(measurement.MeasurementType,
-                                  measurement.MeasurementPoints.Select(m => m.Position).ToList(),
+                                  measurement.MeasurementPoints.Select(m => new Vector3D(m.X, m.Y, m.Z)).ToList(),
                                   measurement.MeasurementId.Value);
             }
         }
@@ -567,7 +567,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
                          orderby m.MeasurementId.Value.Value descending
                          select m).FirstOrDefault();
 
-            pt.Id = (index?.Id ?? 0) + 1;
+            pt.Id = new MeasurementId((index?.MeasurementId?.Value ?? 0) + 1);
 
             if((pt.IsSubDriveName || pt.IsFigureName) && pt.FigureIndex == null)
             {

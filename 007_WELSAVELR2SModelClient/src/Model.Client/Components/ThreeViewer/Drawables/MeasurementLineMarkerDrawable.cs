@@ -113,7 +113,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
             await this.markerNumberDrawable.Add(sprite);
         }
 
-        private async Task AddToThreeScene(Scene scene)
+        public async Task AddToThreeScene(Scene scene)
         {
             await scene.Add(this.markupLineMarker);
 
@@ -157,7 +157,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
             }
         }
 
-        private async Task SetScale()
+        public async Task SetScale()
         {
             this.lastZoom = this.Viewer.View.Zoom;
             this.lastPosition = this.Viewer.View.Position;

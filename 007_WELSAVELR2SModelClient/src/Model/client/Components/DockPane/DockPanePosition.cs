@@ -5,5 +5,7 @@ public enum DockPanePosition
     TopLeft,
     TopRight,
     BottomLeft,
-    BottomRight
+    BottomRight,
+    Top,
+    Left
 }

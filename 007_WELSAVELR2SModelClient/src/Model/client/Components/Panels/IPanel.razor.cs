@@ -5,4 +5,6 @@ namespace WELSAVEL.R2S.Model.Client.Components.Panels;
 public interface IPanel
 {
     public Panel Panel { get; set; }
+
+    public bool IsOpen => Panel?.IsOpen == true;
 }

@@ -7,4 +7,5 @@ public enum TextPanelType
     [EnumMember(Value = "")] None,
     [EnumMember(Value = "warning")] Warning,
     [EnumMember(Value = "information")] Information,
+    Info = Information,
 }

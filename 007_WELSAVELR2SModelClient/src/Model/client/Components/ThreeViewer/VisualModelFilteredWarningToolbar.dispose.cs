@@ -8,4 +8,31 @@ public partial class VisualModelFilteredWarningToolbar
         cts?.Dispose();
         return ValueTask.CompletedTask;
     }
+
+    /// <summary>
+    /// Starts a new round of dataset changes: the previous one is cancelled.
+    /// </summary>
+    private CancellationToken NextChange()
+    {
+        cts?.Cancel();
+        cts?.Dispose();
+        cts = new CancellationTokenSource();
+        return cts.Token;
+    }
+
+    private void AssetVisibilityChanged()
+    {
+        var ct = NextChange();
+        DatasetState.OnAssetClassVisibilityChanged(ct);
+        DatasetState.OnSurveyVisibilityChanged(ct);
+    }
+
+    private void TagAndTaskVisibilityChanged()
+    {
+        var ct = NextChange();
+        DatasetState.OnTagDatasetVisibilityChanged(ct);
+        DatasetState.OnTaskDatasetVisibilityChanged(ct);
+    }
+
+    private void LayerVisibilityChanged() => DatasetState.OnLayerVisibilityChanged();
 }

@@ -14,8 +14,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         [Parameter]
         public ThreeViewer Viewer { get; set; }
 
-        public bool IsPointCloud => Viewer != null && Viewer.Pnext != null && Viewer.Pnext.LoadedModelIsPointcloud;
-        public bool IsPlan => Viewer != null && Viewer.PlanViewer != null && Viewer.ViewerMeasurementEngine != null && Viewer.View != null;
+        public bool IsPointCloud => Viewer?.PointCloudViewer?.IsPointCloudLoaded == true;
+        public bool IsPlan => Viewer != null && Viewer.FlatImageViewer != null && Viewer.ViewerMeasurementEngine != null && Viewer.View != null;
 
         public Vector3D? Position
         {
@@ -25,7 +25,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
                 {
                     if (Viewer.ViewerMeasurementEngine.SelectedMeasurement is IPositionableMeasurement measurement)
                     {
-                        return measurement.Position.ToVector3d();
+                        return measurement.Position;
                     }
                 }
                 else if (IsPlan && Viewer != null && Viewer.View != null && Viewer.FlatImageViewer != null)

@@ -1,5 +1,4 @@
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 
 namespace WELSAVEL.R2S.Model.Client.Components.SelectionHelper
 {

@@ -25,6 +25,11 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         public IId Id => Markup.MarkupPolygonId!.Value;
 
+        /// <summary>
+        /// The older name of <see cref="MarkupDrawableBase{T}.Markup"/>.
+        /// </summary>
+        public MarkupPolygon MarkupPolygon => Markup;
+
         public Layer Layer => Layer.Markup;
 
         public bool? IsSelected { get; set; }
@@ -158,5 +163,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
         {
             IsDisposed = true;
         }
+    }
+
+    internal static class Vector3DDistanceExtensions
+    {
+        /// <summary>
+        /// The older name of <see cref="Vector3D.Distance"/>.
+        /// </summary>
+        public static double DistanceTo(this Vector3D from, Vector3D to) => Vector3D.Distance(from, to);
     }
 }

@@ -425,7 +425,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         public async Task OnKeyDown(IKeyEvent eventArgs, IViewer viewer)
         {
-            if(viewer.ViewerMarkupEngine.IsInEditMode && this.IsSelected == true && this.Markup.IsLocked == false)
+            if(MarkupEngine.IsInEditMode && this.IsSelected == true && this.Markup.IsLocked == false)
             {
                 await FindNearestMouseOverPoint(MarkupEngine.Viewer);
                 if (this.MouseOverPointType == MarkupPolygonSubType.Point && this.MouseOverPointIndex != null)
@@ -502,7 +502,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             await Redraw();
         }
 
-        private async Task UpdateMouseOver(bool isMouseOver, bool force)
+        public async Task UpdateMouseOver(bool isMouseOver, bool force)
         {
             if (!this.HasLinks && !force)
             {

@@ -47,6 +47,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules {
       await Task.WhenAll(taskList);
 
       var hotspotSource = source3d.Result;
+      if (ViewerHotspotEngine.Viewer?.View is { } view) view.DateTimePoints = hotspotSource.Cast<ISpaceTimePoint>().ToList();
       var hotspotSource2 = source2d?.Result;
       var tagSource = sourceTag.Result;
       var tagSource2 = sourceTag2d?.Result;

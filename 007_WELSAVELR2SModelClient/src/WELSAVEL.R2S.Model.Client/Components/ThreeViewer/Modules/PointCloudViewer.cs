@@ -142,7 +142,7 @@ public partial class PointCloudViewer
         }
 
         var containingPointCloudIds = (await this.viewer.Project.GetBoundingBox())
-            .GetContainingPointCloudIdsForPosition(this.viewer.View.Position);
+            .GetContainingPointCloudIdsForPosition(this.viewer.View.Position, 0);
         await this.LoadPointCloudsFromProject(containingPointCloudIds);
     }
 
@@ -192,8 +192,8 @@ public partial class PointCloudViewer
         if (position is { } pos)
         {
             filteredPointClouds = filteredPointClouds
-                .OrderByDescending(x => x.IsPrimaryPointCloud)
-                .ThenBy(x => x.GetDistanceFromPosition(pos));
+                .OrderByDescending(x => x.PointCloudId is { } id && this.viewer.AlignedPointCloudIds?.Contains(id) == true) // the asset's own point clouds first
+                .ThenBy(x => x.BoundingBox?.DistanceTo(pos) ?? double.MaxValue);
         }
 
         foreach (var pointCloud in filteredPointClouds)

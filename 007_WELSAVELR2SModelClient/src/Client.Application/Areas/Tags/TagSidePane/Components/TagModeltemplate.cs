@@ -6,6 +6,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components
         CanBePositionedIn3DSpace,
         CanBeLabelledIn2DSpace,
         CanBeRelabelledIn2DSpace,
-        CannotBeLabelledIn2DSpace
+        CannotBeLabelledIn2DSpace,
+        NotSpecified
     }
 }

@@ -2,7 +2,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Components
 {
-    public class UnitConversionUtility
+    public partial class UnitConversionUtility
     {
         private static readonly double footToMeter = 0.3048;
         private static readonly double inchToMeter = 0.0254;

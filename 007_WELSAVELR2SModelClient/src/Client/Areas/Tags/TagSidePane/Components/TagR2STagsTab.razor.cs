@@ -84,7 +84,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components {
 
         public bool HasPosition {
             get {
-                return CurrentTag.AttachPoint != null;
+                return CurrentTag.Position != null;
             }
         }
 

@@ -6,6 +6,15 @@ public partial class SphericalImageViewer
     {
         Viewer = viewer;
         Three = viewer.Three;
+
+        var hotspotEngine = new HotspotEngine.SphericalViewerHotspotEngine(
+            viewer,
+            viewer.CreateTagHotspotFactory(false),
+            new R2SViewer.ThreeCS.Drawables.AssetHotspot2DDrawableFactory(viewer.R2SViewerInterop, viewer.Id, false, true, viewer.GetPerspectiveCamera, viewer.GetAssetIconResourceName, async (name, size) => await viewer.GetAssetIcon(name, size)),
+            new R2SViewer.ThreeCS.Drawables.AssetHotspot3DDrawableFactory(viewer.R2SViewerInterop, viewer.GetPerspectiveCamera, viewer.GetAssetIcon, viewer.GetAssetIconResourceName));
+        ViewerHotspotEngine = hotspotEngine;
+        HotspotManager = new HotspotManager(hotspotEngine);
+        ViewerMarkupEngine = new MarkupEngine.SphericalViewerMarkupEngine(viewer, new MarkupEngine.JsLocalStorageManager(viewer.JsRuntime));
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public partial class TagDatasetSettingsEditPage : TagDatasetEditTabPage
     public TagDatasetSettings SettingsItem { get; set; }
 
     [MustBeValid] public TagDatasetSettingsDto? Dto { get; set; }
-    public bool HasChanges => this.changeTracker.HasChanges();
+    public bool HasChanges => this.changeTracker.HasChanges;
     public bool HasInit { get; set; }
     [Microsoft.AspNetCore.Components.Inject] private Microsoft.Extensions.Localization.IStringLocalizer<Localisation.ModelClientStrings> Loc { get; set; }
     [Inject] protected ProjectTagDatasetIconCache ProjectTagDatasetIconCache { get; set; }
@@ -76,7 +76,7 @@ public partial class TagDatasetSettingsEditPage : TagDatasetEditTabPage
     private void ReceiveSettingsItem(TagDatasetSettings tagDatasetSettings)
     {
         this.SettingsItem = tagDatasetSettings;
-        this.Dto = this.ViewModel.SettingsMapper.CopyToDto(this.SettingsItem);
+        this.Dto = this.ViewModel.SettingsMapper.ToDto(this.SettingsItem);
         this.changeTracker.SetTrackableItem(this.Dto);
     }
 

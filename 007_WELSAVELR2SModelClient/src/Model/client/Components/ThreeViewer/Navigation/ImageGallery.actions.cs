@@ -10,6 +10,15 @@ public partial class ImageGallery
     /// </summary>
     private const int DefaultScrollStep = 200;
 
+    /// <summary>
+    /// The page was resized: the gallery renders again (its arrows depend on its width).
+    /// </summary>
+    public void OnResize()
+    {
+        ShouldRefresh = true;
+        InvokeAsync(StateHasChanged);
+    }
+
     private void Collapse()
     {
         IsExpanded = false;

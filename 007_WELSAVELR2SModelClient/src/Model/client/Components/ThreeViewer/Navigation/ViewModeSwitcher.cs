@@ -32,7 +32,7 @@ public partial class ViewModeSwitcher(
         => Viewer.AlignedPointCloudIds.Any();
 
     private bool HasAnyLoadedPointCloudBoxes
-        => ProjectBoundingBox.HasAnyPointClouds;
+        => ProjectBoundingBox.HasAnyLoadedPointCloudBoundingBoxes;
 
     public bool DoesAnyPointCloudContainPosition
         => this.HasAnyLoadedPointCloudBoxes
@@ -245,7 +245,7 @@ public partial class ViewModeSwitcher(
                 currentPosition = UserPosition;
                 if (currentPosition is null) return;
 
-                currentPointCloudIds = ProjectBoundingBox.GetContainingPointCloudIdsForPosition(currentPosition.Value, 0);
+                currentPointCloudIds = ProjectBoundingBox.GetContainingPointCloudIdsForPosition(currentPosition.Value, 0).ToArray();
                 
                 pointCloudIdsLoaded = await Viewer.PointCloudViewer.LoadPointCloudsFromProject(currentPointCloudIds);
 

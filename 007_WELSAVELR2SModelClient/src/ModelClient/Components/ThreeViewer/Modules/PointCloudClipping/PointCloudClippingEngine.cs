@@ -349,7 +349,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
             }
         }
 
-        private async Task StartPointSelection()
+        public async Task StartPointSelection()
         {
 
             if (this.Center is not null)

@@ -9,7 +9,7 @@ using MaxLengthAttribute = Codify.Common.Validation.MaxLengthAttribute;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList;
 
-public class ComponentEditDialogViewModel : ViewModelBase
+public partial class ComponentEditDialogViewModel : ViewModelBase
 {
 	private readonly WELSAVEL.R2S.Core.Client.Contexts.ServiceCaller<WELSAVEL.R2S.Model.WebServiceContracts.Services.IComponentService> componentServiceProxy;
 	private ProjectId projectId;

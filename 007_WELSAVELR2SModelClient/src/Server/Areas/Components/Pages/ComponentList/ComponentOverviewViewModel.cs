@@ -5,13 +5,13 @@ using WELSAVEL.R2S.Core.DataTransfer;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList;
 
-public class ComponentOverviewViewModel
+public partial class ComponentOverviewViewModel
 {
 	private readonly Component component;
 
 	private readonly UrlSlug urlSlug;
 
-	public ComponentId ComponentId => component.ComponentId;
+	public ComponentId ComponentId => component.ComponentId!.Value;
 	public string DisplayName => component.DisplayName;
 	public DateTime UploadedUtc => component.UploadedUtc;
 }

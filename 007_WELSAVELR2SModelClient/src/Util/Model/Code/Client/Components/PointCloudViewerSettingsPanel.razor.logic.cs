@@ -12,5 +12,10 @@ public partial class PointCloudViewerSettingsPanel : ComponentBase
         {
             Panel.PanelVisiblityChanged -= Panel_VisibilityChanged;
         }
+
+        if (CurrentProject is not null)
+        {
+            CurrentProject.VisualSettingsChanged -= CurrentProject_VisualSettingsChanged;
+        }
     }
 }

@@ -22,6 +22,14 @@ public partial class ProjectVisualModelPage
         base.OnInitialized();
 
         ViewModel.OpenDocument += (_, asset) => OpenDocument(asset);
+        ViewModel.FovConeChanged += async (_, _) => await RefreshMinimapPositionMarker();
+        ViewModel.ComponentRequested += async (_, componentId) =>
+        {
+            if (ActiveSphericalViewer?.ComponentViewer is { } componentViewer)
+            {
+                await componentViewer.LoadComponentsFromProject([componentId]);
+            }
+        };
         ViewModel.NotificationService.Notified += (_, e) =>
             NotificationReference?.Show(new NotificationModel { Text = e.Message, ThemeColor = e.IsError ? "error" : "info" });
         ProjectActiveTab.ProjectActiveTabChanged += PageTabChanged;
@@ -30,7 +38,7 @@ public partial class ProjectVisualModelPage
 
     public Task MarkupEditClicked(MarkupPolygonId markupPolygonId) => OpenMarkupPolygonAndEditMode(markupPolygonId);
 
-    private async Task Refresh()
+    public async Task Refresh()
     {
         await OnResize();
         UpdateState();

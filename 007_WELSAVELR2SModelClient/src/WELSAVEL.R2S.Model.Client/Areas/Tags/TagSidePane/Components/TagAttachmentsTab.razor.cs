@@ -410,7 +410,7 @@ public partial class TagAttachmentsTab : ComponentBase, IDisposable
     {
         if (e?.Field != null && e.Item is TagAttachment model)
         {
-            await tagAttachmentPreview.Open(CurrentTag, TagAttachments, model);
+            await tagAttachmentPreview.OpenAsync(CurrentTag, TagAttachments, model);
         }
     }
     public virtual string GetZipFileDownloadUrl()

@@ -361,14 +361,14 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
     {
         await Viewer.Scene.Remove(AssetHotspotCollectionDrawable, TargetScene);
         if (createNewDrawable)
-            AssetHotspotCollectionDrawable = new Drawables.HotspotCollectionDrawable(null);
+            AssetHotspotCollectionDrawable = new HotspotCollectionDrawable(null);
     }
 
     protected async Task ClearTagHotspotsFromScene(bool createNewDrawable = true)
     {
         await Viewer.Scene.Remove(TagHotspotCollectionDrawable, TargetScene);
         if (createNewDrawable)
-            TagHotspotCollectionDrawable = new Drawables.HotspotCollectionDrawable(null);
+            TagHotspotCollectionDrawable = new HotspotCollectionDrawable(null);
     }
 
     private async Task RemoveHotspotsFromScene(IEnumerable<Hotspot> hotspots)
@@ -406,7 +406,7 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
         if (TryGetTagHotspot((HotspotMarkerType.TagHotspot, tagId.Value), out var hotspot) ||
             TryGetTagHotspot((HotspotMarkerType.LinkedTagHotspot, tagId.Value), out hotspot))
         {
-            await (hotspot as TagHotspot3DDrawable).HighlightTag(viewer);
+            await (hotspot as TagHotspot3DDrawable).OnClick(viewer, null); // highlight: select it as a click does, without notifying a click
             return;
         }
 
@@ -425,7 +425,7 @@ public abstract partial class ViewerHotspotEngine : IEnginePointerInteractive, I
                 if (!TryGetTagHotspot((HotspotMarkerType.LinkedTagHotspot, tagHotspotId.Value), out var hotspot))
                     continue;
 
-                await (hotspot as TagHotspot3DDrawable).HighlightTag(viewer, cond);
+                await (hotspot as TagHotspot3DDrawable).OnClick(viewer, null, deselectOtherTags: cond);
                 cond = false;
             }
         }

@@ -267,5 +267,31 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 			this.SplitLineEvent?.Invoke(this, this.CalculateMidpoint());
 			this.nearestPoint = NearestPoint.LowerMarker2;
 		}
+
+		/// <summary>
+		/// A right click on an end of a line of an area deletes that corner.
+		/// </summary>
+		public Task OnMouseRightClick(FlatImageViewer flatImageViewer, PointerInteractionEventArgs eventArgs) =>
+			this.OnMouseDragEnd(flatImageViewer, eventArgs);
+
+		/// <summary>
+		/// The id of the area this line belongs to, when it is a line of an area.
+		/// </summary>
+		public int? AreaAssociatedLineId => this.ParentMeasurementArea?.Id?.Value;
+	}
+
+	/// <summary>
+	/// Colour helpers of the measurements.
+	/// </summary>
+	internal static class MeasurementColourExtensions
+	{
+		/// <summary>
+		/// Gets what to add to a colour (0xRRGGBB) to show it highlighted: each channel an eighth nearer to white.
+		/// </summary>
+		public static int GetHighlightDifference(this int colour)
+		{
+			int Lighten(int shift) => ((255 - ((colour >> shift) & 0xFF)) / 8) << shift;
+			return Lighten(16) | Lighten(8) | Lighten(0);
+		}
 	}
 }

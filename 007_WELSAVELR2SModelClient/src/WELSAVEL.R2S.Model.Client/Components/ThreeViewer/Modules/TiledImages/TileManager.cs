@@ -166,7 +166,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
             }
 
             // Create geometry for quad
-            ThreeCS.PlaneGeometry geometry = await this.TileGeometryCache.GetOrCreatePlane(tileInfo.Coverage, this.TileLoader.ImageAspectRatio);
+            ThreeCS.PlaneGeometry geometry = await this.TileGeometryCache.GetPlaneGeometryAsync(tileInfo.Coverage, this.TileLoader.ImageAspectRatio);
 
             // Photosphere tile background will be required to support transparency
             TileImageDrawable backgroundDrawable = null;

@@ -26,10 +26,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
 			var spaceTimePointsPositionGrouping = spaceTimePoints.Where(
 				currentSpaceTimePoint => currentSpaceTimePoint.DateTime <= targetDateTime)
 			   .ToLookup(
-					spaceTimePoint => (spaceTimePoint.Position * inverseVolumeSize).Round());
+					spaceTimePoint => spaceTimePoint.Position is { } position
+						? (Math.Round(position.X * inverseVolumeSize), Math.Round(position.Y * inverseVolumeSize), Math.Round(position.Z * inverseVolumeSize))
+						: (double.NaN, double.NaN, double.NaN));
 			foreach (var spaceTimePointPositionGroup in spaceTimePointsPositionGrouping) {
 				DateTime? lastDate = null;
-				foreach (var spaceTimePoint in spaceTimePointPositionGroup.OrderBy(spaceTimePoint => spaceTimePoint.DateTime.Ticks)) {
+				foreach (var spaceTimePoint in spaceTimePointPositionGroup.OrderBy(spaceTimePoint => spaceTimePoint.DateTime)) {
 					if (!lastDate.HasValue) {
 						lastDate = spaceTimePoint.DateTime;
 						yield return spaceTimePoint;

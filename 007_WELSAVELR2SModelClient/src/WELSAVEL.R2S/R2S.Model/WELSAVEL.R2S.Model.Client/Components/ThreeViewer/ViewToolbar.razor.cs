@@ -321,8 +321,6 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         public bool CanSelectPoint =>
             viewer is
             {
-                SelectedVector: not null,
-                IsVectorOriginOutOfBounds: false,
                 IsPointCloudViewMode: true,
                 IsViewingTopDown: false
             } && viewer.ActiveViewMode == ViewMode.PlanViewForVectorSelection;
@@ -347,7 +345,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         /// <value>
         /// The viewer settings panel highlight class.
         /// </value>
-        public string ViewerSettingsPanelHighlightClass => viewer.HasPaneVisible(nameof(ViewerSettingsPanelHighlightClass)) ? "j-panel-highlight" : "";
+        public string ViewerSettingsPanelHighlightClass => IsPaneOpen(pointCloudViewerSettingsPanel) ? "j-panel-highlight" : "";
 
         /// <summary>
         /// Gets the measurement dialog panel highlight class.
@@ -355,7 +353,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         /// <value>
         /// The measurement dialog panel highlight class.
         /// </value>
-        public string MeasurementDialogPanelHighlightClass => viewer.HasPaneVisible(nameof(MeasurementDialogPanelHighlightClass)) ? "j-panel-highlight" : "";
+        public string MeasurementDialogPanelHighlightClass => measurementSidePane?.IsOpen == true ? "j-panel-highlight" : "";
 
         /// <summary>
         /// Gets the point cloud export highlight class.
@@ -363,11 +361,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
         /// <value>
         /// The point cloud export highlight class.
         /// </value>
-        public string PointCloudExportHighlightClass => viewer.HasPaneVisible(nameof(PointCloudExportHighlightClass)) ? "j-panel-highlight" : "";
+        public string PointCloudExportHighlightClass => IsPaneOpen(pointCloudExportDialogPanel) ? "j-panel-highlight" : "";
 
-        public string MarkupHighlightClass => viewer.HasPaneVisible(nameof(MarkupHighlightClass)) ? "j-panel-highlight" : "";
+        public string MarkupHighlightClass => annotationsSidePane?.IsOpen == true ? "j-panel-highlight" : "";
 
-        public string AddTagHighlightClass => viewer.HasPaneVisible(nameof(AddTagHighlightClass)) ? "j-panel-highlight" : "";
+        private static bool IsPaneOpen(IPanel? pane) => pane?.IsOpen == true;
+
+        public string AddTagHighlightClass => tagSidePane?.IsOpen == true ? "j-panel-highlight" : "";
 
         public bool CanAddTag => projectActiveTab.CanAddTags() && (!viewer.IsViewingTopDown) && !viewer.Asset.IsImage;
 

@@ -4,5 +4,6 @@ public partial class ViewTypeToolbar
 {
     public void Dispose()
     {
+        attachViewLoadEventHandler(false);
     }
 }

@@ -166,7 +166,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.Navigation
         /// <value>
         ///   <c>true</c> if this instance is mode plan top down; otherwise, <c>false</c>.
         /// </value>
-        public bool IsPlan => View.ActiveViewMode == ViewMode.PointCloudTopDown;
+        public bool IsPlan => View.ViewMode == ViewMode.PointCloudTopDown;
 
         /// <summary>
         /// Gets the modal manager associated with the model module.
@@ -183,7 +183,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.Navigation
         /// <summary>
         /// Gets the active view mode.
         /// </summary>
-        public ViewMode? ActiveViewMode => this.View.ActiveViewMode;
+        public ViewMode? ActiveViewMode => this.View.ViewMode;
 
         [Inject]
         private IStringLocalizer<ModelClientStrings> Loc { get; set; }

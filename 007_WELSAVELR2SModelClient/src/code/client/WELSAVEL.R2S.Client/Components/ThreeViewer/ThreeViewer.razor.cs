@@ -94,7 +94,7 @@ public partial class ThreeViewer : IPointSelectionViewer
             var tween = TweenBuilder.From(initialViewState).To(urlViewState).LinearEasing(TimeSpan.FromSeconds(1)).Build(viewLookAtCancellationToken);
             tween.Completed += (sender, args) =>
             {
-               View.ForceMarkingAssetAsLoaded();
+               viewHasChanged = true; // the view arrived: sync URL and hotspots as after any view change
             };
 
             Scene.AddUpdateable(tween);

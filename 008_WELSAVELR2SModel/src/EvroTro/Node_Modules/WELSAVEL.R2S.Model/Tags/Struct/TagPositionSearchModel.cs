@@ -11,7 +11,7 @@ namespace WELSAVEL.R2S.Model
 	/// <summary>
 	/// Simple search record returned to a user when they pick and datatag.
 	/// </summary>
-	public record TagPositionSearchModel : ITagCard
+	public partial record TagPositionSearchModel : ITagCard
 	{
 		#region Properties
 		/// <summary>

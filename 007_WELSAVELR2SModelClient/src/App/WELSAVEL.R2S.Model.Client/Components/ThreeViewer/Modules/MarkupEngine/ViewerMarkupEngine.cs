@@ -262,7 +262,7 @@ public abstract partial class ViewerMarkupEngine : IEnginePointerInteractive, ID
             this.markupLinesById.Clear();
             
             var orderedMarkups = this.Polygons.Select(mp => new { Polygon = mp, Line = default(MarkupLine), Index = mp.PolygonPoints.Select(mpp => mpp.Index).Max() })
-                .Union(this.Lines.Select(ml => new { Polygon = default(MarkupPolygon), Line = ml, Index = ml.LinePoints.Select(mpp => mpp.Index).Max() })).OrderBy(smu => smu.Index).ToList();
+                .Union(this.Lines.Select(ml => new { Polygon = default(MarkupPolygon), Line = ml, Index = ml.ZIndex })).OrderBy(smu => smu.Index).ToList();
             
             foreach (var orderedMarkup in orderedMarkups)
             {

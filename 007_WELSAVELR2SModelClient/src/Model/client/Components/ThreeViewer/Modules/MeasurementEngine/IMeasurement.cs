@@ -2,6 +2,7 @@ using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Areas.Measurements;
 using WELSAVEL.R2S.R2SViewer.Core;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Methods;
 
@@ -53,6 +54,11 @@ public interface IMeasurement
 
     Task Redraw(IViewer viewer);
 
+    /// <summary>
+    /// Writes the measurement's labels again (a measurement without labels has nothing to do).
+    /// </summary>
+    Task UpdateLabelText(ThreeViewer viewer) => Task.CompletedTask;
+
     IId? Id { get; }
 
     /// <summary>
@@ -67,4 +73,28 @@ public interface IMeasurement
 
     int CurrentColour { get; }
     double CurrentOpacity { get; }
+
+    /// <summary>
+    /// Whether the measurement is selected for editing.
+    /// </summary>
+    bool IsEditing => IsSelected && IsComplete;
+
+    /// <summary>
+    /// Whether the measurement is still being placed.
+    /// </summary>
+    bool IsInCreateMode => !IsComplete && !IsDeleted;
+
+    /// <summary>
+    /// Where the measurement is in its making.
+    /// </summary>
+    MeasurementState State => IsComplete ? MeasurementState.Complete : GetPoints().Count > 0 ? MeasurementState.Placing : MeasurementState.None;
+
+    /// <summary>
+    /// The measurement as the model that is saved: its type and points.
+    /// </summary>
+    Measurement AsDataTransferObject() => new Measurement(null!)
+    {
+        MeasurementType = MeasurementType,
+        MeasurementPoints = GetPoints().Select((point, index) => new WELSAVEL.R2S.Model.MeasurementPoint(null!) { Index = index, X = point.X, Y = point.Y, Z = point.Z }).ToList(),
+    };
 }

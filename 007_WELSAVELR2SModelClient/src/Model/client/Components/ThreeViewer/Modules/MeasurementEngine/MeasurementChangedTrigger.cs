@@ -6,5 +6,6 @@ public enum MeasurementChangedTrigger
     MeasurementLoaded,
     MeasurementClick,
     MeasurementStopped,
-    MeasurementCompleted
+    MeasurementCompleted,
+    MeasurementCompletedAttempted
 }

@@ -14,6 +14,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
     {
         private static readonly float groupDrawDistance = 25f;
 
+        internal ViewerAssetHotspotGroupingEngine(ViewerHotspotEngine parent) : base(parent)
+        {
+        }
+
         private AssetHotspotGroupDrawableFactory hotspotGroupDrawableFactory;
         private AssetHotspot2DDrawableFactory assetHotspot2DDrawableFactory;
 
@@ -23,7 +27,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
             {
                 if (hotspotGroupDrawableFactory == null)
                 {
-                    hotspotGroupDrawableFactory = new AssetHotspotGroupDrawableFactory(ThreeCore, this);
+                    hotspotGroupDrawableFactory = new AssetHotspotGroupDrawableFactory(Parent.Viewer.R2SViewerInterop, Parent.Viewer.Id, Parent.Viewer.GetOverlayCamera);
                 }
 
                 return hotspotGroupDrawableFactory;
@@ -48,7 +52,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
             {
                 if (assetHotspot2DDrawableFactory == null)
                 {
-                    assetHotspot2DDrawableFactory = new AssetHotspot2DDrawableFactory(ThreeCore);
+                    assetHotspot2DDrawableFactory = new AssetHotspot2DDrawableFactory(Parent.Viewer.R2SViewerInterop, Parent.Viewer.Id, true, false, Parent.Viewer.GetOverlayCamera, Parent.Viewer.GetAssetIconResourceName, async (name, size) => await Parent.Viewer.GetAssetIcon(name, size));
                 }
 
                 return assetHotspot2DDrawableFactory;

@@ -135,13 +135,13 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
 		 * 
 		 * ────────────────────────────────────────────────────────────────────────────────────── */
 
-        private async Task GetAndCacheProjectComponents()
+        internal async Task GetAndCacheProjectComponents()
         {
             await semaphore.WaitAsync();
             try
             {
                 if (cachedComponents == null)
-                    cachedComponents = (await componentSource.GetComponents(true)).ToDictionary(item => item.ComponentId);
+                    cachedComponents = (await componentSource.GetComponents(true)).Where(item => item.ComponentId.HasValue).ToDictionary(item => item.ComponentId!.Value);
             }
             finally
             {
@@ -220,6 +220,11 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
         /// <summary>
         /// Loads and shows the given components of the project.
         /// </summary>
+        /// <summary>
+        /// Removes one component's model from the scene (the older name of <see cref="ClearComponent"/>).
+        /// </summary>
+        public Task UnloadComponent(ComponentId componentId) => ClearComponent(componentId);
+
         public Task LoadComponentsFromProject(HashSet<ComponentId> componentIds) => ReloadComponents(componentIds);
 }
 }

@@ -97,7 +97,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
                 return;
 
             IHotspotMarker hs = null;
-            if (AssetTypeIconHelper.Is3dHotspot(hotspot.TargetAssetType))
+            if (!hotspot.Is2D) // Hotspot.Is2D: the target is a spherical viewpoint, drawn as a 2D marker
             {
                 hs = await AssetHotspot3DDrawableFactory.CreateDrawableFor(hotspot, coord);
             }

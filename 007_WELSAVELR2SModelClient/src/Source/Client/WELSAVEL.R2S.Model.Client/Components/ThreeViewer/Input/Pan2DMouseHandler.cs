@@ -86,15 +86,21 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
     /// <param name="normalizedDeviceCoordinates">the normalized mouse position</param>
     private void SetPlanMouseOverPosition(Viewport viewport, Vector2 normalizedDeviceCoordinates)
     {
-        var scene = viewport.Scene;
-        var intersection = viewport.Scene.IntersectionTester.IntersectObject(
-            viewport,
-            normalizedDeviceCoordinates,
-            scene.PrimaryPerspectiveCamera.GridPlaneMesh
-            );
+        // the mouse ray from the camera, cut with the plan's plane (horizontal, at the plan's height)
+        var camera = viewport.OverrideActiveCamera ?? viewport.Scene.PrimaryPerspectiveCamera;
+        if (camera is null || Viewer.FlatImageViewer is not { } flatImageViewer)
+            return;
 
-        if (intersection is { IsIntersectionFound: true })
-            scene.PrimaryPerspectiveCamera.WorldMousePosition = intersection.IntersectionPointInWorld;
+        var near = MeasurementHelper.Unproject(Viewer.R2SViewerInterop, normalizedDeviceCoordinates, camera);
+        var origin = camera.MatrixWorld.Translation;
+        var direction = near - new WELSAVEL.R2S.Core.DataTransfer.Vector3D(origin.X, origin.Y, origin.Z);
+        var planeZ = flatImageViewer.AssetPlanDetails?.PlanCenterZ ?? 0;
+        if (Math.Abs(direction.Z) < 1e-9)
+            return;
+
+        var t = (planeZ - origin.Z) / direction.Z;
+        var position = new WELSAVEL.R2S.Core.DataTransfer.Vector3D(origin.X + direction.X * t, origin.Y + direction.Y * t, planeZ);
+        flatImageViewer.SetMouseOverPosition(position, new WELSAVEL.R2S.Core.DataTransfer.Vector2D(normalizedDeviceCoordinates.X, normalizedDeviceCoordinates.Y));
     }
 
     /// <inheritdoc />

@@ -20,7 +20,7 @@ public class TagDatasetEditTabs : ComponentBase
     [Parameter, EditorRequired]
     public TagDatasetId? TagDatasetId { get; set; }
 
-    public string GeneralUrl => TaggingEditPage.GetUrl(UrlSlug, TagDatasetId);
-    public string SettingsUrl => TagDatasetEditPage.GetUrl(UrlSlug, TagDatasetId);
+    public string GeneralUrl => TagDatasetEditPage.GetUrl(UrlSlug, TagDatasetId);
+    public string SettingsUrl => TagDatasetSettingsEditPage.GetUrl(UrlSlug, TagDatasetId);
     public string MetadataUrl => TagDatasetMetadataEditPage.GetUrl(UrlSlug, TagDatasetId);
 }

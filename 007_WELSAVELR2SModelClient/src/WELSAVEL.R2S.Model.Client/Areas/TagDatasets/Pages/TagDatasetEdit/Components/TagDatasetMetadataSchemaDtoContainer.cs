@@ -9,14 +9,14 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit.Components;
 
-public class TagDatasetMetadataSchemaDtoContainer : ComponentBase
+public partial class TagDatasetMetadataSchemaDtoContainer : ComponentBase
 {
     [Inject] private IStringLocalizer<ModelClientStrings> Loc { get; set; } = default!;
 
     [Parameter] public List<TagDatasetMetadataSchemaDto>? Schemas
     {
         get => schemas;
-        set => schemas = [.. value?.OrderBy(x => !x.ShouldBeSaved).ThenBy(x => x.Name) ?? []];
+        set => schemas = [.. value?.OrderBy(x => !x.ShouldBeSaved).ThenBy(x => x.Name) ?? Enumerable.Empty<TagDatasetMetadataSchemaDto>()];
     }
 
     private List<TagDatasetMetadataSchemaDto> schemas = [];

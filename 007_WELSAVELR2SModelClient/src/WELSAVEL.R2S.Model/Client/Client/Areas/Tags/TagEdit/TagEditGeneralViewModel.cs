@@ -19,7 +19,7 @@ public partial class TagEditGeneralViewModel : SingleEntityPageViewModelBase
         var confirmed = await PromptDialogService.ShowWarningMessageBoxAsync(
             title: ModelClientStrings.Archive,
             message: ModelClientStrings.ArchiveConfirmationText,
-            confirmText: ModelClientStrings.Archive,
+            confirmButtonText: ModelClientStrings.Archive,
             DialogButtonClass.Danger);
 
         return confirmed;

@@ -138,6 +138,12 @@ public class FieldOfViewOverlayEngine
       await TryUpdateFovOverlay(jsRuntime);
    }
 
+   /// <summary>
+   /// The view of the other (spherical) viewer has changed: move the field-of-view cone (the older name of <see cref="Set(AssetId?, Vector3D?, double?, double?, ViewMode?, IJSRuntime)"/>).
+   /// </summary>
+   public Task ViewChanged(AssetId? assetId, Vector3D? position, double? pan, double? fieldOfView, ViewMode? viewMode, IJSRuntime jsRuntime) =>
+      Set(assetId, position, pan, fieldOfView, viewMode, jsRuntime);
+
    public void SetAssetPlanDetails(AssetPlanDetails assetPlanDetails)
    {
       AssetPlanDetails = assetPlanDetails;

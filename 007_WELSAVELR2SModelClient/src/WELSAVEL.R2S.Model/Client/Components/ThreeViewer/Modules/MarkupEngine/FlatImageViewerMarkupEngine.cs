@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
         private double coh;
 
         /// <inheritdoc/>
-        public override ThreeCS.Scene TargetScene => Viewer.Scene.OrthographicCameraScene;
+        public override ThreeCS.Scene TargetScene => Viewer.Scene.Overlay2DScene;
 
         /// <inheritdoc/>
         public override double DrawDistance
@@ -58,7 +58,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
             get
             {
                 //Depth 0-100; 0 close-big font        100 far -small font
-                return coh * (Viewer.InitialSceneSize.Height * 0.0007);//little bit bigger as normal due visibility when zoomed
+                return coh * (Viewer.WindowInfo.Height * 0.0007);//little bit bigger as normal due visibility when zoomed
             }
         }
 
@@ -67,7 +67,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MarkupEngine
         {
             get
             {
-                return 1.5 * LabelScaleProtection(coh * Viewer.InitialSceneSize.Width * 0.03);
+                return 1.5 * LabelScaleProtection(coh * Viewer.WindowInfo.Width * 0.03);
             }
         }
     }

@@ -31,12 +31,16 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
         private readonly ViewerTagHotspotGroupingEngine tagHotspotGroupingEngine;
         internal ViewerTagHotspotGroupingEngine TagHotspotGroupingEngine { get => tagHotspotGroupingEngine; }
 
-        internal FlatImageViewerHotspotEngine(ThreeViewer viewer, TagHotspot3DDrawableFactory tagHotspot3DDrawableFactory,
-            ViewerAssetHotspotGroupingEngine assetHotspotGroupingEngine, ViewerTagHotspotGroupingEngine tagHotspotGroupingEngine)
+        internal FlatImageViewerHotspotEngine(ThreeViewer viewer, TagHotspot3DDrawableFactory tagHotspot3DDrawableFactory)
             : base(viewer, tagHotspot3DDrawableFactory)
         {
-            this.assetHotspotGroupingEngine = assetHotspotGroupingEngine;
-            this.tagHotspotGroupingEngine = tagHotspotGroupingEngine;
+            this.assetHotspotGroupingEngine = new ViewerAssetHotspotGroupingEngine(this);
+            this.tagHotspotGroupingEngine = new ViewerTagHotspotGroupingEngine(this);
+        }
+
+        public void SetAssetPlanDetails(AssetPlanDetails? assetPlanDetails)
+        {
+            AssetPlanDetails = assetPlanDetails;
         }
 
         /// <summary>

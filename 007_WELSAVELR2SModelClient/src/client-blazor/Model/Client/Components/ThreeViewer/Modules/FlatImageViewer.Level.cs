@@ -7,6 +7,23 @@ public partial class FlatImageViewer
         Viewer = viewer;
         Three = viewer.Three;
         IsFlat = true;
+        ViewerHotspotEngine = new HotspotEngine.FlatImageViewerHotspotEngine(viewer, viewer.CreateTagHotspotFactory(true));
+        ViewerMarkupEngine = new MarkupEngine.FlatImageViewerMarkupEngine(viewer, new MarkupEngine.JsLocalStorageManager(viewer.JsRuntime));
+    }
+
+    /// <summary>
+    /// Whether the viewer shows a plan (the older name of <see cref="IsFocused"/>).
+    /// </summary>
+    public bool IsActive => IsFocused;
+
+    /// <summary>
+    /// Sets where the mouse is on the plan (world and normalised device coordinates) and tells the listeners.
+    /// </summary>
+    public void SetMouseOverPosition(WELSAVEL.R2S.Core.DataTransfer.Vector3D? position, WELSAVEL.R2S.Core.DataTransfer.Vector2D? ndc)
+    {
+        MouseOverPosition = position;
+        MouseOverNdcXY = ndc;
+        _onMouseOverPositionChanged?.Invoke(this, EventArgs.Empty);
     }
 
     /// <summary>

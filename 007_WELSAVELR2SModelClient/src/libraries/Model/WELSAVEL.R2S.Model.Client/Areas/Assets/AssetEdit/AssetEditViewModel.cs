@@ -82,7 +82,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit
         private async Task SetAsDefaultAsset()
         {
 
-            await project.SetDefaultAsset(Dto.AssetId.Value);
+            await project.SetDefaultAssetAsync(Dto.AssetId.Value);
             await LoadEntityAsync();
         }
     }

@@ -42,13 +42,13 @@ public partial class ArchiveControls
     [Inject]
     private IStringLocalizer<ModelClientStrings> Loc { get; set; }
 
-    public bool IsArchivingEnabled => Asset.Archive.Enabled;
+    public bool IsArchivingEnabled => Features.IsPanoramaArchiveEnabled || IsFlatImageArchiving;
 
-    public bool IsFlatImageArchiving => Asset.Archive.IsFlatImageArchive;
+    public bool IsFlatImageArchiving => Asset is { IsPlan: true } or { IsImage: true };
 
-    public bool HasArchive => Asset.HasArchive();
+    public bool HasArchive => View?.DateTimePoints.Where(point => point.DateTime.HasValue).Select(point => point.DateTime!.Value.Date).Distinct().Skip(1).Any() == true; // other dates around the view
 
-    public bool ProjectArchiveEnabled => Asset.Archive.Enabled;
+    public bool ProjectArchiveEnabled => SpaceTimePointFilterSettings.IsEnabled;
 
     public bool AnyDatesBefore { get; } = false;
 
@@ -56,7 +56,7 @@ public partial class ArchiveControls
 
     public string ArchiveTargetDisplayDate => SpaceTimePointFilterSettings.TargetDateTime.ToShortDateString();
 
-    public string SphericalAssetDisplayDate => Asset.CreationDateTime.ToShortDateString();
+    public string SphericalAssetDisplayDate => (Asset.Date ?? DateTime.Today).ToShortDateString();
 
     public string ArchiveButtonText
     {

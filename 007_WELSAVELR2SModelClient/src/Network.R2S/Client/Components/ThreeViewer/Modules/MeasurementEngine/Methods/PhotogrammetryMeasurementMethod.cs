@@ -119,13 +119,7 @@ internal partial class PhotogrammetryMeasurementMethod : IMeasurementMethod
             {
                 splitViewerUtility.CloseSplitScreen(viewer.View!);
                 await Task.CompletedTask;
-                foreach (var object3D in viewer.Scene.LowerPerspectiveScene.Children!)
-                {
-                    if (viewer.Scene.LowerPerspectiveScene.Lod == null)
-                        return;
-                    viewer.Scene.LowerPerspectiveScene.Lod.SetVisibility(
-                        object3D, true);
-                }
+                viewer.View.LodCalculator?.SetLevelOfDetail(viewer.View, CancellationToken.None);
             };
             viewer.Scene.AddUpdateable(tween);
         }

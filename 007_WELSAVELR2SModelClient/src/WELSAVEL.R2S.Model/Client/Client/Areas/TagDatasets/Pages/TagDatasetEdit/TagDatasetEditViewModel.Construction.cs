@@ -1,3 +1,4 @@
+using Codify.Common.Utility;
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Dialogs;
@@ -44,7 +45,7 @@ public partial class TagDatasetEditViewModel
 
     public override bool CanDelete => !IsNew && CanEdit;
 
-    public IEnumerable<DatasetType> DatasetTypes => Enum.GetValues<DatasetType>();
+    public IEnumerable<ValueAndDescription<DatasetType>> DatasetTypes => ValueAndDescription<DatasetType>.ForEnum();
 
     public TagDatasetSettingsMapper SettingsMapper { get; } = new();
 

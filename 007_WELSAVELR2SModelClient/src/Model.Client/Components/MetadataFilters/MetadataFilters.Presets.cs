@@ -1,0 +1,17 @@
+namespace WELSAVEL.R2S.Model.Client.Components.MetadataFilters;
+
+public partial class MetadataFilters
+{
+    /// <summary>
+    /// The shown preset can be saved when its filters have been changed.
+    /// </summary>
+    bool CanSaveMetadataFilterPreset() =>
+        QuickSearchState is not null
+        && QuickSearchState.HasMetadataFilterPreset
+        && QuickSearchState.MetadataFilterPresetHasChanges
+        && CanCreateMetadataFilterPreset();
+
+    void ClearMetadataFilterPreset() => QuickSearchState!.ClearMetadataFilterPreset();
+
+    void QuicksearchHasChanged(object? sender, EventArgs e) => _ = InvokeAsync(StateHasChanged);
+}

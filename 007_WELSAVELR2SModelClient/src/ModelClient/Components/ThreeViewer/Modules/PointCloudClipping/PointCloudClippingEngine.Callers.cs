@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+
+namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping
+{
+    public partial class PointCloudClippingEngine
+    {
+        /// <summary>
+        /// Ends the clip operation.
+        /// </summary>
+        public Task StopClip() => this.EndClip();
+
+        /// <summary>
+        /// Starts or ends the selection of the clip's centre point.
+        /// </summary>
+        public Task SetCenterPointSelection(bool start) => this.TogglePointSelection(start);
+    }
+}

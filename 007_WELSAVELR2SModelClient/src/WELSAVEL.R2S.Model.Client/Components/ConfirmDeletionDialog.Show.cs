@@ -1,0 +1,29 @@
+namespace WELSAVEL.R2S.Model.Client.Components;
+
+public partial class ConfirmDeletionDialog : ComponentBase
+{
+    /// <summary>
+    /// Asks the user to type the name of what is deleted; the deletion runs once it is confirmed.
+    /// </summary>
+    public Task ShowConfirmationDialog(string requiredName, Func<Task> deleteAsync)
+    {
+        RequiredName = requiredName;
+        EnteredName = string.Empty;
+        onConfirmation = () => _ = InvokeAsync(async () =>
+        {
+            IsDeleting = true;
+            await deleteAsync();
+            CloseDialogAfterDeletion();
+        });
+        IsVisible = true;
+        StateHasChanged();
+        return Task.CompletedTask;
+    }
+
+    public void CloseDialogAfterDeletion()
+    {
+        IsDeleting = false;
+        IsVisible = false;
+        StateHasChanged();
+    }
+}

@@ -1,0 +1,5 @@
+namespace WELSAVEL.R2S.Model.Client.Components;
+
+public partial class CoordinateInput : ComponentBase
+{
+}

@@ -1,0 +1,20 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
+
+public partial class TagDetailsTab
+{
+    /// <summary>
+    /// Shows what has changed after the asset or the tag has changed.
+    /// </summary>
+    private void OnAssetOrTagChange() => _ = InvokeAsync(StateHasChanged);
+
+    /// <summary>
+    /// Loads the tag's assets again, after the asset shown in the viewer has changed.
+    /// </summary>
+    public void NotifyAssetHasChanged()
+    {
+        if (CurrentTag?.TagId is not null)
+        {
+            _ = InvokeAsync(UpdateTagData);
+        }
+    }
+}
