@@ -62,7 +62,7 @@ public partial class CreateMetadataFilterPresetDialog : ComponentBase
     {
         this.PresetName = !string.IsNullOrEmpty(presetName) ? $"{presetName}{ModelClientStrings.DashCopy}" : string.Empty;
         this.PresetDescription = presetDescription ?? string.Empty;
-        this.DateValidationMessage = this.Filters.Any(x => x is FilterField<DateTime?> and { MatchOption: DateMatchOption.ExactDate })
+        this.DateValidationMessage = this.Filters.Any(x => x.DateTimeMetadataFilterProperties is { IsRelativePeriod: false })
             ? ModelClientStrings.DateTimeExactDateWarning
             : string.Empty;
         this.IsVisible = true;

@@ -13,3 +13,11 @@ export function listenToEvents(dotNetReference, galleryId) {
         }
     }, { passive: false });
 }
+
+// The arrows scroll the images by a number of pixels (negative: to the left).
+export function scrollBy(galleryId, pixels) {
+    const gallery = document.getElementById(galleryId);
+    if (gallery) {
+        gallery.scrollBy({ left: pixels, behavior: 'smooth' });
+    }
+}

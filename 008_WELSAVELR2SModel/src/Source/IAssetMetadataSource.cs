@@ -8,5 +8,10 @@ namespace WELSAVEL.R2S.Model.Source
     public interface IAssetMetadataSource
     {
         Task<IList<AssetMetadata>> GetAssetMetadata(Asset asset);
+
+        /// <summary>
+        /// The mappers the source shares with its callers, by name (a HybridMapperAdapter), or null.
+        /// </summary>
+        object Mapper => null;
     }
 }

@@ -51,7 +51,10 @@ public class AccountPagesTests : ApplicationClientContext
         var page = Render<SetPasswordPage>(parameters => parameters.Add(p => p.Token, EmailedToken("admin@r2s.invalid", "set-password")));
 
         page.WaitForElement("#set-password-password");
+        await page.ChangeAsync("#set-password-password", "newpass1");
+        page.WaitForAssertion(() => Assert.Contains("3 / 4", page.Markup));
         await page.ChangeAsync("#set-password-password", "New-password-2");
+        page.WaitForAssertion(() => Assert.Contains("4 / 4", page.Markup));
         await page.ChangeAsync("#set-password-confirm", "New-password-2");
         await page.SubmitAsync();
 

@@ -33,10 +33,14 @@ public class AdministrationPagesTests : ApplicationClientContext
     {
         await LoginAsAdministratorAsync();
         Assert.Equal(8, Render<LandingPage>().FindAll(".landing-page-tile").Count);
+        Assert.Contains("Administration", Render<WELSAVEL.R2S.Core.Client.Shared.MainDropDownNavMenu>(parameters => parameters.Add(p => p.HasDefaultMenuOptions, true)).Markup);
 
         await Security.SetUserDetailsAsync(new LoginReply { UserId = new UserId(99), PermissionsValues = ["ManageDatasetIcons"] }, false);
         var tile = Assert.Single(Render<LandingPage>().FindAll(".landing-page-tile"));
         Assert.Contains("Manage dataset icons", tile.TextContent);
+
+        await Security.SetUserDetailsAsync(new LoginReply { UserId = new UserId(98), PermissionsValues = [] }, false);
+        Assert.DoesNotContain("Administration", Render<WELSAVEL.R2S.Core.Client.Shared.MainDropDownNavMenu>(parameters => parameters.Add(p => p.HasDefaultMenuOptions, true)).Markup);
     }
 
     [Fact]

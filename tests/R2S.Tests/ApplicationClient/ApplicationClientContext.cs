@@ -68,6 +68,7 @@ public abstract class ApplicationClientContext : BunitContext, IAsyncLifetime
         Services.AddSingleton(new ServiceContext(HttpClient));
         Services.AddSingleton<SecurityContext>();
         Services.AddSingleton<BusyOverlayService>();
+        Services.AddSingleton<WELSAVEL.R2S.Core.Client.Utility.AccessTokenWrapper>();
         Services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
         Services.AddSingleton(s =>
         {

@@ -10,5 +10,6 @@ public enum MetadataType
     Integer,
     String,
     List,
-    URL
+    URL,
+    UserDefined
 }

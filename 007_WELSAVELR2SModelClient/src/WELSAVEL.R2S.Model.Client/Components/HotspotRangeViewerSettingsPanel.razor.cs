@@ -71,7 +71,7 @@ namespace WELSAVEL.R2S.Model.Client.Components
         /// <summary>
         /// Gets whether assets hotspot 360 settings are enabled or not.
         /// </summary>
-        public bool IsAssetHotspot360SettingsEnabled => FeaturesSettings.IsHotspot360RangeViewerModeEnabled == true && View.SelectedObject is HotspotView;
+        public bool IsAssetHotspot360SettingsEnabled => FeaturesSettings.IsHotspot360RangeViewerModeEnabled == true && View.ViewMode == ViewMode.Spherical;
 
         /// <summary>
         /// IStringLocalizer instance for resource strings translation.

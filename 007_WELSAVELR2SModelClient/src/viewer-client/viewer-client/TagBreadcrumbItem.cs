@@ -2,7 +2,7 @@ using WELSAVEL.R2S.Core.DataTransfer.Ids;
 
 namespace WELSAVEL.R2S.Model.Client;
 
-public class TagBreadcrumbItem
+public partial class TagBreadcrumbItem
 {
     public string Name { get; set; } = "All Tags";
 

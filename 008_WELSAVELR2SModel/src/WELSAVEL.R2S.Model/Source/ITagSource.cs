@@ -161,4 +161,10 @@ public interface ITagSource
     /// The older name of <see cref="SetPositionAsync"/>.
     /// </summary>
     Task SetPosition(TagId tagId, WELSAVEL.R2S.Core.DataTransfer.Vector3D position) => SetPositionAsync(tagId, position);
+
+    /// <summary>
+    /// The hierarchy node of the tag named by a path segment, from what the source holds in its cache; null where it holds
+    /// none (the remote source keeps no hierarchy cache).
+    /// </summary>
+    TagHierarchyNavigationItem? GetCachedHierarchicalNavigationForMeta(string name) => null;
 }

@@ -54,7 +54,7 @@ namespace WELSAVEL.R2S.Application.Client.Pages.Root
 
         public async Task CalculatePasswordScoreAsync()
         {
-            int value = 0;
+            int value = MaxPasswordScore - (await PasswordPolicy.ValidatePasswordAsync(Password)).Failures.Count;
             await Task.Run(() =>
             {
                 return value;

@@ -276,7 +276,7 @@ public partial class MetadataFilters : Microsoft.AspNetCore.Components.Component
 
     void FiltersChanged()
     {
-        DatasetState!.Reset();
+        DatasetState!.OnDatasetReset();
 
         StateHasChanged();
     }

@@ -7,7 +7,7 @@ using System.Numerics;
 
 namespace WELSAVEL.R2S.Model.Client.Components.Panels;
 
-public class PanelManager
+public partial class PanelManager
 {
     private IList<IPanel> panels;
 

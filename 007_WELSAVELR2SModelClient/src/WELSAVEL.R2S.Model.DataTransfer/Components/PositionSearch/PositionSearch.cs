@@ -96,7 +96,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
                                  + (PositionSearchState.SphericalAssetItems?.Count ?? 0)
                                  + (PositionSearchState.PointCloudItem is null ? 0 : 1);
 
-    public bool IsPlan => Viewer.ViewMode.ViewType == ViewType.Orthographic;
+    public bool IsPlan => Viewer.IsAssetFlat;
 
     public bool CanEnableScope => Viewer.HasCoordinates
                                 && IsPointCloudScopeEnabled == false;
@@ -436,9 +436,9 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
 
     private async void Viewer_Clicked(object? sender, ViewerClickedEventArgs e)
     {
-        if (e.Intersection is not null)
+        if (e.Position is not null)
         {
-            var position = e.Intersection.PointWorldWithRenderOffset.ToWELSAVEL(Viewer.CurrentPointCloudRenderOffset);
+            var position = e.Position.Value;
             PositionSearchState.CurrentPosition = position;
 
             await SearchAsync();

@@ -205,7 +205,7 @@ public partial class PointSelectionTool : ComponentBase, IAsyncDisposable
     /// <summary>
     ///     Cancels setting the position.
     /// </summary>
-    async Task Cancel()
+    public async Task Cancel()
     {
         await StopSettingPosition();
     }

@@ -785,6 +785,13 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
             }
         }
         
+        internal static string Invited {
+            get {
+                object obj = ResourceManager.GetObject("Invited", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
         internal static string IPAddress {
             get {
                 object obj = ResourceManager.GetObject("IPAddress", resourceCulture);
@@ -1313,6 +1320,20 @@ namespace WELSAVEL.R2S.Application.Client.Localisation {
         internal static string Reject {
             get {
                 object obj = ResourceManager.GetObject("Reject", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
+        internal static string RemindedAdmin {
+            get {
+                object obj = ResourceManager.GetObject("RemindedAdmin", resourceCulture);
+                return ((string)(obj));
+            }
+        }
+        
+        internal static string RemindedUser {
+            get {
+                object obj = ResourceManager.GetObject("RemindedUser", resourceCulture);
                 return ((string)(obj));
             }
         }

@@ -86,9 +86,9 @@ public partial class TagEditor : ComponentBase
 
     public string IconResourceName => TagDatasets.Select(x => (int?)x.TagDatasetId.Value).FirstOrDefault(x => x == TagDatasetIdInt) is null 
         ? throw new InvalidOperationException("Unable to find the icon for the current dataset, please choose another.")
-        : "_content/WELSAVEL.R2S.Model.Client/" + ProjectTagDatasetIconCache.ProjectTagDatasetIcons[CurrentProject.ProjectId][ProjectTagDatasetIconCache.ProjectTagDatasetLookup[CurrentProject.ProjectId].Single(x => (int?)x.TagDatasetId.Value == TagDatasetIdInt).TagDatasetIconId.Value].IconResourceName;
+        : ProjectTagDatasetIconCache.GetIconUrl(new TagDatasetId(TagDatasetIdInt!.Value));
 
-    public int IconFillColour => ProjectTagDatasetIconCache.ProjectTagDatasetLookup[CurrentProject.ProjectId].Single(x => (int?)x.TagDatasetId.Value == TagDatasetIdInt).TagDatasetIconColor.ToColor().ToArgb();
+    public int IconFillColour => ProjectTagDatasetIconCache.ProjectTagDatasetLookup[CurrentProject.ProjectId].Single(x => (int?)x.TagDatasetId.Value == TagDatasetIdInt).FillColour;
 
     public bool IsEditingPosition { get => isEditingPosition; set => isEditingPosition = value; }
 

@@ -2,6 +2,7 @@ using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Mathematics;
 using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
 using WELSAVEL.R2S.R2SViewer.Core;
 using Microsoft.AspNetCore.Components;
@@ -23,7 +24,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets
                 AssetView assetView = await asset.GetAssetView();
                 if (markupPolygon.PolygonPoints != null && markupPolygon.PolygonPoints.Any())
                 {
-                    List<Vector3D> pointsAsVector3Ds = markupPolygon.PolygonPoints.Select(_ => (Vector3D)_).ToList();
+                    List<Vector3D> pointsAsVector3Ds = markupPolygon.PolygonPoints.Select(_ => new SphericalCoordinate(_.X, _.Y, 1).ToVector3D() + (asset.Position ?? Vector3D.Zero)).ToList();
                     Vector3D avg = Vector3D.Zero;
                     foreach (var point in pointsAsVector3Ds)
                     {
@@ -86,7 +87,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets
                 {
                     AssetPlanDetails assetPlanDetails = await asset.GetAssetPlanDetails();
                     AssetView assetView = await asset.GetAssetView();
-                    List<Vector2D> pointsAsVector2Ds = measurement.MeasurementPoints.Select(_ => _.ToPoint2D(assetView.AreaDetails, assetPlanDetails)).ToList();
+                    List<Vector2D> pointsAsVector2Ds = measurement.MeasurementPoints.Select(_ => FlatImagePositionUtility.TransformPosition(assetView.ReferenceAngleRadians, assetPlanDetails, _.Point)).ToList();
                     pan = pointsAsVector2Ds.Average(_ => _.X);
                     tilt = pointsAsVector2Ds.Average(_ => _.Y);
                 }

@@ -166,20 +166,20 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         {
             if (IsPlanMeasurement)
             {
-                return await MeasurementPointLabel2DDrawable.Create(this, viewer, layer, text, 0.15);
+                return await MeasurementPointLabel2DDrawable.CreateMeasurementPointLabelDrawableAsync(this, viewer, layer, text, 0.15);
             }
 
-            return await MeasurementPointLabel3DDrawable.Create(this, viewer, layer, text, 0.15);
+            return await MeasurementPointLabel3DDrawable.CreateMeasurementPointLabelDrawableAsync(this, viewer, layer, text, 0.15);
         }
 
         private async Task<MeasurementPointMarkerDrawable> CreatePointMarker(ThreeViewer viewer, Layer layer, int markerNumber)
         {
             if (IsPlanMeasurement)
             {
-                return await MeasurementPointMarker2DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, IsProjection, markerNumber);
+                return await MeasurementPointMarker2DDrawable.CreateMarkerAsync(this, viewer, viewer.Three, viewer.Scene, layer, IsProjection, markerNumber);
             }
 
-            return await MeasurementPointMarker3DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, IsProjection, markerNumber);
+            return await MeasurementPointMarker3DDrawable.CreateMarkerAsync(this, viewer, viewer.Three, viewer.Scene, layer, IsProjection, markerNumber);
         }
 
         public async Task UpdateLabelText(ThreeViewer viewer)

@@ -15,7 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Components
         protected IJSRuntime JSRuntime { get; set; }
 
         [Parameter, EditorRequired]
-        public IMeasurement Measurement { get; set; } = new DistanceMeasurement();
+        public IMeasurement Measurement { get; set; }
 
         [Parameter, EditorRequired]
         public DisplayMeasurementUnit DisplayMeasurementUnit { get; set; }
@@ -26,9 +26,9 @@ namespace WELSAVEL.R2S.Model.Client.Components
         {
             get
             {
-                if (Measurement is DataTransfer.DistanceMeasurement distance)
+                if (Measurement is MeasurementLine distance && distance.GetPoints() is [var start, var end])
                 {
-                    return $"[ {distance.Start.X}, {distance.Start.Y}, {distance.Start.Z} | {distance.End.X}, {distance.End.Y}, {distance.End.Z} ]";
+                    return $"[ {start.X}, {start.Y}, {start.Z} | {end.X}, {end.Y}, {end.Z} ]";
                 }
 
                 return string.Empty;

@@ -279,7 +279,7 @@ public partial class PointCloudViewer
         }
     }
 
-    private async Task UnloadPointClouds(
+    internal async Task UnloadPointClouds(
         IList<PointCloudId> pointCloudIds)
     {
         if (pointCloudIds.All(x => this.loadedPointCloudIds.Contains(x) == false) ||

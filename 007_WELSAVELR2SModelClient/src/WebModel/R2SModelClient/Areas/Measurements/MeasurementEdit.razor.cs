@@ -250,7 +250,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
         {
             if (SelectedMeasurement != null && position != null)
             {
-                if (SelectedMeasurement is MeasurementPoint selectedPoint)
+                if (SelectedMeasurement is global::WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementPoint selectedPoint)
                 {
                     if (MeasurementEngine.Viewer.IsAssetFlat)
                     {

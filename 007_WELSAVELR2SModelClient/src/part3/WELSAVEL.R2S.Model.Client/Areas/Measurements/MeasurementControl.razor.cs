@@ -20,20 +20,20 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
         [Parameter] public EventCallback<MeasurementType> OpenInCreateMode { get; set; }
         [Parameter] public EventCallback<MeasurementType> OpenInEditMode { get; set; }
 
-        public bool IsLegacyProject => Viewer.DataAccess.IsLegacyProject;
+        public bool IsLegacyProject => Viewer.Project.IsLegacyProject;
 
         public string MeasurementHighlightClass => string.Join(" ", (Viewer.ViewerMeasurementEngine.IsInMeasurementMode &&!IsViewerMeasuring)? "highlight" : string.Empty);
         public string PointSelectionHighlightClass => string.Join(" ", PointCloudCrossHairManager.IsPointCloudScopeEnabled ? "highlight" : string.Empty);
         public string AreaMeasurementHightlightClass => string.Join(" ", (Viewer.ViewerMeasurementEngine.IsInMeasurementMode && IsViewerMeasuring) ? "highlight" : string.Empty);
 
         public virtual bool IsViewerMeasuring =>
-            Viewer.ViewerModeEngine.Mode == ViewerMode.Measurements
-            || Viewer.ViewerModeEngine.IsOrbital && Viewer.ViewerMeasurementEngine.IsInMeasurementMode;
+            Viewer.Mode == ViewerMode.Measurements
+            || Viewer.IsPointCloudViewMode && Viewer.ViewerMeasurementEngine.IsInMeasurementMode;
          
        
         public MeasurementType SelectedTab { get; set; }
         
-        public string PointSelectionTooltipText => Viewer.ViewerMeasurementEngine.IsInMeasurementMode && !Viewer.ViewerMeasurementEngine.AreMultipleLineMeasurementsEnabled && Viewer.ViewerMeasurementEngine.TotalMeasurementCount == 0 && !Viewer.DataAccess.IsLegacyProject
+        public string PointSelectionTooltipText => Viewer.ViewerMeasurementEngine.IsInMeasurementMode && !Viewer.ViewerMeasurementEngine.AreMultipleLineMeasurementsEnabled && Viewer.ViewerMeasurementEngine.TotalMeasurementCount == 0 && !Viewer.Project.IsLegacyProject
             ? IsLegacyProject ? Loc.GetString(ModelClientStrings.IsLegacyProjectCanUsePointCloudScope) : Loc.GetString(ModelClientStrings.CanUsePointCloudScope)
             : string.Empty;
         public string MeasurementTooltipText => Viewer.ViewerMeasurementEngine.IsInMeasurementMode &&

@@ -158,7 +158,7 @@ namespace WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.DatasetIcon
                 }
                 await ViewModel.RenameDatasetIconAsync(IconPanel.ExistingIconName, uploadName);
                 // Save any changes in case not having to wait for an upload
-                await ClosedAsync();
+                await OnClosed();
                 // Display success message
                 NotificationReference.Show(new NotificationModel
                 {

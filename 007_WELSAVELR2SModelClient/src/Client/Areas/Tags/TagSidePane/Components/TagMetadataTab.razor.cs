@@ -56,7 +56,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components {
         protected override async Task OnParametersSetAsync() {
             shouldRender = false;
 
-            await CurrentProject.Tags.LoadAttributesAsync(CurrentTag);
+            if (CurrentTag != null) await CurrentTag.GetMetadata();
 
             if (lastSeenTag == CurrentTag) {
                 shouldRender = false;

@@ -8,6 +8,9 @@ public partial class TagDatasetEditLayout
 {
     private const string TagDatasetsSegment = "tags";
 
+    [CascadingParameter]
+    public Project? CurrentProject { get; set; }
+
     [Inject]
     public NavigationManager NavigationManager { get; set; } = null!;
 

@@ -51,7 +51,7 @@ public partial class TagDatasetEditLayout : LayoutComponentBase
 
     public string Title
     {
-        get => $"{Project.Name} :: {Loc[LocalisedModelStrings.TitleEdit, TagDataset.Label.ToLower()]}";
+        get => $"{CurrentProject?.Title} :: {Loc[nameof(ModelClientStrings.Edit)]} {Loc[nameof(ModelClientStrings.TagDataset)].Value.ToLower()}";
     }
 
     public Notification NotificationReference

@@ -13,5 +13,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
         /// Starts or ends the selection of the clip's centre point.
         /// </summary>
         public Task SetCenterPointSelection(bool start) => this.TogglePointSelection(start);
+
+        private ClippingPlaneHandler? clippingPlaneHandler;
+
+        /// <summary>
+        /// Clips the viewer's point clouds to a clip area.
+        /// </summary>
+        public ClippingPlaneHandler ClippingPlaneHandler => this.clippingPlaneHandler ??= new ClippingPlaneHandler(this.viewer.PointCloudViewer);
     }
 }

@@ -88,7 +88,7 @@ public partial class PointCloudViewerSettingsPanel : IDisposable, IPanel
     /// <summary>
     /// the value of selected settings level.
     /// </summary>
-    public string SelectedSettingsLevel => VisualSettings.Quality.ToString();
+    public string SelectedSettingsLevel => SettingsLevel.ToString();
     /// <summary>
     /// the value of available settings levels.
     /// </summary>

@@ -60,8 +60,31 @@ public partial class ProjectVisualModelPage
 
     /// <summary>
     /// Applies the route parameters: the project, the tag to go to, the asset or the point cloud.
+    /// An asset needs the viewer, so that waits for the first render.
     /// </summary>
-    private Task UpdateParameters() => OnInitializedCriticalSection();
+    private Task UpdateParameters() =>
+        AssetId == null || FirstThreeViewerRef != null ? OnInitializedCriticalSection() : Task.CompletedTask;
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        await base.OnAfterRenderAsync(firstRender);
+
+        if (firstRender && AssetId != null && FirstThreeViewerRef != null)
+        {
+            await parametersSetSemaphore.WaitAsync();
+
+            try
+            {
+                await OnInitializedCriticalSection();
+            }
+            finally
+            {
+                parametersSetSemaphore.Release();
+            }
+
+            UpdateState();
+        }
+    }
 
     /// <summary>
     /// Hands the loaded assets to the viewers.

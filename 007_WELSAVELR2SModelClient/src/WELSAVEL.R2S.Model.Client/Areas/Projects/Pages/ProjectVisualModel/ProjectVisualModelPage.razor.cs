@@ -151,7 +151,7 @@ public partial class ProjectVisualModelPage : ComponentBase
     public SpaceTimePointFilterSettings SpaceTimePointFilterSettings =>
         new()
         {
-            TimeFilterSettings = secondViewModeSwitcher?.Settings,
+            TimeFilterSettings = GlobalVisualSettings?.SpaceTimePointFilterSettings,
             SpaceFilterSettings = hotspotRangeViewerSettingsPanel
         };
 
@@ -189,7 +189,7 @@ public partial class ProjectVisualModelPage : ComponentBase
         set => viewToolbarRef = value;
     }
 
-    public PointCloudClippingEngine ClippingEngine => new();
+    public PointCloudClippingEngine ClippingEngine => FirstThreeViewerRef?.PointCloudViewer?.PointCloudClippingEngine;
 
     public bool CanAccessProject { get; set; }
 
@@ -662,7 +662,7 @@ public partial class ProjectVisualModelPage : ComponentBase
 
         if (ActivePlanViewer?.FlatImageViewer != null)
         {
-            ActivePlanViewer.FlatImageViewer.SetPosition(currentPosition);
+            await RefreshMinimapPositionMarker();
         }
 
         UpdateState();
@@ -791,7 +791,7 @@ public partial class ProjectVisualModelPage : ComponentBase
 
     private async Task TryUpdateFovCone()
     {
-        if (Gallery is { IsActive: true, ActiveAsset: not null, ActiveViewer.Asset: not null })
+        if (Gallery is { IsActive: true, GallerySource: WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine.ArchiveImageSource { CurrentAssetId: not null } } && FirstThreeViewerRef?.ActiveViewer?.Asset != null)
         {
             await Task.Yield();
 
@@ -1086,12 +1086,12 @@ public partial class ProjectVisualModelPage : ComponentBase
 
     private async Task<PerformancePanel.PerformanceResults> GetFirstViewerPerformanceMeasureResults() =>
         FirstThreeViewerRef != null
-            ? await FirstThreeViewerRef.PerformanceMonitor.GetResults()
+            ? PerformancePanel.PerformanceResults.From(FirstThreeViewerRef.Stats)
             : new PerformancePanel.PerformanceResults();
 
     private async Task<PerformancePanel.PerformanceResults> GetSecondViewerPerformanceMeasureResults() =>
         SecondThreeViewerRef != null
-            ? await SecondThreeViewerRef.PerformanceMonitor.GetResults()
+            ? PerformancePanel.PerformanceResults.From(SecondThreeViewerRef.Stats)
             : new PerformancePanel.PerformanceResults();
 
     [ErrorHandling]

@@ -836,8 +836,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		internal async Task<MeasurementLabelDrawable> CreateDistanceDrawable(ThreeViewer viewer, Layer layer)
 		{
 			return this.IsPlanMeasurement ?
-				await MeasurementDistance2DDrawable.Create(this, viewer, layer, 0.14) :
-				await MeasurementDistance3DDrawable.Create(this, viewer, layer, 0.14);
+				await MeasurementDistance2DDrawable.FromMeasurementDistanceAsync(this, viewer, layer, 0.14) :
+				await MeasurementDistance3DDrawable.FromMeasurementDistanceAsync(this, viewer, layer, 0.14);
 		}
 
 		/// <summary>

@@ -150,7 +150,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.Navigation
         /// <value>
         ///   <c>true</c> if this instance is point cloud available; otherwise, <c>false</c>.
         /// </value>
-        public bool IsPointCloudAvailable => View.Asset.HasPointCloud;
+        public bool IsPointCloudAvailable => ViewModeSwitcher.CanSwitchToPointCloud();
 
         /// <summary>
         /// Gets a value indicating whether this instance can switch to plan.
@@ -158,7 +158,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.Navigation
         /// <value>
         ///   <c>true</c> if this instance can switch to plan; otherwise, <c>false</c>.
         /// </value>
-        public bool CanSwitchToPlan => this.ModalManager.EngineClient.HasTopTree;
+        public bool CanSwitchToPlan => ViewModeSwitcher.CanSwitchToPlan();
 
         /// <summary>
         /// Gets a value indicating whether this instance is mode plan top down.

@@ -324,7 +324,7 @@ public abstract partial class ViewerMarkupEngine : IEnginePointerInteractive, ID
             var flattenedPoints = ArrayPool<double>.Shared.Rent(points.Count * 2);
             try
             {
-                FlattenXY(shapePoints, points.Count, flattenedPoints);
+                FlattenXY(this.RotateShapeToFlatOnZValue(shapePoints[..points.Count]), points.Count, flattenedPoints);
 
                 var indices = Earcut.Tessellate(flattenedPoints[..(points.Count * 2)], Array.Empty<int>());
                 if (indices.Count == 0)

@@ -204,9 +204,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		internal async Task<MeasurementPointMarkerDrawable> CreateMarker(ThreeViewer viewer, Layer layer, int markerNumber)
 		{
 			if (this.IsPlanMeasurement)
-				return await MeasurementPointMarker2DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
+				return await MeasurementPointMarker2DDrawable.CreateMarkerAsync(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
 
-			return await MeasurementPointMarker3DDrawable.Create(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
+			return await MeasurementPointMarker3DDrawable.CreateMarkerAsync(this, viewer, viewer.Three, viewer.Scene, layer, this.IsProjection, markerNumber);
 		}
 
 		internal virtual async Task<MeasurementLabelDrawable> CreateLabelDrawable(ThreeViewer viewer,Layer layer, string initialText)

@@ -209,7 +209,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
                     await viewer.Scene.Remove(this.Label, scene);
                 }
 
-                this.Label = await MeasurementAreaLabel2DDrawable.Create(this, viewer, Layer.OverlayMeasurements2Dworld, 0.14);
+                this.Label = await MeasurementAreaLabel2DDrawable.FromMeasurementAreaAsync(this, viewer, Layer.OverlayMeasurements2Dworld, 0.14);
 
                 var midPoint = this.CalculateMidpoint();
 
@@ -403,7 +403,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
             {
 
                 //draw a point to highlight the first position 
-                this.FirstPositionHighlightMarker = await MeasurementLineMarker2DDrawable.Create(this.latestMeasurement, this.viewer, this.viewer.Three, viewer.Scene, Layer.OverlayMeasurements2Dworld, 1, 1, MeasurementDrawingAttributes.HighlightedColour);
+                this.FirstPositionHighlightMarker = await MeasurementLineMarker2DDrawable.CreateAsync(this.latestMeasurement, this.viewer, this.viewer.Three, viewer.Scene, Layer.OverlayMeasurements2Dworld, 1, 1, MeasurementDrawingAttributes.HighlightedColour);
                 this.FirstPositionHighlightMarker.SetPosition(this.firstMeasurement.LowerMarker1.Position, this.firstMeasurement.LowerMarker1.DisplayPosition, SphericalCoordinate.FromVector3D(this.firstMeasurement.LowerMarker1.Position));
                 await this.FirstPositionHighlightMarker.SetScale();
                 await this.FirstPositionHighlightMarker.AddToThreeScene(scene);
