@@ -8,5 +8,9 @@ namespace WELSAVEL.R2S.Client;
 /// </summary>
 public static class ClientAssemblies
 {
-    public static readonly IReadOnlyList<Assembly> Pages = [typeof(WELSAVEL.R2S.Application.Client.ApplicationRoutes).Assembly];
+    public static readonly IReadOnlyList<Assembly> Pages =
+    [
+        typeof(WELSAVEL.R2S.Application.Client.ApplicationRoutes).Assembly,
+        typeof(WELSAVEL.R2S.Model.Client.ModelRoutes).Assembly
+    ];
 }

@@ -10,7 +10,23 @@ using WELSAVEL.R2S.Core.Client.FeatureFlags;
 using WELSAVEL.R2S.Core.Client.Properties;
 using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.Client.Utility;
+using WELSAVEL.R2S.Model;
+using WELSAVEL.R2S.Model.Client;
+using WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList;
+using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
+using WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
+using WELSAVEL.R2S.Model.Client.Components.Measurements;
+using WELSAVEL.R2S.Model.Client.Components.Modality;
+using WELSAVEL.R2S.Model.Client.Components.PositionSearch;
+using WELSAVEL.R2S.Model.Client.Components.QuickSearch;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+using WELSAVEL.R2S.Model.Client.Contexts;
+using WELSAVEL.R2S.Model.Client.Services;
+using WELSAVEL.R2S.Model.Client.UrlHandling;
+using WELSAVEL.R2S.Model.Source;
+using WELSAVEL.R2S.Model.Source.Remote;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
+using WELSAVEL.R2S.Plugins.BriletiaDocumentum.Client.Model;
 
 namespace WELSAVEL.R2S.Client;
 
@@ -30,18 +46,26 @@ public class ClientStartup : StartupBase
     public async Task RunAsync(string[] args)
     {
         var services = CreateDefault(args);
-        var configuration = GetConfiguration();
+        AddServices(services, GetConfiguration());
 
+        // The viewer's objects that dependency injection does not make resolve their services through the locator.
+        Locator.Services = BuildServiceProvider();
+        await host.RunAsync();
+    }
+
+    /// <summary>
+    /// Registers everything the pages, layouts and components of this application and of <see cref="ClientAssemblies.Pages"/> inject.
+    /// </summary>
+    protected void AddServices(IServiceCollection services, IConfiguration configuration)
+    {
         // View models first: the services registered after them replace any of their types.
         AddAllPageViewModels(services, ViewModelAssemblies);
         AddSettings(services, configuration);
         AddHttpClient(services, configuration);
         AddAuthentication(services, configuration);
         AddServices(services);
+        AddModelServices(services);
         AddServiceProxies(services);
-
-        BuildServiceProvider();
-        await host.RunAsync();
     }
 
     protected override IServiceCollection CreateDefault(string[] args)
@@ -69,6 +93,9 @@ public class ClientStartup : StartupBase
         {
             BaseAddress = new Uri(builder.HostEnvironment.BaseAddress)
         });
+
+        // The viewer and the icon cache read the server's address as the plain value of "Server" (its section holds ServerSettings).
+        configuration["Server"] ??= builder.HostEnvironment.BaseAddress;
     }
 
     protected override void AddAuthentication(IServiceCollection services, IConfiguration configuration)
@@ -107,5 +134,31 @@ public class ClientStartup : StartupBase
         services.AddSingleton<ClientVersionStatusService>();
         services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
         services.AddSingleton<ILayoutComponents, ClientLayoutComponents>();
+    }
+
+    private static void AddModelServices(IServiceCollection services)
+    {
+        services.AddSingleton<IProjectSource, RemoteProjectSource>();
+        services.AddSingleton<IProjectInfoSource, RemoteProjectOverviewSource>();
+        services.AddSingleton<IProjectAdminSource, RemoteProjectAdminSource>();
+        services.AddSingleton<IBriletiaDocumentumSource, BriletiaDocumentumSource>();
+
+        services.AddSingleton<ProjectState>();
+        services.AddSingleton<IDatasetState, DatasetState>();
+        services.AddSingleton<GlobalVisualSettings>();
+        services.AddSingleton<ModalManager>();
+        services.AddSingleton<NavigationStack>();
+        services.AddSingleton<QuickSearchState>();
+        services.AddSingleton<PositionSearchState>();
+        services.AddSingleton<TagCacheManager>();
+        services.AddSingleton<MeasurementService>();
+        services.AddSingleton<MarkupPolygonChangedService>();
+        services.AddSingleton<PointCloudCrossHairManager>();
+        services.AddSingleton<ProjectTagDatasetIconCache>();
+        services.AddSingleton<ProjectAssetClassIconCache>();
+        services.AddSingleton<ISvgIconCache, SvgIconCache>();
+        services.AddSingleton<IComponentNumberInputCultureService, ComponentNumberInputCultureService>();
+        services.AddTransient<DebounceService>();
+        services.AddHttpClient();
     }
 }

@@ -70,7 +70,7 @@ public class AdministrationPagesTests : ApplicationClientContext
         await page.ClickAsync("Cancel");
 
         page.WaitForAssertion(() => Assert.DoesNotContain("kim@r2s.invalid", page.Markup));
-        Assert.Contains("Invite has been cancelled", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("Invite has been cancelled", page.Markup));
     }
 
     [Fact]

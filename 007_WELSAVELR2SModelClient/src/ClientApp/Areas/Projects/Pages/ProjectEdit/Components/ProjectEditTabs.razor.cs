@@ -61,7 +61,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit.Components
         {
             get
             {
-                return string.IsNullOrWhiteSpace(UrlSlug) ? null : $"model/projects/{UrlSlug}/edit";
+                return string.IsNullOrWhiteSpace(UrlSlug) ? null : $"model/projects/{UrlSlug}/edit/general";
             }            
         }
 
@@ -73,7 +73,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit.Components
         {
             get
             {
-                return string.IsNullOrWhiteSpace(UrlSlug) ? null : $"model/projects/{UrlSlug}/edit/cover";
+                return string.IsNullOrWhiteSpace(UrlSlug) ? null : $"model/projects/{UrlSlug}/edit/cover-image";
             }
         }
 
