@@ -7,7 +7,7 @@ namespace WELSAVEL.R2S.Model.Client;
 /// </summary>
 public static class ModelRoutes
 {
-    public static string GetProjectDashboardRoute(UrlSlug urlSlug) => $"model/projects/{urlSlug}";
+    public static string GetProjectDashboardRoute(UrlSlug urlSlug) => $"model/projects/{urlSlug}/dashboard";
 
     public static string GetAssetsRoute(UrlSlug urlSlug) => $"model/projects/{urlSlug}/assets";
 

@@ -367,7 +367,7 @@ namespace WELSAVEL.R2S.Core.Client.Pages
 
         public bool HasCreatedOrLoadedEntity { get; private set; }
 
-        public bool IsNew => EditableEntityId is null;
+        public virtual bool IsNew => EditableEntityId is null;
 
         protected abstract string GeneratePageUrl();
 

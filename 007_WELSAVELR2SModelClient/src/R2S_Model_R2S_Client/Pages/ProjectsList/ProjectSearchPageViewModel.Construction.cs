@@ -24,6 +24,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectList
             baseUri = new Uri(navigationManager.BaseUri);
             CanCreateProject = permissions.HasPermission(Permission.ManageProjects);
             CanEditProject = CanCreateProject;
+            RefreshPageTitle();
         }
 
         protected override string GetPageTitle() => ModelClientStrings.Projects;

@@ -16,5 +16,12 @@ public partial class CardActionButton : ComponentBase
 
     [Parameter] public EventCallback OnClick { get; set; }
 
-    private string CssClass => $"k-button k-button-{Look.ToString().ToLowerInvariant()} k-button-{Look.ToString().ToLowerInvariant()}-{Themecolor}";
+    /// <summary>
+    /// The class of an icon shown on the button: k-icon k-i-calendar, ...
+    /// </summary>
+    [Parameter] public string Iconclass { get; set; }
+
+    [Parameter] public string Class { get; set; }
+
+    private string CssClass => $"k-button k-button-{Look.ToString().ToLowerInvariant()} k-button-{Look.ToString().ToLowerInvariant()}-{Themecolor} {Class}";
 }

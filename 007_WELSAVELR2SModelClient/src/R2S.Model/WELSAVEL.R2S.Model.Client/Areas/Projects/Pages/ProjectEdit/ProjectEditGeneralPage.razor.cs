@@ -41,7 +41,7 @@ public partial class ProjectEditGeneralPage : ComponentBase
         await base.OnInitializedAsync();
 
         // Decode the slug
-        var urlSlug = UrlSlug.FromString(EditableEntityId);
+        var urlSlug = EditableEntityId is null ? null : UrlSlug.FromString(EditableEntityId);
         ViewModel.UrlSlug = urlSlug;
 
         await LoadOrCreateEntityAsync();

@@ -12,8 +12,9 @@ public partial class ProjectCoverImagePageViewModel : SingleEntityPageViewModelB
 {
     public async Task LoadWrapper()
     {
+        // A project without a cover image yet gets its first one here.
         var wrapper = await projectAdminSource.ReadCoverImage(UrlSlug);
-        ReceiveWrapper(wrapper);
+        ReceiveWrapper(wrapper ?? new ProjectCoverImage { UrlSlug = UrlSlug });
     }
 
     public async Task SaveImage()

@@ -55,6 +55,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
         public IEnumerable<ValueAndDescription<DisplayMeasurementUnit>> DisplayUnits =>
             Enum.GetValues<DisplayMeasurementUnit>().Select(x => new ValueAndDescription<DisplayMeasurementUnit>(x, x.ToString()));
 
+        /// <summary>
+        /// A project is edited by the URL slug of its address; a new one has none.
+        /// </summary>
+        public override bool IsNew => UrlSlug is null;
+
         public override bool CanDelete => !IsNew;
 
         public override bool CanSave => true;
