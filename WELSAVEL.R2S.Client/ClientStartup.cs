@@ -1,6 +1,7 @@
 using System.Reflection;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
 using WELSAVEL.R2S.Core.Client;
@@ -103,6 +104,12 @@ public class ClientStartup : StartupBase
         services.AddSettings<AuthenticationOptionsSettings>();
         services.AddSingleton<AuthenticationStateProvider, SignedOutAuthenticationStateProvider>();
         services.AddSingleton<AccessTokenWrapper>();
+
+        // The single sign-on page (authentication/{action}) talks to the identity provider of the "Oidc" section,
+        // beside the provider above.
+        services.AddScoped<IRemoteAuthenticationService<RemoteAuthenticationState>,
+            RemoteAuthenticationService<RemoteAuthenticationState, RemoteUserAccount, OidcProviderOptions>>();
+        services.AddOidcAuthentication(options => configuration.Bind("Oidc", options.ProviderOptions));
     }
 
     private static void AddSettings(IServiceCollection services, IConfiguration configuration)
