@@ -97,6 +97,12 @@ public class ClientStartup : StartupBase
 
         // The viewer and the icon cache read the server's address as the plain value of "Server" (its section holds ServerSettings).
         configuration["Server"] ??= builder.HostEnvironment.BaseAddress;
+
+        // The addresses of model files (tiles, documents, videos) start with ServerSettings.ServerUrl: the same origin when none is set.
+        if (string.IsNullOrEmpty(configuration["Server:ServerUrl"]))
+        {
+            configuration["Server:ServerUrl"] = builder.HostEnvironment.BaseAddress;
+        }
     }
 
     protected override void AddAuthentication(IServiceCollection services, IConfiguration configuration)

@@ -8,6 +8,7 @@ public class AssetMapper
     public void CopyToModelItem(AssetDto dto, Asset asset)
     {
         asset.AssetId = dto.AssetId;
+        asset.AssetIntId = dto.AssetId?.Value;
         asset.ResourceId = dto.ResourceId;
         asset.AssetClassId = dto.AssetClassId;
         asset.Name = dto.Name;

@@ -37,6 +37,7 @@ public class MarkupMapper
             ZIndex = polygon.ZIndex,
             IsPublic = polygon.IsPublic,
             IsLocked = polygon.IsLocked,
+            RowVersion = polygon.RowVersion,
             PolygonPoints = polygon.PolygonPoints?
                 .Select(point => new MarkupPolygonPointDto
                 {
@@ -82,6 +83,7 @@ public class MarkupMapper
         polygon.ZIndex = dto.ZIndex;
         polygon.IsPublic = dto.IsPublic;
         polygon.IsLocked = dto.IsLocked;
+        polygon.RowVersion = dto.RowVersion;
         return polygon;
     }
 

@@ -16,5 +16,12 @@ public class ProjectMapper
         project.IsArchivingEnabled = dto.IsArchivingEnabled;
         project.DefaultDisplayMeasurementUnit = dto.DefaultDisplayMeasurementUnit;
         project.ProjectGroup = dto.ProjectGroup;
+
+        // The viewer shows the hotspots within the project's default range until the user picks another one.
+        if (project.VisualSettings.AssetHotspotRadius == 0 && project.VisualSettings.TagHotspotRadius == 0)
+        {
+            project.VisualSettings.AssetHotspotRadius = dto.DefaultHotspotRange;
+            project.VisualSettings.TagHotspotRadius = dto.DefaultHotspotRange;
+        }
     }
 }

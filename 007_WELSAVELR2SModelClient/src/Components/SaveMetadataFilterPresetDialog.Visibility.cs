@@ -10,4 +10,13 @@ public partial class SaveMetadataFilterPresetDialog
         IsVisible = false;
         StateHasChanged();
     }
+
+    /// <summary>
+    /// Opens the dialog with the name and description it was given.
+    /// </summary>
+    public void Show()
+    {
+        IsVisible = true;
+        StateHasChanged();
+    }
 }

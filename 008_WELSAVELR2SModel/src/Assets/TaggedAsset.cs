@@ -60,7 +60,7 @@ public partial class TaggedAsset : IAssetChipModel
 
     public bool IsSpherical => Pan.HasValue;
 
-    public virtual UrlSlug UrlSlug => UrlSlug.FromString(Name);
+    public virtual UrlSlug UrlSlug => projectContext.UrlSlug;
 
     #endregion
 

@@ -6,6 +6,7 @@
 // (tag attachments, components, icons) are kept in the model store.
 using System.IO.Compression;
 using Microsoft.AspNetCore.StaticFiles;
+using Microsoft.Extensions.FileProviders;
 using R2S.Server.Services.Model;
 using R2S.Server.Store;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
@@ -105,18 +106,22 @@ public static class ModelFiles
             return file == null ? Results.NotFound() : Results.File(file, ContentType(file), enableRangeProcessing: true);
         });
 
-        group.MapGet("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files/{fileName}", (Guid projectResourceId, string kind, string fileName) =>
+        group.MapGet("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files/{fileName}", (Guid projectResourceId, string kind, string fileName, IWebHostEnvironment environment) =>
         {
             lock (store)
             {
                 IconRecord icon = store.Icons.FirstOrDefault(i => i.ProjectResourceId == projectResourceId && i.Kind == kind && i.FileName == fileName);
-                return icon == null ? Results.NotFound() : Results.Bytes(icon.Data, ContentType(fileName));
+                if (icon != null)
+                    return Results.Bytes(icon.Data, ContentType(fileName));
             }
+
+            return BuiltInIcon(environment, fileName);
         });
 
         group.MapPost("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files", async (Guid projectResourceId, string kind, HttpRequest request) =>
         {
-            IFormFileCollection files = (await request.ReadFormAsync()).Files;
+            IFormCollection form = await request.ReadFormAsync();
+            IFormFileCollection files = form.Files;
             if (files.Any(file => !Path.GetExtension(file.FileName).Equals(".svg", StringComparison.OrdinalIgnoreCase)))
                 return Results.Text("Icons must be SVG files.", statusCode: StatusCodes.Status400BadRequest);
             foreach (IFormFile file in files)
@@ -125,7 +130,7 @@ public static class ModelFiles
                 lock (store)
                 {
                     store.GetProject(projectResourceId);
-                    string name = Path.GetFileNameWithoutExtension(file.FileName);
+                    string name = string.IsNullOrWhiteSpace(form["name"]) ? Path.GetFileNameWithoutExtension(file.FileName) : form["name"].ToString();
                     store.Icons.RemoveAll(icon => icon.ProjectResourceId == projectResourceId && icon.Kind == kind && icon.Name == name);
                     store.Icons.Add(new IconRecord
                     {
@@ -141,15 +146,18 @@ public static class ModelFiles
             return Results.Ok();
         });
 
-        group.MapGet("projectIcon", (Guid projectId, string iconType, string resourceName) =>
+        group.MapGet("projectIcon", (Guid projectId, string iconType, string resourceName, IWebHostEnvironment environment) =>
         {
             string kind = string.Equals(iconType, "Asset", StringComparison.OrdinalIgnoreCase) ? AssetIcons : TagIcons;
             lock (store)
             {
                 IconRecord icon = store.Icons.FirstOrDefault(i => i.ProjectResourceId == projectId && i.Kind == kind
                     && (i.Name == resourceName || i.FileName == resourceName));
-                return icon == null ? Results.NotFound() : Results.Bytes(icon.Data, ContentType(icon.FileName));
+                if (icon != null)
+                    return Results.Bytes(icon.Data, ContentType(icon.FileName));
             }
+
+            return BuiltInIcon(environment, resourceName.EndsWith(".svg") ? resourceName : resourceName + ".svg");
         });
 
         group.MapPost("Model/TagAttachments/{tagId:int}/Uploads", async (int tagId, HttpRequest request) =>
@@ -208,6 +216,15 @@ public static class ModelFiles
             return full;
         string directory = Path.GetDirectoryName(full);
         return Directory.Exists(directory) ? Directory.GetFiles(directory, Path.GetFileName(full) + ".*").FirstOrDefault() : null;
+    }
+
+    /// <summary>
+    /// An icon the project has not uploaded is one of the client's own (e.g. the asset type icons).
+    /// </summary>
+    private static IResult BuiltInIcon(IWebHostEnvironment environment, string fileName)
+    {
+        IFileInfo builtIn = environment.WebRootFileProvider.GetFileInfo($"_content/WELSAVEL.R2S.Model.Client/images/svg-icons/{Path.GetFileName(fileName)}");
+        return builtIn.Exists ? Results.Stream(builtIn.CreateReadStream(), ContentType(fileName)) : Results.NotFound();
     }
 
     private static string ContentType(string fileName)

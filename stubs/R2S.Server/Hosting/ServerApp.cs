@@ -38,6 +38,7 @@ public static class ServerApp
         app.Services.GetRequiredService<InMemoryStore>().SeedAdministrator(
             app.Configuration.GetSection("Administrator"),
             app.Services.GetRequiredService<IPasswordHasher<UserRecord>>());
+        ExampleProject.Seed(app.Services.GetRequiredService<ModelStore>(), app.Configuration);
 
         app.UseAuthentication();
 
@@ -48,6 +49,7 @@ public static class ServerApp
         app.MapServiceContracts();
         app.MapModelFiles();
         app.MapDatasetIconFiles();
+        app.MapTagAttachmentFiles();
         app.MapFallbackToFile("index.html");
 
         return app;

@@ -3,7 +3,7 @@ namespace WELSAVEL.R2S.Core.Client.Validation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 
-public class CodifyFormValidator : ComponentBase
+public partial class CodifyFormValidator : ComponentBase
 {
     [CascadingParameter]
     public EditContext? CurrentEditContext { get; set; }

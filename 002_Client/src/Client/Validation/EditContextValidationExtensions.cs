@@ -9,7 +9,7 @@ using System.Reflection;
 using Codify.Common.Validation;
 using Microsoft.AspNetCore.Components.Forms;
 
-public static class EditContextValidationExtensions
+public static partial class EditContextValidationExtensions
 {
     private static readonly ConcurrentDictionary<(Type, string), PropertyInfo?> propertyInfoCache = new();
 

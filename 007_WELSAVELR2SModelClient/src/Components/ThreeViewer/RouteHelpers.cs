@@ -13,7 +13,7 @@ public static class RouteHelpers
     /// <summary>
     /// The query parameter naming the point cloud to show.
     /// </summary>
-    public const string PointCloudParameter = "pointCloudId";
+    public const string PointCloudParameter = ViewerQueryParser.PointCloudIdKey;
 
     /// <summary>
     /// Whether the address names a point cloud.

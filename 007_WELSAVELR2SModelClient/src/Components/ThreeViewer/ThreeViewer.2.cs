@@ -60,6 +60,7 @@ public partial class ThreeViewer : ComponentBase, IWindowInfoSource, IThreeSourc
         get => ActiveViewer?.IsFlat ?? false;
         set
         {
+            ActiveViewer = value ? FlatImageViewer : SphericalImageViewer;
             if (ActiveViewer != null)
             {
                 ActiveViewer.IsFlat = value;

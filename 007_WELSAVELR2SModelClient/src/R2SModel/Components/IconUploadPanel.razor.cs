@@ -96,7 +96,7 @@ namespace WELSAVEL.R2S.Model.Client.Components
         #region Public Fields
         public bool HasFileBeenUploaded { get; set; }
 
-        public int MaxFileSize { get; }
+        public int MaxFileSize => IconSettings.MaxUploadSizeBytes;
 
         public TelerikUpload IconUploader { get; set; }
 

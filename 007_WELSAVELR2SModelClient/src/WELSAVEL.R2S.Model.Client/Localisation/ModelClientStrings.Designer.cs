@@ -973,6 +973,12 @@ namespace WELSAVEL.R2S.Model.Client.Localisation {
             }
         }
         
+        internal static string Date {
+            get {
+                return ResourceManager.GetString("Date", resourceCulture);
+            }
+        }
+        
         internal static string DescriptionPlaceholder {
             get {
                 return ResourceManager.GetString("DescriptionPlaceholder", resourceCulture);

@@ -6,6 +6,13 @@ namespace WELSAVEL.R2S.Model.Tags
     {
         private readonly IProjectContext context;
 
+        /// <summary>
+        /// An option typed in by the user, not yet saved.
+        /// </summary>
+        public TagDatasetMetadataSchemaListOption()
+        {
+        }
+
         public TagDatasetMetadataSchemaListOption(IProjectContext context)
         {
             this.context = context;

@@ -171,6 +171,7 @@ public class AssetService(ModelStore store) : IAssetService
             IList<TaggedAssetDto> assets = PositionedAssets(projectId)
                 .OrderBy(asset => ModelStore.Distance(asset.Asset.Position, ModelStore.ToVector3D(position)))
                 .Take(ClosestAssetCount)
+                .Reverse()
                 .Select(asset => ToTaggedAsset(asset, TaggedAssetType.Position, null))
                 .ToList();
             return Task.FromResult(assets);

@@ -30,7 +30,7 @@ public class ComponentService(ModelStore store) : IComponentService
 
     public Task<ComponentFileSettingsDto> GetSettings()
     {
-        return Task.FromResult(new ComponentFileSettingsDto { MaximumFileSizeInBytes = MaximumFileSizeInBytes, SupportedFileExtensions = SupportedFileExtensions });
+        return Task.FromResult(new ComponentFileSettingsDto { MaximumFileSizeInBytes = MaximumFileSizeInBytes, SupportedFileExtensions = SupportedFileExtensions.Select(extension => extension.TrimStart('.')).ToArray() });
     }
 
     public Task<ComponentEditDto> GetComponentForEdit(ProjectId projectId, ComponentId componentId)

@@ -13,11 +13,11 @@ public class TagMetadataService(ModelStore store) : ITagMetadataService
         lock (store)
         {
             TagRecord tag = store.FindTag(tagId) ?? ModelStore.NotFound<TagRecord>("tag");
-            IList<TagMetadataDto> metadata = tag.Metadata
-                .Select(value => (Value: value, Schema: store.FindSchema(value.TagDatasetMetadataSchemaId!.Value)))
-                .Where(pair => pair.Schema != null)
-                .OrderBy(pair => pair.Schema.SortOrder)
-                .Select(pair => TagService.Describe(pair.Value, pair.Schema))
+            // Every field of the tag's dataset, with the tag's value or none (the client shows unset fields to fill in).
+            IList<TagMetadataDto> metadata = (store.TagDatasets.SingleOrDefault(dataset => dataset.TagDatasetId == tag.Tag.TagDatasetId)?.Schemas ?? [])
+                .OrderBy(schema => schema.SortOrder)
+                .Select(schema => TagService.Describe(tag.Metadata.FirstOrDefault(value => value.TagDatasetMetadataSchemaId == schema.TagDatasetMetadataSchemaId)
+                    ?? new TagMetadataDto { TagId = tag.TagId, TagDatasetMetadataSchemaId = schema.TagDatasetMetadataSchemaId }, schema))
                 .ToList();
             return Task.FromResult(metadata);
         }

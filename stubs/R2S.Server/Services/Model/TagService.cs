@@ -449,6 +449,12 @@ public class TagService(ModelStore store) : ITagService
                 ? PageSortFilter.Compare(value, DataFilterOperator.HasOneOf, operand, null)
                 : operands.Cast<object>().Any(item => PageSortFilter.Compare(value, descriptor.Operator, item, null));
         }
+        if (operand is System.Collections.IEnumerable excluded and not string && descriptor.Operator is DataFilterOperator.IsNotEqualTo or DataFilterOperator.DoesNotContain)
+        {
+            return descriptor.MetadataType == MetadataType.List
+                ? !PageSortFilter.Compare(value, DataFilterOperator.HasOneOf, operand, null)
+                : excluded.Cast<object>().All(item => PageSortFilter.Compare(value, descriptor.Operator, item, null));
+        }
         return PageSortFilter.Compare(value, descriptor.Operator, operand, operand2);
     }
 

@@ -50,6 +50,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
         /// </summary>
         protected System.Threading.Tasks.Task CreateThreeScene(System.Threading.CancellationToken ct)
         {
+            FilesBySubAssetLevelandFaceLookup = AssetFileInfo.InternalFiles
+                .Where(file => file.FaceNumber != null)
+                .ToLookup(file => System.Tuple.Create(file.SubAssetIndex ?? 0, file.Level ?? 0, file.FaceNumber ?? 0));
             CalculateAndSetImageDimensions();
             LoadLevel(0, ct);
             NotifyLoaded();

@@ -99,7 +99,8 @@ public partial class ViewerTooltip : ComponentBase, IDisposable
     /// <param name="args"></param>
     public void ShowTooltip(PointerInteractionEventArgs args)
     {
-        CancellationToken? token = debounceCancellationTokenSource?.Token;
+        TrackPointer(args);
+        CancellationToken? token = tooltipCancellationTokenSource?.Token;
         
         Debounce(TimeSpan.FromMilliseconds(25), async () =>
         {

@@ -11,6 +11,17 @@ public partial class MetadataFilters
         && QuickSearchState.MetadataFilterPresetHasChanges
         && CanCreateMetadataFilterPreset();
 
+    protected override void OnInitialized()
+    {
+        WithPositionOptions = new List<Option>
+        {
+            new() { Text = Loc["Any"], Value = null },
+            new() { Text = Loc["Yes"], Value = true },
+            new() { Text = Loc["No"], Value = false }
+        };
+        RelativeDateFilterPeriods = new List<RelativeDateFilterPeriod>();
+    }
+
     void ClearMetadataFilterPreset() => QuickSearchState!.ClearMetadataFilterPreset();
 
     void QuicksearchHasChanged(object? sender, EventArgs e) => _ = InvokeAsync(StateHasChanged);

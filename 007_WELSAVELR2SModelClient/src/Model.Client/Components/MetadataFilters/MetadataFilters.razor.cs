@@ -277,6 +277,7 @@ public partial class MetadataFilters : Microsoft.AspNetCore.Components.Component
     void FiltersChanged()
     {
         DatasetState!.OnDatasetReset();
+        QuickSearchState!.OnFiltersChanged();
 
         StateHasChanged();
     }

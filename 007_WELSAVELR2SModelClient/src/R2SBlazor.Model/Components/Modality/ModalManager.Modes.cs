@@ -14,11 +14,11 @@ public partial class ModalManager
     }
 
     /// <summary>
-    /// Starts the modal mode for <paramref name="owner"/>; fails when another owner holds it.
+    /// Starts the modal mode for <paramref name="owner"/>; fails when another owner holds it (unless the owner opens inside it).
     /// </summary>
     public bool TryStartModalMode(ModalOwner owner, ModalOptions options = null)
     {
-        if (ModalOwners.Count > 0 && !ModalOwners.Contains(owner))
+        if (ModalOwners.Count > 0 && !ModalOwners.Contains(owner) && !IsNestedIn(owner, ModalOwners))
         {
             return false;
         }
@@ -31,6 +31,12 @@ public partial class ModalManager
 
         return true;
     }
+
+    /// <summary>
+    /// Whether <paramref name="owner"/> opens inside the owners that hold the modal mode: a measurement is edited inside the measurement side pane.
+    /// </summary>
+    private static bool IsNestedIn(ModalOwner owner, HashSet<ModalOwner> owners) =>
+        owner == ModalOwner.MeasurementEdit && owners.All(o => o is ModalOwner.MeasurementSidePane or ModalOwner.MeasurementEdit);
 
     /// <summary>
     /// Ends the modal mode of <paramref name="owner"/>; fails when it does not hold it.

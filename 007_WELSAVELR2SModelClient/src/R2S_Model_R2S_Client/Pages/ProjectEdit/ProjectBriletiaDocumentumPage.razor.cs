@@ -19,7 +19,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
     [Route("model/projects/{EditableEntityId}/edit/briletia-documentum")]
     [Layout(typeof(ProjectEditLayout))]
     
-    public class ProjectBriletiaDocumentumPage : ComponentBase
+    public partial class ProjectBriletiaDocumentumPage : ComponentBase
     {
         private string editableEntityId;
 

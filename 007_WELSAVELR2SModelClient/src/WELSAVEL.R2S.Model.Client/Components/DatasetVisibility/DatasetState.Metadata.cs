@@ -8,5 +8,7 @@ public partial class DatasetState
 
     public bool IsActive(MetadataType metadataType) => activeMetadataTypes.Contains(metadataType);
 
+    public void Activate(MetadataType metadataType) => activeMetadataTypes.Add(metadataType);
+
     public void Deactivate(MetadataType metadataType) => activeMetadataTypes.Remove(metadataType);
 }

@@ -19,7 +19,7 @@ public partial class DatasetState : IDatasetState
 {
     #region Private fields
 
-    IList<DatasetVisibilityModel<Layer>> layerVisibility;
+    IList<DatasetVisibilityModel<Layer>> layerVisibility = new List<DatasetVisibilityModel<Layer>>();
 
     ISet<AssetClassId> disabledAssetClasses;
     ISet<TagDatasetId> disabledTagDatasets;

@@ -6,6 +6,17 @@ namespace WELSAVEL.R2S.Model.Client.Components.PositionSearch;
 public partial class PositionSearch
 {
     /// <summary>
+    /// Picks positions in the viewer it is given.
+    /// </summary>
+    protected override void OnParametersSet()
+    {
+        if (Viewer is not null && SelectionHelper is null)
+        {
+            SelectionHelper = new WELSAVEL.R2S.Model.Client.Components.SelectionHelper.SharedSelectionHelper(Viewer, PointCloudCrossHairManager, ModalManager);
+        }
+    }
+
+    /// <summary>
     /// Searches again at the current position; nothing is done when the position has not changed.
     /// </summary>
     private async Task PerformSearch()

@@ -12,14 +12,31 @@ public partial class TagIcon
         : null;
 
     /// <summary>
-    /// Fetches the svg of the icon (the project's own tag icons first).
+    /// Fetches the svg of the icon: the client's own tag icons from the client, others from the project's uploaded icons first.
     /// </summary>
     private async Task LoadCache()
     {
         var resourceName = IconResourceName;
         svg = string.IsNullOrEmpty(resourceName)
             ? null
-            : await SvgIconCache.GetTagIcon(resourceName, ProjectId) ?? await SvgIconCache.GetOrCreate(resourceName);
+            : resourceName is MxConst.IconNames.Tags.Open or MxConst.IconNames.Tags.Closed
+                ? await GetIconOrNull(() => SvgIconCache.GetOrCreate(resourceName))
+                : await GetIconOrNull(() => SvgIconCache.GetTagIcon(resourceName, ProjectId)) ?? await GetIconOrNull(() => SvgIconCache.GetOrCreate(resourceName));
+    }
+
+    /// <summary>
+    /// The svg of an icon, or null when the server has no such file (a dataset without an uploaded icon).
+    /// </summary>
+    private static async Task<string> GetIconOrNull(Func<Task<string>> getIcon)
+    {
+        try
+        {
+            return await getIcon();
+        }
+        catch (HttpRequestException)
+        {
+            return null;
+        }
     }
 
     private void GetIcon()
@@ -27,7 +44,7 @@ public partial class TagIcon
         Icon = svg ?? string.Empty;
         FillColourInternal = FillColour
             ?? (TagDatasetId is { } tagDatasetId && ProjectTagDatasetIconCache is not null
-                ? ProjectTagDatasetIconCache.GetTagDatasetColours(tagDatasetId).FillColour
+                ? System.Drawing.ColorTranslator.ToWin32(System.Drawing.Color.FromArgb(ProjectTagDatasetIconCache.GetTagDatasetColours(tagDatasetId).FillColour))
                 : 0);
     }
 

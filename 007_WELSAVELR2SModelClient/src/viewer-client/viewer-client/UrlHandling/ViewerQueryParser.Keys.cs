@@ -2,15 +2,15 @@ namespace WELSAVEL.R2S.Model.Client.UrlHandling;
 
 public partial class ViewerQueryParser
 {
-    public const string PositionXKey = "x";
-    public const string PositionYKey = "y";
-    public const string PositionZKey = "z";
-    public const string PanKey = "pan";
-    public const string TiltKey = "tilt";
-    public const string RollKey = "roll";
-    public const string AnimateKey = "animate";
-    public const string ZoomKey = "zoom";
-    public const string ViewModeKey = "viewMode";
-    public const string SelectedTagIdKey = "tagId";
-    public const string PointCloudIdKey = "pointCloudId";
+    public const string PositionXKey = ViewerQueryParams.X;
+    public const string PositionYKey = ViewerQueryParams.Y;
+    public const string PositionZKey = ViewerQueryParams.Z;
+    public const string PanKey = ViewerQueryParams.Yaw;
+    public const string TiltKey = ViewerQueryParams.Pitch;
+    public const string RollKey = ViewerQueryParams.Roll;
+    public const string AnimateKey = ViewerQueryParams.AnimateTo;
+    public const string ZoomKey = ViewerQueryParams.Zoom;
+    public const string ViewModeKey = ViewerQueryParams.ViewMode;
+    public const string SelectedTagIdKey = ViewerQueryParams.SelectedTagId;
+    public const string PointCloudIdKey = ViewerQueryParams.PointCloudId;
 }

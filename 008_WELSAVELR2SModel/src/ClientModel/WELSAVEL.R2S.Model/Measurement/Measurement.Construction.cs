@@ -8,6 +8,7 @@ namespace WELSAVEL.R2S.Model
         {
             this.context = context;
             Context = context;
+            measurementPoints = new List<MeasurementPoint>();
         }
     }
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 {
-    public class BooleanMetadataFilterControl : ComponentBase
+    public partial class BooleanMetadataFilterControl : ComponentBase
     {
         private string _name;
         private bool? _searchTerm;

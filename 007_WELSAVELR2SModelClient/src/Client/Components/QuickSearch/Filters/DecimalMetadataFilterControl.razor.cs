@@ -5,7 +5,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 {
-    public class DecimalMetadataFilterControl : ComponentBase
+    public partial class DecimalMetadataFilterControl : ComponentBase
     {
         private string _name;
         private decimal? _searchTerm;

@@ -5,7 +5,7 @@ using Microsoft.Extensions.Localization;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
 {
-    public class IntegerMetadataFilterControl : ComponentBase
+    public partial class IntegerMetadataFilterControl : ComponentBase
     {
         private string _name;
         private int? _searchTerm;

@@ -40,6 +40,8 @@ public partial class ViewerMeasurementEngine
     /// </summary>
     public Task StartEngine()
     {
+        MeasurementConfiguration.UsePlan = Viewer.IsAssetFlat;
+        MeasurementConfiguration.UsePhotogramtry = !Viewer.IsAssetFlat && Viewer.View?.IsPointCloudMode != true && !Viewer.IsAssetPointCloudAlignedSpherical;
         measurementMethod = GetMeasurementMethod();
         IsInMeasurementMode = true;
         return Task.CompletedTask;

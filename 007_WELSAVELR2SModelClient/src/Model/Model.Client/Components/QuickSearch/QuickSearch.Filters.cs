@@ -1,4 +1,5 @@
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
 
 namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch;
 
@@ -28,7 +29,11 @@ public partial class QuickSearch
 
     private void ToggleFilterVisiblity()
     {
-        QuickSearchState.FiltersVisible = !QuickSearchState.FiltersVisible;
+        QuickSearchState.FiltersVisible = !DatasetState.IsActive(MetadataType.UserDefined);
+        if (QuickSearchState.FiltersVisible)
+            DatasetState.Activate(MetadataType.UserDefined);
+        else
+            DatasetState.Deactivate(MetadataType.UserDefined);
         ProjectActiveTab.ChildTabHasChanged();
         StateHasChanged();
     }

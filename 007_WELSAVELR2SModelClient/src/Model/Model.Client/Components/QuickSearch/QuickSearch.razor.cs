@@ -402,9 +402,10 @@ public partial class QuickSearch : ComponentBase, IAsyncDisposable
             QuickSearchState.LastSearchProjectId != CurrentProject.ProjectId)
         {
             ClearSearchState();
+            QuickSearchState.LastSearchProjectId = CurrentProject.ProjectId;
 
+            StateHasChanged();
         }
-        StateHasChanged();
     }
 
     private async Task SearchAsyncInternal()

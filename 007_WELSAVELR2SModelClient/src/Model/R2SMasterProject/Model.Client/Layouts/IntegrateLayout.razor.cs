@@ -105,6 +105,7 @@ public partial class IntegrateLayout : LayoutComponentBase
             builder.AddComponentParameter(22, "href", item.Route ?? "#");
             builder.AddComponentParameter(23, "target", item.ShouldOpenInNewTab ? "_blank" : "_self");
             builder.AddComponentParameter(24, "Match", NavLinkMatch.All);
+            builder.AddAttribute(25, "ChildContent", (RenderFragment)(childBuilder => childBuilder.AddContent(26, item.Title)));
             builder.CloseComponent();
             builder.CloseElement();
         }

@@ -10,6 +10,11 @@ public partial interface IDatasetState
     bool IsActive(MetadataType metadataType);
 
     /// <summary>
+    /// Shows the filters on metadata of the given type.
+    /// </summary>
+    void Activate(MetadataType metadataType);
+
+    /// <summary>
     /// Stops showing the filters on metadata of the given type.
     /// </summary>
     void Deactivate(MetadataType metadataType);

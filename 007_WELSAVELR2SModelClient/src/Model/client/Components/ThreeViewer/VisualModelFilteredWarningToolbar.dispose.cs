@@ -2,8 +2,29 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 
 public partial class VisualModelFilteredWarningToolbar
 {
+    /// <summary>
+    /// Draws the warning again whenever the datasets shown change.
+    /// </summary>
+    protected override void OnInitialized()
+    {
+        DatasetState.LayerSelectionChanged += DatasetState_Changed;
+        DatasetState.AssetClassSelectionChanged += DatasetState_Changed;
+        DatasetState.SurveySelectionChanged += DatasetState_Changed;
+        DatasetState.TagDatasetSelectionChanged += DatasetState_Changed;
+        DatasetState.TaskDatasetSelectionChanged += DatasetState_Changed;
+        DatasetState.DatasetReset += DatasetState_Changed;
+    }
+
+    private void DatasetState_Changed(object? sender, EventArgs e) => _ = InvokeAsync(StateHasChanged);
+
     public ValueTask DisposeAsync()
     {
+        DatasetState.LayerSelectionChanged -= DatasetState_Changed;
+        DatasetState.AssetClassSelectionChanged -= DatasetState_Changed;
+        DatasetState.SurveySelectionChanged -= DatasetState_Changed;
+        DatasetState.TagDatasetSelectionChanged -= DatasetState_Changed;
+        DatasetState.TaskDatasetSelectionChanged -= DatasetState_Changed;
+        DatasetState.DatasetReset -= DatasetState_Changed;
         cts?.Cancel();
         cts?.Dispose();
         return ValueTask.CompletedTask;

@@ -8,7 +8,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel
     using Microsoft.Extensions.Localization;
     using System;
 
-    public class RightToolbar : ComponentBase
+    public partial class RightToolbar : ComponentBase
     {
         [Inject]
         public ModalManager ModalManager { get; set; }

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
 {
-    public class MinimapToolbar : ComponentBase
+    public partial class MinimapToolbar : ComponentBase
     {
         [Parameter]
         public string Style { get; set; }

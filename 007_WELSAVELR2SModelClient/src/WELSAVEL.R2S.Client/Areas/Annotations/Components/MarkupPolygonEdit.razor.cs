@@ -88,7 +88,7 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
 
     public bool HasChanges => this.changeTracker.HasChanges;
 
-    public bool DoesMarkupHaveShape { get; }
+    public bool DoesMarkupHaveShape => this.HasShape;
     private bool doesMarkupHaveType;
     private bool doesMarkupHaveLink;
 
@@ -104,14 +104,14 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
     private string LinkedAssetOrPlanTitle => this.markupType == MarkupType.Polygonal ? WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings.LinkedPlanDescription : 
                                        this.markupType == MarkupType.Linked ? WELSAVEL.R2S.Model.Client.Localisation.ModelClientStrings.LinkedAssetDescription : null;
 
-    public string RgbColour { get; set; }
+    public string RgbColour { get => this.GetRgbColour(); set => this.SetRgbColour(value); }
 
     MarkupString DrawingInstructions { get; }
     public bool IsLocked { get; set; }
     
-    private int? SelectedTagId { get; set; }
+    private int? SelectedTagId { get => this.Item?.AssociatedTagId?.Value; set => this.LinkTag(value); }
 
-    private int? SelectedAssetId { get; set; }
+    private int? SelectedAssetId { get => this.Item?.AssociatedAssetId?.Value; set => this.LinkAsset(value); }
 
     private MarkupType markupType = MarkupType.None;
 

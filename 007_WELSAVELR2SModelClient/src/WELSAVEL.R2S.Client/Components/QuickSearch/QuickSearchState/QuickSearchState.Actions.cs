@@ -41,5 +41,21 @@ namespace WELSAVEL.R2S.Model.Client.Components.QuickSearch
         public void OnPresetSaved(MetadataFilterPresetId metadataFilterPresetId) => PresetSaved?.Invoke(this, metadataFilterPresetId);
 
         public void OnQuickSearchChanged() => QuickSearchChanged?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>
+        /// Tells the search that a filter has changed; the preset shown takes the filters and has changes when they differ from the saved ones.
+        /// </summary>
+        public void OnFiltersChanged()
+        {
+            if (MetadataFilterPreset is not null)
+            {
+                MetadataFilterPreset.MetadataFilters = ActiveMetadataFilters.ToList();
+                MetadataFilterPreset.TagDatasetIds = TagDatasetIds;
+                MetadataFilterPreset.WithPosition = WithPosition;
+                MetadataFilterPresetHasChanges = MetadataFilterPreset.ArtifactDesc.SerializedMetadataFilterDescriptors != SavedSerializedMetadataFilterPreset;
+            }
+
+            FiltersChanged?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

@@ -4,5 +4,6 @@ public partial class MeasurementEdit
 {
     public void Dispose()
     {
+        ModalManager.TryStopModalMode(WELSAVEL.R2S.Model.Client.Components.Modality.ModalOwner.MeasurementEdit);
     }
 }

@@ -28,7 +28,7 @@ using Telerik.Blazor.Components.Common;
 using Telerik.DataSource;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components {
-    public class TagMetadataTab : ComponentBase {
+    public partial class TagMetadataTab : ComponentBase {
         private Tag lastSeenTag;
         private bool shouldRender;
 

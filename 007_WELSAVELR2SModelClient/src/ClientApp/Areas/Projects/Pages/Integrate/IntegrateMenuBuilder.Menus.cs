@@ -26,8 +26,8 @@ public partial class IntegrateMenuBuilder
             Visibility = () => Security.HasPermission(Permission.ManageTagDatasets) || Security.HasPermission(Permission.ManageMetadataFilterPresets),
             Items = new List<MenuItem>
             {
-                new() { TitleResourceKey = nameof(ModelClientStrings.TagDatasets), Route = ModelRoutes.GetTagDatasetsRoute(urlSlug), Visibility = () => Security.HasPermission(Permission.ManageTagDatasets) },
-                new() { TitleResourceKey = nameof(ModelClientStrings.FilterPresets), Route = $"model/projects/{urlSlug}/integrate/datasets/metadata-presets", Visibility = () => Security.HasPermission(Permission.ManageMetadataFilterPresets) }
+                new() { Title = ModelClientStrings.TagDatasets, Route = ModelRoutes.GetTagDatasetsRoute(urlSlug), Visibility = () => Security.HasPermission(Permission.ManageTagDatasets) },
+                new() { Title = ModelClientStrings.FilterPresets, Route = $"model/projects/{urlSlug}/integrate/datasets/metadata-presets", Visibility = () => Security.HasPermission(Permission.ManageMetadataFilterPresets) }
             }
         });
 
@@ -42,7 +42,7 @@ public partial class IntegrateMenuBuilder
             Visibility = () => Security.HasPermission(Permission.ManageComponents),
             Items = new List<MenuItem>
             {
-                new() { TitleResourceKey = nameof(ModelClientStrings.Component3DModels), Route = $"model/projects/{urlSlug}/integrate/components" }
+                new() { Title = ModelClientStrings.Component3DModels, Route = $"model/projects/{urlSlug}/integrate/components" }
             }
         });
 

@@ -56,7 +56,7 @@ public partial class TagSidePane : ComponentBase, IDisposable
 
         public Tag? CurrentTag { get => field; set => field = value; }
 
-        public TagDataset? TagDataset { get => field; }
+        public TagDataset? TagDataset => TagDatasets?.FirstOrDefault(x => x.TagDatasetId == CurrentTag?.TagDatasetId);
         public TagDatasetSettings? TagDatasetSettings { get; set; }
         public IList<TagDataset>? TagDatasets { get; private set; }
 

@@ -26,7 +26,7 @@ public partial class TagDatasetSettingsEditPage : TagDatasetEditTabPage
     [Microsoft.AspNetCore.Components.Inject] private Microsoft.Extensions.Localization.IStringLocalizer<Localisation.ModelClientStrings> Loc { get; set; }
     [Inject] protected ProjectTagDatasetIconCache ProjectTagDatasetIconCache { get; set; }
 
-    private readonly Codify.Common.Utility.ChangeTracker<TagDatasetSettingsDto> changeTracker;
+    private readonly Codify.Common.Utility.ChangeTracker<TagDatasetSettingsDto> changeTracker = new();
 
     private async Task SaveForm()
     {

@@ -37,7 +37,7 @@ public partial class TagDatasetMetadataEditPage : TagDatasetEditTabPage
 
         await ErrorService.WithErrorHandlingAsync(async () =>
         {
-            Container.SetSchemas(new(await ServiceCaller.CallAsync(service => service.GetTagDatasetMetadataSchemas(tagDatasetId))));
+            Container?.SetSchemas(new(await ServiceCaller.CallAsync(service => service.GetTagDatasetMetadataSchemas(tagDatasetId))));
             StateHasChanged();
         });
     }

@@ -10,6 +10,12 @@ public partial class ImageGallery
     /// </summary>
     private const int DefaultScrollStep = 200;
 
+    public ImageGallery()
+    {
+        imageGalleryId = $"image-gallery-{Guid.NewGuid():N}";
+        Images = [];
+    }
+
     /// <summary>
     /// The page was resized: the gallery renders again (its arrows depend on its width).
     /// </summary>

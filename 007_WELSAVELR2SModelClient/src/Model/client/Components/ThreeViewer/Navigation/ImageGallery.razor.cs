@@ -189,7 +189,7 @@ public partial class ImageGallery : ComponentBase, IDisposable
 
     private async Task SetUpJsEvents()
     {
-        if (!HasSetUpJsEvents)
+        if (!HasSetUpJsEvents && reference is not null)
         {
             await reference.InvokeVoidAsync("listenToEvents", DotNetObjectReference.Create(this), ImageGalleryId);
             HasSetUpJsEvents = true;

@@ -6,7 +6,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
 {
     [Route("model/projects/{UrlSlug}/tags/{EditableEntityId:int}/edit/briletia-documentum")]    
     [Layout(typeof(TagEditLayout))]
-    public class TagBriletiaDocumentumPage : ComponentBase
+    public partial class TagBriletiaDocumentumPage : ComponentBase
     {
         [Parameter]
         public int? EditableEntityId { get; set; }

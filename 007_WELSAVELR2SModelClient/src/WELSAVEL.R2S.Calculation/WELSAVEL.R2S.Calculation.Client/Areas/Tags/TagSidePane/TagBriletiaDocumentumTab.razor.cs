@@ -5,7 +5,7 @@ using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components
 {
-    public class TagBriletiaDocumentumTab : ComponentBase
+    public partial class TagBriletiaDocumentumTab : ComponentBase
     {
         [Inject]
         private IStringLocalizer<ModelClientStrings> Loc { get; set; } = default!;

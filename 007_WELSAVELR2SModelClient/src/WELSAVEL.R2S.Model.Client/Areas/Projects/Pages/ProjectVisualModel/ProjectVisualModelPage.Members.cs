@@ -1,7 +1,9 @@
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.Components.DockPane;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using WELSAVEL.R2S.R2SViewer.Core;
 using Telerik.Blazor.Components;
@@ -10,6 +12,8 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
 public partial class ProjectVisualModelPage
 {
+    private ComponentTreeView subscribedComponentTreeView;
+
     public ProjectVisualModelPage()
     {
         projectActiveTab = new ProjectActiveTab();
@@ -60,22 +64,58 @@ public partial class ProjectVisualModelPage
 
     /// <summary>
     /// Applies the route parameters: the project, the tag to go to, the asset or the point cloud.
-    /// An asset needs the viewer, so that waits for the first render.
+    /// An asset or a tag needs the viewer, so they wait until it has started.
     /// </summary>
     private Task UpdateParameters() =>
-        AssetId == null || FirstThreeViewerRef != null ? OnInitializedCriticalSection() : Task.CompletedTask;
+        AssetId == null && TagId == null || FirstThreeViewerRef?.InitialiseHasCompleted == true ? OnInitializedCriticalSection() : Task.CompletedTask;
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         await base.OnAfterRenderAsync(firstRender);
 
-        if (firstRender && AssetId != null && FirstThreeViewerRef != null)
+        if (FirstThreeViewerRef != null && FirstViewModeSwitcher == null)
         {
+            FirstViewModeSwitcher = new ViewModeSwitcherAnalyticsDecorator(new ViewModeSwitcher(FirstThreeViewerRef, NavigationManager));
+            FirstThreeViewerRef.TagPositionUpdated += async (_, _) => await FirstThreeViewerRef_TagPositionUpdated();
+            FirstThreeViewerRef.ComponentLoaded += OnComponentLoadedFromViewer;
+            FirstThreeViewerRef.ComponentClicked += OnComponentClickedFromViewer;
+        }
+
+        if (SecondThreeViewerRef != null && SecondViewModeSwitcher == null)
+        {
+            SecondViewModeSwitcher = new ViewModeSwitcherAnalyticsDecorator(new ViewModeSwitcher(SecondThreeViewerRef, NavigationManager));
+        }
+
+        if (componentTreeViewRef != null && subscribedComponentTreeView != componentTreeViewRef)
+        {
+            componentTreeViewRef.ComponentTreeItemClicked += OnComponentClickedFromTreeView;
+            subscribedComponentTreeView = componentTreeViewRef;
+        }
+
+        if (FirstViewModeSwitcher != null && FirstViewModeSwitcher.ProjectBoundingBox != ProjectBoundingBox)
+        {
+            FirstViewModeSwitcher.ProjectBoundingBox = ProjectBoundingBox;
+            if (SecondViewModeSwitcher != null)
+            {
+                SecondViewModeSwitcher.ProjectBoundingBox = ProjectBoundingBox;
+            }
+
+            UpdateState();
+        }
+
+        if (firstRender && (AssetId != null || TagId != null) && FirstThreeViewerRef != null)
+        {
+            await FirstThreeViewerRef.TryWaitForInitialize();
             await parametersSetSemaphore.WaitAsync();
 
             try
             {
                 await OnInitializedCriticalSection();
+
+                // The assets of the address were asked for before the project was known: load them again now.
+                lastSeenMainAssetId = null;
+                ViewModel.AssetId = null;
+                await LoadPageIfParametersChangedAsync();
             }
             finally
             {

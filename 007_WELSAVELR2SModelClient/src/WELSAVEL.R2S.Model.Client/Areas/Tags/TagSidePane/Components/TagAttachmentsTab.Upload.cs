@@ -1,4 +1,5 @@
 using Telerik.DataSource;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Telerik.Blazor.Components;
 using WELSAVEL.R2S.Model.Client.Localisation;
@@ -8,6 +9,21 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
 
 public partial class TagAttachmentsTab
 {
+    private Tag? lastSeenTag;
+
+    /// <summary>
+    /// Loads the attachments of each tag shown.
+    /// </summary>
+    protected override async Task OnParametersSetAsync()
+    {
+        TagAttachments ??= [];
+        if (!ReferenceEquals(lastSeenTag, CurrentTag))
+        {
+            lastSeenTag = CurrentTag;
+            await LoadAttachments();
+        }
+    }
+
     private string UploadedSize => FormatSize((long)fileProgresses.Sum(f => f.Progress / 100d * f.Size));
 
     private string OverallUploadSize => FormatSize(fileProgresses.Sum(f => f.Size));
@@ -61,5 +77,20 @@ public partial class TagAttachmentsTab
         builder.AddComponentParameter(7, nameof(GridColumn.Field), nameof(TagAttachment.CreatedDateLocalString));
         builder.AddComponentParameter(8, nameof(GridColumn.Title), ModelClientStrings.DateAdded);
         builder.CloseComponent();
+        if (Security.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.ManageTags))
+        {
+            builder.OpenComponent<GridColumn>(9);
+            builder.AddComponentParameter(10, nameof(GridColumn.Width), "3rem");
+            builder.AddComponentParameter(11, nameof(GridColumn.Template), (RenderFragment<object>)(item => button =>
+            {
+                button.OpenElement(0, "button");
+                button.AddAttribute(1, "class", "btn btn-outline-danger btn-xs tag-attachment-delete");
+                button.AddAttribute(2, "title", ModelClientStrings.DeleteThisAttachment);
+                button.AddAttribute(3, "onclick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => OnTagAttachmentRemove((TagAttachment)item)));
+                button.AddMarkupContent(4, "<i class=\"fa-solid fa-trash\"></i>");
+                button.CloseElement();
+            }));
+            builder.CloseComponent();
+        }
     }
 }

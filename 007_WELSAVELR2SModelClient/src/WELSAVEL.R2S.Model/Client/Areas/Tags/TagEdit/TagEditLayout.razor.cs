@@ -88,6 +88,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
                 return;
             }
 
+            var previousTagId = TagId;
             TagId = GetTagIdFromRoute();
             isLoading = true;
 
@@ -106,6 +107,12 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
             else
             {
                 isLoaded = true;
+                isLoading = false;
+            }
+
+            if (firstRender || previousTagId != TagId)
+            {
+                StateHasChanged();
             }
         }
 

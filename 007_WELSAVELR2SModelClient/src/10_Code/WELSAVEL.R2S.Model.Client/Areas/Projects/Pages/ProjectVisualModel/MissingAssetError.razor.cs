@@ -7,7 +7,7 @@ using System;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 
-public class MissingAssetError : ComponentBase
+public partial class MissingAssetError : ComponentBase
 {
     private NavigationManager? navigationManager;
     private Project? project;

@@ -1,10 +1,16 @@
 using System.Collections.ObjectModel;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Tags;
 
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit.Components;
 
 public partial class TagDataFieldCard
 {
+    public TagDataFieldCard()
+    {
+        AvailableMetadataTypes = Enum.GetNames<MetadataType>().Where(name => name != nameof(MetadataType.None)).ToList();
+    }
+
     /// <summary>
     /// Puts the options in name order.
     /// </summary>

@@ -213,7 +213,7 @@ public partial class ProjectVisualModelPageViewModel : PageViewModelBase
 
     private async Task AssetClickedOnClient(ITreeItem item)
     {
-        if (item is not AssetTreeItem || !AssetId.HasValue || AssetId.Value != item.Id)
+        if (item is AssetTreeItem && (!AssetId.HasValue || AssetId.Value != item.Id))
         {
             if (item is AssetTreeItem { Asset.AssetType: AssetType.Video })
             {

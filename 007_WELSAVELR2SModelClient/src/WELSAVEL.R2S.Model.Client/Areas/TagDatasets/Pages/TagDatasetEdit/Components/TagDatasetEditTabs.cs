@@ -10,7 +10,7 @@ using Microsoft.Extensions.Localization;
 namespace WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit.Components;
 
 [Layout(typeof(IntegrateLayout))]
-public class TagDatasetEditTabs : ComponentBase
+public partial class TagDatasetEditTabs : ComponentBase
 {
     [Inject] private IStringLocalizer<ModelClientStrings> Loc { get; set; } = default!;
 

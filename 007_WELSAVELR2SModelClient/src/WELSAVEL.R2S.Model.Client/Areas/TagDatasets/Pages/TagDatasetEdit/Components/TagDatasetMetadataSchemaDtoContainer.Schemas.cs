@@ -9,4 +9,21 @@ public partial class TagDatasetMetadataSchemaDtoContainer
         Schemas = schemas;
         StateHasChanged();
     }
+
+    /// <summary>
+    /// Puts the field being dragged (the payload) in the place of the field it is dropped on.
+    /// </summary>
+    public void MovePayloadTo(TagDatasetMetadataSchemaDto target)
+    {
+        if (Payload is null || Payload == target || !schemas.Contains(Payload))
+        {
+            return;
+        }
+
+        var targetIndex = schemas.IndexOf(target);
+        schemas.Remove(Payload);
+        schemas.Insert(targetIndex, Payload);
+        Payload = null;
+        StateHasChanged();
+    }
 }

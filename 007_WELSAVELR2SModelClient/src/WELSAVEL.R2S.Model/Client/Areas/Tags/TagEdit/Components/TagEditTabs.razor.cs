@@ -19,11 +19,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit.Components
         [Parameter, EditorRequired]
         public bool IsBriletiaDocumentumEnabled { get; set; } = false;
 
-        public string DetailsUrl => "/model/projects/" + CurrentProject.UrlSlug + "/tags/" + TagId + "/edit";
+        public string DetailsUrl => "/model/projects/" + CurrentProject.UrlSlug + "/tags/" + TagId + "/edit/general";
 
         public string TagLinksUrl => "/model/projects/" + CurrentProject.UrlSlug + "/tags/" + TagId + "/edit/links";
 
-        public string BriletiaDocumentumUrl => "/model/projects/" + CurrentProject.UrlSlug + "/tags/" + TagId + "/edit/cnrdocumentum";
+        public string BriletiaDocumentumUrl => "/model/projects/" + CurrentProject.UrlSlug + "/tags/" + TagId + "/edit/briletia-documentum";
 
         [Inject]
         private IStringLocalizer<ModelClientStrings> Loc { get; set; }

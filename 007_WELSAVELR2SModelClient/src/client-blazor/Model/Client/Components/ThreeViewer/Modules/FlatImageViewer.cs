@@ -59,7 +59,7 @@ public partial class FlatImageViewer
     public Vector3D? MouseOverPosition { get; set; }
     
     public Vector2D? MouseOverNdcXY { get; set; }
-    public double LastZoom { get; private set; }
+    public double LastZoom { get; private set; } = 1;
 
     #endregion
 

@@ -56,7 +56,18 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit
 
         protected override string GetPageTitle() => EntityDisplayName ?? ModelClientStrings.Asset;
 
-        public Task LoadOrCreateEntityAsync() => CreateOrLoadEntityAsync();
+        /// <summary>
+        /// Loads the asset, or starts a new one from a blank item that saving fills in.
+        /// </summary>
+        public async Task LoadOrCreateEntityAsync()
+        {
+            if (IsNew)
+            {
+                Item = await AssetSource.CreateNew<Asset>();
+            }
+
+            await CreateOrLoadEntityAsync();
+        }
 
         public override Task DeleteAsync() => Delete();
 
@@ -66,6 +77,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit
         {
             Item = item;
             Dto = Mapper.ToDto(item);
+            EditableEntityId = item.AssetIntId;
         }
     }
 }

@@ -54,7 +54,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList
 
         public List<string> AllowedFileExtensions { get; set; }
 
-        public string FileUploadUrl { get; }
+        public string FileUploadUrl => $"api/model/projects/{CurrentProject.ResourceId}/components/upload";
 
         public List<string> ComponentResourceNames { get; set; }
 

@@ -45,6 +45,8 @@ public partial class TagDatasetEditViewModel
 
     public override bool CanDelete => !IsNew && CanEdit;
 
+    public override bool CanSave => CanEdit;
+
     public IEnumerable<ValueAndDescription<DatasetType>> DatasetTypes => ValueAndDescription<DatasetType>.ForEnum();
 
     public TagDatasetSettingsMapper SettingsMapper { get; } = new();

@@ -1,0 +1,23 @@
+namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
+
+public partial class TagEditor
+{
+    /// <summary>
+    /// Loads the tag (or a new one) when the editor opens.
+    /// </summary>
+    protected override Task OnInitializedAsync() => ContextChangedAsync();
+
+    /// <summary>
+    /// Follows the viewer the tag is placed in, once per viewer: whether a position can be set depends on the asset it shows.
+    /// </summary>
+    private Task SubscribeToEvents()
+    {
+        if (Viewer is not null && previousViewerHashCode != Viewer.GetHashCode())
+        {
+            previousViewerHashCode = Viewer.GetHashCode();
+            Viewer.AssetChanged += (_, _) => _ = InvokeAsync(StateHasChanged);
+        }
+
+        return Task.CompletedTask;
+    }
+}

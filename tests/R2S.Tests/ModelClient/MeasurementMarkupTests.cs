@@ -1,0 +1,172 @@
+namespace R2S.Tests.ModelClient;
+
+using System.Net;
+using System.Reflection;
+using Bunit;
+using Codify.Common.WebServices;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using WELSAVEL.R2S.Core.Client.Contexts;
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Core.WebServiceContracts.Services;
+using WELSAVEL.R2S.Model;
+using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Areas.Measurements;
+using WELSAVEL.R2S.Model.Client.Components.Measurements;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Model.Source;
+using WELSAVEL.R2S.Model.Source.Remote;
+using WELSAVEL.R2S.Model.WebServiceContracts.Services;
+using R2S.Server.Hosting;
+
+/// <summary>
+/// The measurement and markup tools of the viewer: their lists, their computations and their saving, against the server in process
+/// as the administrator.
+/// </summary>
+public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
+{
+    private WebApplication server = null!;
+    private HttpClient httpClient = null!;
+    private Project project = null!;
+    private Asset asset = null!;
+
+    async Task IAsyncLifetime.InitializeAsync()
+    {
+        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
+        await server.StartAsync();
+        string address = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single();
+        httpClient = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(address) };
+        var serviceContext = new ServiceContext(httpClient);
+        await serviceContext.GetService<ILoginService>().CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
+
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddLocalization();
+        Services.AddSingleton<MeasurementService>();
+        Services.AddSingleton(httpClient);
+        foreach (Type contract in typeof(IAssetService).Assembly.GetTypes().Where(t => t.IsInterface && t.Namespace == typeof(IAssetService).Namespace))
+        {
+            Services.AddSingleton(typeof(IServiceCaller<>).MakeGenericType(contract), _ => typeof(ServiceContext).GetMethod(nameof(ServiceContext.GetService))!.MakeGenericMethod(contract).Invoke(serviceContext, null)!);
+        }
+
+        Services.AddSingleton<IProjectSource, RemoteProjectSource>();
+
+        var projectAdmin = new RemoteProjectAdminSource(serviceContext.GetService<IProjectService>(), serviceContext.GetService<IProjectGroupService>());
+        var created = await projectAdmin.Create(new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultHotspotRange = 5, DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.English }, []);
+        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
+        asset = await project.Assets.CreateNew<SphericalImageAsset>();
+        asset.Name = "Deck 360";
+        asset.AssetType = AssetType.Spherical;
+        asset.Position = new Vector3D(0, 0, 0);
+        asset = await project.Assets.SaveAsset(asset);
+    }
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await DisposeAsync();
+        httpClient.Dispose();
+        await server.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task The_measurements_in_view_are_listed_and_choosing_one_opens_it_for_editing()
+    {
+        Measurement saved = await CreateMeasurementAsync("Deck width", new Vector3D(0, 0, 0), new Vector3D(4, 0, 0));
+        var viewer = new ThreeViewer();
+        typeof(ThreeViewer).GetProperty(nameof(ThreeViewer.ViewerMeasurementEngine))!.SetValue(viewer, new ViewerMeasurementEngine(viewer, new MeasurementService()));
+        MeasurementId? opened = null;
+        var measurements = (await project.Measurements.GetMeasurementsForAsset(asset)).ToList();
+
+        var results = Render<MeasurementResults>(parameters => parameters
+            .Add(p => p.Viewer, viewer)
+            .Add(p => p.Measurements, measurements)
+            .Add(p => p.DisplayMeasurementUnit, DisplayMeasurementUnit.Meters)
+            .Add(p => p.OnOpenInEdit, id => opened = id));
+        results.Find(".measurement-chip .k-chip-content").Click();
+
+        Assert.Contains("Deck width", results.Find(".measurements").TextContent);
+        Assert.Equal("1", results.Find(".result-count-badge").TextContent);
+        Assert.Equal(saved.MeasurementId, opened);
+    }
+
+    [Fact]
+    public void The_area_of_a_measured_polygon_is_the_area_it_encloses_in_its_own_plane()
+    {
+        var area = new MeasurementArea(new BasicId(Guid.NewGuid()), false, null!, new MeasurementService());
+        Vector3D[] corners = [new(0, 0, 0), new(4, 0, 0), new(4, 3, 3), new(0, 3, 3)];
+        for (int i = 0; i < corners.Length; i++)
+        {
+            var line = new MeasurementLine(area);
+            Invoke(line, "UpdatePosition1", corners[i]);
+            Invoke(line, "UpdatePosition2", corners[(i + 1) % corners.Length]);
+            area.Lines.Add(line);
+        }
+
+        Invoke(area, "CalculateArea");
+
+        Assert.Equal(4 * Math.Sqrt(18), area.GetCalculatedMeasurement()!.Value, 9);
+        Assert.Equal("16.971 m²", MeasurementToDisplayTextUtility.GetDisplayText(area, DisplayMeasurementUnit.Meters, false));
+        Assert.Equal("182.67 ft²", MeasurementToDisplayTextUtility.GetDisplayText(area, DisplayMeasurementUnit.English, false));
+    }
+
+    [Fact]
+    public void Distances_between_two_positions_are_shown_in_feet_and_inches_in_an_imperial_project()
+    {
+        var display = Render<PositionsDistanceDisplay>(parameters => parameters
+            .AddCascadingValue(project)
+            .Add(p => p.FirstPosition, new Vector3D(0, 0, 0))
+            .Add(p => p.SecondPosition, new Vector3D(1, 0.0254, -2)));
+
+        Assert.Equal(["ΔX 3' 3.37\"", "ΔY 0' 1\"", "ΔZ -6' 6.74\""], display.FindAll("div div").Select(d => d.TextContent));
+    }
+
+    [Fact]
+    public async Task A_measurement_is_saved_read_back_and_deleted()
+    {
+        Measurement saved = await CreateMeasurementAsync("Pier gap", new Vector3D(1, 0, 0), new Vector3D(1, 2, 0));
+
+        saved.Name = "Pier gap (checked)";
+        await project.Measurements.SaveMeasurement(saved);
+        var read = await project.Measurements.GetMeasurement(saved.MeasurementId!.Value);
+        await project.Measurements.DeleteMeasurement(saved.MeasurementId!.Value);
+
+        Assert.Equal(("Pier gap (checked)", 2), (read.Name, read.MeasurementPoints.Count));
+        Assert.Empty(await project.Measurements.GetMeasurementsForAsset(asset));
+    }
+
+    [Fact]
+    public async Task Saving_a_markup_changed_by_someone_else_since_it_was_read_faults()
+    {
+        var polygon = new MarkupPolygon(project.Context) { Name = "Crack", ParentAssetId = asset.AssetId, MarkupType = MarkupType.Data, IsPublic = true };
+        polygon.PolygonPoints = [new MarkupPolygonPoint(project.Context) { XOrPan = 0, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 1 }];
+        await project.Markups.CreateMarkupPolygon(polygon);
+        MarkupPolygon mine = (await project.Markups.GetPolygonsForAsset(asset)).Single();
+        MarkupPolygon theirs = await project.Markups.GetPolygonMarkup(mine.MarkupPolygonId!.Value);
+
+        theirs.Description = "Widened";
+        await project.Markups.SaveMarkupPolygon(theirs);
+        mine.Description = "Sealed";
+
+        await Assert.ThrowsAsync<FaultException>(() => project.Markups.SaveMarkupPolygon(mine));
+        Assert.Equal("Widened", (await project.Markups.GetPolygonMarkup(mine.MarkupPolygonId!.Value)).Description);
+    }
+
+    private async Task<Measurement> CreateMeasurementAsync(string name, Vector3D first, Vector3D second)
+    {
+        var measurement = new Measurement(project.Context) { Name = name, MeasurementType = MeasurementType.Line, IsPublic = true, ParentAssetId = asset.AssetId };
+        measurement.MeasurementPoints =
+        [
+            new WELSAVEL.R2S.Model.MeasurementPoint(project.Context) { X = first.X, Y = first.Y, Z = first.Z },
+            new WELSAVEL.R2S.Model.MeasurementPoint(project.Context) { X = second.X, Y = second.Y, Z = second.Z },
+        ];
+        await project.Measurements.CreateMeasurement(measurement);
+        return (await project.Measurements.GetMeasurementsForAsset(asset)).Single(m => m.Name == name);
+    }
+
+    private static void Invoke(object target, string method, params object[] arguments) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, arguments.Select(a => a.GetType()).ToArray())!.Invoke(target, arguments);
+}

@@ -1,0 +1,282 @@
+namespace R2S.Tests.ModelClient;
+
+using System.Net;
+using Bunit;
+using ClosedXML.Excel;
+using Codify.Common.WebServices;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using R2S.Server.Hosting;
+using WELSAVEL.R2S.Client;
+using WELSAVEL.R2S.Core.Client.Contexts;
+using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.DataTransfer.Filtering;
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
+using WELSAVEL.R2S.Core.WebServiceContracts.Services;
+using WELSAVEL.R2S.Model;
+using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
+using WELSAVEL.R2S.Model.Client.Components;
+using WELSAVEL.R2S.Model.Client.Components.DatasetVisibility;
+using WELSAVEL.R2S.Model.Client.Components.MetadataFilters;
+using WELSAVEL.R2S.Model.Client.Components.Positions;
+using WELSAVEL.R2S.Model.Client.Components.QuickSearch;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Model.Source;
+using WELSAVEL.R2S.Model.Tags;
+using WELSAVEL.R2S.Model.Tags.MetadataFilters;
+using WELSAVEL.R2S.Model.WebServiceContracts.Services;
+using WELSAVEL.R2S.R2SViewer.Core;
+
+/// <summary>
+/// The viewer's search, dataset and point-cloud tools, rendered with the program's own start-up against the stand-in server in process,
+/// logged in as the administrator.
+/// </summary>
+public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
+{
+    private WebApplication server = null!;
+    private Project project = null!;
+    private TagDataset dataset = null!;
+    private TagDatasetMetadataSchemaId kind, pressure;
+
+    private sealed class TestStartup(Uri address) : ClientStartup
+    {
+        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
+
+        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
+            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
+    }
+
+    async Task IAsyncLifetime.InitializeAsync()
+    {
+        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
+        await server.StartAsync();
+        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
+
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
+        Services.AddSingleton<IConfiguration>(configuration);
+        new TestStartup(address).Register(Services, configuration);
+
+        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
+            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
+        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
+
+        var created = await Services.GetRequiredService<IProjectAdminSource>().Create(
+            new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Feet }, []);
+        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
+
+        dataset = await project.TagDatasets.CreateNew();
+        dataset.Name = "Valves";
+        dataset.IsActive = true;
+        dataset.CanAddTags = true;
+        dataset = await project.TagDatasets.SaveTagDataset(dataset);
+        var schemas = Services.GetRequiredService<ServiceContext>().GetService<ITagDatasetMetadataSchemaService>();
+        foreach (var (name, type) in new[] { ("Kind", MetadataType.String), ("Pressure", MetadataType.Integer) })
+            await schemas.CallAsync(s => s.CreateTagDatasetMetadataSchema(new TagDatasetMetadataSchemaDto { TagDatasetId = dataset.TagDatasetId!.Value, Name = name, MetadataType = type.ToString() }));
+        var created_ = await project.TagDatasetMetadataSchemas.GetTagMetadataSchema(dataset.TagDatasetId!.Value);
+        kind = created_.Single(s => s.Name == "Kind").TagDatasetMetadataSchemaId!.Value;
+        pressure = created_.Single(s => s.Name == "Pressure").TagDatasetMetadataSchemaId!.Value;
+
+        foreach (var (name, type, bar, x) in new[] { ("V-1", "Gate", 3, 0.0), ("V-2", "Ball", 12, 4.0), ("V-3", "Gate", 25, 40.0) })
+        {
+            var tag = await project.Tags.CreateNew();
+            tag.Name = name;
+            tag.TagDatasetId = dataset.TagDatasetId;
+            tag.Position = new Vector3D(x, 0, 0);
+            tag = await project.Tags.CreateTag(tag);
+            await project.Tags.SetStringMetadata(tag.TagId!.Value, kind, null, type);
+            await project.Tags.SetIntegerMetadata(tag.TagId!.Value, pressure, null, bar);
+        }
+    }
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await DisposeAsync();
+        await server.DisposeAsync();
+    }
+
+    private TagMetadataFilterDescriptor Descriptor(TagDatasetMetadataSchemaId schema, MetadataType type, DataFilterOperator op, object value) =>
+        new(type, op, value, [schema]);
+
+    private async Task<IEnumerable<string>> FindAsync(params TagMetadataFilterDescriptor[] descriptors) =>
+        (await project.Tags.FindAll(new TagFilterParameters { TagDatasetIds = [dataset.TagDatasetId!.Value], TagMetadataFilterDescriptors = descriptors, Count = 50 }, default))
+            .Select(tag => tag.Name).OrderBy(name => name);
+
+    private MetadataFilter Filter(string name, MetadataType type, TagDatasetMetadataSchemaId schema) =>
+        new() { MetadataDetail = new TagDatasetMetadataFilterDetail { Name = name, MetadataType = type, TagDatasetMetadataSchemaIds = [schema] } };
+
+    [Fact]
+    public async Task Metadata_filter_operators_select_the_tags_by_their_typed_values()
+    {
+        Assert.Equal(["V-1", "V-3"], await FindAsync(Descriptor(kind, MetadataType.String, DataFilterOperator.IsEqualTo, new List<string> { "Gate" })));
+        Assert.Equal(["V-2"], await FindAsync(Descriptor(kind, MetadataType.String, DataFilterOperator.IsNotEqualTo, new List<string> { "Gate" })));
+        Assert.Equal(["V-2", "V-3"], await FindAsync(Descriptor(pressure, MetadataType.Integer, DataFilterOperator.IsGreaterThan, 5)));
+        Assert.Equal(["V-2"], await FindAsync(
+            Descriptor(pressure, MetadataType.Integer, DataFilterOperator.IsGreaterThanOrEqualTo, 5),
+            Descriptor(pressure, MetadataType.Integer, DataFilterOperator.IsLessThanOrEqualTo, 20)));
+        Assert.Equal(["V-3"], await FindAsync(
+            Descriptor(kind, MetadataType.String, DataFilterOperator.IsEqualTo, new List<string> { "Gate" }),
+            Descriptor(pressure, MetadataType.Integer, DataFilterOperator.IsGreaterThan, 5)));
+    }
+
+    [Fact]
+    public void The_quick_search_lists_the_tags_matching_the_term_and_exports_them_to_excel()
+    {
+        var search = Render<QuickSearch>(p => p.AddCascadingValue(project).Add(x => x.ProjectActiveTab, new ProjectActiveTab()));
+
+        search.Find("#QuickSearchTerm").Input("V-");
+
+        search.WaitForAssertion(() => Assert.Equal(3, search.FindAll(".tag-card").Count), TimeSpan.FromSeconds(10));
+        search.Find("#ExportToExcelButton").Click();
+        search.WaitForAssertion(() => Assert.EndsWith(".xlsx", (string)JSInterop.Invocations["downloadFileFromStream"].Single().Arguments[0]!));
+    }
+
+    [Fact]
+    public void A_value_typed_into_a_filter_control_of_the_filters_drawer_becomes_the_filter_and_searches_again()
+    {
+        var state = Services.GetRequiredService<QuickSearchState>();
+        var filter = Filter("Pressure", MetadataType.Integer, pressure);
+        state.MetadataFilters = [filter];
+        var searches = 0;
+        state.FiltersChanged += (_, _) => searches++;
+        Services.GetRequiredService<IDatasetState>().Activate(MetadataType.UserDefined);
+
+        var drawer = Render<MetadataFilters>(p => p.AddCascadingValue(project).Add(x => x.ProjectActiveTab, new ProjectActiveTab()));
+        drawer.Find(".metadata-filter-control select").Change(nameof(DataFilterOperator.IsGreaterThan));
+        drawer.Find(".metadata-filter-control input").Change("5");
+
+        Assert.Equal(DataFilterOperator.IsGreaterThan, filter.Operator);
+        Assert.Equal(5, filter.Value);
+        Assert.True(filter.IsDirty);
+        Assert.Equal(2, searches);
+    }
+
+    [Fact]
+    public async Task A_filter_preset_created_from_the_filters_is_saved_and_loaded_back()
+    {
+        var filter = Filter("Pressure", MetadataType.Integer, pressure);
+        filter.Operator = DataFilterOperator.IsGreaterThan;
+        filter.Value = 5;
+        var dialog = Render<CreateMetadataFilterPresetDialog>(p => p.AddCascadingValue(project)
+            .Add(x => x.Filters, [filter]).Add(x => x.TagDatasetIds, [dataset.TagDatasetId!.Value]).Add(x => x.WithPosition, true));
+
+        Task<MetadataFilterPreset> shown = null!;
+        await dialog.InvokeAsync(() => { shown = dialog.Instance.ShowAsync(); });
+        dialog.Render();
+        dialog.Find("#create-metadata-filter-preset-name").Input("High pressure");
+        dialog.Find(".modal-footer .btn-primary").Click();
+        var preset = await shown.WaitAsync(TimeSpan.FromSeconds(10));
+
+        var loaded = await project.MetadataFilterPresets.GetMetadataFilterPreset(preset.MetadataFilterPresetId!.Value);
+        Assert.Equal("High pressure", loaded.Name);
+        Assert.Equal(true, loaded.WithPosition);
+        Assert.Equal([dataset.TagDatasetId!.Value], loaded.TagDatasetIds);
+        var saved = Assert.Single(loaded.MetadataFilters);
+        Assert.Equal((DataFilterOperator.IsGreaterThan, 5), (saved.Operator, Convert.ToInt32(saved.Value)));
+        Assert.Empty(dialog.FindAll(".modal"));
+    }
+
+    [Fact]
+    public async Task The_save_preset_dialog_hands_the_name_and_description_to_its_owner_and_closes()
+    {
+        var saved = 0;
+        var dialog = Render<SaveMetadataFilterPresetDialog>(p => p.Add(x => x.OnSave, () => saved++));
+        await dialog.InvokeAsync(dialog.Instance.Show);
+
+        dialog.Find("#metadata-filter-preset-name").Change("Gate valves");
+        dialog.Find("#metadata-filter-preset-description").Change("All gates");
+        dialog.Find(".modal-footer .btn-primary").Click();
+
+        Assert.Equal((1, "Gate valves", "All gates"), (saved, dialog.Instance.Name, dialog.Instance.Description));
+        Assert.Empty(dialog.FindAll(".modal"));
+    }
+
+    [Fact]
+    public async Task The_excel_export_holds_the_filtered_tags()
+    {
+        var bytes = await project.Tags.ExportToExcelReport(new TagFilterParameters
+        {
+            TagDatasetIds = [dataset.TagDatasetId!.Value], Count = int.MaxValue,
+            TagMetadataFilterDescriptors = [Descriptor(pressure, MetadataType.Integer, DataFilterOperator.IsGreaterThan, 5)],
+        });
+
+        using var workbook = new XLWorkbook(new MemoryStream(bytes));
+        var text = string.Join("|", workbook.Worksheets.First().CellsUsed().Select(cell => cell.GetString()));
+        Assert.Contains("V-2", text);
+        Assert.Contains("V-3", text);
+        Assert.DoesNotContain("V-1", text);
+    }
+
+    [Fact]
+    public async Task The_position_search_finds_the_tags_within_the_radius_of_the_point_nearest_first()
+    {
+        var found = (await project.Tags.GetTagsForPosition(new Vector3D(3, 0, 0), 5)).ToList();
+
+        Assert.Equal(["V-2", "V-1"], found.Select(tag => tag.Name));
+    }
+
+    [Fact]
+    public async Task Hiding_a_tag_dataset_or_a_layer_in_the_dataset_tree_takes_it_out_of_the_dataset_state()
+    {
+        var state = Services.GetRequiredService<IDatasetState>();
+        var control = Render<DatasetVisibilityControl>(p => p.AddCascadingValue(project).Add(x => x.DatasetState, state));
+        control.WaitForAssertion(() => Assert.Contains("Valves", control.Markup));
+
+        await control.InvokeAsync(() => control.Find($"#DatasetVisibilityTagDatasets input[id$='-{dataset.TagDatasetIntId}']").Change(false));
+        await control.InvokeAsync(() => control.Find("input[id$='-LayerTreeItem-0']").Change(false));
+
+        Assert.Contains(dataset.TagDatasetId!.Value, state.DisabledTagDatasets);
+        Assert.False(state.GetLayerVisibility(Layer.PointClouds));
+        Assert.False(control.Find("#all-TagDatasets").HasAttribute("checked"));
+    }
+
+    [Fact]
+    public void A_point_cloud_quality_level_switches_every_setting_and_a_single_change_makes_it_custom()
+    {
+        var settings = Services.GetRequiredService<GlobalVisualSettings>();
+        var panel = Render<PointCloudViewerSettingsPanel>(p => p.Add(x => x.CurrentProject, project));
+
+        panel.Find("#PointCloudQuality").Change("High");
+        Assert.Equal((3640.0, 2.0), (settings.PointCloudRenderDistance, settings.PointCloudViewerSettings.PointCloudSize));
+
+        panel.Find("#PointCloudSize").Change("3.5");
+        Assert.Equal(3.5, settings.PointCloudViewerSettings.PointCloudSize);
+        Assert.Equal(SettingsQuality.Custom, panel.Instance.SettingsLevel);
+    }
+
+    [Fact]
+    public void Feet_and_inches_typed_into_a_position_input_give_the_position_in_metres()
+    {
+        Vector3D? position = null;
+        var input = Render<PositionInput>(p => p.AddCascadingValue(project).Add(x => x.OnChange, (Vector3D? value) => position = value));
+
+        input.Find("#PositionInputX").Change("10");
+        input.Find("#PositionInputX-inches").Change("6");
+        input.Find("#PositionInputY").Change("0");
+        Assert.Null(position);
+        input.Find("#PositionInputZ-inches").Change("12");
+
+        Assert.Equal(3.2004, position!.Value.X, 6);
+        Assert.Equal(0, position.Value.Y, 6);
+        Assert.Equal(0.3048, position.Value.Z, 6);
+    }
+
+    [Fact]
+    public void The_copy_button_of_a_position_writes_it_to_the_clipboard()
+    {
+        var display = Render<PositionDisplay>(p => p.Add(x => x.Position, new Vector3D(1.5, 2, -3)).Add(x => x.ShowCopyButton, true)
+            .Add(x => x.DisplayMeasurementUnit, DisplayMeasurementUnit.Meters).Add(x => x.LogProperty, "test"));
+
+        Assert.Contains("1.500 m", display.Markup);
+        display.Find(".copy-button").Click();
+
+        var call = JSInterop.Invocations["navigator.clipboard.writeText"].Single();
+        Assert.Equal("[ 1.5, 2, -3 ]", call.Arguments.Single());
+    }
+}
