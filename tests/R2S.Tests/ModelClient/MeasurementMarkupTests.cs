@@ -47,6 +47,7 @@ public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddLocalization();
         Services.AddSingleton<MeasurementService>();
+        Services.AddSingleton<SecurityContext>();
         Services.AddSingleton(httpClient);
         foreach (Type contract in typeof(IAssetService).Assembly.GetTypes().Where(t => t.IsInterface && t.Namespace == typeof(IAssetService).Namespace))
         {
@@ -153,6 +154,24 @@ public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
 
         await Assert.ThrowsAsync<FaultException>(() => project.Markups.SaveMarkupPolygon(mine));
         Assert.Equal("Widened", (await project.Markups.GetPolygonMarkup(mine.MarkupPolygonId!.Value)).Description);
+    }
+
+    [Fact]
+    public async Task The_annotation_search_lists_the_markups_and_measurements_matching_the_term()
+    {
+        await CreateMeasurementAsync("Crack width", new Vector3D(0, 0, 0), new Vector3D(0.5, 0, 0));
+        await CreateMeasurementAsync("Deck width", new Vector3D(0, 0, 0), new Vector3D(4, 0, 0));
+        var polygon = new MarkupPolygon(project.Context) { Name = "Crack", ParentAssetId = asset.AssetId, MarkupType = MarkupType.Data, IsPublic = true };
+        polygon.PolygonPoints = [new MarkupPolygonPoint(project.Context) { XOrPan = 0, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 1 }];
+        await project.Markups.CreateMarkupPolygon(polygon);
+
+        var search = Render<WELSAVEL.R2S.Model.Client.Components.AnnotationSearch.AnnotationSearch>(parameters => parameters
+            .AddCascadingValue(project)
+            .Add(p => p.Viewer, new ThreeViewer()));
+        search.Find("#annotation-search-term").Input("crack");
+
+        search.WaitForAssertion(() => Assert.Equal(["Crack", "Crack width"], search.FindAll(".annotation-card-name").Select(e => e.TextContent).Order()), TimeSpan.FromSeconds(10));
+        Assert.Equal("2", search.Find("#annotation-search-count").TextContent);
     }
 
     private async Task<Measurement> CreateMeasurementAsync(string name, Vector3D first, Vector3D second)

@@ -1,4 +1,5 @@
 using Codify.Common.Utility;
+using Codify.Common.Validation;
 using Microsoft.AspNetCore.Components;
 using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.Client.Services;
@@ -23,6 +24,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
             this.projectAdminSource = projectAdminSource;
         }
 
+        [MustBeValid]
         public ProjectEditModel Item { get; private set; } = new();
 
         public IList<string> Regions { get; private set; } = new List<string>();
@@ -40,10 +42,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
             set => ProjectGroupIds = (value ?? Enumerable.Empty<ProjectGroupLookupModel>()).Select(x => x.ProjectGroupId).ToList();
         }
 
+        [CannotBeEmpty]
         public string? Slug
         {
             get => Item.UrlSlug?.Value;
-            set => Item.UrlSlug = string.IsNullOrWhiteSpace(value) ? null : UrlSlug.FromString(value);
+            set => Item.UrlSlug = value?.Any(char.IsLetterOrDigit) == true ? UrlSlug.FromString(value) : null;
         }
 
         public bool IsLegacyProject
