@@ -77,7 +77,7 @@ public class Geometry : BufferGeometry
 
     public Task SetFromPoints(IEnumerable<Vector3D> points)
     {
-        SetFromPoints(points.ToArray());
+        base.SetFromPoints(points.ToArray());
         return Task.CompletedTask;
     }
 }

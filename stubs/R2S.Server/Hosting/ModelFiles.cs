@@ -6,7 +6,6 @@
 // (tag attachments, components, icons) are kept in the model store.
 using System.IO.Compression;
 using Microsoft.AspNetCore.StaticFiles;
-using Microsoft.Extensions.FileProviders;
 using R2S.Server.Services.Model;
 using R2S.Server.Store;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
@@ -106,7 +105,7 @@ public static class ModelFiles
             return file == null ? Results.NotFound() : Results.File(file, ContentType(file), enableRangeProcessing: true);
         });
 
-        group.MapGet("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files/{fileName}", (Guid projectResourceId, string kind, string fileName, IWebHostEnvironment environment) =>
+        group.MapGet("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files/{fileName}", (Guid projectResourceId, string kind, string fileName) =>
         {
             lock (store)
             {
@@ -115,7 +114,7 @@ public static class ModelFiles
                     return Results.Bytes(icon.Data, ContentType(fileName));
             }
 
-            return BuiltInIcon(environment, fileName);
+            return BuiltInIcon(fileName);
         });
 
         group.MapPost("api/model/project/{projectResourceId:guid}/{kind:regex(^(tags|assets)$)}/icons/files", async (Guid projectResourceId, string kind, HttpRequest request) =>
@@ -146,7 +145,7 @@ public static class ModelFiles
             return Results.Ok();
         });
 
-        group.MapGet("projectIcon", (Guid projectId, string iconType, string resourceName, IWebHostEnvironment environment) =>
+        group.MapGet("projectIcon", (Guid projectId, string iconType, string resourceName) =>
         {
             string kind = string.Equals(iconType, "Asset", StringComparison.OrdinalIgnoreCase) ? AssetIcons : TagIcons;
             lock (store)
@@ -157,7 +156,7 @@ public static class ModelFiles
                     return Results.Bytes(icon.Data, ContentType(icon.FileName));
             }
 
-            return BuiltInIcon(environment, resourceName.EndsWith(".svg") ? resourceName : resourceName + ".svg");
+            return BuiltInIcon(resourceName.EndsWith(".svg") ? resourceName : resourceName + ".svg");
         });
 
         group.MapPost("Model/TagAttachments/{tagId:int}/Uploads", async (int tagId, HttpRequest request) =>
@@ -221,10 +220,9 @@ public static class ModelFiles
     /// <summary>
     /// An icon the project has not uploaded is one of the client's own (e.g. the asset type icons).
     /// </summary>
-    private static IResult BuiltInIcon(IWebHostEnvironment environment, string fileName)
+    private static IResult BuiltInIcon(string fileName)
     {
-        IFileInfo builtIn = environment.WebRootFileProvider.GetFileInfo($"_content/WELSAVEL.R2S.Model.Client/images/svg-icons/{Path.GetFileName(fileName)}");
-        return builtIn.Exists ? Results.Stream(builtIn.CreateReadStream(), ContentType(fileName)) : Results.NotFound();
+        return Results.Redirect($"/_content/WELSAVEL.R2S.Model.Client/images/svg-icons/{Path.GetFileName(fileName)}");
     }
 
     private static string ContentType(string fileName)

@@ -114,6 +114,15 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         }
     }
 
+    private static async Task UntilAsync(Func<Task<bool>> condition)
+    {
+        for (var wait = 0; !await condition(); wait += 100)
+        {
+            Assert.True(wait < 10000, "The state awaited was not reached.");
+            await Task.Delay(100);
+        }
+    }
+
     private ServiceCaller<T> Caller<T>() => Services.GetRequiredService<ServiceContext>().GetService<T>();
 
     [Fact]
@@ -136,6 +145,9 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         Assert.Equal([$"model/projects/{project.UrlSlug}/integrate/datasets/tags", $"model/projects/{project.UrlSlug}/integrate/datasets/metadata-presets", $"model/projects/{project.UrlSlug}/integrate/components"],
             menus.Where(menu => menu.IsVisible).SelectMany(menu => menu.Items).Where(item => item.IsVisible).Select(item => item.Route));
         Assert.All(menus.SelectMany(menu => menu.Items), item => Assert.False(string.IsNullOrEmpty(item.Title)));
+
+        var signedOut = ActivatorUtilities.CreateInstance<SecurityContext>(Services);
+        Assert.DoesNotContain(new IntegrateMenuBuilder(signedOut, new()).WithDatasetsMenu(project.UrlSlug).With3DModelMenu(project.UrlSlug).Build(), menu => menu.IsVisible);
     }
 
     [Fact]
@@ -195,7 +207,7 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         Assert.False(page.Find("#save-settings-button").HasAttribute("disabled"));
         await On(page, "form", e => e.Submit());
 
-        page.WaitForAssertion(async () => Assert.NotEqual(isShownDefault, (await project.TagDatasets.GetTagDatasetSettings(dataset.TagDatasetId!.Value)).IsShownDefault));
+        await UntilAsync(async () => (await project.TagDatasets.GetTagDatasetSettings(dataset.TagDatasetId!.Value)).IsShownDefault != isShownDefault);
         page.WaitForAssertion(() => Assert.True(page.Find("#save-settings-button").HasAttribute("disabled")));
     }
 
@@ -207,7 +219,8 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         await schemas.CallAsync(s => s.CreateTagDatasetMetadataSchema(new TagDatasetMetadataSchemaDto { TagDatasetId = dataset.TagDatasetId!.Value, Name = "Size", MetadataType = "Decimal" }));
 
         var page = RenderPage<TagDatasetMetadataEditPage>(p => p.Add(x => x.TagDatasetId, dataset.TagDatasetIntId));
-        await Until(() => page.Instance.CanAdd);
+        await Until(() => page.Instance.CanAdd && page.FindAll(".card").Count == 1);
+        await Task.Delay(500);
 
         await On(page, "#add-field-button", e => e.Click());
         await On(page, "#new-name", e => e.Change("Status"));
@@ -217,7 +230,7 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         await On(page, "#new .k-listview-content button", e => e.Click());
         await On(page, "#new form", e => e.Submit());
 
-        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".card").Count));
+        await Until(() => page.Instance.CanEdit && page.FindAll("#new").Count == 0 && page.FindAll(".card").Count == 2);
         var saved = await schemas.CallAsync(s => s.GetTagDatasetMetadataSchemas(dataset.TagDatasetId!.Value));
         var status = saved.Single(schema => schema.Name == "Status");
         Assert.Equal(nameof(MetadataType.List), status.MetadataType);
@@ -230,11 +243,11 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
             container.MovePayloadTo(container.Schemas!.Single(schema => schema.Name == "Size"));
         });
         await On(page, "#save-order-button", e => e.Click());
-        page.WaitForAssertion(async () => Assert.Equal(["Status", "Size"], (await schemas.CallAsync(s => s.GetTagDatasetMetadataSchemas(dataset.TagDatasetId!.Value))).Select(schema => schema.Name)));
+        await UntilAsync(async () => (await schemas.CallAsync(s => s.GetTagDatasetMetadataSchemas(dataset.TagDatasetId!.Value))).Select(schema => schema.Name).SequenceEqual(["Status", "Size"]));
 
         await Until(() => page.Instance.CanEdit && page.FindAll($"#field-{status.Id.Value} .btn-outline-danger").Count == 1);
         await On(page, $"#field-{status.Id.Value} .btn-outline-danger", e => e.Click());
-        page.WaitForAssertion(async () => Assert.Equal(["Size"], (await schemas.CallAsync(s => s.GetTagDatasetMetadataSchemas(dataset.TagDatasetId!.Value))).Select(schema => schema.Name)));
+        await UntilAsync(async () => (await schemas.CallAsync(s => s.GetTagDatasetMetadataSchemas(dataset.TagDatasetId!.Value))).Select(schema => schema.Name).SequenceEqual(["Size"]));
     }
 
     [Fact]
@@ -253,12 +266,12 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         await On(page, "#metadata-filter-preset-description", e => e.Change("Valves to open"));
         await On(page, ".save-metadata-filter-preset-dialog .btn-primary", e => e.Click());
 
-        page.WaitForAssertion(() => Assert.Contains("Closed valves", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Closed valves", page.Find("tbody").TextContent));
         var preset = Assert.Single(await project.MetadataFilterPresets.GetAllMetadataFilters());
         Assert.Equal(("Closed valves", "Valves to open"), (preset.Name, preset.Description));
 
         await On(page, ".delete-preset", e => e.Click());
-        page.WaitForAssertion(async () => Assert.Empty(await project.MetadataFilterPresets.GetAllMetadataFilters()));
+        await UntilAsync(async () => !(await project.MetadataFilterPresets.GetAllMetadataFilters()).Any());
     }
 
     [Fact]
@@ -287,7 +300,7 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
         await On(page, "#confirm-deletion-name", e => e.Input("Hook"));
         await On(page, "#confirm-deletion-button", e => e.Click());
 
-        page.WaitForAssertion(async () => Assert.Empty(await project.Components.GetComponents(false)));
+        await UntilAsync(async () => !(await project.Components.GetComponents(false)).Any());
     }
 
     private string ComponentUploadUrl() => $"api/model/projects/{project.ResourceId}/components/upload";

@@ -1,22 +1,193 @@
 namespace R2S.Tests.ModelClient;
 
+using System.Net;
 using Bunit;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using R2S.Server.Hosting;
+using R2S.Server.Store;
+using R2S.Tests.ApplicationClient;
+using WELSAVEL.R2S.Client;
+using WELSAVEL.R2S.Core.Client.Components;
+using WELSAVEL.R2S.Core.Client.Contexts;
+using WELSAVEL.R2S.Core.Client.Dialogs;
+using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
+using WELSAVEL.R2S.Core.WebServiceContracts.Services;
+using WELSAVEL.R2S.Model;
+using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectDashboard;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit.Components;
+using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectList;
+using WELSAVEL.R2S.Model.DataTransfer.Constants;
+using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Model.Source;
 
 /// <summary>
-/// The project edit pages: their tabs lead to their routes, and the general page edits the project of its address.
+/// The project pages: their tabs lead to their routes, and the pages list, create, edit and delete projects, rendered with the
+/// program's own start-up against the stand-in server in process, logged in as the administrator; prompts are answered Yes.
 /// </summary>
-public class ProjectPagesTests : BunitContext
+public class ProjectPagesTests : BunitContext, IAsyncLifetime
 {
+    private WebApplication server = null!;
+    private readonly List<string> errors = [];
+
+    private sealed class TestStartup(Uri address) : ClientStartup
+    {
+        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
+
+        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
+            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
+    }
+
+    async Task IAsyncLifetime.InitializeAsync()
+    {
+        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
+        await server.StartAsync();
+        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
+
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
+        Services.AddSingleton<IConfiguration>(configuration);
+        new TestStartup(address).Register(Services, configuration);
+
+        var prompts = Services.GetRequiredService<PromptDialogService>();
+        prompts.CurrentDialogChanged += (_, _) =>
+        {
+            if (prompts.CurrentDialog is { } dialog)
+                prompts.Close(dialog.ButtonType == DialogButtonType.YesNo ? DialogResult.Yes : DialogResult.Ok);
+        };
+        Services.GetRequiredService<ErrorService>().OnError += (_, e) => errors.Add(e.Message);
+
+        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
+            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
+        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
+
+        await Services.GetRequiredService<IProjectAdminSource>().Create(
+            new ProjectEditModel { Title = "Harbour Bridge", ArchiveVolumeSize = 2, DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
+    }
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await DisposeAsync();
+        await server.DisposeAsync();
+    }
+
+    private IEnumerable<ProjectEditBasicInfoDto> Stored => server.Services.GetRequiredService<ModelStore>().Projects.Select(p => p.Project);
+
+    private IRenderedComponent<TPage> RenderPage<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent =>
+        Render<TPage>(builder =>
+        {
+            builder.AddCascadingValue(Render<Notification>().Instance);
+            parameters?.Invoke(builder);
+        });
+
+    [Fact]
+    public async Task The_projects_page_shows_the_projects_as_cards_and_as_a_grid()
+    {
+        var page = RenderPage<ProjectSearchPage>();
+        page.WaitForAssertion(() => Assert.Contains("Harbour Bridge", page.Markup));
+
+        var cards = page.FindAll(".card-container").Count;
+        await page.InvokeAsync(() => page.FindAll(".project-search-page button.btn")[0].Click());
+
+        Assert.NotEqual(cards, page.FindAll(".card-container").Count);
+        Assert.Contains("Harbour Bridge", page.Markup);
+    }
+
+    [Fact]
+    public async Task A_new_project_needs_a_title_and_a_url_slug_with_letters_or_digits_that_no_other_project_has()
+    {
+        var page = RenderPage<ProjectEditGeneralPage>();
+        page.WaitForAssertion(() => page.Find("#project-title"));
+
+        await page.SubmitAsync();
+        Assert.Equal(["Title cannot be empty.", "Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent));
+
+        await page.ChangeAsync("#project-title", "!!!");
+        await page.SubmitAsync();
+        Assert.Equal(["Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent));
+
+        await page.ChangeAsync("#project-title", "Harbour Bridge");
+        Assert.Equal("harbour-bridge", page.Instance.ViewModel.Slug);
+        await page.SubmitAsync();
+
+        page.WaitForAssertion(() => Assert.Contains("Another project already has the URL 'harbour-bridge'.", errors));
+        Assert.Single(Stored, p => p.UrlSlug.Value == "harbour-bridge");
+    }
+
+    [Fact]
+    public async Task A_new_project_is_created_with_the_url_slug_given_and_its_page_opens()
+    {
+        var page = RenderPage<ProjectEditGeneralPage>();
+        page.WaitForAssertion(() => page.Find("#project-title"));
+
+        await page.ChangeAsync("#project-title", "Quay");
+        await page.ChangeAsync("#url-slug", " Quay Side Ärea! ");
+        await page.SubmitAsync();
+
+        page.WaitForAssertion(() => Assert.EndsWith("model/projects/quay-side-area/edit/general", Services.GetRequiredService<NavigationManager>().Uri));
+        Assert.Contains(Stored, p => p.Title == "Quay" && p.UrlSlug.Value == "quay-side-area");
+    }
+
+    [Fact]
+    public async Task A_project_is_edited_then_deleted()
+    {
+        var page = RenderPage<ProjectEditGeneralPage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
+        page.WaitForAssertion(() => Assert.Equal("Harbour Bridge", page.Find("#project-title").GetAttribute("value")));
+        Assert.True(page.Find("#url-slug").HasAttribute("disabled"));
+
+        await page.ChangeAsync("#project-title", "Harbour Bridge North");
+        await page.ChangeAsync("#archive-volume-size", "5");
+        await page.SubmitAsync();
+        page.WaitForAssertion(() => Assert.Contains(Stored, p => p.Title == "Harbour Bridge North" && p.ArchiveVolumeSize == 5));
+
+        await page.ClickAsync("Delete");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Stored, p => p.UrlSlug.Value == "harbour-bridge"));
+        Assert.EndsWith("model/projects", Services.GetRequiredService<NavigationManager>().Uri);
+    }
+
+    [Fact]
+    public async Task A_cover_image_is_uploaded_only_as_a_jpeg_or_png()
+    {
+        var page = RenderPage<ProjectCoverImagePage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.ViewModel.Item));
+
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.gif"));
+        page.WaitForAssertion(() => Assert.Single(errors));
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.png"));
+        page.WaitForAssertion(() => page.Find("img"));
+        await page.SubmitAsync();
+
+        var admin = Services.GetRequiredService<IProjectAdminSource>();
+        page.WaitForAssertion(() => Assert.Equal(new byte[] { 1, 2, 3 }, admin.ReadCoverImage(UrlSlug.FromString("harbour-bridge")).Result.Data));
+    }
+
+    [Fact]
+    public async Task The_dashboard_shows_the_counts_of_assets_and_tags()
+    {
+        var project = await Services.GetRequiredService<IProjectSource>().GetProject(UrlSlug.FromString("harbour-bridge"));
+        var asset = await project.Assets.CreateNew<Asset>();
+        asset.Name = "Deck";
+        asset.AssetType = AssetType.Image;
+        await project.Assets.SaveAsset(asset);
+
+        var page = Render<ProjectDashboardPage>(p => p.AddCascadingValue(project));
+
+        page.WaitForAssertion(() => Assert.Equal(["1", "0"], page.FindAll(".badge").Select(b => b.TextContent)));
+        Assert.Contains("Harbour Bridge", page.Find("h1").TextContent);
+    }
+
     [Fact]
     public void The_project_edit_tabs_link_to_the_routes_of_the_general_and_cover_image_pages()
     {
-        Services.AddLocalization();
-
         var tabs = Render<ProjectEditTabs>(parameters => parameters
             .Add(p => p.UrlSlug, UrlSlug.FromString("harbour-bridge"))
             .Add(p => p.IsNew, false));

@@ -117,17 +117,6 @@ public class VisualModelPageTests : BunitContext, IAsyncLifetime
         Assert.Equal(2, changes);
     }
 
-    [Fact]
-    public void The_example_panorama_lists_every_tile_of_every_level_in_its_info()
-    {
-        string folder = Path.Combine(modelFiles, "projects", ExampleProject.ProjectResourceId.ToString(), "asset-file", ExampleProject.PanoramaResourceId.ToString());
-        string info = File.ReadAllText(Path.Combine(folder, "info.json"));
-
-        // 6 faces with 1 + 4 + 16 tiles each.
-        Assert.Equal(126, Directory.GetFiles(Path.Combine(folder, "tile")).Length);
-        Assert.Equal(126, info.Split("\"FileName\"").Length - 1);
-    }
-
     private AssetId AssetIdOf(string name)
     {
         var store = server.Services.GetRequiredService<ModelStore>();

@@ -16,6 +16,8 @@ public partial class R2SScene
     {
         this.three = three;
         this.globalVisualSettings = globalVisualSettings;
+        CameraFar = globalVisualSettings.PointCloudRenderDistance;
+        CameraDepth = CameraFar - CameraNear;
         drawables = new List<IDrawable>();
         updateables = new List<IUpdateable>();
         updateablesPendingRemoval = new List<IUpdateable>();

@@ -54,9 +54,12 @@ public partial class ProjectEditGeneralPage : ComponentBase
 
     private async Task TrySaveAsync()
     {
-        await ViewModel.TrySaveAsync();
-        NotificationReference.ShowSaveSuccessNotification();
-        ProjectState.CurrentProject = null;
+        await ErrorService.WithErrorHandlingAsync(async () =>
+        {
+            await ViewModel.TrySaveAsync();
+            NotificationReference.ShowSaveSuccessNotification();
+            ProjectState.CurrentProject = null;
+        });
     }
 
     private async Task TryDeleteAsync()

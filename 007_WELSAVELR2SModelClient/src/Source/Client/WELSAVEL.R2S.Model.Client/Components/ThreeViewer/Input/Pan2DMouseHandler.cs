@@ -94,13 +94,21 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
         var near = MeasurementHelper.Unproject(Viewer.R2SViewerInterop, normalizedDeviceCoordinates, camera);
         var origin = camera.MatrixWorld.Translation;
         var direction = near - new WELSAVEL.R2S.Core.DataTransfer.Vector3D(origin.X, origin.Y, origin.Z);
-        var planeZ = flatImageViewer.AssetPlanDetails?.PlanCenterZ ?? 0;
         if (Math.Abs(direction.Z) < 1e-9)
             return;
 
-        var t = (planeZ - origin.Z) / direction.Z;
-        var position = new WELSAVEL.R2S.Core.DataTransfer.Vector3D(origin.X + direction.X * t, origin.Y + direction.Y * t, planeZ);
-        flatImageViewer.SetMouseOverPosition(position, new WELSAVEL.R2S.Core.DataTransfer.Vector2D(normalizedDeviceCoordinates.X, normalizedDeviceCoordinates.Y));
+        // the plan image lies one unit in front of the 2D camera (as TryPan moves it); the world position is the
+        // plan position turned back and scaled around the plan's centre (FlatImagePositionUtility the other way round)
+        var t = -1 / direction.Z;
+        var onPlan = new WELSAVEL.R2S.Core.DataTransfer.Vector2D(origin.X + direction.X * t, origin.Y + direction.Y * t);
+        var details = flatImageViewer.AssetPlanDetails;
+        var scale = details?.MeasurementScale2D is > 0 ? details.MeasurementScale2D.Value : 1;
+        var angle = flatImageViewer.AssetView?.ReferenceAngleRadians ?? 0;
+        var position = new WELSAVEL.R2S.Core.DataTransfer.Vector3D(
+            (details?.PlanCenterX ?? 0) + (onPlan.X * Math.Cos(angle) - onPlan.Y * Math.Sin(angle)) * scale,
+            (details?.PlanCenterY ?? 0) + (onPlan.X * Math.Sin(angle) + onPlan.Y * Math.Cos(angle)) * scale,
+            details?.PlanCenterZ ?? 0);
+        flatImageViewer.SetMouseOverPosition(position, onPlan);
     }
 
     /// <inheritdoc />

@@ -40,6 +40,12 @@ public class FieldOfViewOverlayEngine
    
    private FovHotspotDrawableFactory  fovHotspotFactory;
 
+   public FieldOfViewOverlayEngine(ThreeViewer viewer)
+   {
+      this.viewer = viewer;
+      fovHotspotFactory = new FovHotspotDrawableFactory(viewer.Three);
+   }
+
    public void Set(IEnumerable<Hotspot> hotspots)
    {
       this.hotspots = hotspots;

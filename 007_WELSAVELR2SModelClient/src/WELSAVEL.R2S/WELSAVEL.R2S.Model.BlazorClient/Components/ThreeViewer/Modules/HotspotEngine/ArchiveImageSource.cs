@@ -34,7 +34,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine
                 .ToList();
 
             //No changes on hotspots (asset ids) -> Do not trigger it again (because of rank and attribute change on hotspots)
-            if (assetIdDateRecords.SequenceEqual(lastAssetIdDateRecords))
+            if (assetIdDateRecords.SequenceEqual(lastAssetIdDateRecords ?? []))
             {
                 ImageGalleryChanged?.Invoke(this, EventArgs.Empty);
                 return;

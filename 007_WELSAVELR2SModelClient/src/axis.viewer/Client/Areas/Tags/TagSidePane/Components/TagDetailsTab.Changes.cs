@@ -17,4 +17,13 @@ public partial class TagDetailsTab
             _ = InvokeAsync(UpdateTagData);
         }
     }
+
+    /// <summary>
+    /// Starts setting the tag's position in 3D space, for now the only placement option (see <see cref="TagEditor.TagPositionOption"/>).
+    /// </summary>
+    private Task StartEditingPositionIn3DSpace()
+    {
+        TagPositionOption = TagPlacementOptionEnum.CanBePositionedIn3DSpace;
+        return StartEditingPosition();
+    }
 }

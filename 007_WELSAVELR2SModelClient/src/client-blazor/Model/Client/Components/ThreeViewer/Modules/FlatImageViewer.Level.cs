@@ -9,6 +9,7 @@ public partial class FlatImageViewer
         IsFlat = true;
         ViewerHotspotEngine = new HotspotEngine.FlatImageViewerHotspotEngine(viewer, viewer.CreateTagHotspotFactory(true));
         ViewerMarkupEngine = new MarkupEngine.FlatImageViewerMarkupEngine(viewer, new MarkupEngine.JsLocalStorageManager(viewer.JsRuntime));
+        FieldOfViewOverlayEngine = new FieldOfViewOverlay.FieldOfViewOverlayEngine(viewer);
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using Codify.Common.Utility;
 using WELSAVEL.R2S.Core.Client.FeatureFlags;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Components.Modality;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine;
 using WELSAVEL.R2S.Model.Client.Localisation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
@@ -14,6 +15,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.TopBar;
 public partial class ArchiveControls
 {
     private bool isAttached;
+    private Asset archiveAsset;
 
     [Parameter, EditorRequired]
     public View View { get; set; }
@@ -41,6 +43,9 @@ public partial class ArchiveControls
 
     [Inject]
     private IStringLocalizer<ModelClientStrings> Loc { get; set; }
+
+    [Inject]
+    private NavigationManager NavigationManager { get; set; }
 
     public bool IsArchivingEnabled => Features.IsPanoramaArchiveEnabled || IsFlatImageArchiving;
 
@@ -79,6 +84,42 @@ public partial class ArchiveControls
 
     public bool ArchiveButtonActive => IsFlatImageArchiving || Features.IsPanoramaArchiveEnabled;
 
+
+    /// <summary>
+    /// The gallery shows the archive of the view: the images of the other dates around it. A click on one opens its asset.
+    /// </summary>
+    protected override async Task OnParametersSetAsync()
+    {
+        if (Gallery == null || View == null)
+            return;
+
+        if (!isAttached)
+        {
+            var source = new ArchiveImageSource { NavigationManager = NavigationManager, SpaceTimePointFilterSettings = SpaceTimePointFilterSettings };
+            source.ImageGalleryChanged += Gallery.NotifyDataChanged;
+            source.ActiveImageChanged += (_, assetId) => source.NavigationManager.NavigateTo(ModelRoutes.GetAssetViewRoute(source.CurrentProject.UrlSlug, assetId, null));
+            Gallery.GallerySource = source;
+            isAttached = true;
+        }
+
+        if (Gallery.GallerySource is ArchiveImageSource archive)
+        {
+            archive.View = View;
+            archive.CurrentProject = ProjectVisualModelPage.CurrentProject;
+            archive.CurrentAssetId = Asset?.AssetId;
+            archive.PrepareImages();
+        }
+
+        // The viewer finds the dates around a view only for panoramas: the drawings of a plan or image are those at its position.
+        if (IsFlatImageArchiving && Asset != archiveAsset && Asset.Position is { } position)
+        {
+            archiveAsset = Asset;
+            var project = ProjectVisualModelPage.CurrentProject;
+            var hotspots = await project.Context.Hotspots.Get3DForPosition(position, project.VisualSettings.AssetHotspotRadius + (project.ArchiveVolumeSize ?? 0));
+            View.DateTimePoints = hotspots.Cast<ISpaceTimePoint>().ToList();
+            (Gallery.GallerySource as ArchiveImageSource)?.PrepareImages();
+        }
+    }
 
     private async Task ToggleArchive()
     {
