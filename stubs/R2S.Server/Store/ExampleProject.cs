@@ -41,8 +41,8 @@ public static class ExampleProject
             AssetDto panorama = Asset(store, projectId, assetClass, PanoramaResourceId, "Lobby 360", AssetType.Spherical, new Vector3Dto { X = 5, Y = 5, Z = 1.5 });
             panorama.Pan = 0;
             panorama.Tilt = 0;
-            panorama.SurveyId = new SurveyId(store.NewId());
             AssetDto plan = Asset(store, projectId, assetClass, PlanResourceId, "Ground floor plan", AssetType.Plan, new Vector3Dto { X = 5, Y = 5, Z = 0 });
+            panorama.SurveyId = new SurveyId(store.NewId());
 
             store.Projects.Add(new ProjectRecord
             {

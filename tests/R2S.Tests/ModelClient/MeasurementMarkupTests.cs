@@ -186,6 +186,16 @@ public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
         return (await project.Measurements.GetMeasurementsForAsset(asset)).Single(m => m.Name == name);
     }
 
+    [Fact]
+    public async Task The_scene_gives_its_cameras_the_render_distance_as_far_plane_so_a_pointer_can_be_unprojected()
+    {
+        var scene = new R2SScene(new ThreeCS.Three(JSInterop.JSRuntime), new GlobalVisualSettings());
+        var camera = await WELSAVEL.R2S.R2SViewer.ThreeCS.Cameras.ThreePerspectiveCamera.CreateAsync(scene.Three, 90, 1.5, 0.01, scene.CameraFar);
+
+        Assert.Equal(new GlobalVisualSettings().PointCloudRenderDistance, scene.CameraFar);
+        Assert.True(System.Numerics.Matrix4x4.Invert(camera.ProjectionMatrix, out _));
+    }
+
     private static void Invoke(object target, string method, params object[] arguments) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, arguments.Select(a => a.GetType()).ToArray())!.Invoke(target, arguments);
 }

@@ -279,4 +279,26 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
         var call = JSInterop.Invocations["navigator.clipboard.writeText"].Single();
         Assert.Equal("[ 1.5, 2, -3 ]", call.Arguments.Single());
     }
+
+    [Fact]
+    public async Task A_surveyed_asset_lists_the_point_clouds_aligned_with_it_for_the_point_cloud_view_mode()
+    {
+        var store = server.Services.GetRequiredService<R2S.Server.Store.ModelStore>();
+        AssetId assetId;
+        lock (store)
+        {
+            assetId = new AssetId(store.NewId());
+            store.Assets.Add(new R2S.Server.Store.AssetRecord { Asset = new AssetDto { AssetId = assetId, ProjectId = project.ProjectId, Name = "Deck 360",
+                AssetType = AssetType.Spherical, SurveyId = new SurveyId(store.NewId()), Position = new Vector3Dto { X = 1, Y = 1, Z = 1 }, RowVersion = store.NewRowVersion() } });
+            store.PointClouds.Add(new R2S.Server.Store.PointCloudRecord
+            {
+                PointCloud = new WELSAVEL.R2S.Model.DataTransfer.WebApi.PointCloudModel { PointCloudId = new PointCloudId(store.NewId()), ProjectId = project.ProjectId, Name = "Deck scan", Path = "deck/metadata.json" },
+                AlignedAssetIds = [assetId],
+            });
+        }
+
+        var aligned = await (await project.Assets.GetById(assetId)).GetAlignedPointClouds();
+
+        Assert.Equal("Deck scan", aligned.Single().Name);
+    }
 }

@@ -120,6 +120,34 @@ public class ViewerNavigationTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
+    public void Only_hotspots_of_a_plan_that_lead_to_360_images_let_the_plan_switch_to_360()
+    {
+        Assert.True(new Hotspot { TargetAssetType = AssetType.Spherical }.IsTargetAssetSpherical);
+        Assert.False(new Hotspot { TargetAssetType = AssetType.Plan }.IsTargetAssetSpherical);
+    }
+
+    [Fact]
+    public void The_archive_gallery_shows_one_image_per_date_newest_first_and_a_click_opens_its_asset()
+    {
+        var view = new View { ViewMode = ViewMode.Plan };
+        view.DateTimePoints = [.. new[] { (1, 2024), (2, 2026), (3, 2026), (4, 2025) }.Select(p => new Hotspot { TargetAssetId = new AssetId(p.Item1), DateTime = new DateTime(p.Item2, 1, 1) })];
+        var source = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.HotspotEngine.ArchiveImageSource { View = view };
+        AssetId? opened = null;
+        source.ActiveImageChanged += (_, assetId) => opened = assetId;
+
+        source.PrepareImages();
+        source.Images[2].OnClick();
+
+        Assert.Equal(["2026", "2025", "2024"], source.Images.Select(i => i.Title!()[^4..]));
+        Assert.Equal(new AssetId(1), opened);
+        Assert.True(source.Images[2].IsActive());
+        view.ViewMode = ViewMode.Spherical;
+        source.CleanUp();
+        source.PrepareImages();
+        Assert.Empty(source.Images);
+    }
+
+    [Fact]
     public async Task The_hotspot_range_sliders_set_how_far_hotspots_are_shown_together_until_unlocked()
     {
         await CreateAssetAsync("Near", new Vector3D(2, 0, 0));

@@ -55,6 +55,7 @@ public partial class Hotspot : ISpaceTimePoint, IHotspot, IEquatable<Hotspot>
         {
             switch (TargetAssetType)
             {
+                case AssetType.Spherical:
                 case AssetType.CameraViewpointHemisphere:
                 case AssetType.WaterfallCameraViewpoint:
                     return true;

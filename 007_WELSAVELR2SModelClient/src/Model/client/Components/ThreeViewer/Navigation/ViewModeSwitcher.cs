@@ -29,7 +29,7 @@ public partial class ViewModeSwitcher(
     private Vector3D? UserPosition => Viewer.View.Position + CameraHeight;
 
     private bool HasAnyAlignedPointClouds
-        => Viewer.AlignedPointCloudIds.Any();
+        => Viewer.AlignedPointCloudIds?.Any() == true;
 
     private bool HasAnyLoadedPointCloudBoxes
         => ProjectBoundingBox.HasAnyLoadedPointCloudBoundingBoxes;
