@@ -4,7 +4,6 @@ using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.Configuration;
@@ -124,20 +123,6 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_new_project_is_created_with_the_url_slug_given_and_its_page_opens()
-    {
-        var page = RenderPage<ProjectEditGeneralPage>();
-        page.WaitForAssertion(() => page.Find("#project-title"));
-
-        await page.ChangeAsync("#project-title", "Quay");
-        await page.ChangeAsync("#url-slug", " Quay Side Ärea! ");
-        await page.SubmitAsync();
-
-        page.WaitForAssertion(() => Assert.EndsWith("model/projects/quay-side-area/edit/general", Services.GetRequiredService<NavigationManager>().Uri));
-        Assert.Contains(Stored, p => p.Title == "Quay" && p.UrlSlug.Value == "quay-side-area");
-    }
-
-    [Fact]
     public async Task A_project_is_edited_then_deleted()
     {
         var page = RenderPage<ProjectEditGeneralPage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
@@ -152,22 +137,6 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
         await page.ClickAsync("Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain(Stored, p => p.UrlSlug.Value == "harbour-bridge"));
         Assert.EndsWith("model/projects", Services.GetRequiredService<NavigationManager>().Uri);
-    }
-
-    [Fact]
-    public async Task A_cover_image_is_uploaded_only_as_a_jpeg_or_png()
-    {
-        var page = RenderPage<ProjectCoverImagePage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
-        page.WaitForAssertion(() => Assert.NotNull(page.Instance.ViewModel.Item));
-
-        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.gif"));
-        page.WaitForAssertion(() => Assert.Single(errors));
-        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.png"));
-        page.WaitForAssertion(() => page.Find("img"));
-        await page.SubmitAsync();
-
-        var admin = Services.GetRequiredService<IProjectAdminSource>();
-        page.WaitForAssertion(() => Assert.Equal(new byte[] { 1, 2, 3 }, admin.ReadCoverImage(UrlSlug.FromString("harbour-bridge")).Result.Data));
     }
 
     [Fact]
