@@ -9,6 +9,10 @@ export function create(three) {
     let rendering = false;
     let renderedMeshes = new Map();
     let highlighted = null;
+    // Tells the viewer whether Shift is held (area measuring starts only with Shift, see ThreeViewer.CanAreaMeasure).
+    const shift = e => viewer?.invokeMethodAsync('SetShiftPressed', e.shiftKey).catch(() => {});
+    document.addEventListener('keydown', shift);
+    document.addEventListener('keyup', shift);
 
     const interop = {
         three,

@@ -108,11 +108,11 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
         page.WaitForAssertion(() => page.Find("#project-title"));
 
         await page.SubmitAsync();
-        Assert.Equal(["Title cannot be empty.", "Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent));
+        page.WaitForAssertion(() => Assert.Equal(["Title cannot be empty.", "Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent)));
 
         await page.ChangeAsync("#project-title", "!!!");
         await page.SubmitAsync();
-        Assert.Equal(["Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent));
+        page.WaitForAssertion(() => Assert.Equal(["Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent)));
 
         await page.ChangeAsync("#project-title", "Harbour Bridge");
         Assert.Equal("harbour-bridge", page.Instance.ViewModel.Slug);
@@ -136,7 +136,7 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
 
         await page.ClickAsync("Delete");
         page.WaitForAssertion(() => Assert.DoesNotContain(Stored, p => p.UrlSlug.Value == "harbour-bridge"));
-        Assert.EndsWith("model/projects", Services.GetRequiredService<NavigationManager>().Uri);
+        page.WaitForAssertion(() => Assert.EndsWith("model/projects", Services.GetRequiredService<NavigationManager>().Uri));
     }
 
     [Fact]

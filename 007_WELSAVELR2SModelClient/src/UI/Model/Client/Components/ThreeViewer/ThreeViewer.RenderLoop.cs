@@ -27,6 +27,12 @@ public partial class ThreeViewer
     }
 
     /// <summary>
+    ///     Called by the page's key events with whether Shift is held.
+    /// </summary>
+    [JSInvokable]
+    public void SetShiftPressed(bool isPressed) => KeyPressesUtils.SetKeyPressed(Key.Shift, isPressed);
+
+    /// <summary>
     ///     Renders a frame with the provided timestamp in milliseconds.
     /// </summary>
     /// <param name="timestamp">The timestamp in milliseconds.</param>
