@@ -4,6 +4,7 @@ using System.Net;
 using Bunit;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.Configuration;
@@ -120,6 +121,35 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
 
         page.WaitForAssertion(() => Assert.Contains("Another project already has the URL 'harbour-bridge'.", errors));
         Assert.Single(Stored, p => p.UrlSlug.Value == "harbour-bridge");
+    }
+
+    [Fact]
+    public async Task A_new_project_is_created_with_the_url_slug_given_and_its_page_opens()
+    {
+        var page = RenderPage<ProjectEditGeneralPage>();
+        page.WaitForAssertion(() => page.Find("#project-title"));
+
+        await page.ChangeAsync("#project-title", "Quay");
+        await page.ChangeAsync("#url-slug", " Quay Side Ärea! ");
+        await page.SubmitAsync();
+
+        page.WaitForAssertion(() => Assert.Contains(Stored, p => p.Title == "Quay" && p.UrlSlug.Value == "quay-side-area"));
+    }
+
+    [Fact]
+    public void A_cover_image_is_uploaded_only_as_a_jpeg_or_png()
+    {
+        var page = RenderPage<ProjectCoverImagePage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.ViewModel.Item));
+
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.gif"));
+        page.WaitForAssertion(() => Assert.Single(errors));
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.png"));
+        page.WaitForAssertion(() => page.Find("img"));
+        page.Find("form").Submit();
+
+        var store = server.Services.GetRequiredService<ModelStore>();
+        page.WaitForAssertion(() => Assert.Equal(new byte[] { 1, 2, 3 }, store.Projects.Single(p => p.Project.UrlSlug.Value == "harbour-bridge").CoverImage?.Data));
     }
 
     [Fact]

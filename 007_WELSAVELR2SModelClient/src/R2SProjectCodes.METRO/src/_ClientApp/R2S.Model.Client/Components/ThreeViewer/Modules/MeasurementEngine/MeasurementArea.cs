@@ -71,7 +71,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         public int HighlightColour { get; } = MeasurementDrawingAttributes.HighlightedColour;
         public int CurrentColour { get; } = MeasurementDrawingAttributes.CurrentColour;
         public double CurrentOpacity { get; } = MeasurementLine2DDrawable.defaultOpacity;
-        public bool IsComplete => this.CompletedLineCount == this.Lines.Count;
+        public bool IsComplete => this.PrimaryMeasurementPointsComplete && this.Lines.All(i => i.PrimaryMeasurementPointsComplete);
         public int CompletedLineCount => this.Lines.Count(i => i.IsComplete);
 
         public bool IsProjection { get; set; } = false;
