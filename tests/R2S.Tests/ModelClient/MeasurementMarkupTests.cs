@@ -115,6 +115,24 @@ public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
+    public void A_plan_area_is_complete_and_can_be_saved_once_closed_on_its_first_point()
+    {
+        var area = new MeasurementArea(new BasicId(Guid.NewGuid()), true, null!, new MeasurementService());
+        Vector3D[] corners = [new(0, 0, 0), new(4, 0, 0), new(4, 3, 0), new(0, 3, 0)];
+        for (int i = 0; i < corners.Length; i++)
+        {
+            var line = new MeasurementLine(area);
+            Invoke(line, "UpdatePosition1", corners[i]);
+            Invoke(line, "UpdatePosition2", corners[(i + 1) % corners.Length]);
+            area.Lines.Add(line);
+        }
+
+        Assert.False(area.IsComplete);
+        area.PrimaryMeasurementPointsComplete = true;
+        Assert.True(area.IsComplete);
+    }
+
+    [Fact]
     public void Distances_between_two_positions_are_shown_in_feet_and_inches_in_an_imperial_project()
     {
         var display = Render<PositionsDistanceDisplay>(parameters => parameters

@@ -131,6 +131,8 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
 
         await page.ChangeAsync("#project-title", "Quay");
         await page.ChangeAsync("#url-slug", " Quay Side Ärea! ");
+        await page.ChangeAsync("#archive-volume-size", "5");
+        page.WaitForAssertion(() => Assert.Equal("quay-side-area", page.Instance.ViewModel.Slug));
         await page.SubmitAsync();
 
         page.WaitForAssertion(() => Assert.Contains(Stored, p => p.Title == "Quay" && p.UrlSlug.Value == "quay-side-area"));
