@@ -61,7 +61,7 @@ public static class ExampleProject
             store.StructureFolders.Add(new StructureFolderRecord { StructureFolderId = siteFolderId, ProjectId = projectId, Name = "Site" });
             store.StructureFolders.Add(new StructureFolderRecord { StructureFolderId = new StructureFolderId(store.NewId()), ProjectId = projectId, Name = "Archive" });
             store.Assets.Add(new AssetRecord { Asset = panorama, StructureFolderId = siteFolderId });
-            store.Assets.Add(new AssetRecord { Asset = Asset(store, projectId, assetClass, Guid.NewGuid(), "Pump P-101", AssetType.Equipment, new Vector3Dto { X = 4, Y = 6, Z = 0 }) });
+            store.Assets.Add(new AssetRecord { Asset = Asset(store, projectId, assetClass, Guid.NewGuid(), "Pump P-101", AssetType.Equipment, new Vector3Dto { X = 9, Y = 1, Z = 0 }) });
             store.Assets.Add(new AssetRecord
             {
                 Asset = plan,

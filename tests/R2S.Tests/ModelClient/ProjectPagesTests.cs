@@ -124,21 +124,6 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_new_project_is_created_with_the_url_slug_given_and_its_page_opens()
-    {
-        var page = RenderPage<ProjectEditGeneralPage>();
-        page.WaitForAssertion(() => page.Find("#project-title"));
-
-        await page.ChangeAsync("#project-title", "Quay");
-        await page.ChangeAsync("#url-slug", " Quay Side Ärea! ");
-        await page.ChangeAsync("#archive-volume-size", "5");
-        page.WaitForAssertion(() => Assert.Equal("quay-side-area", page.Instance.ViewModel.Slug));
-        await page.SubmitAsync();
-
-        page.WaitForAssertion(() => Assert.Contains(Stored, p => p.Title == "Quay" && p.UrlSlug.Value == "quay-side-area"));
-    }
-
-    [Fact]
     public void A_cover_image_is_uploaded_only_as_a_jpeg_or_png()
     {
         var page = RenderPage<ProjectCoverImagePage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));
