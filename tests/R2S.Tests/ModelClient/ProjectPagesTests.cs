@@ -106,7 +106,7 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
     public async Task A_new_project_needs_a_title_and_a_url_slug_with_letters_or_digits_that_no_other_project_has()
     {
         var page = RenderPage<ProjectEditGeneralPage>();
-        page.WaitForAssertion(() => page.Find("#project-title"));
+        page.WaitForAssertion(() => Assert.Equal("2", page.Find("#archive-volume-size").GetAttribute("value")));
 
         await page.SubmitAsync();
         page.WaitForAssertion(() => Assert.Equal(["Title cannot be empty.", "Slug cannot be empty."], page.FindAll(".validation-message").Select(m => m.TextContent)));
