@@ -19,6 +19,7 @@ public class ComponentMapper
         component.Scale = dto.Scale?.ToVector3D();
         component.BoundingBoxId = dto.BoundingBoxId;
         component.UploadedUtc = dto.UploadedUtc;
+        component.Items ??= [];
     }
 
     public void CopyToModelItemSettings(ComponentFileSettingsDto dto, ComponentFileSettings settings)

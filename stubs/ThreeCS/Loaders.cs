@@ -1,5 +1,6 @@
 // Stand-in for the ThreeCS loaders: SVG text becomes outlines (sampled by the browser); a model loader hands back
-// an empty scene describing itself, since the stand-in reads no model geometry. Nothing is drawn.
+// a scene with the node tree of a glTF model (names and placement, read by the browser; no geometry, and no nodes
+// from FBX files), describing itself. Nothing is drawn.
 using System.Text.Json;
 using Microsoft.JSInterop;
 using WELSAVEL.R2S.Core.DataTransfer;
@@ -59,7 +60,8 @@ public abstract class ModelLoader : ThreeReference
         Scene scene = await Scene.CreateAsync(Three);
         scene.Name = url[(url.LastIndexOf('/') + 1)..];
         await Three.SetAsync(scene, "name", scene.Name);
-        string componentJson = JsonSerializer.Serialize(new { uuid = scene.Uuid, name = scene.Name, type = nameof(Scene), items = Array.Empty<object>() });
+        JsonElement[] nodes = await Three.Invoke<JsonElement[]>("loadModelNodes", scene.Reference, url, accessToken) ?? [];
+        string componentJson = JsonSerializer.Serialize(new { uuid = scene.Uuid, name = scene.Name, type = nameof(Scene), items = nodes });
         progress.Report(scene, componentJson);
     }
 }

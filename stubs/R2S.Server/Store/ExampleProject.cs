@@ -1,8 +1,11 @@
 // Stand-in for the R2S backend: an optional example project, so that the visual-model viewer has something to open.
 // When ExampleProject:Enabled is true (appsettings.json or --ExampleProject:Enabled=true) the model store starts with the
 // project "Example" (URL slug "example"): a 360° panorama asset and a plan asset in the folder "Site" (beside an empty "Archive"),
-// and a hotspot on each leading to the other, and a point cloud of the panorama's survey around them (a record only: the loader stand-in reads no file).
+// and a hotspot on each leading to the other, and a point cloud of the panorama's survey around them (its files, in the Potree 2.0 layout, are written into the model files folder; the loader stand-in draws none of it).
+// A photo of the lobby ("Lobby photo", an image asset) is where the point cloud can be cropped and exported.
 // Two older dates of the plan (at its position) give the plan's archive gallery ("More drawings") images.
+// A 3D model (component "Pump room", a small glTF document of named nodes, no geometry) is placed over the plan, and a video
+// asset "Pump start-up" in "Site" has a tiny WebM file (16x16 pixels, four frames, recorded once with Chromium's MediaRecorder).
 // Their tile images (small one-colour bitmaps, one colour per cube face) and info.json are written into the model files
 // folder (ModelFiles:Folder) as the README lays it out.
 using System.Text.Json;
@@ -20,7 +23,17 @@ public static class ExampleProject
     public static readonly Guid PanoramaResourceId = new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d02");
     public static readonly Guid PlanResourceId = new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d03");
     public static readonly Guid PointCloudResourceId = new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d04");
+    public static readonly Guid VideoResourceId = new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d07");
+    public static readonly Guid PhotoResourceId = new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d08");
     public static readonly Guid[] OlderPlanResourceIds = [new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d05"), new("0e8a5a52-6c1f-4d39-9f0e-7a3b1f2c4d06")];
+
+    private const string ModelGltf = """
+        {"asset":{"version":"2.0"},"scene":0,"scenes":[{"name":"Pump room","nodes":[0]}],
+         "nodes":[{"name":"Pump room","children":[1,2]},{"name":"Walls"},{"name":"Pump P-101","translation":[4,-4,0]}]}
+        """;
+
+    private const string VideoWebm =
+        "GkXfo59ChoEBQveBAULygQRC84EIQoKEd2VibUKHgQRChYECGFOAZwEAAAAAAAJIEU2bdLlNu4tTq4QVSalmU6yBbk27i1OrhBZUrmtTrIGTTbuLU6uEH0O2dVOsgdRNu4xTq4QcU7trU6yCAjbsrgAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAVSalmoCrXsYMPQkBEiYREO5wITYCGQ2hyb21lV0GGQ2hyb21lFlSua7yuuteBAXPFhx3qfZyIih+DgQFV7oEBhoVWX1ZQOOCdsIEQuoEQU8CBAVWwkFWxgQFVuYECVbqBDVW7gQEfQ7Z1AQAAAAAAAVbngQCg5aG6gQAAALACAJ0BKhAAEAAABwiFhYiZhIgBJBATrVAfwBBn7iD+Ux/+fmd24v6rf/4Tr/hOv+E6//hGAHWhpqak7oEBpZ8QAgCdASoQABAAAYcIhYWImYSICAIADA1gAP7+TeAAoM2hrYEA+QDxAQAAEBQAGAc4CDU/8s1A3AD++/8p/8s/YO9u/5aF/+o1fqgN//UHgHWhmKaW7oEBpZGxAQAGEFwAGAAYWC/0AAgAAPuBAKDMoayBAfQAsQEAABAJIADAAYH/oGAGEP7zpP//mBm3Yo7/+YG//rzAQu4d/660AHWhmKaW7oEBpZGxAQAGEFQAGAAYWC/0AAgAAPuB+aDNoayBAu4AsQEAABAJIADAAYH/oGAHeP7/Ocb/8mvDXa9/5Nl//fkh+V8JP/vtgHWhmKaW7oEBpZGxAQAGEEwAGAAYWC/0AAgAAPuCAfQcU7trjbuLs4EAt4b3gQHxgdQ=";
 
     private const int TileSize = 64;
     private const int TileLevels = 3;
@@ -81,6 +94,20 @@ public static class ExampleProject
                     BoundingBox = new BoundingBoxDto { AssetId = olderPlan.AssetId, MinWorldX = 0, MinWorldY = 0, MinWorldZ = -1, MaxWorldX = 10, MaxWorldY = 10, MaxWorldZ = 4 },
                 });
             }
+            store.Assets.Add(new AssetRecord { Asset = Asset(store, projectId, assetClass, VideoResourceId, "Pump start-up", AssetType.Video, null), StructureFolderId = siteFolderId });
+            int componentId = store.NewId();
+            store.Components.Add(new ComponentRecord
+            {
+                ProjectId = projectId,
+                Data = System.Text.Encoding.UTF8.GetBytes(ModelGltf),
+                Component = new ComponentDto
+                {
+                    ComponentId = componentId, ResourceId = Guid.NewGuid(), Name = "Pump room", FileName = $"{componentId}.gltf", Format = ComponentFormat.Gltf,
+                    Position = new Vector3Dto { X = 5, Y = 5, Z = 0 }, Orientation = new Vector3Dto(), Scale = new Vector3Dto { X = 1, Y = 1, Z = 1 },
+                    BoundingBox = new BoundingBoxDto { ComponentId = componentId, MinWorldX = 0, MinWorldY = 0, MinWorldZ = -1, MaxWorldX = 10, MaxWorldY = 10, MaxWorldZ = 4 },
+                    UploadedUtc = DateTime.UtcNow,
+                },
+            });
             store.Hotspots.Add(new HotspotDto
             {
                 HotspotId = new HotspotId(store.NewId()), ParentAssetId = plan.AssetId, AssociatedAssetId = panorama.AssetId!.Value,
@@ -92,6 +119,8 @@ public static class ExampleProject
                 HotspotId = new HotspotId(store.NewId()), ParentAssetId = panorama.AssetId, AssociatedAssetId = plan.AssetId!.Value,
                 AssociatedAssetClassId = assetClass.AssetClassId!.Value, AssociatedAssetType = AssetType.Plan, XOrPan = 0, YOrTilt = -0.5,
             });
+            // A photo of the lobby (a non-panorama asset): with the 3D model drawn, the point cloud can be cropped and exported there.
+            store.Assets.Add(new AssetRecord { Asset = Asset(store, projectId, assetClass, PhotoResourceId, "Lobby photo", AssetType.Image, new Vector3Dto { X = 4, Y = 5, Z = 1.5 }), StructureFolderId = siteFolderId });
             store.Surveys.Add(new SurveyDto { SurveyId = panorama.SurveyId, ProjectId = projectId, Name = "Lobby survey", Date = DateTime.Today });
             store.PointClouds.Add(new PointCloudRecord
             {
@@ -109,8 +138,12 @@ public static class ExampleProject
         string folder = Path.GetFullPath(configuration["ModelFiles:Folder"] ?? "model-files");
         WriteTiles(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-file", PanoramaResourceId.ToString(), "tile"), 6);
         WriteTiles(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-file", PlanResourceId.ToString(), "tile"), 1);
+        WriteTiles(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-file", PhotoResourceId.ToString(), "tile"), 1, 200);
+        WritePointCloud(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "pointcloud", "file", "lobby-scan"));
         for (int i = 0; i < OlderPlanResourceIds.Length; i++)
             WriteTiles(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-file", OlderPlanResourceIds[i].ToString(), "tile"), 1, 120 + 60 * i);
+        Directory.CreateDirectory(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-document"));
+        File.WriteAllBytes(Path.Combine(folder, "projects", ProjectResourceId.ToString(), "asset-document", VideoResourceId + ".webm"), Convert.FromBase64String(VideoWebm));
     }
 
     private static AssetDto Asset(ModelStore store, ProjectId projectId, AssetClassDto assetClass, Guid resourceId, string name, AssetType type, Vector3Dto position) =>
@@ -155,6 +188,50 @@ public static class ExampleProject
         };
         File.WriteAllText(Path.Combine(Path.GetDirectoryName(folder)!, "info.json"), JsonSerializer.Serialize(info));
         File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(folder)!, "thumbnail.bmp"), Bitmap(red, 255, 60));
+    }
+
+    /// <summary>
+    /// The lobby scan in the Potree 2.0 layout the point-cloud URL names (lobby-scan/metadata.json beside hierarchy.bin and octree.bin):
+    /// one octree node holding points every 0.5 m on the floor and the four walls of the 10 x 10 x 4 m room, positions only
+    /// (int32 x, y, z times the scale plus the offset).
+    /// </summary>
+    private static void WritePointCloud(string folder)
+    {
+        Directory.CreateDirectory(folder);
+        var points = new List<(double X, double Y, double Z)>();
+        for (double a = 0; a <= 10; a += 0.5)
+        {
+            for (double b = 0; b <= 10; b += 0.5)
+                points.Add((a, b, 0));
+            for (double z = 0.5; z <= 4; z += 0.5)
+                points.AddRange([(a, 0, z), (a, 10, z), (0, a, z), (10, a, z)]);
+        }
+
+        const double scale = 0.001;
+        var octree = new MemoryStream();
+        var writer = new BinaryWriter(octree);
+        foreach (var (x, y, z) in points)
+        {
+            writer.Write((int)Math.Round(x / scale));
+            writer.Write((int)Math.Round(y / scale));
+            writer.Write((int)Math.Round((z + 1) / scale));
+        }
+        File.WriteAllBytes(Path.Combine(folder, "octree.bin"), octree.ToArray());
+
+        var hierarchy = new byte[22];
+        hierarchy[0] = 1; // a leaf node
+        BitConverter.TryWriteBytes(hierarchy.AsSpan(2), points.Count);
+        BitConverter.TryWriteBytes(hierarchy.AsSpan(14), octree.Length);
+        File.WriteAllBytes(Path.Combine(folder, "hierarchy.bin"), hierarchy);
+
+        File.WriteAllText(Path.Combine(folder, "metadata.json"), JsonSerializer.Serialize(new
+        {
+            version = "2.0", name = "lobby-scan", points = points.Count, projection = "", encoding = "DEFAULT",
+            hierarchy = new { firstChunkSize = hierarchy.Length, stepSize = 4, depth = 0 },
+            offset = new[] { 0.0, 0.0, -1.0 }, scale = new[] { scale, scale, scale }, spacing = 0.5,
+            boundingBox = new { min = new[] { 0.0, 0.0, -1.0 }, max = new[] { 10.0, 10.0, 4.0 } },
+            attributes = new[] { new { name = "position", description = "", size = 12, numElements = 3, elementSize = 4, type = "int32" } },
+        }));
     }
 
     /// <summary>

@@ -142,3 +142,24 @@ export function svgShapes(svgText) {
         host.remove();
     }
 }
+
+// Reads the node tree of a glTF model (a .gltf document, or the JSON chunk of a .glb) into plain objects under the scene,
+// with new uuids, and describes them ({ uuid, name, type, items }). Other files (FBX) give no nodes.
+export async function loadModelNodes(scene, url, accessToken) {
+    const response = await fetch(url, { headers: accessToken ? { Authorization: `Bearer ${accessToken}` } : {} });
+    const bytes = new Uint8Array(response.ok ? await response.arrayBuffer() : 0);
+    const isGlb = new TextDecoder().decode(bytes.subarray(0, 4)) === 'glTF';
+    const text = new TextDecoder().decode(isGlb ? bytes.subarray(20, 20 + new DataView(bytes.buffer).getUint32(12, true)) : bytes);
+    let gltf;
+    try { gltf = JSON.parse(text); } catch { return []; }
+    const load = (parent, index) => {
+        const node = gltf.nodes?.[index] ?? {};
+        const item = create(node.mesh === undefined ? 'Object3D' : 'Mesh', crypto.randomUUID());
+        item.name = node.name ?? '';
+        const [x, y, z] = node.translation ?? [0, 0, 0];
+        item.position = { x, y, z };
+        add(parent, item);
+        return { uuid: item.uuid, name: item.name, type: item.type, items: (node.children ?? []).map(child => load(item, child)) };
+    };
+    return (gltf.scenes?.[gltf.scene ?? 0]?.nodes ?? []).map(index => load(scene, index));
+}

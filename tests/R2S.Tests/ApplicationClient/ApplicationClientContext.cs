@@ -29,7 +29,7 @@ using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 public abstract class ApplicationClientContext : BunitContext, IAsyncLifetime
 {
     private readonly List<string> logMessages = [];
-    private WebApplication server = null!;
+    protected WebApplication server = null!;
 
     protected HttpClient HttpClient { get; private set; } = null!;
 
@@ -50,26 +50,21 @@ public abstract class ApplicationClientContext : BunitContext, IAsyncLifetime
 
     protected SecurityContext Security => Services.GetRequiredService<SecurityContext>();
 
+    /// <summary>
+    /// Gets the arguments the stand-in server starts with, besides its address.
+    /// </summary>
+    protected virtual string[] ServerArguments => [];
+
     async Task IAsyncLifetime.InitializeAsync()
     {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"], builder => builder.Logging.AddProvider(new LogCapture(logMessages)));
+        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0", .. ServerArguments], builder => builder.Logging.AddProvider(new LogCapture(logMessages)));
         await server.StartAsync();
         string address = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single();
         HttpClient = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(address) };
 
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddLocalization();
-        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
-        Services.AddSingleton(new AuthenticationOptionsSettings { IsFormsAuthenticationEnabled = true });
-        Services.AddSingleton(new IconSettings());
-        Services.AddSingleton(new FeaturesSettings());
-        Services.AddSingleton<AuthenticationStateProvider, SignedOutStateProvider>();
-        Services.AddSingleton(new ServiceContext(HttpClient));
-        Services.AddSingleton<SecurityContext>();
-        Services.AddSingleton<BusyOverlayService>();
-        Services.AddSingleton<WELSAVEL.R2S.Core.Client.Utility.AccessTokenWrapper>();
-        Services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
+        AddServices();
         Services.AddSingleton(s =>
         {
             var errorService = ActivatorUtilities.CreateInstance<ErrorService>(s);
@@ -88,6 +83,25 @@ public abstract class ApplicationClientContext : BunitContext, IAsyncLifetime
             }
         };
         Services.AddSingleton(prompts);
+        await SetUpAsync();
+    }
+
+    /// <summary>
+    /// Registers what the pages inject; the prompts and errors are registered after it.
+    /// </summary>
+    protected virtual void AddServices()
+    {
+        Services.AddLocalization();
+        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
+        Services.AddSingleton(new AuthenticationOptionsSettings { IsFormsAuthenticationEnabled = true });
+        Services.AddSingleton(new IconSettings());
+        Services.AddSingleton(new FeaturesSettings());
+        Services.AddSingleton<AuthenticationStateProvider, SignedOutStateProvider>();
+        Services.AddSingleton(new ServiceContext(HttpClient));
+        Services.AddSingleton<SecurityContext>();
+        Services.AddSingleton<BusyOverlayService>();
+        Services.AddSingleton<WELSAVEL.R2S.Core.Client.Utility.AccessTokenWrapper>();
+        Services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
         foreach (Type contract in typeof(IUserAdminService).Assembly.GetTypes().Concat(typeof(ILoginService).Assembly.GetTypes()).Where(t => t.IsInterface))
         {
             Type callerType = typeof(ServiceCaller<>).MakeGenericType(contract);
@@ -99,6 +113,11 @@ public abstract class ApplicationClientContext : BunitContext, IAsyncLifetime
             Services.AddTransient(type);
         }
     }
+
+    /// <summary>
+    /// Prepares what the tests share, once the services are registered.
+    /// </summary>
+    protected virtual Task SetUpAsync() => Task.CompletedTask;
 
     async Task IAsyncLifetime.DisposeAsync()
     {

@@ -1,24 +1,13 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
 using R2S.Tests.ApplicationClient;
 using Telerik.DataSource;
-using WELSAVEL.R2S.Client;
 using WELSAVEL.R2S.Core.Client.Components;
-using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
-using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Assets.AssetEdit;
@@ -27,60 +16,14 @@ using WELSAVEL.R2S.Model.Client.Areas.Tags;
 using WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit;
 using WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit.Components;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Tags;
 
 /// <summary>
 /// The asset and tag pages of a project, rendered with the program's own start-up against the stand-in server in process,
 /// logged in as the administrator; prompts are answered Yes.
 /// </summary>
-public class AssetTagPagesTests : BunitContext, IAsyncLifetime
+public class AssetTagPagesTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private Project project = null!;
     private Notification? notification;
-
-    private sealed class TestStartup(Uri address) : ClientStartup
-    {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var prompts = Services.GetRequiredService<PromptDialogService>();
-        prompts.CurrentDialogChanged += (_, _) =>
-        {
-            if (prompts.CurrentDialog is { } dialog)
-                prompts.Close(dialog.ButtonType == DialogButtonType.YesNo ? DialogResult.Yes : DialogResult.Ok);
-        };
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
-
-        var created = await Services.GetRequiredService<IProjectAdminSource>().Create(
-            new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        await server.DisposeAsync();
-    }
 
     private async Task<Asset> CreateAssetAsync(string name, Vector3D? position = null)
     {
@@ -89,23 +32,6 @@ public class AssetTagPagesTests : BunitContext, IAsyncLifetime
         asset.AssetType = AssetType.Image;
         asset.Position = position;
         return await project.Assets.SaveAsset(asset);
-    }
-
-    private async Task<TagDataset> CreateDatasetAsync(string name)
-    {
-        var dataset = await project.TagDatasets.CreateNew();
-        dataset.Name = name;
-        dataset.IsActive = true;
-        dataset.CanAddTags = true;
-        return await project.TagDatasets.SaveTagDataset(dataset);
-    }
-
-    private async Task<Tag> CreateTagAsync(TagDataset dataset, string name)
-    {
-        var tag = await project.Tags.CreateNew();
-        tag.Name = name;
-        tag.TagDatasetId = dataset.TagDatasetId;
-        return await project.Tags.CreateTag(tag);
     }
 
     private IRenderedComponent<TPage> RenderPage<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent =>

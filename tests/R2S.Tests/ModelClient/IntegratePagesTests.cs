@@ -1,20 +1,11 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
-using WELSAVEL.R2S.Client;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Dialogs;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.Integrate;
@@ -24,8 +15,6 @@ using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetEdit.Component
 using WELSAVEL.R2S.Model.Client.Areas.TagDatasets.Pages.TagDatasetList;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.Tags.MetadataFilters;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 
@@ -33,61 +22,9 @@ using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 /// The R2S Integrate pages of a project (tag datasets, filter presets, components), rendered with the program's own
 /// start-up against the stand-in server in process, logged in as the administrator; prompts are answered Yes.
 /// </summary>
-public class IntegratePagesTests : BunitContext, IAsyncLifetime
+public class IntegratePagesTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private Project project = null!;
     private Notification? notification;
-
-    private sealed class TestStartup(Uri address) : ClientStartup
-    {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var prompts = Services.GetRequiredService<PromptDialogService>();
-        prompts.CurrentDialogChanged += (_, _) =>
-        {
-            if (prompts.CurrentDialog is { } dialog)
-                prompts.Close(dialog.ButtonType == DialogButtonType.YesNo ? DialogResult.Yes : DialogResult.Ok);
-        };
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
-
-        var created = await Services.GetRequiredService<IProjectAdminSource>().Create(
-            new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        await server.DisposeAsync();
-    }
-
-    private async Task<TagDataset> CreateDatasetAsync(string name)
-    {
-        var dataset = await project.TagDatasets.CreateNew();
-        dataset.Name = name;
-        dataset.IsActive = true;
-        return await project.TagDatasets.SaveTagDataset(dataset);
-    }
 
     private IRenderedComponent<TPage> RenderPage<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent =>
         Render<TPage>(builder =>
@@ -122,8 +59,6 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
             await Task.Delay(100);
         }
     }
-
-    private ServiceCaller<T> Caller<T>() => Services.GetRequiredService<ServiceContext>().GetService<T>();
 
     [Fact]
     public void The_overview_links_the_administrator_to_the_datasets_presets_and_components_pages()
@@ -186,7 +121,7 @@ public class IntegratePagesTests : BunitContext, IAsyncLifetime
 
         page.WaitForAssertion(() => Assert.NotNull(page.Instance.ViewModel.Item?.TagDatasetId));
         Assert.Equal(["Valves"], (await project.TagDatasets.FindAll()).Select(dataset => dataset.Name));
-        Assert.EndsWith($"/integrate/datasets/tags/{page.Instance.ViewModel.Item!.TagDatasetIntId}", Services.GetRequiredService<NavigationManager>().Uri);
+        page.WaitForAssertion(() => Assert.EndsWith($"/integrate/datasets/tags/{page.Instance.ViewModel.Item!.TagDatasetIntId}", Services.GetRequiredService<NavigationManager>().Uri));
 
         await On(page, "a.btn-danger", e => e.Click());
 

@@ -1,17 +1,11 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using System.Reflection;
 using Bunit;
 using Codify.Common.WebServices;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
-using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Measurements;
@@ -19,58 +13,25 @@ using WELSAVEL.R2S.Model.Client.Components.Measurements;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Remote;
-using WELSAVEL.R2S.Model.WebServiceContracts.Services;
-using R2S.Server.Hosting;
 
 /// <summary>
 /// The measurement and markup tools of the viewer: their lists, their computations and their saving, against the server in process
 /// as the administrator.
 /// </summary>
-public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
+public class MeasurementMarkupTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private HttpClient httpClient = null!;
-    private Project project = null!;
     private Asset asset = null!;
 
-    async Task IAsyncLifetime.InitializeAsync()
+    protected override DisplayMeasurementUnit Units => DisplayMeasurementUnit.English;
+
+    protected override async Task SetUpAsync()
     {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        string address = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single();
-        httpClient = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(address) };
-        var serviceContext = new ServiceContext(httpClient);
-        await serviceContext.GetService<ILoginService>().CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddLocalization();
-        Services.AddSingleton<MeasurementService>();
-        Services.AddSingleton<SecurityContext>();
-        Services.AddSingleton(httpClient);
-        foreach (Type contract in typeof(IAssetService).Assembly.GetTypes().Where(t => t.IsInterface && t.Namespace == typeof(IAssetService).Namespace))
-        {
-            Services.AddSingleton(typeof(IServiceCaller<>).MakeGenericType(contract), _ => typeof(ServiceContext).GetMethod(nameof(ServiceContext.GetService))!.MakeGenericMethod(contract).Invoke(serviceContext, null)!);
-        }
-
-        Services.AddSingleton<IProjectSource, RemoteProjectSource>();
-
-        var projectAdmin = new RemoteProjectAdminSource(serviceContext.GetService<IProjectService>(), serviceContext.GetService<IProjectGroupService>());
-        var created = await projectAdmin.Create(new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultHotspotRange = 5, DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.English }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
+        await base.SetUpAsync();
         asset = await project.Assets.CreateNew<SphericalImageAsset>();
         asset.Name = "Deck 360";
         asset.AssetType = AssetType.Spherical;
         asset.Position = new Vector3D(0, 0, 0);
         asset = await project.Assets.SaveAsset(asset);
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        httpClient.Dispose();
-        await server.DisposeAsync();
     }
 
     [Fact]
@@ -172,6 +133,37 @@ public class MeasurementMarkupTests : BunitContext, IAsyncLifetime
 
         await Assert.ThrowsAsync<FaultException>(() => project.Markups.SaveMarkupPolygon(mine));
         Assert.Equal("Widened", (await project.Markups.GetPolygonMarkup(mine.MarkupPolygonId!.Value)).Description);
+    }
+
+    [Fact]
+    public async Task Locking_a_markup_in_its_edit_form_saves_the_lock_and_opens_it_read_only_afterwards()
+    {
+        var polygon = new MarkupPolygon(project.Context) { Name = "Guard", ParentAssetId = asset.AssetId, MarkupType = MarkupType.Data };
+        polygon.PolygonPoints = [new MarkupPolygonPoint(project.Context) { XOrPan = 0, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 0 }, new MarkupPolygonPoint(project.Context) { XOrPan = 1, YOrTilt = 1 }];
+        await project.Markups.CreateMarkupPolygon(polygon);
+        Locator.Services = Services;
+        var notification = Render<WELSAVEL.R2S.Core.Client.Components.Notification>().Instance;
+        async Task<IRenderedComponent<WELSAVEL.R2S.Model.Client.Areas.Annotations.Components.MarkupPolygonEdit>> Open(MarkupPolygon markup)
+        {
+            var edit = Render<WELSAVEL.R2S.Model.Client.Areas.Annotations.Components.MarkupPolygonEdit>(parameters => parameters
+                .AddCascadingValue(project).AddCascadingValue(notification).Add(p => p.SelectedMarkupPolygon, markup));
+            await edit.InvokeAsync(() => edit.Instance.LoadEntity(null, false));
+            edit.Render();
+            return edit;
+        }
+
+        var form = await Open((await project.Markups.GetPolygonsForAsset(asset)).Single());
+        Assert.True(form.Find("#markup-save").HasAttribute("disabled"));
+        form.Find("#markup-polygon-locked").Change(true);
+        Assert.False(form.Find("#markup-save").HasAttribute("disabled"));
+        await form.Find("form").SubmitAsync();
+
+        var locked = (await project.Markups.GetPolygonsForAsset(asset)).Single();
+        Assert.True(locked.IsLocked);
+        var reopened = await Open(locked);
+        Assert.True(reopened.Find("#markup-polygon-locked").HasAttribute("checked"));
+        Assert.True(reopened.Find("#markup-polygon-locked").HasAttribute("disabled"));
+        Assert.True(reopened.Find("#markup-polygon-name").HasAttribute("disabled"));
     }
 
     [Fact]

@@ -1,25 +1,13 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
 using R2S.Server.Store;
 using R2S.Tests.ApplicationClient;
-using WELSAVEL.R2S.Client;
 using WELSAVEL.R2S.Core.Client.Components;
-using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Dialogs;
-using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
-using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectDashboard;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit;
@@ -33,53 +21,8 @@ using WELSAVEL.R2S.Model.Source;
 /// The project pages: their tabs lead to their routes, and the pages list, create, edit and delete projects, rendered with the
 /// program's own start-up against the stand-in server in process, logged in as the administrator; prompts are answered Yes.
 /// </summary>
-public class ProjectPagesTests : BunitContext, IAsyncLifetime
+public class ProjectPagesTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private readonly List<string> errors = [];
-
-    private sealed class TestStartup(Uri address) : ClientStartup
-    {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var prompts = Services.GetRequiredService<PromptDialogService>();
-        prompts.CurrentDialogChanged += (_, _) =>
-        {
-            if (prompts.CurrentDialog is { } dialog)
-                prompts.Close(dialog.ButtonType == DialogButtonType.YesNo ? DialogResult.Yes : DialogResult.Ok);
-        };
-        Services.GetRequiredService<ErrorService>().OnError += (_, e) => errors.Add(e.Message);
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
-
-        await Services.GetRequiredService<IProjectAdminSource>().Create(
-            new ProjectEditModel { Title = "Harbour Bridge", ArchiveVolumeSize = 2, DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        await server.DisposeAsync();
-    }
-
     private IEnumerable<ProjectEditBasicInfoDto> Stored => server.Services.GetRequiredService<ModelStore>().Projects.Select(p => p.Project);
 
     private IRenderedComponent<TPage> RenderPage<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent =>
@@ -119,7 +62,7 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
         Assert.Equal("harbour-bridge", page.Instance.ViewModel.Slug);
         await page.SubmitAsync();
 
-        page.WaitForAssertion(() => Assert.Contains("Another project already has the URL 'harbour-bridge'.", errors));
+        page.WaitForAssertion(() => Assert.Contains("Another project already has the URL 'harbour-bridge'.", Errors));
         Assert.Single(Stored, p => p.UrlSlug.Value == "harbour-bridge");
     }
 
@@ -130,7 +73,7 @@ public class ProjectPagesTests : BunitContext, IAsyncLifetime
         page.WaitForAssertion(() => Assert.NotNull(page.Instance.ViewModel.Item));
 
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.gif"));
-        page.WaitForAssertion(() => Assert.Single(errors));
+        page.WaitForAssertion(() => Assert.Single(Errors));
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "cover.png"));
         page.WaitForAssertion(() => page.Find("img"));
         page.Find("form").Submit();

@@ -1,22 +1,12 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
 using ClosedXML.Excel;
-using Codify.Common.WebServices;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
-using WELSAVEL.R2S.Client;
-using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Filtering;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 using WELSAVEL.R2S.Model.Client.Components;
@@ -26,7 +16,6 @@ using WELSAVEL.R2S.Model.Client.Components.Positions;
 using WELSAVEL.R2S.Model.Client.Components.QuickSearch;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.Tags.MetadataFilters;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
@@ -36,47 +25,18 @@ using WELSAVEL.R2S.R2SViewer.Core;
 /// The viewer's search, dataset and point-cloud tools, rendered with the program's own start-up against the stand-in server in process,
 /// logged in as the administrator.
 /// </summary>
-public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
+public class SearchDatasetPointCloudTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private Project project = null!;
     private TagDataset dataset = null!;
     private TagDatasetMetadataSchemaId kind, pressure;
 
-    private sealed class TestStartup(Uri address) : ClientStartup
+    protected override DisplayMeasurementUnit Units => DisplayMeasurementUnit.Feet;
+
+    protected override async Task SetUpAsync()
     {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
-
-        var created = await Services.GetRequiredService<IProjectAdminSource>().Create(
-            new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Feet }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
-
-        dataset = await project.TagDatasets.CreateNew();
-        dataset.Name = "Valves";
-        dataset.IsActive = true;
-        dataset.CanAddTags = true;
-        dataset = await project.TagDatasets.SaveTagDataset(dataset);
-        var schemas = Services.GetRequiredService<ServiceContext>().GetService<ITagDatasetMetadataSchemaService>();
+        await base.SetUpAsync();
+        dataset = await CreateDatasetAsync("Valves");
+        var schemas = Caller<ITagDatasetMetadataSchemaService>();
         foreach (var (name, type) in new[] { ("Kind", MetadataType.String), ("Pressure", MetadataType.Integer) })
             await schemas.CallAsync(s => s.CreateTagDatasetMetadataSchema(new TagDatasetMetadataSchemaDto { TagDatasetId = dataset.TagDatasetId!.Value, Name = name, MetadataType = type.ToString() }));
         var created_ = await project.TagDatasetMetadataSchemas.GetTagMetadataSchema(dataset.TagDatasetId!.Value);
@@ -93,12 +53,6 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
             await project.Tags.SetStringMetadata(tag.TagId!.Value, kind, null, type);
             await project.Tags.SetIntegerMetadata(tag.TagId!.Value, pressure, null, bar);
         }
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        await server.DisposeAsync();
     }
 
     private TagMetadataFilterDescriptor Descriptor(TagDatasetMetadataSchemaId schema, MetadataType type, DataFilterOperator op, object value) =>
@@ -138,7 +92,7 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void A_value_typed_into_a_filter_control_of_the_filters_drawer_becomes_the_filter_and_searches_again()
+    public async Task A_value_typed_into_a_filter_control_of_the_filters_drawer_becomes_the_filter_and_searches_again()
     {
         var state = Services.GetRequiredService<QuickSearchState>();
         var filter = Filter("Pressure", MetadataType.Integer, pressure);
@@ -148,8 +102,8 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
         Services.GetRequiredService<IDatasetState>().Activate(MetadataType.UserDefined);
 
         var drawer = Render<MetadataFilters>(p => p.AddCascadingValue(project).Add(x => x.ProjectActiveTab, new ProjectActiveTab()));
-        drawer.Find(".metadata-filter-control select").Change(nameof(DataFilterOperator.IsGreaterThan));
-        drawer.Find(".metadata-filter-control input").Change("5");
+        await drawer.InvokeAsync(() => drawer.Find(".metadata-filter-control select").Change(nameof(DataFilterOperator.IsGreaterThan)));
+        await drawer.InvokeAsync(() => drawer.Find(".metadata-filter-control input").Change("5"));
 
         Assert.Equal(DataFilterOperator.IsGreaterThan, filter.Operator);
         Assert.Equal(5, filter.Value);
@@ -251,6 +205,20 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
+    public void The_point_limit_is_shown_in_millions_and_given_to_the_point_clouds_in_points()
+    {
+        var settings = Services.GetRequiredService<GlobalVisualSettings>();
+        var panel = Render<PointCloudViewerSettingsPanel>(p => p.Add(x => x.CurrentProject, project));
+        Assert.Equal("5", panel.Find("#PointCloudLimit").GetAttribute("value"));
+
+        panel.Find("#PointCloudLimit").Change("2.5");
+        Assert.Equal(2_500_000, settings.PointCloudViewerSettings.PointCloudLimit);
+
+        panel.Find("#PointCloudQuality").Change("High");
+        Assert.Equal("5", panel.Find("#PointCloudLimit").GetAttribute("value"));
+    }
+
+    [Fact]
     public void Feet_and_inches_typed_into_a_position_input_give_the_position_in_metres()
     {
         Vector3D? position = null;
@@ -300,5 +268,48 @@ public class SearchDatasetPointCloudTests : BunitContext, IAsyncLifetime
         var aligned = await (await project.Assets.GetById(assetId)).GetAlignedPointClouds();
 
         Assert.Equal("Deck scan", aligned.Single().Name);
+    }
+
+    [Fact]
+    public void The_export_panel_gives_the_point_clouds_a_clipping_box_sized_by_its_inputs_and_exports_only_a_picked_box()
+    {
+        var viewer = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer();
+        var pointClouds = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudViewer(viewer, null!, new Uri("http://localhost/"), null!, new PointCloudViewerSettings());
+        typeof(WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer).GetProperty("PointCloudViewer")!.SetValue(viewer, pointClouds);
+
+        var panel = Render<PointCloudExportDialogPanel>(p => p.Add(x => x.Viewer, viewer));
+        panel.WaitForAssertion(() => panel.Find("#PointCloudExportDepth").Change("3.5"));
+        panel.Find("#PointCloudExportHeight").Change("-1");
+
+        var engine = pointClouds.PointCloudClippingEngine;
+        Assert.Equal((0.0, 3.5, 0.0), (engine.Width, engine.Depth, engine.Height));
+        Assert.True(panel.Find("#PointCloudExportButton").HasAttribute("disabled"));
+    }
+
+    [Fact]
+    public async Task Dragging_a_handle_of_the_clipping_box_moves_only_its_face_within_the_size_limits()
+    {
+        var viewer = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer();
+        typeof(WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer).GetProperty("PointCloudViewer")!.SetValue(viewer,
+            new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudViewer(viewer, null!, new Uri("http://localhost/"), null!, new PointCloudViewerSettings()));
+        Render<PointCloudExportDialogPanel>(p => p.Add(x => x.Viewer, viewer));
+        var engine = viewer.PointCloudViewer.PointCloudClippingEngine;
+        (engine.Center, engine.Width, engine.Depth, engine.Height) = (new Vector3D(5, 5, 1), 2, 2, 2);
+        var handleType = engine.GetType().Assembly.GetType(engine.GetType().Namespace + ".Drawables.ScaleHandleDrawable")!;
+        var maxXHandle = (WELSAVEL.R2S.R2SViewer.Core.Drawables.IPointerInteractive)Activator.CreateInstance(handleType, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance,
+            null, [engine, new ScaleHandleId(1), 0xff0000, 0.6f, false, null, null], null)!;
+        handleType.GetProperty("Selected", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(maxXHandle, true);
+        var args = new WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractionEventArgs(maxXHandle, 0, 0);
+
+        await maxXHandle.OnMouseDown(new WELSAVEL.R2S.Mathematics.SphericalCoordinate(0, 0, 1), args);
+        await maxXHandle.OnMouseMove(new WELSAVEL.R2S.Mathematics.SphericalCoordinate(0.1, 0, 1), args);
+
+        Assert.True(engine.Width > 2);
+        Assert.Equal(4, engine.Center!.Value.X - engine.Width / 2, 9);
+        Assert.Equal((5.0, 2.0), (engine.Center.Value.Y, engine.Depth));
+
+        var (center, width) = (engine.Center, engine.Width);
+        await maxXHandle.OnMouseMove(new WELSAVEL.R2S.Mathematics.SphericalCoordinate(-Math.PI / 2, 0, 1), args);
+        Assert.Equal((center, width), (engine.Center, engine.Width));
     }
 }

@@ -1,29 +1,24 @@
 namespace R2S.Tests.ModelClient;
 
 using System.Net;
+using System.Numerics;
 using System.Net.Http.Headers;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
 using Telerik.Blazor.Components;
-using WELSAVEL.R2S.Client;
 using WELSAVEL.R2S.Core.Client.Components;
 using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.Dialogs;
+using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
 using WELSAVEL.R2S.Model.Client.Components;
+using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
-using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Tags;
 using WELSAVEL.R2S.Model.WebServiceContracts.Services;
 using WELSAVEL.R2S.R2SViewer.Core;
@@ -32,76 +27,15 @@ using WELSAVEL.R2S.R2SViewer.Core;
 /// The tabs of the viewer's tag side pane and its tag editor, rendered with the program's own start-up against the stand-in
 /// server in process, logged in as the administrator; prompts are answered Yes and their titles kept.
 /// </summary>
-public class TagSidePaneTests : BunitContext, IAsyncLifetime
+public class TagSidePaneTests : ModelClientContext
 {
-    private readonly List<string> prompts = [];
-    private WebApplication server = null!;
-    private Project project = null!;
     private TagDataset valves = null!;
     private Notification? notification;
 
-    private sealed class TestStartup(Uri address) : ClientStartup
+    protected override async Task SetUpAsync()
     {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var dialogs = Services.GetRequiredService<PromptDialogService>();
-        dialogs.CurrentDialogChanged += (_, _) =>
-        {
-            if (dialogs.CurrentDialog is { } dialog)
-            {
-                prompts.Add(dialog.Title);
-                dialogs.Close(dialog.ButtonType == DialogButtonType.YesNo ? DialogResult.Yes : DialogResult.Ok);
-            }
-        };
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
-
-        var created = await Services.GetRequiredService<IProjectAdminSource>().Create(
-            new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
+        await base.SetUpAsync();
         valves = await CreateDatasetAsync("Valves");
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        await server.DisposeAsync();
-    }
-
-    private async Task<TagDataset> CreateDatasetAsync(string name)
-    {
-        var dataset = await project.TagDatasets.CreateNew();
-        dataset.Name = name;
-        dataset.IsActive = true;
-        dataset.CanAddTags = true;
-        return await project.TagDatasets.SaveTagDataset(dataset);
-    }
-
-    private async Task<Tag> CreateTagAsync(TagDataset dataset, string name)
-    {
-        var tag = await project.Tags.CreateNew();
-        tag.Name = name;
-        tag.TagDatasetId = dataset.TagDatasetId;
-        var created = await project.Tags.CreateTag(tag);
-        return await project.Tags.GetTag(created.TagId!.Value);
     }
 
     private IRenderedComponent<T> RenderInProject<T>(Action<ComponentParameterCollectionBuilder<T>> parameters) where T : IComponent =>
@@ -139,6 +73,99 @@ public class TagSidePaneTests : BunitContext, IAsyncLifetime
         await tab.InvokeAsync(() => tab.Find("#tag-archive").Click());
         tab.WaitForAssertion(() => Assert.True(archived));
         Assert.Equal(0, await project.Tags.Count());
+    }
+
+    /// <summary>
+    /// The project's own viewer showing a panorama asset "Deck 360" at (5, 5, 1.5).
+    /// </summary>
+    private async Task<IRenderedComponent<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>> RenderViewerOnPanoramaAsync()
+    {
+        JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
+        var viewer = Render<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>(p => p.Add(x => x.Project, project).Add(x => x.Id, "viewer"));
+        var sphere = await project.Assets.CreateNew<SphericalImageAsset>();
+        sphere.Name = "Deck 360";
+        sphere.AssetType = AssetType.Spherical;
+        sphere.Position = new Vector3D(5, 5, 1.5);
+        viewer.WaitForState(() => viewer.RenderCount >= 3); // the viewer has started and taken its parameters
+        viewer.Instance.Asset = await project.Assets.SaveAsset(sphere);
+        return viewer;
+    }
+
+    [Fact]
+    public async Task Set_position_in_the_details_tab_takes_a_click_on_the_panorama_or_typed_coordinates_and_saves_and_shows_them()
+    {
+        var tag = await CreateTagAsync(valves, "V-1");
+        var settings = await project.TagDatasets.GetTagDatasetSettings(valves.TagDatasetId!.Value);
+        var viewer = await RenderViewerOnPanoramaAsync();
+        viewer.Instance.IsAssetFlat = false;
+
+        var tab = RenderInProject<TagDetailsTab>(p => p.Add(x => x.CurrentTag, tag).Add(x => x.TagDataset, valves)
+            .Add(x => x.TagDatasetSettings, settings).Add(x => x.GetViewMode, () => ViewMode.Image).Add(x => x.Viewer, viewer.Instance));
+        tab.WaitForAssertion(() => tab.Find("#tag-set-position"));
+        await tab.InvokeAsync(() => tab.Find("#tag-set-position").Click());
+        tab.WaitForState(() => tab.FindComponents<WELSAVEL.R2S.Model.Client.Components.PointSelection.PointSelectionTool>().Count == 1);
+        var tool = tab.FindComponent<WELSAVEL.R2S.Model.Client.Components.PointSelection.PointSelectionTool>().Instance;
+        // a click on the panorama picks the direction clicked (a point cloud under the mouse would need a renderer pick);
+        // clicked again until the tool, which starts listening to the viewer after it shows, has taken one
+        for (var i = 0; i < 50 && tool.Position is null; i++)
+        {
+            await viewer.InvokeAsync(() => viewer.Find("#viewer").PointerDown(new PointerEventArgs { ClientX = 500, ClientY = 200, IsPrimary = true }));
+            await viewer.InvokeAsync(() => viewer.Find("#viewer").Click(new MouseEventArgs { ClientX = 500, ClientY = 200 }));
+            await Task.Delay(200);
+        }
+        Assert.Equal(1, Vector3D.Distance(tool.Position!.Value, Vector3D.Zero), 6);
+        foreach (var (axis, value) in new[] { ("X", "1.5"), ("Y", "2"), ("Z", "0.75") })
+            await tab.InvokeAsync(() => tab.Find("#PositionInput" + axis).Change(value));
+        await tab.InvokeAsync(() => tab.Find("#PointSelectionSave").Click());
+
+        tab.WaitForAssertion(() => Assert.Equal("X: 1.500 m Y: 2.000 m Z: 0.750 m", string.Join(" ", tab.FindAll("#tag-position span").Select(x => x.TextContent))));
+        Assert.Equal(new Vector3D(1.5, 2, 0.75), (await project.Tags.GetTag(tag.TagId!.Value)).Position);
+        tab.WaitForAssertion(() => Assert.Empty(tab.FindAll(".point-selection-tool")));
+    }
+
+    [Fact]
+    public async Task A_placed_tag_is_moved_along_an_arrow_of_the_drag_control_and_saved()
+    {
+        var tag = await CreateTagAsync(valves, "V-1");
+        await project.Tags.SetPosition(tag.TagId!.Value, new Vector3D(1, 2, 0));
+        tag = await project.Tags.GetTag(tag.TagId!.Value);
+        var settings = await project.TagDatasets.GetTagDatasetSettings(valves.TagDatasetId!.Value);
+        var viewer = await RenderViewerOnPanoramaAsync();
+        var tab = RenderInProject<TagDetailsTab>(p => p.Add(x => x.CurrentTag, tag).Add(x => x.TagDataset, valves)
+            .Add(x => x.TagDatasetSettings, settings).Add(x => x.GetViewMode, () => ViewMode.Image).Add(x => x.Viewer, viewer.Instance));
+        tab.WaitForAssertion(() => tab.Find("#tag-set-position"));
+
+        await tab.InvokeAsync(() => tab.Find("#tag-set-position").Click());
+        var engine = viewer.Instance.PointDragEngine;
+        Assert.True(engine.IsDragActive);
+        // what the X arrow does on a mouse move to the right, the camera facing north (its renderer pick is not followed here)
+        var moved = PointDragUtility.GetPointDragMovementVector(new CameraOrientation(0), new MouseMovement(Vector2.Zero, new Vector2(0.1f, 0)),
+            viewer.Instance.View.Position, engine.Position!.Value, engine.Position.Value, viewer.Instance.View.Zoom, TranslationLineAxisEnum.X);
+        await tab.InvokeAsync(() => engine.SetPositionAfterDrag(moved));
+        tab.WaitForAssertion(() => Assert.Contains($"X: {moved.X:0.000} m", tab.Find("#PointSelectionPosition").TextContent));
+        await tab.InvokeAsync(() => tab.Find("#PointSelectionSave").Click());
+
+        tab.WaitForAssertion(() => Assert.Empty(tab.FindAll(".point-selection-tool")));
+        Assert.True(moved.X > 1);
+        Assert.Equal(moved, (await project.Tags.GetTag(tag.TagId!.Value)).Position);
+        Assert.False(engine.IsDraggingModeActive);
+    }
+
+    [Fact]
+    public void An_arrow_drag_moves_the_point_along_its_axis_as_far_and_in_the_direction_the_mouse_moved_as_seen_from_the_camera()
+    {
+        var start = new Vector3D(1, 2, 0);
+        var right = new MouseMovement(Vector2.Zero, new Vector2(0.3f, 0.1f));
+        var up = new MouseMovement(Vector2.Zero, new Vector2(0, -0.5f));
+        Vector3D Drag(double yawDegrees, MouseMovement mouse, TranslationLineAxisEnum axis) =>
+            PointDragUtility.GetPointDragMovementVector(new CameraOrientation(yawDegrees), mouse, new Vector3D(1, -2, 0), start, start, 2, axis);
+        var distance = right.MouseMovementDistance * 4 / 2;
+
+        Assert.Equal(start + new Vector3D(distance, 0, 0), Drag(-20, right, TranslationLineAxisEnum.X));
+        Assert.Equal(start + new Vector3D(-distance, 0, 0), Drag(180, right, TranslationLineAxisEnum.X));
+        Assert.Equal(start, Drag(90, right, TranslationLineAxisEnum.X));
+        Assert.Equal(start + new Vector3D(0, -1, 0), Drag(200, up, TranslationLineAxisEnum.Y));
+        Assert.Equal(start + new Vector3D(0, 0, 1), Drag(300, up, TranslationLineAxisEnum.Z));
     }
 
     [Fact]
@@ -226,7 +253,7 @@ public class TagSidePaneTests : BunitContext, IAsyncLifetime
 
         Assert.True(none.IsCancelled);
         Assert.True(twice.IsCancelled);
-        Assert.Equal(3, prompts.Count);
+        Assert.Equal(3, Prompts.Count);
         var response = await Services.GetRequiredService<HttpClient>().PostAsync(tab.Instance.FileUploadUrl().TrimStart('/'), new MultipartFormDataContent { { new StringContent("x"), "name" } });
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
     }
@@ -244,6 +271,7 @@ public class TagSidePaneTests : BunitContext, IAsyncLifetime
         await editor.InvokeAsync(() => editor.Find("#tag-editor-dataset").Change(valves.TagDatasetId!.Value.Value.ToString()));
         await editor.InvokeAsync(() => editor.Find("#tag-editor-name").Change("V-9"));
         await editor.InvokeAsync(() => editor.Find("#tag-editor-save").Click());
+        for (var wait = 0; wait < 100 && await project.Tags.Count() == 0; wait++) await Task.Delay(100);
 
         var tag = (await project.Tags.FindAll()).Single();
         Assert.Equal(("V-9", valves.TagDatasetId), (tag.Name, tag.TagDatasetId));

@@ -1,87 +1,30 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
-using Codify.Common.WebServices;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
 using R2S.Server.Store;
-using WELSAVEL.R2S.Core.Client.Contexts;
-using WELSAVEL.R2S.Core.Client.FeatureFlags;
-using WELSAVEL.R2S.Core.Client.Properties;
-using WELSAVEL.R2S.Core.Client.Services;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client;
+using WELSAVEL.R2S.Model.Client.Areas.Assets.Videos;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 using WELSAVEL.R2S.Model.Client.Components;
 using WELSAVEL.R2S.Model.Client.TreeViewUtility;
 using WELSAVEL.R2S.Model.Client.UrlHandling;
 using WELSAVEL.R2S.Model.Components;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
-using WELSAVEL.R2S.Model.Source;
-using WELSAVEL.R2S.Model.Source.Remote;
-using WELSAVEL.R2S.Model.WebServiceContracts.Services;
+using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.R2SViewer.Core;
 
 /// <summary>
 /// Moving around the visual model: hotspots, the asset folder tree, the hotspot range and the address that keeps the view,
 /// through the page's view model and components against the server in process, logged in as the administrator.
 /// </summary>
-public class ViewerNavigationTests : BunitContext, IAsyncLifetime
+public class ViewerNavigationTests : ModelClientContext
 {
-    private WebApplication server = null!;
-    private HttpClient httpClient = null!;
-    private Project project = null!;
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0"]);
-        await server.StartAsync();
-        string address = server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single();
-        httpClient = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(address) };
-        var serviceContext = new ServiceContext(httpClient);
-        await serviceContext.GetService<ILoginService>().CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddLocalization();
-        Services.AddSingleton(httpClient);
-        Services.AddSingleton(serviceContext);
-        foreach (Type contract in typeof(IAssetService).Assembly.GetTypes().Where(t => t.IsInterface && t.Namespace == typeof(IAssetService).Namespace))
-        {
-            Services.AddSingleton(typeof(IServiceCaller<>).MakeGenericType(contract), _ => typeof(ServiceContext).GetMethod(nameof(ServiceContext.GetService))!.MakeGenericMethod(contract).Invoke(serviceContext, null)!);
-        }
-
-        Services.AddSingleton<IProjectSource, RemoteProjectSource>();
-        Services.AddSingleton<SecurityContext>();
-        Services.AddSingleton<ClientUpdateHandler, BrowserRefreshClientUpdateHandler>();
-        Services.AddSingleton<ErrorService>();
-        Services.AddSingleton<ProjectAssetClassIconCache>();
-        Services.AddSingleton(new ServerSettings());
-        Services.AddSingleton(new FeaturesSettings());
-        Services.AddSingleton<GlobalVisualSettings>();
-        Services.AddTransient<ProjectVisualModelPageViewModel>();
-
-        var projectAdmin = new RemoteProjectAdminSource(serviceContext.GetService<IProjectService>(), serviceContext.GetService<IProjectGroupService>());
-        var created = await projectAdmin.Create(new ProjectEditModel { Title = "Harbour Bridge", Region = "North", DefaultHotspotRange = 5, DefaultDisplayMeasurementUnit = DisplayMeasurementUnit.Meters }, []);
-        project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
-    }
-
-    async Task IAsyncLifetime.DisposeAsync()
-    {
-        await DisposeAsync();
-        httpClient.Dispose();
-        await server.DisposeAsync();
-    }
-
     private ModelStore Store => server.Services.GetRequiredService<ModelStore>();
 
     private NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
@@ -256,6 +199,49 @@ public class ViewerNavigationTests : BunitContext, IAsyncLifetime
 
         Assert.Equal(("Deck", false, true), (hidden!.Name, hidden.IsVisible, bridge.IsIndetermitate));
         Assert.Equal(("Pier", pier.Uuid), (focussed!.Name, selected));
+    }
+
+    [Fact]
+    public async Task A_placed_3D_model_is_listed_in_the_tree_and_loaded_near_its_plan_outline_at_any_height()
+    {
+        lock (Store)
+        {
+            Store.Components.Add(new ComponentRecord
+            {
+                ProjectId = project.ProjectId, Data = [],
+                Component = new ComponentDto
+                {
+                    ComponentId = 9301, Name = "Pump room", FileName = "9301.gltf", Format = ComponentFormat.Gltf,
+                    BoundingBox = new BoundingBoxDto { MinWorldX = 0, MinWorldY = 0, MaxWorldX = 10, MaxWorldY = 10 },
+                },
+            });
+        }
+
+        var tree = await ViewModel().Load3DModelTreeItemsAsync(await project.Components.GetComponents(true));
+        var boxes = await project.GetBoundingBoxesAsync();
+
+        Assert.Equal(["Pump room"], tree.Select(item => item.Name));
+        Assert.Equal([new ComponentId(9301)], boxes.GetContainingComponentIdsForPosition(new Vector3D(5, 5, 40), 1));
+        Assert.Empty(boxes.GetContainingComponentIdsForPosition(new Vector3D(16, 5, 0), 5));
+        Assert.Single(boxes.GetContainingComponentIdsForPosition(new Vector3D(16, 5, 0), 6));
+    }
+
+    [Fact]
+    public async Task A_video_asset_opened_in_the_viewer_plays_in_the_video_player_and_the_viewer_stays()
+    {
+        Asset video = await project.Assets.CreateNew<SphericalImageAsset>();
+        video.Name = "Pump start-up";
+        video.AssetType = AssetType.Video;
+        video = await project.Assets.SaveAsset(video);
+        var player = Render<CascadingValue<Project>>(parameters => parameters.Add(p => p.Value, project).AddChildContent<VideoPlayer>());
+        var viewModel = ViewModel();
+        viewModel.Video = player.FindComponent<VideoPlayer>().Instance;
+
+        await player.InvokeAsync(() => viewModel.AssetClickedAsync(video.AssetId!.Value, AssetNavigationMode.TreeView, null, null));
+
+        player.WaitForAssertion(() => Assert.EndsWith($"api/model/projects/{project.ResourceId}/asset-document/{video.ResourceId}", player.Find("video").GetAttribute("src")));
+        Assert.Contains("Pump start-up", player.Find(".modal-title").TextContent);
+        Assert.Equal("http://localhost/", Navigation.Uri);
     }
 
     private ProjectVisualModelPageViewModel ViewModel()

@@ -1,21 +1,11 @@
 namespace R2S.Tests.ModelClient;
 
-using System.Net;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using R2S.Server.Hosting;
 using R2S.Server.Store;
-using WELSAVEL.R2S.Client;
-using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
-using WELSAVEL.R2S.Core.WebServiceContracts.Services;
-using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 using WELSAVEL.R2S.Model.Client.Areas.Tags;
 using WELSAVEL.R2S.Model.Source;
@@ -25,41 +15,21 @@ using WELSAVEL.R2S.R2SViewer.Core;
 /// The visual-model page's jobs, followed through its view model and helpers with the program's own start-up, against the
 /// stand-in server in process with its example project (a 360° panorama inside a plan).
 /// </summary>
-public class VisualModelPageTests : BunitContext, IAsyncLifetime
+public class VisualModelPageTests : ModelClientContext
 {
     private readonly string modelFiles = Path.Combine(Path.GetTempPath(), "r2s-visual-model-" + Guid.NewGuid());
-    private WebApplication server = null!;
-    private Project project = null!;
 
-    private sealed class TestStartup(Uri address) : ClientStartup
+    protected override string[] ServerArguments => ["--ExampleProject:Enabled=true", "--ModelFiles:Folder=" + modelFiles];
+
+    protected override async Task SetUpAsync()
     {
-        public void Register(IServiceCollection services, IConfiguration configuration) => AddServices(services, configuration);
-
-        protected override void AddHttpClient(IServiceCollection services, IConfiguration configuration) =>
-            services.AddSingleton(new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = address });
-    }
-
-    async Task IAsyncLifetime.InitializeAsync()
-    {
-        server = ServerApp.Build(["--Kestrel:Endpoints:Http:Url=http://127.0.0.1:0", "--ExampleProject:Enabled=true", "--ModelFiles:Folder=" + modelFiles]);
-        await server.StartAsync();
-        var address = new Uri(server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.Single() + "/");
-
-        JSInterop.Mode = JSRuntimeMode.Loose;
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Server"] = address.ToString() }).Build();
-        Services.AddSingleton<IConfiguration>(configuration);
-        new TestStartup(address).Register(Services, configuration);
-
-        var reply = await Services.GetRequiredService<ServiceContext>().GetService<ILoginService>()
-            .CallAsync(s => s.Login(server.Configuration["Administrator:UserName"], server.Configuration["Administrator:Password"], false));
-        await Services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
+        await LoginAsAdministratorAsync();
         project = await Services.GetRequiredService<IProjectSource>().GetProject(UrlSlug.FromString("example"));
     }
 
-    async Task IAsyncLifetime.DisposeAsync()
+    protected override async ValueTask DisposeAsyncCore()
     {
-        await DisposeAsync();
-        await server.DisposeAsync();
+        await base.DisposeAsyncCore();
         Directory.Delete(modelFiles, true);
     }
 
@@ -80,11 +50,7 @@ public class VisualModelPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task A_tag_route_goes_to_the_closest_asset_turned_towards_the_tag()
     {
-        var dataset = await project.TagDatasets.CreateNew();
-        dataset.Name = "Valves";
-        dataset.IsActive = true;
-        dataset.CanAddTags = true;
-        dataset = await project.TagDatasets.SaveTagDataset(dataset);
+        var dataset = await CreateDatasetAsync("Valves");
         var tag = await project.Tags.CreateNew();
         tag.Name = "V-1";
         tag.TagDatasetId = dataset.TagDatasetId;
@@ -115,6 +81,31 @@ public class VisualModelPageTests : BunitContext, IAsyncLifetime
         Assert.Equal(ProjectActiveTabEnum.None, activeTab.ActiveTab);
         Assert.False(activeTab.TreeViewSettingsToolbarItem.IsToggled);
         Assert.Equal(2, changes);
+    }
+
+    [Fact]
+    public async Task A_point_cloud_address_opened_directly_puts_the_new_viewer_into_point_cloud_mode_at_the_view_of_the_address()
+    {
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo("model/projects/example/visual-model/point-cloud?X=2.5&Y=7&Z=1&Yaw=0.5&Pitch=0&PointCloud=999");
+        var viewer = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer
+        {
+            NavigationManager = navigation, Project = project, IsUrlUpdatesEnabled = true, IsPointCloudViewerEnabled = true,
+        };
+        var scene = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.R2SScene(new ThreeCS.Three(JSInterop.JSRuntime), new WELSAVEL.R2S.Model.GlobalVisualSettings());
+        await scene.Initalize(new ThreeCS.WindowInfo { Width = 800, Height = 600 }, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.LayerManager(viewer));
+        var type = viewer.GetType();
+        type.GetProperty("Scene")!.SetValue(viewer, scene);
+        type.GetProperty("View")!.SetValue(viewer, new View());
+        type.GetProperty("UrlUpdater")!.SetValue(viewer, new WELSAVEL.R2S.Model.Client.UrlHandling.UrlUpdateBehaviour(navigation));
+        type.GetProperty("PointCloudViewer")!.SetValue(viewer, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudViewer(
+            viewer, project.PointClouds, new Uri("http://localhost/"), null!, new WELSAVEL.R2S.Model.PointCloudViewerSettings()));
+
+        await viewer.LoadInitialPointcloudAsync(isPointCloudUrlOnly: true);
+
+        Assert.Equal(ViewMode.PointCloud, viewer.View.ViewMode);
+        Assert.Equal((new Vector3D(2.5, 7, 1), 0.5), (viewer.View.Position, viewer.View.Yaw));
+        Assert.Equal(999, viewer.View.PointCloudId!.Value.Value);
     }
 
     private AssetId AssetIdOf(string name)

@@ -165,6 +165,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer
             await InitializeViewerAsync();
 
             this.ViewerMeasurementEngine = new ViewerMeasurementEngine(this, this.MeasurementService);
+            this.PointDragEngine = new PointDragEngine { Viewer = this };
 
             var lsatSeenQuery = new Uri(NavigationManager.Uri).Query;
             this.lastSeenQuery = lsatSeenQuery;

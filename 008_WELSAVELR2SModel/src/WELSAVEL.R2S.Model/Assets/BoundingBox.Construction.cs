@@ -40,22 +40,22 @@ namespace WELSAVEL.R2S.Model
         /// <summary>
         /// The x-coordinate of the minimum of a component's plan outline.
         /// </summary>
-        public double? XMin { get; set; }
+        public double? XMin { get => MinWorldX; set => MinWorldX = value; }
 
         /// <summary>
         /// The y-coordinate of the minimum of a component's plan outline.
         /// </summary>
-        public double? YMin { get; set; }
+        public double? YMin { get => MinWorldY; set => MinWorldY = value; }
 
         /// <summary>
         /// The x-coordinate of the maximum of a component's plan outline.
         /// </summary>
-        public double? XMax { get; set; }
+        public double? XMax { get => MaxWorldX; set => MaxWorldX = value; }
 
         /// <summary>
         /// The y-coordinate of the maximum of a component's plan outline.
         /// </summary>
-        public double? YMax { get; set; }
+        public double? YMax { get => MaxWorldY; set => MaxWorldY = value; }
 
         public BoundingBoxType BoundingBoxType { get; set; }
     }

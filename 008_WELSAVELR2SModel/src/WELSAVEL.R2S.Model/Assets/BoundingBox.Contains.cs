@@ -19,15 +19,16 @@ public partial class BoundingBox
         && position.Y >= MinWorldY && position.Y <= MaxWorldY;
 
     /// <summary>
-    /// The distance from the position to the nearest point of the box (0 inside it).
+    /// The distance from the position to the nearest point of the box (0 inside it); a box without heights (a component's
+    /// plan outline) counts from above.
     /// </summary>
     public double DistanceTo(Vector3D position)
     {
-        if (!AreCoordinatesDefined) return double.MaxValue;
+        if (MinWorldX == null || MinWorldY == null || MaxWorldX == null || MaxWorldY == null) return double.MaxValue;
 
         var dx = Math.Max(Math.Max(MinWorldX.Value - position.X, 0), position.X - MaxWorldX.Value);
         var dy = Math.Max(Math.Max(MinWorldY.Value - position.Y, 0), position.Y - MaxWorldY.Value);
-        var dz = Math.Max(Math.Max(MinWorldZ.Value - position.Z, 0), position.Z - MaxWorldZ.Value);
+        var dz = MinWorldZ == null || MaxWorldZ == null ? 0 : Math.Max(Math.Max(MinWorldZ.Value - position.Z, 0), position.Z - MaxWorldZ.Value);
         return Math.Sqrt(dx * dx + dy * dy + dz * dz);
     }
 }

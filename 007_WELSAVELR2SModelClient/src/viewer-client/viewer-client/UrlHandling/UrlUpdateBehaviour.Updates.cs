@@ -13,7 +13,7 @@ public partial class UrlUpdateBehaviour
     public UrlUpdateBehaviour(NavigationManager navigationManager)
     {
         this.navigationManager = navigationManager;
-        UrlViewState = new UrlViewState();
+        UrlViewState = new UrlViewState { ViewMode = ViewMode.Asset };
         viewChangedAction = () => NotifyUrlChanged(false);
     }
 
@@ -129,7 +129,10 @@ public partial class UrlUpdateBehaviour
             queryBuilder.AddPointCloudId(pointCloudId);
         }
 
-        var path = navigationManager.Uri.Split('?')[0];
-        navigationManager.NavigateTo(path + queryBuilder, new NavigationOptions { ReplaceHistoryEntry = true });
+        var uri = navigationManager.Uri.Split('?')[0] + queryBuilder;
+        if (uri != navigationManager.Uri)
+        {
+            navigationManager.NavigateTo(uri, new NavigationOptions { ReplaceHistoryEntry = true });
+        }
     }
 }

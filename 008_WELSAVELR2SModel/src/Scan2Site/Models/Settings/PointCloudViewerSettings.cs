@@ -7,7 +7,7 @@ namespace WELSAVEL.R2S.Model
     {
         private EventHandler<EventArgs> _onPointCloudViewerSettingsChanged;
         private double pointCloudSize = 1;
-        private double pointCloudLimit = 5;
+        private double pointCloudLimit = 5_000_000;
         private double minNodeSize = 30;
         private PointSizeType pointSizeType= PointSizeType.Adaptive;
         private PointShape pointShape = PointShape.Parabolic;

@@ -20,6 +20,7 @@ public partial class MarkupPolygonEdit
 
         if (this.Item != null)
         {
+            this.IsLocked = this.Item.IsLocked;
             this.changeTracker.SetTrackableItem(this.Item);
         }
     }

@@ -912,7 +912,7 @@ public partial class ProjectVisualModelPage : ComponentBase
     {
         var componentTreeItem = await ViewModel.ConvertComponentToTreeItem(component);
 
-        if (componentTreeItem != null)
+        if (componentTreeItem != null && componentTreeViewRef != null)
         {
             componentTreeItem.IsLoaded = true;
             await componentTreeViewRef.ReplaceRootNode(componentTreeItem);

@@ -74,7 +74,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
 
             foreach (var component in cachedComponents.Where(item => componentIds.Contains(item.Value.ComponentId.Value)))
             {
-                loadingComponentIds.Add(component.Value.ComponentId.Value);
+                if (modelDrawables.ContainsKey(component.Key) || !loadingComponentIds.Add(component.Key))
+                    continue;
                 await LoadComponent(component.Value);
             }
         }
@@ -156,7 +157,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
         /// <param name="component"></param>
         private async Task LoadComponent(Component component)
         {
-            var path = $"{baseUri}api/model/projects/{viewer.Project.ResourceId}/components/file/{component.Path}";
+            var path = $"{baseUri}api/model/projects/{viewer.Project.ResourceId}/components/file/{component.Path ?? component.FileName}";
             var progress = new ModelLoaderProgress(ConfigureComponent);
 
             if (component.Format == ComponentFormat.Fbx)

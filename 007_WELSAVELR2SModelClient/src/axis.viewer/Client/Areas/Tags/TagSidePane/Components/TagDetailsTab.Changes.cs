@@ -7,13 +7,16 @@ public partial class TagDetailsTab
     /// </summary>
     private void OnAssetOrTagChange() => _ = InvokeAsync(StateHasChanged);
 
+    private WELSAVEL.R2S.Core.DataTransfer.Ids.AssetId? notifiedAssetId;
+
     /// <summary>
     /// Loads the tag's assets again, after the asset shown in the viewer has changed.
     /// </summary>
     public void NotifyAssetHasChanged()
     {
-        if (CurrentTag?.TagId is not null)
+        if (CurrentTag?.TagId is not null && notifiedAssetId != Viewer?.Asset?.AssetId)
         {
+            notifiedAssetId = Viewer?.Asset?.AssetId;
             _ = InvokeAsync(UpdateTagData);
         }
     }
