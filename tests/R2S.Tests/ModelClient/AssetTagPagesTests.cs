@@ -25,15 +25,6 @@ public class AssetTagPagesTests : ModelClientContext
 {
     private Notification? notification;
 
-    private async Task<Asset> CreateAssetAsync(string name, Vector3D? position = null)
-    {
-        var asset = await project.Assets.CreateNew<Asset>();
-        asset.Name = name;
-        asset.AssetType = AssetType.Image;
-        asset.Position = position;
-        return await project.Assets.SaveAsset(asset);
-    }
-
     private IRenderedComponent<TPage> RenderPage<TPage>(Action<ComponentParameterCollectionBuilder<TPage>>? parameters = null) where TPage : IComponent =>
         Render<TPage>(builder =>
         {
@@ -45,7 +36,7 @@ public class AssetTagPagesTests : ModelClientContext
     public async Task The_assets_page_lists_the_assets_and_pages_and_sorts_them_by_the_row_filter_member_names()
     {
         foreach (var name in new[] { "B-2", "A-1", "C-3" })
-            await CreateAssetAsync(name);
+            await CreateAssetAsync<Asset>(name, AssetType.Image);
 
         var page = RenderPage<AssetSearchPage>(p => p.Add(x => x.UrlSlug, Slug));
         page.WaitForAssertion(() => Assert.Contains("C-3", page.Markup));
@@ -78,7 +69,7 @@ public class AssetTagPagesTests : ModelClientContext
     [Fact]
     public async Task An_asset_is_set_as_default_loses_its_position_and_is_deleted()
     {
-        var asset = await CreateAssetAsync("Pier", new Vector3D(1, 2, 3));
+        var asset = await CreateAssetAsync<Asset>("Pier", AssetType.Image, new Vector3D(1, 2, 3));
         var page = RenderPage<AssetEditPage>(p => p.Add(x => x.UrlSlug, Slug).Add(x => x.EditableEntityId, asset.AssetId!.Value.Value));
         page.WaitForAssertion(() => page.Find("#set-default-asset"));
 

@@ -27,11 +27,7 @@ public class MeasurementMarkupTests : ModelClientContext
     protected override async Task SetUpAsync()
     {
         await base.SetUpAsync();
-        asset = await project.Assets.CreateNew<SphericalImageAsset>();
-        asset.Name = "Deck 360";
-        asset.AssetType = AssetType.Spherical;
-        asset.Position = new Vector3D(0, 0, 0);
-        asset = await project.Assets.SaveAsset(asset);
+        asset = await CreateAssetAsync<SphericalImageAsset>("Deck 360", AssetType.Spherical, new Vector3D(0, 0, 0));
     }
 
     [Fact]

@@ -4,7 +4,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using R2S.Tests.ApplicationClient;
 using WELSAVEL.R2S.Client;
+using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Model;
+using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.Model.Tags;
@@ -37,6 +39,18 @@ public abstract class ModelClientContext : ApplicationClientContext
             Title = "Harbour Bridge", Region = "North", ArchiveVolumeSize = 2, DefaultHotspotRange = 5, DefaultDisplayMeasurementUnit = Units,
         }, []);
         project = await Services.GetRequiredService<IProjectSource>().GetProject(created.UrlSlug);
+    }
+
+    /// <summary>
+    /// Saves a new asset (a <typeparamref name="T"/>) of the project with the given name, type and position.
+    /// </summary>
+    protected async Task<Asset> CreateAssetAsync<T>(string name, AssetType type, Vector3D? position = null) where T : Asset
+    {
+        Asset asset = await project.Assets.CreateNew<T>();
+        asset.Name = name;
+        asset.AssetType = type;
+        asset.Position = position;
+        return await project.Assets.SaveAsset(asset);
     }
 
     protected async Task<TagDataset> CreateDatasetAsync(string name)

@@ -103,10 +103,7 @@ public class ProjectPagesTests : ModelClientContext
     public async Task The_dashboard_shows_the_counts_of_assets_and_tags()
     {
         var project = await Services.GetRequiredService<IProjectSource>().GetProject(UrlSlug.FromString("harbour-bridge"));
-        var asset = await project.Assets.CreateNew<Asset>();
-        asset.Name = "Deck";
-        asset.AssetType = AssetType.Image;
-        await project.Assets.SaveAsset(asset);
+        await CreateAssetAsync<Asset>("Deck", AssetType.Image);
 
         var page = Render<ProjectDashboardPage>(p => p.AddCascadingValue(project));
 

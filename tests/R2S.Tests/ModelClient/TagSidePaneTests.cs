@@ -49,10 +49,7 @@ public class TagSidePaneTests : ModelClientContext
     public async Task The_details_tab_lists_the_assets_the_tag_is_labelled_on_and_archives_the_tag()
     {
         var tag = await CreateTagAsync(valves, "V-1");
-        var asset = await project.Assets.CreateNew<Asset>();
-        asset.Name = "Deck sphere";
-        asset.AssetType = AssetType.Image;
-        asset = await project.Assets.SaveAsset(asset);
+        var asset = await CreateAssetAsync<Asset>("Deck sphere", AssetType.Image);
         var label = await project.TagHotspots.CreateNew();
         label.ProjectId = project.ProjectId;
         label.TagId = tag.TagId;
@@ -82,12 +79,8 @@ public class TagSidePaneTests : ModelClientContext
     {
         JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
         var viewer = Render<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>(p => p.Add(x => x.Project, project).Add(x => x.Id, "viewer"));
-        var sphere = await project.Assets.CreateNew<SphericalImageAsset>();
-        sphere.Name = "Deck 360";
-        sphere.AssetType = AssetType.Spherical;
-        sphere.Position = new Vector3D(5, 5, 1.5);
         viewer.WaitForState(() => viewer.RenderCount >= 3); // the viewer has started and taken its parameters
-        viewer.Instance.Asset = await project.Assets.SaveAsset(sphere);
+        viewer.Instance.Asset = await CreateAssetAsync<SphericalImageAsset>("Deck 360", AssetType.Spherical, new Vector3D(5, 5, 1.5));
         return viewer;
     }
 

@@ -32,8 +32,8 @@ public class ViewerNavigationTests : ModelClientContext
     [Fact]
     public async Task A_hotspot_click_opens_its_asset_with_the_view_of_the_address_but_not_its_zoom()
     {
-        await CreateAssetAsync("Deck 360", new Vector3D(0, 0, 0));
-        Asset pier = await CreateAssetAsync("Pier 360", new Vector3D(3, 0, 0));
+        await CreateAssetAsync<SphericalImageAsset>("Deck 360", AssetType.Spherical, new Vector3D(0, 0, 0));
+        Asset pier = await CreateAssetAsync<SphericalImageAsset>("Pier 360", AssetType.Spherical, new Vector3D(3, 0, 0));
         var viewModel = ViewModel();
         var hotspot = (await project.Context.Hotspots.Get3DForPosition(new Vector3D(0, 0, 0), 5)).Single(h => h.TargetAssetId == pier.AssetId);
 
@@ -93,8 +93,8 @@ public class ViewerNavigationTests : ModelClientContext
     [Fact]
     public async Task The_hotspot_range_sliders_set_how_far_hotspots_are_shown_together_until_unlocked()
     {
-        await CreateAssetAsync("Near", new Vector3D(2, 0, 0));
-        await CreateAssetAsync("Far", new Vector3D(10, 0, 0));
+        await CreateAssetAsync<SphericalImageAsset>("Near", AssetType.Spherical, new Vector3D(2, 0, 0));
+        await CreateAssetAsync<SphericalImageAsset>("Far", AssetType.Spherical, new Vector3D(10, 0, 0));
         int changes = 0;
         project.VisualSettingsChanged += (_, _) => changes++;
         var panel = Render<HotspotRangeViewerSettingsPanel>(parameters => parameters
@@ -114,7 +114,7 @@ public class ViewerNavigationTests : ModelClientContext
     [Fact]
     public async Task Dragging_an_asset_onto_another_folder_of_the_tree_moves_it()
     {
-        Asset pier = await CreateAssetAsync("Pier 360", null);
+        Asset pier = await CreateAssetAsync<SphericalImageAsset>("Pier 360", AssetType.Spherical, null);
         lock (Store)
         {
             Store.StructureFolders.Add(new StructureFolderRecord { StructureFolderId = new StructureFolderId(9101), ProjectId = project.ProjectId, Name = "Site" });
@@ -149,7 +149,7 @@ public class ViewerNavigationTests : ModelClientContext
     [Fact]
     public async Task Clicking_an_asset_of_the_tree_opens_it_and_clicking_a_folder_does_not()
     {
-        Asset pier = await CreateAssetAsync("Pier 360", null);
+        Asset pier = await CreateAssetAsync<SphericalImageAsset>("Pier 360", AssetType.Spherical, null);
         lock (Store)
         {
             Store.StructureFolders.Add(new StructureFolderRecord { StructureFolderId = new StructureFolderId(9201), ProjectId = project.ProjectId, Name = "Site" });
@@ -229,10 +229,7 @@ public class ViewerNavigationTests : ModelClientContext
     [Fact]
     public async Task A_video_asset_opened_in_the_viewer_plays_in_the_video_player_and_the_viewer_stays()
     {
-        Asset video = await project.Assets.CreateNew<SphericalImageAsset>();
-        video.Name = "Pump start-up";
-        video.AssetType = AssetType.Video;
-        video = await project.Assets.SaveAsset(video);
+        Asset video = await CreateAssetAsync<SphericalImageAsset>("Pump start-up", AssetType.Video);
         var player = Render<CascadingValue<Project>>(parameters => parameters.Add(p => p.Value, project).AddChildContent<VideoPlayer>());
         var viewModel = ViewModel();
         viewModel.Video = player.FindComponent<VideoPlayer>().Instance;
@@ -249,14 +246,5 @@ public class ViewerNavigationTests : ModelClientContext
         var viewModel = Services.GetRequiredService<ProjectVisualModelPageViewModel>();
         viewModel.CurrentProject = project;
         return viewModel;
-    }
-
-    private async Task<Asset> CreateAssetAsync(string name, Vector3D? position)
-    {
-        Asset asset = await project.Assets.CreateNew<SphericalImageAsset>();
-        asset.Name = name;
-        asset.AssetType = AssetType.Spherical;
-        asset.Position = position;
-        return await project.Assets.SaveAsset(asset);
     }
 }
