@@ -51,6 +51,7 @@ public class ClientStartup : StartupBase
 
         // The viewer's objects that dependency injection does not make resolve their services through the locator.
         Locator.Services = BuildServiceProvider();
+        await RestoreLoginAsync(host.Services);
         await host.RunAsync();
     }
 

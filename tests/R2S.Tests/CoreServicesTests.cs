@@ -69,8 +69,7 @@ public sealed class CoreServicesTests : IAsyncLifetime
 
         Assert.Equal("The user name or password is incorrect.", fault.Message);
         Assert.Equal(AdminUserName, Assert.IsType<AuthenticationFault>(fault.Detail).LoginName);
-        var unauthorized = await Assert.ThrowsAsync<HttpRequestException>(() => login.CallAsync(s => s.IsLoggedIn()));
-        Assert.Equal(HttpStatusCode.Unauthorized, unauthorized.StatusCode);
+        Assert.Null(await login.CallAsync(s => s.IsLoggedIn()));
     }
 
     [Fact]
@@ -82,8 +81,7 @@ public sealed class CoreServicesTests : IAsyncLifetime
         Assert.Equal(AdminUserName, (await login.CallAsync(s => s.IsLoggedIn())).UserName);
 
         await login.CallAsync(s => s.Logout());
-        var unauthorized = await Assert.ThrowsAsync<HttpRequestException>(() => login.CallAsync(s => s.IsLoggedIn()));
-        Assert.Equal(HttpStatusCode.Unauthorized, unauthorized.StatusCode);
+        Assert.Null(await login.CallAsync(s => s.IsLoggedIn()));
     }
 
     [Fact]

@@ -8,6 +8,8 @@ using Codify.Common.WebServices;
 using FeatureFlags;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Services;
+using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -136,6 +138,17 @@ public abstract class StartupBase
                 return makeClosedMethod.Invoke(s.GetRequiredService<ServiceContext>(), null)!;
             }
         }
+    }
+
+    /// <summary>
+    ///     Restores the user whose login the server still holds (a reload, a new tab or a link opened directly), so that the
+    ///     first page is shown logged in; with no session the server answers none and the user stays logged out.
+    /// </summary>
+    /// <param name="services">The service provider of the application.</param>
+    public static async Task RestoreLoginAsync(IServiceProvider services)
+    {
+        LoginReply reply = await services.GetRequiredService<ServiceCaller<ILoginService>>().CallAsync(service => service.IsLoggedIn());
+        await services.GetRequiredService<SecurityContext>().SetUserDetailsAsync(reply, false);
     }
 
     /// <summary>

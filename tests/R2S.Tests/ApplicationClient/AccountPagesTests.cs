@@ -6,6 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using WELSAVEL.R2S.Application.Client.Pages.Root;
 using WELSAVEL.R2S.Application.DataTransfer.DataTransferObjects;
 using WELSAVEL.R2S.Application.WebServiceContracts.Services;
+using WELSAVEL.R2S.Core.Client;
 using WELSAVEL.R2S.Core.WebServiceContracts.Services;
 
 /// <summary>
@@ -30,6 +31,18 @@ public class AccountPagesTests : ApplicationClientContext
         await page.SubmitAsync();
         page.WaitForAssertion(() => Assert.True(Security.IsAuthenticated));
         Assert.Equal(Navigation.BaseUri, Navigation.Uri);
+    }
+
+    [Fact]
+    public async Task The_start_restores_the_login_the_server_still_holds()
+    {
+        await StartupBase.RestoreLoginAsync(Services);
+        Assert.False(Security.IsAuthenticated);
+
+        await Caller<ILoginService>().CallAsync(s => s.Login(AdminUserName, AdminPassword, true));
+        await StartupBase.RestoreLoginAsync(Services);
+
+        Assert.Equal(AdminUserName, Security.CurrentUser.UserName);
     }
 
     [Fact]

@@ -44,9 +44,13 @@ public class LoginService(
         return session.CreateLoginReply(user);
     }
 
+    /// <summary>
+    /// Answers anyone: the user of the session, or null when the request has none.
+    /// </summary>
+    [AllowAnonymous]
     public Task<LoginReply> IsLoggedIn()
     {
-        return Task.FromResult(session.CreateLoginReply(session.User));
+        return Task.FromResult(session.User is { } user ? session.CreateLoginReply(user) : null);
     }
 
     public Task Logout()
