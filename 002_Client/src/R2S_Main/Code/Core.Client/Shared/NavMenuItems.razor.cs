@@ -192,6 +192,7 @@ public partial class NavMenuItems : ComponentBase, IDisposable
                     __builder.AddComponentParameter(71, "target", item.ShouldOpenInNewTab ? "_blank" : "_self");
                     __builder.AddComponentParameter(72, "Match", NavLinkMatch.All);
                     __builder.AddComponentParameter(73, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => HandleNavLinkClick(e, item)));
+                    __builder.AddEventPreventDefaultAttribute(79, "onclick", item.Route == null);
                     __builder.AddAttribute(74, "ChildContent", childContent);
                     __builder.CloseComponent();
                     __builder.CloseElement();
