@@ -1,3 +1,4 @@
+using WELSAVEL.R2S.Application.Client.Localisation;
 using WELSAVEL.R2S.Core.Client.Contexts;
 using WELSAVEL.R2S.Core.Client.Pages;
 using WELSAVEL.R2S.Core.DataTransfer.DataTransferObjects;
@@ -17,7 +18,7 @@ public partial class AboutPageViewModel : PageViewModelBase
         this.licenceServiceProxy = licenceServiceProxy;
         VersionNumber = applicationVersion;
         CurrentCultureNativeName = System.Globalization.CultureInfo.CurrentUICulture.NativeName;
-        CopyrightNotice = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyCopyrightAttribute>()?.Copyright;
+        CopyrightNotice = string.Format(ApplicationClientStrings.CopyrightFormat, Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyCopyrightAttribute>()?.Copyright);
     }
 
     public string VersionNumber { get; }
