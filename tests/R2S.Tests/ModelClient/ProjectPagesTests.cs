@@ -67,6 +67,21 @@ public class ProjectPagesTests : ModelClientContext
     }
 
     [Fact]
+    public async Task A_hyphen_typed_into_the_url_slug_stays_and_the_project_is_saved_with_it()
+    {
+        var page = RenderPage<ProjectEditGeneralPage>();
+        page.WaitForAssertion(() => Assert.Equal("2", page.Find("#archive-volume-size").GetAttribute("value")));
+        await page.ChangeAsync("#project-title", "Beta Yard");
+
+        await page.InvokeAsync(() => page.Find("#url-slug").Input("beta-"));
+        Assert.Equal("beta-", page.Find("#url-slug").GetAttribute("value"));
+        await page.InvokeAsync(() => page.Find("#url-slug").Input("beta-2"));
+        await page.SubmitAsync();
+
+        page.WaitForAssertion(() => Assert.Contains(Stored, p => p.UrlSlug.Value == "beta-2"));
+    }
+
+    [Fact]
     public void A_cover_image_is_uploaded_only_as_a_jpeg_or_png()
     {
         var page = RenderPage<ProjectCoverImagePage>(p => p.Add(x => x.EditableEntityId, "harbour-bridge"));

@@ -1,3 +1,5 @@
+using WELSAVEL.R2S.Core.DataTransfer;
+
 namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit;
 
 public partial class ProjectEditGeneralPage
@@ -8,6 +10,6 @@ public partial class ProjectEditGeneralPage
     private void UpdateSlug(string title)
     {
         ViewModel.Item.Title = title;
-        ViewModel.Slug = title?.Any(char.IsLetterOrDigit) == true ? title : null;
+        ViewModel.Slug = title?.Any(char.IsLetterOrDigit) == true ? UrlSlug.FromString(title).Value : null;
     }
 }

@@ -42,11 +42,20 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectEdit
             set => ProjectGroupIds = (value ?? Enumerable.Empty<ProjectGroupLookupModel>()).Select(x => x.ProjectGroupId).ToList();
         }
 
+        private string? slug;
+
+        /// <summary>
+        /// Gets or sets the URL slug as typed; the save makes the slug from it.
+        /// </summary>
         [CannotBeEmpty]
         public string? Slug
         {
-            get => Item.UrlSlug?.Value;
-            set => Item.UrlSlug = value?.Any(char.IsLetterOrDigit) == true ? UrlSlug.FromString(value) : null;
+            get => slug ?? Item.UrlSlug?.Value;
+            set
+            {
+                slug = value;
+                Item.UrlSlug = value?.Any(char.IsLetterOrDigit) == true ? UrlSlug.FromString(value) : null;
+            }
         }
 
         public bool IsLegacyProject
