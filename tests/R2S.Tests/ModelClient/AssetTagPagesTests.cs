@@ -67,6 +67,18 @@ public class AssetTagPagesTests : ModelClientContext
     }
 
     [Fact]
+    public async Task A_new_asset_with_no_name_is_refused_with_the_server_message()
+    {
+        var page = RenderPage<AssetEditPage>(p => p.Add(x => x.UrlSlug, Slug));
+        page.WaitForAssertion(() => page.Find("#asset-name"));
+
+        await page.SubmitAsync();
+
+        page.WaitForAssertion(() => Assert.Contains("An asset needs a name.", Errors));
+        Assert.Empty(await project.Assets.FindAll());
+    }
+
+    [Fact]
     public async Task An_asset_is_set_as_default_loses_its_position_and_is_deleted()
     {
         var asset = await CreateAssetAsync<Asset>("Pier", AssetType.Image, new Vector3D(1, 2, 3));

@@ -68,8 +68,11 @@ public partial class AssetEditPage : ComponentBase
 
     async Task SaveClick()
     {
-        await ViewModel.TrySaveAsync();
-        NotificationReference.ShowSaveSuccessNotification();
+        await ErrorService.WithErrorHandlingAsync(async () =>
+        {
+            await ViewModel.TrySaveAsync();
+            NotificationReference.ShowSaveSuccessNotification();
+        });
     }
 
     async Task ViewModel_Save()
