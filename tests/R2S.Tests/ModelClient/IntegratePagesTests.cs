@@ -236,6 +236,7 @@ public class IntegratePagesTests : ModelClientContext
         await On(page, "#confirm-deletion-button", e => e.Click());
 
         await UntilAsync(async () => !(await project.Components.GetComponents(false)).Any());
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".delete-component")));
     }
 
     private string ComponentUploadUrl() => $"api/model/projects/{project.ResourceId}/components/upload";

@@ -88,6 +88,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Components.Pages.ComponentList
             {
                 await CurrentProject.Components.DeleteComponent(component.ComponentId);
                 await ViewModel.SearchAsync();
+                StateHasChanged();
             });
         }
 
