@@ -133,6 +133,7 @@ public partial class TagSidePane : ComponentBase, IDisposable
                     await InitializeTagDatasetSettings();
                     CreateBreadcrumbs();
                     TagCacheManager.AddTag(TagId.Value);
+                    OpenPanel();
                 }
                 else
                 {
