@@ -52,7 +52,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components
 
         #region State
 
-        public bool CanEdit { get; }
+        public bool CanEdit => Security.HasPermission(WELSAVEL.R2S.Core.DataTransfer.Security.Permission.ManageTags) && TagDatasetSettings.CanEditTags && TagDatasetSettings.CanEditNameAndDescription;
         public bool IsSaving { get; set; }
         public bool IsEditingTagName { get; set; }
         public bool IsEditingTagDescription { get; set; }
