@@ -18,6 +18,11 @@ namespace WELSAVEL.R2S.Model.Client.Components
             StateHasChanged();
         }
 
+        /// <summary>
+        /// Closes the panel as its close button does.
+        /// </summary>
+        public void Close() => CloseBackClickHandler();
+
         private void CompleteClose()
         {
             IsOpen = false;

@@ -25,6 +25,8 @@ public partial class ProjectVisualModelPage
     {
         base.OnInitialized();
 
+        ModalManager.ModalModeHasStarted += (_, _) => _ = InvokeAsync(UpdateState);
+        ModalManager.ModalModeHasStopped += (_, _) => _ = InvokeAsync(UpdateState);
         ViewModel.OpenDocument += (_, asset) => OpenDocument(asset);
         ViewModel.FovConeChanged += async (_, _) => await RefreshMinimapPositionMarker();
         ViewModel.ComponentRequested += async (_, componentId) =>
