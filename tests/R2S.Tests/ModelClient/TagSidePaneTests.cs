@@ -14,8 +14,11 @@ using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model;
 using WELSAVEL.R2S.Model.Assets;
+using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
+using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane;
 using WELSAVEL.R2S.Model.Client.Areas.Tags.TagSidePane.Components;
 using WELSAVEL.R2S.Model.Client.Components;
+using WELSAVEL.R2S.Model.Client.Components.Modality;
 using WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging;
 using WELSAVEL.R2S.Model.DataTransfer.Constants;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
@@ -249,6 +252,39 @@ public class TagSidePaneTests : ModelClientContext
         Assert.Equal(3, Prompts.Count);
         var response = await Services.GetRequiredService<HttpClient>().PostAsync(tab.Instance.FileUploadUrl().TrimStart('/'), new MultipartFormDataContent { { new StringContent("x"), "name" } });
         Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+    }
+
+    [Fact]
+    public async Task A_tag_chosen_while_the_pane_is_closed_opens_the_pane_at_that_tag()
+    {
+        var tag = await CreateTagAsync(valves, "V-1");
+        var pane = RenderInProject<TagSidePane>(p => p.Add(x => x.RightToolbarTabState, new RightToolbarTabState()).Add(x => x.GetViewMode, () => ViewMode.Image));
+        Assert.Empty(pane.FindAll(".right-toolbar-panel"));
+
+        pane.Render(p => p.Add(x => x.TagId, tag.TagId));
+
+        pane.WaitForAssertion(() => Assert.Equal("V-1", pane.Find("#tag-name").TextContent));
+        Assert.True(pane.Instance.IsOpen);
+    }
+
+    [Fact]
+    public async Task Cancel_in_the_point_selection_then_in_the_tag_editor_closes_the_pane_and_ends_the_modal_mode()
+    {
+        var viewer = await RenderViewerOnPanoramaAsync();
+        var pane = RenderInProject<TagSidePane>(p => p.Add(x => x.RightToolbarTabState, new RightToolbarTabState()).Add(x => x.Viewer, viewer.Instance));
+        await pane.InvokeAsync(pane.Instance.OpenInCreateMode);
+        pane.WaitForAssertion(() => pane.Find("#tag-editor-name"));
+        await pane.InvokeAsync(() => pane.Instance.TagEditor.PointSelectionTool.StartSettingPosition(null)); // Set position needs an aligned point cloud
+        pane.Render();
+        pane.WaitForAssertion(() => pane.Find("#PointSelectionCancel"));
+        Assert.True(Services.GetRequiredService<ModalManager>().IsModalModeEnabled);
+
+        await pane.InvokeAsync(() => pane.Find("#PointSelectionCancel").Click());
+        await pane.InvokeAsync(() => pane.Find("#tag-editor-cancel").Click());
+
+        pane.WaitForAssertion(() => Assert.Empty(pane.FindAll("#tag-editor")));
+        Assert.False(pane.Instance.IsOpen);
+        Assert.False(Services.GetRequiredService<ModalManager>().IsModalModeEnabled);
     }
 
     [Fact]
