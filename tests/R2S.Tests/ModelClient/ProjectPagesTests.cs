@@ -43,6 +43,8 @@ public class ProjectPagesTests : ModelClientContext
 
         Assert.NotEqual(cards, page.FindAll(".card-container").Count);
         Assert.Contains("Harbour Bridge", page.Markup);
+        var cover = page.Find(".card-container img").GetAttribute("src");
+        Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "../../../../../WELSAVEL.R2S.Client/wwwroot", cover)), cover);
     }
 
     [Fact]
