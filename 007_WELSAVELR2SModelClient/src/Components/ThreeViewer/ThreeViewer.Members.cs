@@ -71,6 +71,7 @@ public partial class ThreeViewer
 
     private async void Project_VisualSettingsChanged(object sender, EventArgs e)
     {
+        PointCloudViewer?.UpdatePointCloudSettings();
         await SyncHotspotsAsync();
         RequestRedraw();
     }

@@ -18,8 +18,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.PositionSearch
         public PositionSearchModel? PlanItem { get; set; }
         public Asset? PlanAsset { get; set; }
         public PointCloud? PointCloudItem { get; set; }
-        public IList<PositionSearchModel> SphericalAssetItems { get; set; }
-        public IList<TagPositionSearchModel> TagItems { get; set; }
+        public IList<PositionSearchModel> SphericalAssetItems { get; set; } = new List<PositionSearchModel>();
+        public IList<TagPositionSearchModel> TagItems { get; set; } = new List<TagPositionSearchModel>();
         public ProjectId? LastSearchProjectId { get; set; }
         public UrlSlug? LastSearchUrlSlug { get; set; }
         public Vector3D? LastSearchPosition { get; set; }

@@ -382,6 +382,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
             DatasetState.SearchResultsVisibilityChanged += OnDatasetChanged;
             PositionSearchState.OnSearchPositionChanged += PositionSearchState_OnSearchPositionChanged;
 
+            await PerformSearch();
             StateHasChanged();
         }
     }

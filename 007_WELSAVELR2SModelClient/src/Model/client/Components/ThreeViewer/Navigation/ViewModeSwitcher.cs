@@ -270,6 +270,7 @@ public partial class ViewModeSwitcher(
             }
 
             await Viewer.LayerManager.EnablePointCloud();
+            await Viewer.LayerManager.UpdateFromDatasetState(false);
 
             Viewer.View.ViewMode = ViewMode.PointCloud;
         }

@@ -1156,6 +1156,7 @@ public partial class ProjectVisualModelPage : ComponentBase
     {
         if (e is not StateEventArgs stateEventArgs)
         {
+            FirstThreeViewerRef?.LayerManager?.UpdateVisibility();
             await Setup();
             return;
         }
