@@ -261,7 +261,7 @@ public partial class ViewModeSwitcher(
             Viewer.View.PointCloudId = currentPointCloudIds.FirstOrDefault()!;
 
             // Loads components once before we switch modes if the LOD allows it
-            if (Viewer.ComponentViewer?.HaveComponentsBeenDrawn == false && Viewer.LayerManager.IsVisible(Layer.Components, Viewer.Scene.Perspective3DCamera))
+            if (Viewer.ComponentViewer?.HaveComponentsBeenDrawn == false && Viewer.DatasetState.GetLayerVisibility(Layer.Components))
             {
                 var componentPosition = Viewer.View.Position;
                 var componentRenderDistance = Viewer.GlobalVisualSettings.PointCloudRenderDistance;
