@@ -176,6 +176,18 @@ public class SearchDatasetPointCloudTests : ModelClientContext
     }
 
     [Fact]
+    public void A_position_handed_to_the_position_search_before_it_opens_lists_the_tags_around_it_nearest_first()
+    {
+        var state = Services.GetRequiredService<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearchState>();
+        (state.CurrentPosition, state.LastSearchProjectId, project.VisualSettings.TagSearchRadius) = (new Vector3D(3, 0, 0), project.ProjectId, 5);
+
+        var search = Render<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearch>(p => p.AddCascadingValue(project)
+            .Add(x => x.Viewer, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer()).Add(x => x.VisualSettings, project.VisualSettings));
+
+        search.WaitForAssertion(() => Assert.Equal(["V-2", "V-1"], search.FindAll(".tag-card .fw-bold").Select(e => e.TextContent.Trim())));
+    }
+
+    [Fact]
     public async Task Hiding_a_tag_dataset_or_a_layer_in_the_dataset_tree_takes_it_out_of_the_dataset_state()
     {
         var state = Services.GetRequiredService<IDatasetState>();
