@@ -217,6 +217,30 @@ public class SearchDatasetPointCloudTests : ModelClientContext
     }
 
     [Fact]
+    public async Task Point_cloud_settings_changed_in_the_panel_reach_the_point_clouds_shown_in_the_viewer_at_once()
+    {
+        var store = server.Services.GetRequiredService<R2S.Server.Store.ModelStore>();
+        lock (store)
+            store.PointClouds.Add(new R2S.Server.Store.PointCloudRecord { PointCloud = new WELSAVEL.R2S.Model.DataTransfer.WebApi.PointCloudModel
+            {
+                PointCloudId = new PointCloudId(store.NewId()), ProjectId = project.ProjectId, Name = "Deck scan", Path = "deck/metadata.json",
+                BoundingBox = new WELSAVEL.R2S.Model.DataTransfer.WebApi.BoundingBoxModel { MinWorldX = -5, MinWorldY = -5, MinWorldZ = -5, MaxWorldX = 5, MaxWorldY = 5, MaxWorldZ = 5 },
+            } });
+        Services.GetRequiredService<GlobalVisualSettings>().SpaceTimePointFilterSettings = new(); // as the project layout does
+        JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
+        var viewer = Render<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>(p => p.Add(x => x.Project, project).Add(x => x.Id, "viewer"));
+        viewer.WaitForState(() => viewer.RenderCount >= 3);
+        var switcher = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.ViewModeSwitcher(viewer.Instance, Services.GetRequiredService<NavigationManager>())
+            { ProjectBoundingBox = await project.GetBoundingBox() };
+        await viewer.InvokeAsync(switcher.SwitchToPointCloud);
+
+        var panel = Render<PointCloudViewerSettingsPanel>(p => p.Add(x => x.CurrentProject, project));
+        panel.Find("#PointCloudSize").Change("2.5");
+
+        Assert.Contains(JSInterop.Invocations, call => call.Arguments.SequenceEqual([call.Arguments[0], "pointSize", 2.5]));
+    }
+
+    [Fact]
     public void The_point_limit_is_shown_in_millions_and_given_to_the_point_clouds_in_points()
     {
         var settings = Services.GetRequiredService<GlobalVisualSettings>();
