@@ -176,6 +176,18 @@ public class SearchDatasetPointCloudTests : ModelClientContext
     }
 
     [Fact]
+    public void A_position_handed_to_the_position_search_before_it_opens_lists_the_tags_around_it_nearest_first()
+    {
+        var state = Services.GetRequiredService<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearchState>();
+        (state.CurrentPosition, state.LastSearchProjectId, project.VisualSettings.TagSearchRadius) = (new Vector3D(3, 0, 0), project.ProjectId, 5);
+
+        var search = Render<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearch>(p => p.AddCascadingValue(project)
+            .Add(x => x.Viewer, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer()).Add(x => x.VisualSettings, project.VisualSettings));
+
+        search.WaitForAssertion(() => Assert.Equal(["V-2", "V-1"], search.FindAll(".tag-card .fw-bold").Select(e => e.TextContent.Trim())));
+    }
+
+    [Fact]
     public async Task Hiding_a_tag_dataset_or_a_layer_in_the_dataset_tree_takes_it_out_of_the_dataset_state()
     {
         var state = Services.GetRequiredService<IDatasetState>();
@@ -202,6 +214,30 @@ public class SearchDatasetPointCloudTests : ModelClientContext
         panel.Find("#PointCloudSize").Change("3.5");
         Assert.Equal(3.5, settings.PointCloudViewerSettings.PointCloudSize);
         Assert.Equal(SettingsQuality.Custom, panel.Instance.SettingsLevel);
+    }
+
+    [Fact]
+    public async Task Point_cloud_settings_changed_in_the_panel_reach_the_point_clouds_shown_in_the_viewer_at_once()
+    {
+        var store = server.Services.GetRequiredService<R2S.Server.Store.ModelStore>();
+        lock (store)
+            store.PointClouds.Add(new R2S.Server.Store.PointCloudRecord { PointCloud = new WELSAVEL.R2S.Model.DataTransfer.WebApi.PointCloudModel
+            {
+                PointCloudId = new PointCloudId(store.NewId()), ProjectId = project.ProjectId, Name = "Deck scan", Path = "deck/metadata.json",
+                BoundingBox = new WELSAVEL.R2S.Model.DataTransfer.WebApi.BoundingBoxModel { MinWorldX = -5, MinWorldY = -5, MinWorldZ = -5, MaxWorldX = 5, MaxWorldY = 5, MaxWorldZ = 5 },
+            } });
+        Services.GetRequiredService<GlobalVisualSettings>().SpaceTimePointFilterSettings = new(); // as the project layout does
+        JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
+        var viewer = Render<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>(p => p.Add(x => x.Project, project).Add(x => x.Id, "viewer"));
+        viewer.WaitForState(() => viewer.RenderCount >= 3);
+        var switcher = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation.ViewModeSwitcher(viewer.Instance, Services.GetRequiredService<NavigationManager>())
+            { ProjectBoundingBox = await project.GetBoundingBox() };
+        await viewer.InvokeAsync(switcher.SwitchToPointCloud);
+
+        var panel = Render<PointCloudViewerSettingsPanel>(p => p.Add(x => x.CurrentProject, project));
+        panel.Find("#PointCloudSize").Change("2.5");
+
+        Assert.Contains(JSInterop.Invocations, call => call.Arguments.SequenceEqual([call.Arguments[0], "pointSize", 2.5]));
     }
 
     [Fact]

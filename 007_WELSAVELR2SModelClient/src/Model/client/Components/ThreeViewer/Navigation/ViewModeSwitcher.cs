@@ -261,7 +261,7 @@ public partial class ViewModeSwitcher(
             Viewer.View.PointCloudId = currentPointCloudIds.FirstOrDefault()!;
 
             // Loads components once before we switch modes if the LOD allows it
-            if (Viewer.ComponentViewer?.HaveComponentsBeenDrawn == false && Viewer.LayerManager.IsVisible(Layer.Components, Viewer.Scene.Perspective3DCamera))
+            if (Viewer.ComponentViewer?.HaveComponentsBeenDrawn == false && Viewer.DatasetState.GetLayerVisibility(Layer.Components))
             {
                 var componentPosition = Viewer.View.Position;
                 var componentRenderDistance = Viewer.GlobalVisualSettings.PointCloudRenderDistance;
@@ -270,6 +270,7 @@ public partial class ViewModeSwitcher(
             }
 
             await Viewer.LayerManager.EnablePointCloud();
+            await Viewer.LayerManager.UpdateFromDatasetState(false);
 
             Viewer.View.ViewMode = ViewMode.PointCloud;
         }
