@@ -312,12 +312,12 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
 
             await Task.Delay(TimeSpan.FromMilliseconds(300));
 
+            IsInEditMode = false;
+            IsInCreateMode = false;
             IsOpenAnimating = false;
             IsCloseAnimating = false;
             StateHasChanged();
 
-            IsInEditMode = false;
-            IsInCreateMode = false;
             Viewer.ViewerMeasurementEngine.IsInEditMode = false;
             Viewer.ViewerMeasurementEngine.IsInCreateMode = false;
             SelectedMeasurementModel = null;

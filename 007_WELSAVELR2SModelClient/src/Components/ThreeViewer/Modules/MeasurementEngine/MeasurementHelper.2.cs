@@ -57,8 +57,8 @@ internal static partial class MeasurementHelper
     }
 
     /// <summary>
-    /// Gets the length of a measurement line in metres, or null while it lacks an end. Lines measured on a plan are
-    /// in plan units and are scaled by the asset's measurement scale.
+    /// Gets the length of a measurement line in metres, or null while it lacks an end. Lines measured on a plan have
+    /// world positions too (the plan's pointer position is turned to the world's, scale included).
     /// </summary>
     public static double? CalculateDistance(MeasurementLine line, Asset asset, bool isPointCloudBased)
     {
@@ -67,13 +67,7 @@ internal static partial class MeasurementHelper
             return null;
         }
 
-        var distance = Vector3D.Distance(start, end);
-        if (line.IsPlanMeasurement && !isPointCloudBased)
-        {
-            return asset?.MeasurementScale2D is { } scale ? distance * scale : null;
-        }
-
-        return distance;
+        return Vector3D.Distance(start, end);
     }
 
     /// <summary>

@@ -67,10 +67,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         public int ActionColour => UpperMarker.Colour;
 
         public int CurrentColour => IsHighlighted ? HighlightColour : 
-            IsMouseOver ? ActionColour : IsMouseOver ? HighlightColour : IsSelected ? LowerMarker.Colour : UpperMarker.Colour;
+            IsMouseOver ? ActionColour : IsMouseOver ? HighlightColour : IsSelected ? LowerMarker.Colour : (UpperMarker ?? LowerMarker).Colour;
 
         public double CurrentOpacity =>
-            IsHighlighted ? 1 : IsMouseOver ? 1 : IsMouseOver ? 0.4 : IsSelected ? LowerMarker.Opacity : UpperMarker.Opacity ;
+            IsHighlighted ? 1 : IsMouseOver ? 1 : IsMouseOver ? 0.4 : IsSelected ? LowerMarker.Opacity : (UpperMarker ?? LowerMarker).Opacity ;
 
 
         public bool IsHighlighted { get; set; }
@@ -79,7 +79,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 
         public bool HasUpperMeasurementStarted => UpperMeasurementPoint.HasValue && !LowerMeasurementPoint.HasValue;
 
-        public bool IsComplete => LowerMeasurementPoint.HasValue && UpperMeasurementPoint.HasValue;
+        public bool IsComplete => LowerMeasurementPoint.HasValue && (IsPlanMeasurement || UpperMeasurementPoint.HasValue);
 
         public bool HasErrors { get; set; }
 

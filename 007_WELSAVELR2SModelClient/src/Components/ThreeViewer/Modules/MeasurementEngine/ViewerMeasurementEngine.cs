@@ -136,6 +136,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
         }
 
         Measurements.Clear();
+        currentMeasurement = null;
     }
 
     /// <inheritdoc cref="IMeasurementEngine.CompleteMeasurement" />

@@ -174,7 +174,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		/// <summary>
 		/// Gets a value indicating whether this line is the main line of a multiple point area.
 		/// </summary>
-		public bool IsMultiPointMeasurement => this.ParentMeasurementArea != null;
+		public bool IsMultiPointMeasurement => this.ParentMeasurementArea == null;
 
 		/// <summary>
 		/// Gets or sets a value indicating whether this line has been deleted.

@@ -233,7 +233,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
                 return false;
 
             return this.firstMeasurement.LowerMeasurementPoint1.HasValue &&
-                this.Lines.Count > 3;
+                this.Lines.Count > 2;
         }
 
         #region UI Event Handlers
