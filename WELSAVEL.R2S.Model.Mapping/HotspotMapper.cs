@@ -1,13 +1,23 @@
+using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects;
+using WELSAVEL.R2S.Model.Source;
 
 namespace WELSAVEL.R2S.Model.Mapping;
 
 public class HotspotMapper
 {
+    private readonly IProjectContext context;
+
+    public HotspotMapper(IProjectContext context)
+    {
+        this.context = context;
+    }
+
     public Hotspot ToModelItem(HotspotDto dto)
     {
-        return new Hotspot
+        return new Hotspot(context)
         {
+            Id = dto.HotspotId is { } hotspotId ? hotspotId : dto.AssociatedAssetId,
             HotspotId = dto.HotspotId,
             ParentAssetId = dto.ParentAssetId,
             TargetAssetId = dto.AssociatedAssetId,
@@ -15,6 +25,7 @@ public class HotspotMapper
             TargetAssetType = dto.AssociatedAssetType,
             XOrPan = dto.XOrPan,
             YOrTilt = dto.YOrTilt,
+            Position = dto.Position?.ToVector3D(),
             DateTime = dto.DateTime,
             SurveyId = dto.SurveyId,
         };

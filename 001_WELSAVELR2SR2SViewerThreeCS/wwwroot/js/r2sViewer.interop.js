@@ -99,6 +99,8 @@ export function create(three) {
             let best = null;
             traverse(scene, item => {
                 if (item === scene || !((item.layers?.mask ?? 1) & bit)) return;
+                // markers that keep their size on screen are as big as a render through this camera makes them
+                if (item.shouldScaleToZoom) item.onBeforeRender?.({ domElement: { height: document.getElementById(item.viewerId)?.clientHeight } }, scene, camera);
                 const sphere = boundingSphere(item);
                 const distance = intersectSphere(ray, sphere.center, Math.max(sphere.radius, threshold));
                 if (distance === null || (best && best.distance <= distance)) return;
@@ -354,13 +356,14 @@ function subtreeSphere(node) {
     return { center: own.center, radius };
 }
 
-// Distance along the ray to a sphere it passes through, or null.
+// Distance along the ray to where it enters a sphere it passes through (or leaves it, when it starts inside), or null.
 function intersectSphere(ray, center, radius) {
     const toCenter = subtract(center, ray.origin);
     const along = dot(toCenter, ray.direction);
-    if (along < 0) return null;
     const squared = dot(toCenter, toCenter) - along * along;
-    return squared <= radius * radius ? along : null;
+    if (squared > radius * radius) return null;
+    const half = Math.sqrt(radius * radius - squared);
+    return along + half < 0 ? null : along - half < 0 ? along + half : along - half;
 }
 
 function projectionMatrix(camera) {

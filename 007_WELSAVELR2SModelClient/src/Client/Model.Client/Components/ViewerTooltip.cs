@@ -286,10 +286,9 @@ public partial class ViewerTooltip : ComponentBase, IDisposable
     /// </summary>
     private void CancelToken()
     {
-        tooltipCancellationTokenSource?.Cancel();
-        
         try
         {
+            tooltipCancellationTokenSource?.Cancel();
             tooltipCancellationTokenSource?.Dispose();
         }
         catch

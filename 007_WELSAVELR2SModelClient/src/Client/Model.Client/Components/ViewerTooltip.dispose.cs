@@ -8,7 +8,7 @@ public partial class ViewerTooltip
     public void Dispose()
     {
         debounceCancellationTokenSource?.Cancel();
-        tooltipCancellationTokenSource?.Cancel();
+        CancelToken();
     }
 
     /// <summary>

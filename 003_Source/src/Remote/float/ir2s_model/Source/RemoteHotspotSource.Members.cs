@@ -12,7 +12,7 @@ internal partial class RemoteHotspotSource
     {
         this.projectContext = projectContext;
         this.hotspotServiceCaller = hotspotServiceCaller;
-        hotspotMapper = new HotspotMapper();
+        hotspotMapper = new HotspotMapper(projectContext);
     }
 
     public Task<IEnumerable<Hotspot>> Get2DForAsset(Asset asset)

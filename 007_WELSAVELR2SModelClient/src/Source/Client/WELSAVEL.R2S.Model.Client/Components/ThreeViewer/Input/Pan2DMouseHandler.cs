@@ -77,7 +77,7 @@ internal class Pan2DMouseHandler : PointerInputHandlerBase
     }
 
     /// <inheritdoc />
-    public virtual bool CanHandleIntersection { get; }
+    public virtual bool CanHandleIntersection { get; } = true;
 
     /// <summary>
     ///     Sets the position were the mouse is hovering over the grid/plane

@@ -203,8 +203,7 @@ public partial class FlatImageViewer
             
             await Task.WhenAll(
                 ViewerMarkupEngine.GenerateMarkups(ct),
-                ViewerHotspotEngine.GenerateAssetHotspots(ct),
-                ViewerHotspotEngine.GenerateTagHotspots(ct));
+                UpdateHotspotGroups(true, ct));
 
             // If this viewer is a minimap, load the field of view overlay
             if (Viewer.IsMinimap)
@@ -220,6 +219,24 @@ public partial class FlatImageViewer
                 return;
             NotifyLoadingExceptionCaught(e);
         }
+    }
+
+    /// <summary>
+    /// Fits the hotspot grouping grids to the view's zoom and the viewer's height, and groups the hotspots again where
+    /// that, the hotspots or the grouping setting ask for it (or always, when <paramref name="force"/> is set).
+    /// </summary>
+    internal async Task UpdateHotspotGroups(bool force, CancellationToken ct)
+    {
+        if (ViewerHotspotEngine is not FlatImageViewerHotspotEngine engine || AssetFileInfo is null || Viewer.WindowInfo is null)
+            return;
+
+        var aspectRatio = (double)AssetFileInfo.FullWidth / AssetFileInfo.FullHeight;
+        if (engine.AssetHotspotGroupingEngine.TryUpdateGridAndCheckIfShouldRegroup(Viewer.View.Zoom, Viewer.WindowInfo.Height,
+                engine.AssetHotspots.Aggregate(0, (hash, hotspot) => hash ^ hotspot.GetHashCode()), Viewer.DatasetState?.IsAssetHotspotGroupingEnabled ?? false, aspectRatio) || force)
+            await engine.GenerateAssetHotspots(ct);
+        if (engine.TagHotspotGroupingEngine.TryUpdateGridAndCheckIfShouldRegroup(Viewer.View.Zoom, Viewer.WindowInfo.Height,
+                engine.TagHotspots.Aggregate(0, (hash, hotspot) => hash ^ hotspot.GetHashCode()), Viewer.DatasetState?.IsTagHotspotGroupingEnabled ?? true, aspectRatio) || force)
+            await engine.GenerateTagHotspots(ct);
     }
 
     public async Task LoadHotspots(CancellationToken ct)
