@@ -18,7 +18,7 @@ public partial class ProjectVisualModelPage
     {
         projectActiveTab = new ProjectActiveTab();
         rightToolbarTabState = new RightToolbarTabState();
-        minimapDockPaneSettings = new DockPaneSettings { DockPanePosition = DockPanePosition.BottomLeft, IsExpanded = true };
+        minimapDockPaneSettings = new DockPaneSettings { DockPanePosition = DockPanePosition.BottomLeft, IsExpanded = true, Width = 320, Height = 256 };
     }
 
     protected override void OnInitialized()
@@ -159,6 +159,25 @@ public partial class ProjectVisualModelPage
             await UpdatePointCloudInfo(ActiveSphericalViewer.View.Position, GlobalVisualSettings.PointCloudRenderDistance, ActiveSphericalViewer.PointCloudViewer);
             await UpdateComponents();
         }
+    }
+
+    /// <summary>
+    /// Splits the screen: the minimap takes the left half of the viewer at its full height, or goes back to its docked size.
+    /// </summary>
+    private async Task ToggleMinimapLayoutAsync()
+    {
+        var settings = MinimapDockPaneSettings;
+        if (FirstThreeViewerRef?.WindowInfo is not { } windowInfo)
+        {
+            return;
+        }
+
+        (settings.Width, settings.Height, settings.DockPanePosition) = settings.DockPanePosition == DockPanePosition.TopLeft
+            ? (320, 256, DockPanePosition.BottomLeft)
+            : ((int)windowInfo.Width / 2, (int)windowInfo.Height, DockPanePosition.TopLeft);
+        UpdateState();
+        await Task.Yield();
+        await OnSizeChanged(new DockPaneSizeChangedEventArgs(settings.Width, settings.Height));
     }
 
     private async void TryUpdateMinimapPosition()
