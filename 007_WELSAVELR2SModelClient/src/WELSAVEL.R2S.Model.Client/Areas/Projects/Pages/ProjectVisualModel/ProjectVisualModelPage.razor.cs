@@ -445,6 +445,10 @@ public partial class ProjectVisualModelPage : ComponentBase
             PointCloudExportDialogPanel.CloseDialog();
         }
 
+        // The project is known once OnInitializedCriticalSection has run (after the first render, which loads the assets then).
+        if (ViewModel.CurrentProject == null)
+            return;
+
         var result = await ViewModel.TryLoadAssetsAsync(AssetId, SecondAssetId, shouldRefreshSourceBasedOnViewMode,
             FirstThreeViewerRef?.View?.Position);
         await UpdatePositionalInfo();

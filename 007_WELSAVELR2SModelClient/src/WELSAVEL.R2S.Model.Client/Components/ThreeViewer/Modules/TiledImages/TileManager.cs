@@ -228,7 +228,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
         /// <returns>A task that represents the asynchronous operation.</returns>
         public async Task AddTile(TileInfo tileInfo, Uri uri, CancellationToken ct)
         {
-            if (ct.IsCancellationRequested)
+            // A tile queued again after it was loaded (or while it loads) is in the scene already
+            if (ct.IsCancellationRequested || this.loadedTileReferenceDictionary.ContainsKey(uri.ToString().ToLowerInvariant()))
             {
                 return;
             }
@@ -252,7 +253,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
             }
             
             // Endpoint photospheres need the drawable to be tracked
-            this.loadedTileReferenceDictionary.Add(uri.ToString().ToLowerInvariant(), (tileInfo, drawable));
+            if (!this.loadedTileReferenceDictionary.TryAdd(uri.ToString().ToLowerInvariant(), (tileInfo, drawable)))
+            {
+                return;
+            }
 
             // Use HDR loader if image is HDR/EXR
             if (drawable.TileInfo.IsHdr)
