@@ -108,6 +108,23 @@ public class VisualModelPageTests : ModelClientContext
         Assert.Equal(999, viewer.View.PointCloudId!.Value.Value);
     }
 
+    [Fact]
+    public async Task The_minimap_buttons_split_the_screen_and_swap_the_assets_of_the_two_viewers()
+    {
+        JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
+        var page = Render<CascadingValue<WELSAVEL.R2S.Model.Project>>(p => p.Add(x => x.Value, project)
+            .AddChildContent<ProjectVisualModelPage>(pp => pp.Add(x => x.AssetId, AssetIdOf("Lobby 360").Value)));
+        page.WaitForElement(".minimap-layout", TimeSpan.FromSeconds(30));
+        var viewers = page.FindComponents<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>();
+        (string?, string?) Shown() => (viewers[0].Instance.Asset?.Name, viewers[1].Instance.Asset?.Name);
+        page.WaitForAssertion(() => Assert.Equal(("Lobby 360", "Ground floor plan"), Shown()), TimeSpan.FromSeconds(30));
+
+        await page.InvokeAsync(() => page.Find(".minimap-layout").Click());
+        page.WaitForAssertion(() => Assert.Contains("width:400px;height:600px;", page.Find(".minimap-container .dock-pane").GetAttribute("style")));
+        await page.InvokeAsync(() => page.Find(".minimap-swap").Click());
+        page.WaitForAssertion(() => Assert.Equal(("Ground floor plan", "Lobby 360"), Shown()));
+    }
+
     private AssetId AssetIdOf(string name)
     {
         var store = server.Services.GetRequiredService<ModelStore>();
