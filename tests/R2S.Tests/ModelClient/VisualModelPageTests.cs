@@ -125,6 +125,36 @@ public class VisualModelPageTests : ModelClientContext
         page.WaitForAssertion(() => Assert.Equal(("Ground floor plan", "Lobby 360"), Shown()));
     }
 
+    [Fact]
+    public async Task A_click_on_the_plan_hotspot_to_the_panorama_opens_the_panorama()
+    {
+        var store = server.Services.GetRequiredService<ModelStore>();
+        int plan;
+        lock (store)
+        {
+            plan = store.Hotspots.Single(h => h.AssociatedAssetId == AssetIdOf("Lobby 360")).ParentAssetId!.Value.Value;
+            foreach (var type in Enum.GetValues<WELSAVEL.R2S.Model.DataTransfer.Constants.AssetType>()) // the built-in icons are not served here
+                store.Icons.Add(new IconRecord { ProjectResourceId = project.ResourceId, Kind = "assets", FileName = WELSAVEL.R2S.Model.Client.AssetTypeIconHelper.GetAssetTypeIconResourceName(type) + ".svg", Data = "<svg width=\"24\"/>"u8.ToArray() });
+        }
+
+        Services.GetRequiredService<WELSAVEL.R2S.Model.GlobalVisualSettings>().SpaceTimePointFilterSettings = new(); // as the project layout does
+        JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
+        var page = Render<CascadingValue<WELSAVEL.R2S.Model.Project>>(p => p.Add(x => x.Value, project)
+            .AddChildContent<ProjectVisualModelPage>(pp => pp.Add(x => x.AssetId, plan)));
+        var viewer = page.FindComponents<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>()[0].Instance;
+        WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable? marker = null;
+        page.WaitForAssertion(() => Assert.NotNull(marker = viewer.FlatImageViewer?.ViewerHotspotEngine.AssetHotspotCollectionDrawable.MarkersById.Values
+            .OfType<WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable>().FirstOrDefault(m => m.Hotspot.HotspotId != null)), TimeSpan.FromSeconds(30));
+        // the browser's pick (getIntersect in r2sViewer.interop.js) finds the marker under the mouse
+        JSInterop.Setup<WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier>("getIntersect", i => (int)i.Arguments[5] == (int)marker!.Layer)
+            .SetResult(new WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier(marker!.Id, marker.Layer, "AssetHotspot2DDrawable"));
+
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").PointerDown(new Microsoft.AspNetCore.Components.Web.PointerEventArgs { ClientX = 400, ClientY = 300, IsPrimary = true }));
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").Click(new Microsoft.AspNetCore.Components.Web.MouseEventArgs { ClientX = 400, ClientY = 300 }));
+
+        page.WaitForAssertion(() => Assert.Matches($"visual-model/asset/{AssetIdOf("Lobby 360").Value}(\\?|$)", Services.GetRequiredService<NavigationManager>().Uri));
+    }
+
     private AssetId AssetIdOf(string name)
     {
         var store = server.Services.GetRequiredService<ModelStore>();
