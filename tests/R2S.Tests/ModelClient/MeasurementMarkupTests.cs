@@ -90,36 +90,6 @@ public class MeasurementMarkupTests : ModelClientContext
     }
 
     [Fact]
-    public void A_point_clicked_on_a_plan_can_be_saved_while_one_on_a_panorama_waits_for_its_upper_image()
-    {
-        // (a mouse-driven plan viewer is not set up in the tests; the point is given its click's position)
-        WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementPoint Clicked(bool onPlan)
-        {
-            var point = new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementPoint(null!, new MeasurementService(), new BasicId(Guid.NewGuid()), onPlan, false);
-            point.GetType().GetProperty("LowerMeasurementPoint", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(point, new Vector3D(2, 3, 0));
-            return point;
-        }
-
-        Assert.True(Clicked(onPlan: true).IsComplete);
-        Assert.False(Clicked(onPlan: false).IsComplete);
-    }
-
-    [Fact]
-    public async Task A_markup_being_drawn_is_not_announced_as_changed_so_the_edit_form_does_not_end_the_drawing()
-    {
-        var service = new WELSAVEL.R2S.Model.Client.Services.MarkupPolygonChangedService();
-        var announced = new List<object?>();
-        service.MarkupPolygonChanged += (sender, _) => announced.Add(sender);
-        var drawn = new MarkupPolygon(project.Context) { MarkupPolygonId = (MarkupPolygonId)(-1) };
-        var saved = new MarkupPolygon(project.Context) { MarkupPolygonId = new MarkupPolygonId(7) };
-
-        await service.NotifyMarkupPolygonChanged(drawn, TimeSpan.Zero);
-        await service.NotifyMarkupPolygonChanged(saved, TimeSpan.Zero);
-
-        Assert.Equal([saved], announced);
-    }
-
-    [Fact]
     public void Distances_between_two_positions_are_shown_in_feet_and_inches_in_an_imperial_project()
     {
         var display = Render<PositionsDistanceDisplay>(parameters => parameters

@@ -128,6 +128,69 @@ public class VisualModelPageTests : ModelClientContext
     [Fact]
     public async Task A_click_on_the_plan_hotspot_to_the_panorama_opens_the_panorama()
     {
+        var (page, viewer) = RenderPlan();
+        WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable? marker = null;
+        page.WaitForAssertion(() => Assert.NotNull(marker = viewer.FlatImageViewer?.ViewerHotspotEngine.AssetHotspotCollectionDrawable.MarkersById.Values
+            .OfType<WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable>().FirstOrDefault(m => m.Hotspot.HotspotId != null)), TimeSpan.FromSeconds(30));
+        // the browser's pick (getIntersect in r2sViewer.interop.js) finds the marker under the mouse
+        JSInterop.Setup<WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier>("getIntersect", i => (int)i.Arguments[5] == (int)marker!.Layer)
+            .SetResult(new WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier(marker!.Id, marker.Layer, "AssetHotspot2DDrawable"));
+
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").PointerDown(new Microsoft.AspNetCore.Components.Web.PointerEventArgs { ClientX = 400, ClientY = 300, IsPrimary = true }));
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").Click(new Microsoft.AspNetCore.Components.Web.MouseEventArgs { ClientX = 400, ClientY = 300 }));
+
+        page.WaitForAssertion(() => Assert.Matches($"visual-model/asset/{AssetIdOf("Lobby 360").Value}(\\?|$)", Services.GetRequiredService<NavigationManager>().Uri));
+    }
+
+    [Fact]
+    public async Task A_distance_measured_by_two_clicks_on_the_plan_shows_its_length_and_is_saved_with_its_name_and_listed()
+    {
+        var (page, _) = RenderPlan();
+        await page.InvokeAsync(() => page.FindAll(".view-toolbar button").Single(b => b.TextContent.Trim() == "Measure").Click());
+        await page.InvokeAsync(() => page.Find("#measurement-line").Click());
+        await ClickCanvasAsync(page, 200, 300);
+        await ClickCanvasAsync(page, 500, 300);
+        page.WaitForAssertion(() => Assert.Equal("10 m", page.Find("#measurement-value").TextContent));
+        await page.InvokeAsync(() => page.Find("#measurement-name").Change("Door width"));
+        await page.InvokeAsync(() => page.Find("#measurement-save").Click());
+
+        page.WaitForAssertion(() => Assert.Equal("Door width10 m", page.Find(".measurement-chip").TextContent.Trim()));
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("#measurement-name"))); // the edit form closed
+        var store = server.Services.GetRequiredService<ModelStore>();
+        lock (store)
+            Assert.Equal(("Door width", WELSAVEL.R2S.Model.DataTransfer.Constants.MeasurementType.Line, 2), store.Measurements.Select(m => (m.Name, m.MeasurementType, m.MeasurementPoints!.Count())).Single());
+    }
+
+    [Fact]
+    public async Task A_rectangle_markup_drawn_by_click_move_click_on_the_plan_gets_its_four_corners_and_is_saved_linked_to_an_asset()
+    {
+        WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Locator.Services = Services; // as the program's start-up does
+        var (page, viewer) = RenderPlan();
+        await page.InvokeAsync(() => page.FindAll(".view-toolbar button").Single(b => b.TextContent.Trim() == "Annotations").Click());
+        await page.InvokeAsync(() => page.Find("#markup-create").Click());
+        page.WaitForElement("#markup-shape-type-Rectangle");
+        await page.InvokeAsync(() => page.Find("#markup-shape-type-Rectangle").Change("Rectangle"));
+        await ClickCanvasAsync(page, 200, 200);
+        await Task.Delay(500); // a user's pause: the markup changes are announced after 200 ms
+        await ClickCanvasAsync(page, 500, 400);
+
+        var drawn = viewer.FlatImageViewer!.ViewerMarkupEngine.Polygons.Single(p => p.IsNew);
+        Assert.Equal(4, drawn.PolygonPoints.Select(p => (p.XOrPan, p.YOrTilt)).Distinct().Count());
+        Assert.DoesNotContain("d-none", page.Find("#markup-polygon-type").ParentElement!.ParentElement!.ClassName);
+        await page.InvokeAsync(() => page.Find("#markup-polygon-type button").Click());
+        await page.InvokeAsync(() => page.FindAll("#markup-polygon-type .k-list-item").Single(i => i.TextContent.Trim() == "Linked").Click());
+        await page.InvokeAsync(() => page.Find("#markup-polygon-asset-link button").Click());
+        var equipment = page.WaitForElement("#markup-polygon-asset-link .k-list-item").TextContent.Trim(); // the example's one equipment asset
+        await page.InvokeAsync(() => page.Find("#markup-polygon-asset-link .k-list-item").Click());
+        await page.InvokeAsync(() => page.Find("#markup-polygon-name").Change("Leak area"));
+        await page.InvokeAsync(() => page.Find("#markup-save").Click());
+
+        var store = server.Services.GetRequiredService<ModelStore>();
+        page.WaitForAssertion(() => { lock (store) Assert.Equal(("Leak area", AssetIdOf(equipment), 4), store.MarkupPolygons.Select(m => (m.Name, m.AssociatedAssetId, m.PolygonPoints!.Count())).Single()); });
+    }
+
+    private (IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>>, WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer) RenderPlan()
+    {
         var store = server.Services.GetRequiredService<ModelStore>();
         int plan;
         lock (store)
@@ -142,17 +205,15 @@ public class VisualModelPageTests : ModelClientContext
         var page = Render<CascadingValue<WELSAVEL.R2S.Model.Project>>(p => p.Add(x => x.Value, project)
             .AddChildContent<ProjectVisualModelPage>(pp => pp.Add(x => x.AssetId, plan)));
         var viewer = page.FindComponents<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>()[0].Instance;
-        WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable? marker = null;
-        page.WaitForAssertion(() => Assert.NotNull(marker = viewer.FlatImageViewer?.ViewerHotspotEngine.AssetHotspotCollectionDrawable.MarkersById.Values
-            .OfType<WELSAVEL.R2S.R2SViewer.Core.Drawables.AssetHotspotDrawable>().FirstOrDefault(m => m.Hotspot.HotspotId != null)), TimeSpan.FromSeconds(30));
-        // the browser's pick (getIntersect in r2sViewer.interop.js) finds the marker under the mouse
-        JSInterop.Setup<WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier>("getIntersect", i => (int)i.Arguments[5] == (int)marker!.Layer)
-            .SetResult(new WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier(marker!.Id, marker.Layer, "AssetHotspot2DDrawable"));
+        page.WaitForAssertion(() => Assert.NotNull(viewer.FlatImageViewer?.AssetPlanDetails), TimeSpan.FromSeconds(30));
+        return (page, viewer);
+    }
 
-        await page.InvokeAsync(() => page.Find("#first-three-viewer").PointerDown(new Microsoft.AspNetCore.Components.Web.PointerEventArgs { ClientX = 400, ClientY = 300, IsPrimary = true }));
-        await page.InvokeAsync(() => page.Find("#first-three-viewer").Click(new Microsoft.AspNetCore.Components.Web.MouseEventArgs { ClientX = 400, ClientY = 300 }));
-
-        page.WaitForAssertion(() => Assert.Matches($"visual-model/asset/{AssetIdOf("Lobby 360").Value}(\\?|$)", Services.GetRequiredService<NavigationManager>().Uri));
+    private static async Task ClickCanvasAsync(IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>> page, double x, double y)
+    {
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").PointerMove(new Microsoft.AspNetCore.Components.Web.PointerEventArgs { ClientX = x, ClientY = y, IsPrimary = true }));
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").PointerDown(new Microsoft.AspNetCore.Components.Web.PointerEventArgs { ClientX = x, ClientY = y, IsPrimary = true, Buttons = 1 }));
+        await page.InvokeAsync(() => page.Find("#first-three-viewer").Click(new Microsoft.AspNetCore.Components.Web.MouseEventArgs { ClientX = x, ClientY = y }));
     }
 
     private AssetId AssetIdOf(string name)
