@@ -143,6 +143,21 @@ public class VisualModelPageTests : ModelClientContext
     }
 
     [Fact]
+    public async Task A_tag_placed_on_the_plan_is_drawn_on_it_as_a_tag_marker()
+    {
+        var tag = await CreateTagAsync(await CreateDatasetAsync("Valves"), "V-1");
+        await project.Tags.SetPosition(tag.TagId!.Value, new Vector3D(6, 5, 1));
+        var store = server.Services.GetRequiredService<ModelStore>();
+        lock (store) // the built-in icons are not served here
+            store.Icons.Add(new IconRecord { ProjectResourceId = project.ResourceId, Kind = "tags", FileName = "ic_fluent_tag_24_filled.svg", Data = "<svg width=\"24\"/>"u8.ToArray() });
+
+        var (page, viewer) = RenderPlan();
+
+        page.WaitForAssertion(() => Assert.Equal(tag.TagId, viewer.FlatImageViewer!.ViewerHotspotEngine.TagHotspotCollectionDrawable.MarkersById.Values
+            .OfType<WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables.TagHotspot3DDrawable>().Single().TagId), TimeSpan.FromSeconds(30));
+    }
+
+    [Fact]
     public async Task A_distance_measured_by_two_clicks_on_the_plan_shows_its_length_and_is_saved_with_its_name_and_listed()
     {
         var (page, _) = RenderPlan();

@@ -190,6 +190,8 @@ internal class ViewerTagHotspotGroupingEngine : ViewerHotspotGroupingEngineBase<
 
     internal ViewerTagHotspotGroupingEngine(ViewerHotspotEngine parent) : base(parent)
     {
+        TagHotspot3DDrawableFactory = parent.TagHotspot3DDrawableFactory;
+        HotspotGroupDrawableFactory = new TagHotspotGroupDrawableFactory(parent.Viewer.R2SViewerInterop, parent.Viewer.Id, parent.Viewer.GetOverlayCamera);
     }
 
     private TagHotspotGroupDrawableFactory? HotspotGroupDrawableFactory { get; set; }
