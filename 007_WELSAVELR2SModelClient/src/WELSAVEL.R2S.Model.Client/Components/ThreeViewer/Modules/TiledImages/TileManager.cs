@@ -228,8 +228,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
         /// <returns>A task that represents the asynchronous operation.</returns>
         public async Task AddTile(TileInfo tileInfo, Uri uri, CancellationToken ct)
         {
-            // A tile queued again after it was loaded (or while it loads) is in the scene already
-            if (ct.IsCancellationRequested || this.loadedTileReferenceDictionary.ContainsKey(uri.ToString().ToLowerInvariant()))
+            // A tile queued again after it was loaded (or while it loads) is in the scene already: its place is taken
+            // before the quad is made, so that a second load of it adds no quad of its own
+            string key = uri.ToString().ToLowerInvariant();
+            if (ct.IsCancellationRequested || !this.loadedTileReferenceDictionary.TryAdd(key, (tileInfo, null)))
             {
                 return;
             }
@@ -240,8 +242,14 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
             {
                 drawable = await this.AddQuad(tileInfo, tileInfo.TilePosition.Level);
             }
+            catch (OperationCanceledException)
+            {
+                this.loadedTileReferenceDictionary.Remove(key);
+                throw;
+            }
             catch (Exception ex) when (ex is not OperationCanceledException)
             {
+                this.loadedTileReferenceDictionary.Remove(key);
                 this.OnTextureLoadError(tileInfo, ex);
                 return;
             }
@@ -249,14 +257,12 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.TiledImages
             if (drawable == null)
             {
                 // Drawable was not created - nothing to add to scene eg. disposed
+                this.loadedTileReferenceDictionary.Remove(key);
                 return;
             }
             
             // Endpoint photospheres need the drawable to be tracked
-            if (!this.loadedTileReferenceDictionary.TryAdd(uri.ToString().ToLowerInvariant(), (tileInfo, drawable)))
-            {
-                return;
-            }
+            this.loadedTileReferenceDictionary[key] = (tileInfo, drawable);
 
             // Use HDR loader if image is HDR/EXR
             if (drawable.TileInfo.IsHdr)
