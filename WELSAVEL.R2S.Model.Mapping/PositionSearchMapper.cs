@@ -18,6 +18,7 @@ public class PositionSearchMapper
         {
             AssetId = dto.AssetId,
             Name = dto.DisplayName,
+            Position = dto.Position?.ToVector3D(),
             AssetType = dto.AssetType,
             ProjectResourceId = context.ResourceId,
         };

@@ -188,6 +188,19 @@ public class SearchDatasetPointCloudTests : ModelClientContext
     }
 
     [Fact]
+    public void A_position_typed_into_the_position_search_lists_the_tags_around_it()
+    {
+        project.VisualSettings.TagSearchRadius = 5;
+        var search = Render<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearch>(p => p.AddCascadingValue(project)
+            .Add(x => x.Viewer, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer()).Add(x => x.VisualSettings, project.VisualSettings));
+
+        foreach (var input in new[] { "#PositionInputX", "#PositionInputY", "#PositionInputZ" })
+            search.Find(input).Change("0");
+
+        search.WaitForAssertion(() => Assert.Equal(["V-1", "V-2"], search.FindAll(".tag-card .fw-bold").Select(e => e.TextContent.Trim())));
+    }
+
+    [Fact]
     public async Task Hiding_a_tag_dataset_or_a_layer_in_the_dataset_tree_takes_it_out_of_the_dataset_state()
     {
         var state = Services.GetRequiredService<IDatasetState>();

@@ -13,6 +13,9 @@ public class PositionSearchDto
 
     [DataMember(EmitDefaultValue = false)]
     public string DisplayName { get; set; }
+
+    [DataMember(EmitDefaultValue = false)]
+    public Vector3Dto? Position { get; set; }
     
     [IgnoreDataMember]
     public AssetType AssetType { get; set; }

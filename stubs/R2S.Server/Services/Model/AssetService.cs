@@ -244,7 +244,9 @@ public class AssetService(ModelStore store) : IAssetService
         lock (store)
         {
             store.GetProject(projectId);
+            // the 360° images around the position, which the client's position search model names panoramas
             IList<PositionSearchDto> results = PositionedAssets(projectId)
+                .Where(asset => asset.Asset.AssetType is AssetType.Spherical or AssetType.Panorama)
                 .OrderBy(asset => ModelStore.Distance(asset.Asset.Position, position))
                 .Skip(skip)
                 .Take(take)
@@ -252,8 +254,8 @@ public class AssetService(ModelStore store) : IAssetService
                 {
                     AssetId = asset.AssetId,
                     DisplayName = asset.Asset.Name,
-                    AssetType = asset.Asset.AssetType,
-                    AssetTypeString = asset.Asset.AssetType.ToString(),
+                    AssetType = AssetType.Panorama,
+                    Position = asset.Asset.Position,
                 })
                 .ToList();
             return Task.FromResult(results);

@@ -412,7 +412,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
         }
     }
 
-    private async void PositionChanged(Vector3D position)
+    private async Task PositionChanged(Vector3D position)
     {
         PositionSearchState.CurrentPosition = position;
         await SearchAsync();
@@ -443,6 +443,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
             PositionSearchState.CurrentPosition = position;
 
             await SearchAsync();
+            await InvokeAsync(StateHasChanged);
         }
     }
 
