@@ -1,8 +1,9 @@
 // Stand-in for PNextThreeLoader (Potree point clouds on three.js): point clouds are nodes of the scene graph named by
-// their id; the stand-in draws and picks no points. An export reads the points of the loaded point clouds (Potree 2.0
-// files: metadata.json, octree.bin) and saves those inside the box as a CSV file through the page's download function.
+// their id; the stand-in draws no points. It reads the points of the loaded point clouds (Potree 2.0 files: metadata.json,
+// octree.bin) to pick the point under the mouse, and for an export, which saves those inside the box as a CSV file
+// through the page's download function.
 using System.Globalization;
-using System.Net.Http.Headers;
+using System.Numerics;
 using System.Text;
 using System.Text.Json;
 using Microsoft.JSInterop;
@@ -44,14 +45,95 @@ public class Potree : ThreeReference
         {
             await pointCloud.DisposeAsync();
         }
-        LoadedUrls.Remove(id);
+        if (LoadedUrls.Remove(id, out string? url))
+        {
+            points.Remove(url);
+        }
     }
 
     public async Task SetCustomAuthorizationHeader(string header) => await Set("customAuthorizationHeader", AuthorizationHeader = header);
 
-    /// <summary>The point under the mouse (normalised device coordinates), or null where there is none.</summary>
-    public Task<PositionAndNormal?> PickPoint(WebGlRenderer renderer, ICamera camera, System.Numerics.Vector2 mouse) =>
-        Task.FromResult<PositionAndNormal?>(null);
+    /// <summary>
+    /// The point under the mouse (normalised device coordinates): of the loaded points whose drawn size (their spacing at
+    /// their distance, as adaptive point sizes draw them) reaches within a few pixels of the mouse, the one nearest the
+    /// camera; or null where there is none.
+    /// </summary>
+    public async Task<PositionAndNormal?> PickPoint(WebGlRenderer renderer, ICamera camera, Vector2 mouse)
+    {
+        if (camera is not Camera view)
+        {
+            return null;
+        }
+
+        Matrix4x4 projection = view.ProjectionMatrix, viewProjection = view.MatrixWorldInverse * projection;
+        double halfWidth = renderer.Width / 2, halfHeight = renderer.Height / 2;
+        Vector3D? picked = null;
+        double pickedDepth = double.MaxValue;
+        foreach (string url in LoadedUrls.Values.ToArray())
+        {
+            (double spacing, Vector3D[] cloud) = await ReadPoints(url);
+            foreach (Vector3D point in cloud)
+            {
+                Vector4 clip = Vector4.Transform(new Vector4((float)point.X, (float)point.Y, (float)point.Z, 1), viewProjection);
+                double depth = clip.Z / clip.W;
+                if (clip.W <= 0 || depth < -1 || depth > 1 || depth >= pickedDepth)
+                {
+                    continue;
+                }
+
+                double dx = (clip.X / clip.W - mouse.X) * halfWidth, dy = (clip.Y / clip.W - mouse.Y) * halfHeight;
+                double radius = spacing / 2 * projection.M22 * halfHeight / clip.W + PickRadius;
+                if (dx * dx + dy * dy <= radius * radius)
+                {
+                    (picked, pickedDepth) = (point, depth);
+                }
+            }
+        }
+
+        return picked is { } p ? new PositionAndNormal { Position = new ThreeCS.Math.Vector3 { X = p.X, Y = p.Y, Z = p.Z } } : null;
+    }
+
+    /// <summary>How many pixels beyond its drawn size a point is still picked.</summary>
+    private const double PickRadius = 4;
+
+    private readonly Dictionary<string, Task<(double Spacing, Vector3D[] Points)>> points = [];
+
+    /// <summary>The spacing and the points of the point cloud whose metadata is at the URL, read once.</summary>
+    internal Task<(double Spacing, Vector3D[] Points)> ReadPoints(string url)
+    {
+        if (!points.TryGetValue(url, out var read))
+        {
+            points[url] = read = ReadPointsAsync(url);
+        }
+
+        return read;
+    }
+
+    private async Task<(double Spacing, Vector3D[] Points)> ReadPointsAsync(string url)
+    {
+        byte[]? metadataFile = await Three.Invoke<byte[]?>("readFile", url, AuthorizationHeader);
+        byte[]? octree = await Three.Invoke<byte[]?>("readFile", url[..(url.LastIndexOf('/') + 1)] + "octree.bin", AuthorizationHeader);
+        if (metadataFile is null || octree is null)
+        {
+            return (0, []);
+        }
+
+        using JsonDocument metadata = JsonDocument.Parse(metadataFile);
+        JsonElement root = metadata.RootElement;
+        double[] scale = root.GetProperty("scale").Deserialize<double[]>()!;
+        double[] offset = root.GetProperty("offset").Deserialize<double[]>()!;
+        int pointSize = root.GetProperty("attributes").EnumerateArray().Sum(attribute => attribute.GetProperty("size").GetInt32());
+        var cloud = new List<Vector3D>();
+        for (int i = 0; i + pointSize <= octree.Length; i += pointSize)
+        {
+            cloud.Add(new Vector3D(
+                BitConverter.ToInt32(octree, i) * scale[0] + offset[0],
+                BitConverter.ToInt32(octree, i + 4) * scale[1] + offset[1],
+                BitConverter.ToInt32(octree, i + 8) * scale[2] + offset[2]));
+        }
+
+        return (root.GetProperty("spacing").GetDouble(), cloud.ToArray());
+    }
 }
 
 public class PotreeExport : ThreeReference
@@ -70,28 +152,13 @@ public class PotreeExport : ThreeReference
     public async Task ExportVolume(WebGlRenderer renderer, Vector3D position, double width, double depth, double height)
     {
         var csv = new StringBuilder("x,y,z\n");
-        using var http = new HttpClient();
-        if (Potree?.AuthorizationHeader is { } header)
-        {
-            http.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(header);
-        }
-
         foreach (string url in Potree?.LoadedUrls.Values.ToArray() ?? [])
         {
-            using JsonDocument metadata = JsonDocument.Parse(await http.GetStringAsync(url));
-            JsonElement root = metadata.RootElement;
-            double[] scale = root.GetProperty("scale").Deserialize<double[]>()!;
-            double[] offset = root.GetProperty("offset").Deserialize<double[]>()!;
-            int pointSize = root.GetProperty("attributes").EnumerateArray().Sum(attribute => attribute.GetProperty("size").GetInt32());
-            byte[] octree = await http.GetByteArrayAsync(url[..(url.LastIndexOf('/') + 1)] + "octree.bin");
-            for (int i = 0; i + pointSize <= octree.Length; i += pointSize)
+            foreach (Vector3D point in (await Potree!.ReadPoints(url)).Points)
             {
-                double x = BitConverter.ToInt32(octree, i) * scale[0] + offset[0];
-                double y = BitConverter.ToInt32(octree, i + 4) * scale[1] + offset[1];
-                double z = BitConverter.ToInt32(octree, i + 8) * scale[2] + offset[2];
-                if (Math.Abs(x - position.X) <= width / 2 && Math.Abs(y - position.Y) <= depth / 2 && Math.Abs(z - position.Z) <= height / 2)
+                if (Math.Abs(point.X - position.X) <= width / 2 && Math.Abs(point.Y - position.Y) <= depth / 2 && Math.Abs(point.Z - position.Z) <= height / 2)
                 {
-                    csv.Append(CultureInfo.InvariantCulture, $"{x},{y},{z}\n");
+                    csv.Append(CultureInfo.InvariantCulture, $"{point.X},{point.Y},{point.Z}\n");
                 }
             }
         }

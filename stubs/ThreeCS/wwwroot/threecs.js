@@ -116,6 +116,12 @@ export async function loadExr(texture, material, url, callback) {
     }
 }
 
+// Reads a file as the point-cloud loader does: with its custom authorization header, if it has one.
+export async function readFile(url, authorization) {
+    const response = await fetch(url, { headers: authorization ? { Authorization: authorization } : {} });
+    return response.ok ? new Uint8Array(await response.arrayBuffer()) : null;
+}
+
 export function cancelLoad(texture) {
     texture.cancel?.();
 }

@@ -204,13 +204,42 @@ public class VisualModelPageTests : ModelClientContext
         page.WaitForAssertion(() => { lock (store) Assert.Equal(("Leak area", AssetIdOf(equipment), 4), store.MarkupPolygons.Select(m => (m.Name, m.AssociatedAssetId, m.PolygonPoints!.Count())).Single()); });
     }
 
+    [Fact]
+    public async Task A_click_on_the_point_cloud_picks_the_point_under_the_mouse_and_a_click_between_its_points_picks_none()
+    {
+        var scan = Path.Combine(modelFiles, "projects", project.ResourceId.ToString(), "pointcloud", "file", "lobby-scan");
+        var threeModule = JSInterop.SetupModule("./_content/ThreeCS/threecs.js");
+        foreach (var file in new[] { "metadata.json", "octree.bin" }) // the browser's fetch of the loader's files
+            threeModule.Setup<byte[]?>("readFile", i => ((string)i.Arguments[0]!).EndsWith("/" + file)).SetResult(File.ReadAllBytes(Path.Combine(scan, file)));
+        var store = server.Services.GetRequiredService<ModelStore>();
+        int pointCloud;
+        lock (store)
+            pointCloud = store.PointClouds.Single().PointCloud.PointCloudId!.Value.Value;
+        // straight down at the lobby's floor (points every 0.5 m) from 1 m above it
+        Services.GetRequiredService<NavigationManager>().NavigateTo($"model/projects/example/visual-model/point-cloud?X=5&Y=5&Z=1&Yaw=0&Pitch=0&PointCloud={pointCloud}");
+        var (page, viewer) = RenderPage(null, _ => threeModule.Invocations.Any(i => i.Identifier == "set" && i.Arguments[1] is "url")); // loaded
+
+        await ClickCanvasAsync(page, 400, 300);
+        page.WaitForAssertion(() => Assert.Equal(new Vector3D(5, 5, 0), viewer.PointCloudViewer.HighlightPointPosition));
+        await ClickCanvasAsync(page, 475, 225); // 0.25 m from the four floor points around it
+        page.WaitForAssertion(() => Assert.Null(viewer.PointCloudViewer.HighlightPointPosition));
+    }
+
     private (IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>>, WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer) RenderPlan()
     {
         var store = server.Services.GetRequiredService<ModelStore>();
         int plan;
         lock (store)
-        {
             plan = store.Hotspots.Single(h => h.AssociatedAssetId == AssetIdOf("Lobby 360")).ParentAssetId!.Value.Value;
+        return RenderPage(plan, viewer => viewer.FlatImageViewer?.AssetPlanDetails != null);
+    }
+
+    private (IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>>, WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer) RenderPage(
+        int? assetId, Func<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer, bool> shown)
+    {
+        var store = server.Services.GetRequiredService<ModelStore>();
+        lock (store)
+        {
             foreach (var type in Enum.GetValues<WELSAVEL.R2S.Model.DataTransfer.Constants.AssetType>()) // the built-in icons are not served here
                 store.Icons.Add(new IconRecord { ProjectResourceId = project.ResourceId, Kind = "assets", FileName = WELSAVEL.R2S.Model.Client.AssetTypeIconHelper.GetAssetTypeIconResourceName(type) + ".svg", Data = "<svg width=\"24\"/>"u8.ToArray() });
         }
@@ -218,9 +247,9 @@ public class VisualModelPageTests : ModelClientContext
         Services.GetRequiredService<WELSAVEL.R2S.Model.GlobalVisualSettings>().SpaceTimePointFilterSettings = new(); // as the project layout does
         JSInterop.Setup<ThreeCS.WindowInfo>("getWindowInfo", _ => true).SetResult(new ThreeCS.WindowInfo { Width = 800, Height = 600, DevicePixelRatio = 1 });
         var page = Render<CascadingValue<WELSAVEL.R2S.Model.Project>>(p => p.Add(x => x.Value, project)
-            .AddChildContent<ProjectVisualModelPage>(pp => pp.Add(x => x.AssetId, plan)));
+            .AddChildContent<ProjectVisualModelPage>(pp => pp.Add(x => x.AssetId, assetId)));
         var viewer = page.FindComponents<WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer>()[0].Instance;
-        page.WaitForAssertion(() => Assert.NotNull(viewer.FlatImageViewer?.AssetPlanDetails), TimeSpan.FromSeconds(30));
+        page.WaitForAssertion(() => Assert.True(shown(viewer)), TimeSpan.FromSeconds(30));
         return (page, viewer);
     }
 

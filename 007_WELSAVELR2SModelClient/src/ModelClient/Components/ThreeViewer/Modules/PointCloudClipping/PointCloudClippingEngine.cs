@@ -313,6 +313,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudCli
             }
 
             this.IsClippingModeActive = false;
+            this.ClippingModeChanged?.Invoke(this, EventArgs.Empty);
 
             await viewer.LayerManager.UpdateFromDatasetState();
             await viewer.SyncHotspotsAsync();

@@ -13,6 +13,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
 public partial class ProjectVisualModelPage
 {
     private ComponentTreeView subscribedComponentTreeView;
+    private WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointCloudClipping.PointCloudClippingEngine subscribedClippingEngine;
 
     public ProjectVisualModelPage()
     {
@@ -92,6 +93,12 @@ public partial class ProjectVisualModelPage
         {
             componentTreeViewRef.ComponentTreeItemClicked += OnComponentClickedFromTreeView;
             subscribedComponentTreeView = componentTreeViewRef;
+        }
+
+        if (ClippingEngine != null && subscribedClippingEngine != ClippingEngine)
+        {
+            ClippingEngine.ClippingModeChanged += (_, _) => _ = InvokeAsync(UpdateState);
+            subscribedClippingEngine = ClippingEngine;
         }
 
         if (FirstViewModeSwitcher != null && FirstViewModeSwitcher.ProjectBoundingBox != ProjectBoundingBox)

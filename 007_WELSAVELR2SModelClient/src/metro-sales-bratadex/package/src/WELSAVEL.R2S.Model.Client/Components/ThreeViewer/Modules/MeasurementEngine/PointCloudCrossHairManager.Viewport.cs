@@ -10,7 +10,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
     {
         /// <summary>
         /// Adds the small viewport that shows the point cloud around the cross hair, seen through the cross hair camera.
-        /// It follows the mouse (see <see cref="UpdatePointCloudCrossHairCamera"/>) and takes no input of its own.
+        /// It follows the mouse (see <see cref="UpdatePointCloudCrossHairCamera"/>) and takes no input of its own: until the
+        /// mouse first moves it covers nothing (a viewport without a rectangle would cover the whole window).
         /// </summary>
         public async Task SetupPointCloudCrossHairViewport(View view, ViewportManager viewportManager, ThreeCS.WindowInfo windowInfo, R2SScene scene)
         {
@@ -20,7 +21,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
                 return;
             }
 
-            var crossHairViewport = new Viewport(view, scene, DiscardPointerInputHandler.Instance, lastDisplayRect, overrideActiveCamera: scene.PointCloudCrossHairCamera)
+            var crossHairViewport = new Viewport(view, scene, DiscardPointerInputHandler.Instance, lastDisplayRect ?? System.Drawing.RectangleF.Empty, overrideActiveCamera: scene.PointCloudCrossHairCamera)
             {
                 Name = ViewPortName,
                 Tag = ViewPortName,
