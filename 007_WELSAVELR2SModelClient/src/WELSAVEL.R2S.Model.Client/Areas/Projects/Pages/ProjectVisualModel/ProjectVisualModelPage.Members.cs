@@ -45,10 +45,13 @@ public partial class ProjectVisualModelPage
 
     public Task MarkupEditClicked(MarkupPolygonId markupPolygonId) => OpenMarkupPolygonAndEditMode(markupPolygonId);
 
+    /// <summary>
+    /// Renders the page (a side panel opened or closed), then has the viewers take their new place and size.
+    /// </summary>
     public async Task Refresh()
     {
-        await OnResize();
         UpdateState();
+        await OnResize();
     }
 
     private Task Loading(bool isLoading)
