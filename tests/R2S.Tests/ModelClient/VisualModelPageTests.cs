@@ -207,6 +207,30 @@ public class VisualModelPageTests : ModelClientContext
     [Fact]
     public async Task A_click_on_the_point_cloud_picks_the_point_under_the_mouse_and_a_click_between_its_points_picks_none()
     {
+        var (page, viewer) = RenderLobbyScanFromAbove();
+
+        await ClickCanvasAsync(page, 400, 300);
+        page.WaitForAssertion(() => Assert.Equal(new Vector3D(5, 5, 0), viewer.PointCloudViewer.HighlightPointPosition));
+        await ClickCanvasAsync(page, 475, 225); // 0.25 m from the four floor points around it
+        page.WaitForAssertion(() => Assert.Null(viewer.PointCloudViewer.HighlightPointPosition));
+    }
+
+    [Fact]
+    public async Task The_export_tools_select_point_takes_the_point_clicked_in_the_view_as_the_centre_of_its_box()
+    {
+        var (page, viewer) = RenderLobbyScanFromAbove();
+        await page.InvokeAsync(() => page.Find("#PointCloudExportSelectCenter").Click());
+
+        await ClickCanvasAsync(page, 400, 300);
+
+        page.WaitForAssertion(() => Assert.Equal(new Vector3D(5, 5, 0), viewer.PointCloudViewer.PointCloudClippingEngine.Center));
+    }
+
+    /// <summary>
+    /// The point-cloud address looking straight down at the lobby's floor (points every 0.5 m) from 1 m above it.
+    /// </summary>
+    private (IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>>, WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer) RenderLobbyScanFromAbove()
+    {
         var scan = Path.Combine(modelFiles, "projects", project.ResourceId.ToString(), "pointcloud", "file", "lobby-scan");
         var threeModule = JSInterop.SetupModule("./_content/ThreeCS/threecs.js");
         foreach (var file in new[] { "metadata.json", "octree.bin" }) // the browser's fetch of the loader's files
@@ -215,14 +239,8 @@ public class VisualModelPageTests : ModelClientContext
         int pointCloud;
         lock (store)
             pointCloud = store.PointClouds.Single().PointCloud.PointCloudId!.Value.Value;
-        // straight down at the lobby's floor (points every 0.5 m) from 1 m above it
         Services.GetRequiredService<NavigationManager>().NavigateTo($"model/projects/example/visual-model/point-cloud?X=5&Y=5&Z=1&Yaw=0&Pitch=0&PointCloud={pointCloud}");
-        var (page, viewer) = RenderPage(null, _ => threeModule.Invocations.Any(i => i.Identifier == "set" && i.Arguments[1] is "url")); // loaded
-
-        await ClickCanvasAsync(page, 400, 300);
-        page.WaitForAssertion(() => Assert.Equal(new Vector3D(5, 5, 0), viewer.PointCloudViewer.HighlightPointPosition));
-        await ClickCanvasAsync(page, 475, 225); // 0.25 m from the four floor points around it
-        page.WaitForAssertion(() => Assert.Null(viewer.PointCloudViewer.HighlightPointPosition));
+        return RenderPage(null, _ => threeModule.Invocations.Any(i => i.Identifier == "set" && i.Arguments[1] is "url")); // loaded
     }
 
     private (IRenderedComponent<CascadingValue<WELSAVEL.R2S.Model.Project>>, WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer) RenderPlan()
