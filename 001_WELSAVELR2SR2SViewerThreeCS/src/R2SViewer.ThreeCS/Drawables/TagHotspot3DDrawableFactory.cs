@@ -188,7 +188,7 @@ namespace WELSAVEL.R2S.R2SViewer.ThreeCS.Drawables
 
         async Task<IGeometry> TryGetOrCreateLabelGeometry(TagDatasetId? tagDatasetId)
         {
-            var iconResourceName = getIconResourceNameFunc(tagDatasetId.Value);
+            var iconResourceName = getIconResourceNameFunc(tagDatasetId);
             try
             {
                 var iconGeometry = await getIconFunc(iconResourceName, IconSize);
