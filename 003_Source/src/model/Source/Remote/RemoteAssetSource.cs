@@ -204,6 +204,11 @@ namespace WELSAVEL.R2S.Model.Source.Remote
         public async Task<Asset?> GetById(AssetId assetId)
         {
             var asset = await assetServiceCaller.CallAsync(service => service.GetById(projectContext.ProjectId, assetId));
+            if (asset == null)
+            {
+                return null;
+            }
+
             var item = typeMapper.CreateModelItem(asset.AssetType);
 
             mapper.CopyToModelItem(asset, item);
