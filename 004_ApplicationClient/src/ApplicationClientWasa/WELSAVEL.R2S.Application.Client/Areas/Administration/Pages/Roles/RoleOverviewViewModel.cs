@@ -7,5 +7,5 @@ public class RoleOverviewViewModel(RoleDto dto)
     public string Name => dto.Name;
     public string Url => $"{NavigationRoutes.RolesEdit}/{dto.Id}";
     public bool CanRequestMembership { get; }
-    public bool IsEnabled { get; }
+    public bool IsEnabled => dto.IsEnabled;
 }
