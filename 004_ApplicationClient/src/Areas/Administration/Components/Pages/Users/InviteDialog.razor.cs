@@ -310,6 +310,7 @@ public partial class InviteDialog : ComponentBase
   public async Task ShowAsync(IEnumerable<ProjectGroupId> selectedProjectGroupIds)
   {
     Instructions = string.Empty;
+    ProjectGroupIds = selectedProjectGroupIds.ToList();
     await ErrorService.WithErrorHandlingAsync(async delegate
     {
       IList<ProjectGroupLookupDto> projectGroups = await ProjectGroupAdminServiceProxy.CallAsync((IProjectGroupAdminService service) => service.GetAllProjectGroupLookups());
