@@ -156,8 +156,8 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
                     TileCountByFaceThenLevel[faceId][layerId] = new(maxCol + 1, maxRow + 1);
 
                     //calc overall width
-                    overallWidth = layer.Where(e => e.Col == 0).Sum(e => e.TileWidth);
-                    overallHeight = layer.Where(e => e.Row == 0).Sum(e => e.TileHeight);
+                    overallWidth = layer.Where(e => e.Row == 0).Sum(e => e.TileWidth);
+                    overallHeight = layer.Where(e => e.Col == 0).Sum(e => e.TileHeight);
                     SetImageDimensions(faceId, layerId, new(overallWidth, overallHeight));
                 }
             }
