@@ -321,7 +321,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
             Viewer.ViewerMeasurementEngine.IsInEditMode = false;
             Viewer.ViewerMeasurementEngine.IsInCreateMode = false;
             SelectedMeasurementModel = null;
-            EditPanel.HasCreatedOrLoadedEntity = false;
+            if (EditPanel != null) EditPanel.HasCreatedOrLoadedEntity = false;
             StateHasChanged();
         }
 
@@ -497,7 +497,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Measurements
             }
 
             SelectedMeasurementModel = await CurrentProject.Measurements.GetMeasurement(measurementId);
-            EditPanel.HasCreatedOrLoadedEntity = false;
+            if (EditPanel != null) EditPanel.HasCreatedOrLoadedEntity = false;
             SelectedMeasurement = Viewer.ViewerMeasurementEngine.GetMeasurementFromModel(measurementId);
 
             StateHasChanged();
