@@ -42,9 +42,9 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
         
         public bool IsMouseOver { get; set; }
 
-        public bool PrimaryMeasurementPointsComplete => IsHighlighted;
+        public bool PrimaryMeasurementPointsComplete => LowerMeasurementPoint.HasValue;
 
-        public bool MeasurementPointsComplete => IsHighlighted;
+        public bool MeasurementPointsComplete => IsComplete;
 
         public string DisplayText =>
             $"{MeasurementEngineHelpers.GetClosestStringRepresentation(viewer.FlatImageViewer is not null, Position, this.IsProjection)}";
@@ -64,7 +64,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 
         public int HighlightColour => LowerMarker.Colour;
 
-        public int ActionColour => UpperMarker.Colour;
+        public int ActionColour => (UpperMarker ?? LowerMarker).Colour;
 
         public int CurrentColour => IsHighlighted ? HighlightColour : 
             IsMouseOver ? ActionColour : IsMouseOver ? HighlightColour : IsSelected ? LowerMarker.Colour : (UpperMarker ?? LowerMarker).Colour;
