@@ -461,7 +461,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
             displayPoints.Add(measurementMethod.GetDisplayPosition(Viewer, point));
         }
 
-        var isConsiderPointCloudMaterial = GetMeasurementMethod() is not PlanMeasurementMethod and not PhotogrammetryMeasurementMethod;
+        var isConsiderPointCloudMaterial = measurementMethod is not PlanMeasurementMethod and not PhotogrammetryMeasurementMethod;
 
         await measurementTagPosition.LoadSavedPoints(Viewer, points, displayPoints, GetScene(), isConsiderPointCloudMaterial);
 
@@ -486,7 +486,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
             displayPoints.Add(measurementMethod.GetDisplayPosition(Viewer, point));
         }
 
-        var isConsiderPointCloudMaterial = GetMeasurementMethod() is not PlanMeasurementMethod;
+        var isConsiderPointCloudMaterial = measurementMethod is not PlanMeasurementMethod;
 
         Measurements.Add(measurementPoint);
 
@@ -504,7 +504,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
             displayPoints.Add(measurementMethod.GetDisplayPosition(Viewer, point));
         }
 
-        var isConsiderPointCloudMaterial = GetMeasurementMethod() is not PlanMeasurementMethod;
+        var isConsiderPointCloudMaterial = measurementMethod is not PlanMeasurementMethod;
 
         await measurementLine.LoadSavedPoints(Viewer, points, displayPoints, GetScene(), isConsiderPointCloudMaterial);
 
@@ -521,7 +521,7 @@ public partial class ViewerMeasurementEngine : IMeasurementEngine
             displayPoints.Add(measurementMethod.GetDisplayPosition(Viewer, point));
         }
 
-        var isConsiderPointCloudMaterial = GetMeasurementMethod() is not PlanMeasurementMethod and not PhotogrammetryMeasurementMethod;
+        var isConsiderPointCloudMaterial = measurementMethod is not PlanMeasurementMethod and not PhotogrammetryMeasurementMethod;
 
         await measurementArea.LoadSavedPoints(Viewer, points, displayPoints, GetScene(), isConsiderPointCloudMaterial);
 
