@@ -193,7 +193,7 @@ public partial class ThreeViewer
     private async Task CreateTagPositionPointDrawable(Core.DataTransfer.Vector3D drawPosition, Core.DataTransfer.Vector3D? tagPosition, bool isPlan, bool isMinimap, bool canSetPosition)
     {
         await DrawTagPositionPoint(isPlan, isMinimap, drawPosition, canSetPosition, tagPosition);
-        await Scene.Add(tagPositionPointDrawable, IsAssetFlat ? Scene.Overlay2DScene : Scene.ImageScene);
+        await Scene.Add(tagPositionPointDrawable, isPlan ? Scene.Overlay2DScene : Scene.ImageScene);
         RequestRedraw();
     }
 
