@@ -136,7 +136,7 @@ public partial class ViewerRightClickMenu : ComponentBase
             {
                 measurementAreaId = MeasurementSidePane.Viewer.ViewerMeasurementEngine.Measurements.Where((x) => x.GetType() == typeof(MeasurementLine) && ((MeasurementLine)x).AreaAssociatedLineId == measurementId.Value).Select(x => x.MeasurementId).FirstOrDefault();
             }
-            var measurementName = this.MeasurementSidePane.Measurements.Where(x => x.MeasurementId == measurementAreaId).Select(x => x.Name).FirstOrDefault();
+            var measurementName = this.MeasurementSidePane.Measurements.Where(x => x.MeasurementId == (measurementAreaId ?? measurementId)).Select(x => x.Name).FirstOrDefault();
 
             this.measurements.TryAdd(measurementAreaId ?? measurementId, measurementName!);
         }
