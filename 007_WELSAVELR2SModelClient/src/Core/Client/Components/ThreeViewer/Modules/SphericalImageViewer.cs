@@ -101,6 +101,13 @@ public partial class SphericalImageViewer : ImageViewerBase, IDisposable
             if (AssetLoadHelper.HasAssetFailedToLoad)
                 return;
 
+            if (TileManager != null)
+            {
+                TileManager.RedrawRequested -= TileManagerOnRedrawRequested;
+                TileManager.TileImageLoaded -= TileManager_TileImageLoaded;
+                TileManager.Dispose();
+            }
+
             TileManager = new TileManager(Viewer.ServerSettings, Viewer.Three, Viewer.R2SViewerInterop, asset, 1, Viewer.View, RootDrawable, await Three.CreateExrLoader(), Viewer.TileGeometryCache);
 
             // Attach events
