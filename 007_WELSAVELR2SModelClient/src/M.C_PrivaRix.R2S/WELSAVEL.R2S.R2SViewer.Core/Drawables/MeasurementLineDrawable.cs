@@ -80,7 +80,7 @@ internal abstract partial class MeasurementLineDrawable : IDrawable, IUpdateable
         var angleLineMaterial = await LineDashedMaterial.CreateAsync(Three, 0.1, 0.05, 0xFFFFFF, Blending.NormalBlending, false, true);
 
         var geometry = await BufferGeometry.CreateAsync(Three);
-        geometry.SetFromPoints(coords.Select(n => n).ToArray());
+        geometry.SetFromPoints(coords.Select(n => n - coords[0]).ToArray());
 
         this.angleLine = await Line.CreateAsync(Three, geometry, angleLineMaterial);
         this.angleLine.SetPosition(coords[0]);
