@@ -185,15 +185,17 @@ namespace WELSAVEL.R2S.Model.Client.Components
         {
             await base.OnParametersSetAsync();
 
-            ExpandedItems = new List<ComponentTreeItem>();
+            ExpandedItems ??= new List<ComponentTreeItem>();
 
             if (ProjectId != oldProjectId)
             {
                 oldProjectId = ProjectId;
+                ExpandedItems = new List<ComponentTreeItem>();
                 await LoadRootTreeItemsAsync();
+                await SearchAsync();
             }
 
-            FilteredItems = Items;
+            FilteredItems ??= Items;
         }
 
         [Parameter]
