@@ -93,6 +93,7 @@ public partial class CreateMetadataFilterPresetDialog : ComponentBase
             this.tcs.SetResult(newPreset);
         });
 
+        this.tcs?.TrySetCanceled();
         this.tcs = null;
 
         this.Hide();
