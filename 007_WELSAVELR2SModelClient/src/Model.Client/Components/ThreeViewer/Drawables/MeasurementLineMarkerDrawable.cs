@@ -33,7 +33,7 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
 
         protected abstract float GetRadius(bool isProjection);
 
-        private bool isProjection => Position.Z.Equals(this.Position.X) && Position.Y.Equals(this.Position.Y);
+        private bool isProjection => this.measurementLine.IsProjection;
 
         #region Three Variables
 
