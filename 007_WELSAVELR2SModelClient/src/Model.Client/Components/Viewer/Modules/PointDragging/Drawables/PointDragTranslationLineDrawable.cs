@@ -17,6 +17,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.PointDragging
 internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerInteractive, IUpdateable
 {
     private readonly SemaphoreSlim semaphore = new(1);
+    private readonly SemaphoreSlim redrawSemaphore = new(1);
 
     private bool isAddedToScene;
     private ThreeCS.Mesh? line;
@@ -334,14 +335,23 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
 
     public async Task Redraw()
     {
-        // This will cause the mesh to be redrawn
-        if (line != null)
-        {
-            await RemoveFromThreeScene(this.TargetScene);
-        }
+        await redrawSemaphore.WaitAsync();
 
-        await DrawLine();
-        await AddToThreeScene(TargetScene);
+        try
+        {
+            // This will cause the mesh to be redrawn
+            if (line != null)
+            {
+                await RemoveFromThreeScene(this.TargetScene);
+            }
+
+            await DrawLine();
+            await AddToThreeScene(TargetScene);
+        }
+        finally
+        {
+            redrawSemaphore.Release();
+        }
     }
 
     public async Task OnFrameUpdate()
