@@ -3,6 +3,7 @@ using WELSAVEL.R2S.R2SViewer.ThreeCS;
 using PNextThreeLoader;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,6 +15,11 @@ public class IconCache
 {
     // Définir la regex pour capturer l'attribut width dans le XML
     static readonly Regex sizeRegex = new Regex(@"width=\""(\d+)\""",
+        RegexOptions.CultureInvariant
+        | RegexOptions.IgnorePatternWhitespace);
+
+    // Capturer la largeur de l'attribut viewBox si width est absent
+    static readonly Regex viewBoxRegex = new Regex(@"viewBox=\""\s*[-+\d.eE]+[\s,]+[-+\d.eE]+[\s,]+([+\d.eE]+)",
         RegexOptions.CultureInvariant
         | RegexOptions.IgnorePatternWhitespace);
 
@@ -49,7 +55,9 @@ public class IconCache
     private static double GetIconSize(string str)
     {
         Match match = sizeRegex.Match(str);
-        return int.Parse(match.Groups[1].Value);
+        if (!match.Success)
+            match = viewBoxRegex.Match(str);
+        return double.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture);
     }
 
     public async Task<IGeometry> GetClientIcon(string resourceName, double iconSize = 250)
