@@ -117,7 +117,6 @@ internal partial class PhotogrammetryMeasurementMethod : IMeasurementMethod
             MoveAndRotateTween? tween = TweenBuilder.From(viewer.View).To(viewer.View.Position, newYaw, newPitch, viewer.View.Roll, GetNewZoomLevel(viewer, false)).LinearEasing(TimeSpan.FromSeconds(0.5)).Build(viewer.View.LookAtCancellationToken);
             tween!.Completed += async (s, e) =>
             {
-                splitViewerUtility.CloseSplitScreen(viewer.View!);
                 await Task.CompletedTask;
                 viewer.View.LodCalculator?.SetLevelOfDetail(viewer.View, CancellationToken.None);
             };
