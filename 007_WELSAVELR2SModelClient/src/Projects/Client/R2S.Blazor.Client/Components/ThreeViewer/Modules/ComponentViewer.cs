@@ -76,7 +76,15 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules
             {
                 if (modelDrawables.ContainsKey(component.Key) || !loadingComponentIds.Add(component.Key))
                     continue;
-                await LoadComponent(component.Value);
+                try
+                {
+                    await LoadComponent(component.Value);
+                }
+                catch
+                {
+                    loadingComponentIds.Remove(component.Key);
+                    throw;
+                }
             }
         }
 
