@@ -47,9 +47,11 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags.TagEdit
 
         async Task HandleValidSubmit()
         {
-            await ViewModel.TrySaveAsync();
-
-            NotificationReference.ShowSaveSuccessNotification();
+            await ErrorService.WithErrorHandlingAsync(async () =>
+            {
+                await ViewModel.TrySaveAsync();
+                NotificationReference.ShowSaveSuccessNotification();
+            });
         }
 
         protected override async Task OnInitializedAsync()
