@@ -68,7 +68,15 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel
     {
         private RightToolbarTabEnum activeTab;
 
-        public RightToolbarTabEnum ActiveTab { get; set; }
+        public RightToolbarTabEnum ActiveTab
+        {
+            get { return activeTab; }
+            set
+            {
+                activeTab = value;
+                RightToolBarActiveTabChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         public event EventHandler<EventArgs> RightToolBarActiveTabChanged;
     }
