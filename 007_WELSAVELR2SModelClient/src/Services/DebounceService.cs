@@ -38,9 +38,13 @@ public class DebounceService
         }
 
         previous?.Cancel();
-        if (leading && previous is null)
+        if (leading)
         {
-            await action();
+            if (previous is null)
+            {
+                await action();
+            }
+
             action = null;
         }
 
