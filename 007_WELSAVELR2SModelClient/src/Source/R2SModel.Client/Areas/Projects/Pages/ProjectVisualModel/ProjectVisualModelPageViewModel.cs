@@ -301,9 +301,10 @@ public partial class ProjectVisualModelPageViewModel : PageViewModelBase
 
         var showMinimap = false;
 
-        if (mainAssetId.HasValue && mainAssetId.Value.Value != AssetId)
+        if (mainAssetId.HasValue && (mainAssetId.Value.Value != AssetId || Asset is null))
         {
             AssetId = mainAssetId?.Value;
+            Asset = null;
 
             await errorService.WithErrorHandlingNoDialogAsync(async () =>
             {
