@@ -36,9 +36,10 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Navigation
                     return;
                 }
 
-                SurveyId = asset.SurveyId.Value;
+                var surveyAssets = (await asset.GetPhotographicAssetsInSurvey()).ToList();
 
-                SurveyAssets = (await asset.GetPhotographicAssetsInSurvey()).ToList();
+                SurveyId = asset.SurveyId.Value;
+                SurveyAssets = surveyAssets;
 
                 UpdateIndex(asset);
 
