@@ -137,6 +137,7 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
     private List<ValueAndDescription<bool>> visibility = ValueAndDescription<bool>.ForEnum().ToList();
     private bool isNameValidationError;
     private bool isLinkValidationError;
+    private bool lastSaveSucceeded;
 
     public bool HasUseBuildTools => this.CurrentProject.Context.Permissions.HasUseBuildTools;
     
@@ -313,11 +314,15 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
     public async Task SubmitAsync()
     {
         await this.SaveAsync();
-        this.NotificationReference.ShowSaveSuccessNotification();
+        if (this.lastSaveSucceeded)
+        {
+            this.NotificationReference.ShowSaveSuccessNotification();
+        }
     }
 
     public async Task SaveAsync()
     {
+        this.lastSaveSucceeded = false;
         await this.ErrorService.WithErrorHandlingAsync(() => this.SaveImplAsync(), ex => this.HandleConcurrencyException(ex));
 
         await this.OnGetMarkupPolygons.InvokeAsync();
@@ -357,6 +362,8 @@ public partial class MarkupPolygonEdit : ComponentBase, IDisposable
         {
             await this.CurrentProject.Markups.SaveMarkupPolygon(entity);
         }
+
+        this.lastSaveSucceeded = true;
 
         await this.CloseEditOrCreateMode.InvokeAsync(false);
     }
