@@ -197,7 +197,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
             }
 
             var closestPoint = this.Markup.PolygonPoints
-                .Select(p => new { p.Index, Distance = mouseWorldPosition.DistanceTo(new Vector3D(p.XOrPan!.Value, p.YOrTilt!.Value, this.MarkupEngine.MarkerOffset)) })
+                .Select(p => new { p.Index, Distance = mouseWorldPosition.DistanceTo(MarkupEngine.GetCoordsFromPanAndTilt(new Vector2D(p.XOrPan!.Value, p.YOrTilt!.Value), Markup.ZIndex ?? 0)) })
                 .Where(p => p.Distance < threshold)
                 .MinBy(p => p.Distance);
 
