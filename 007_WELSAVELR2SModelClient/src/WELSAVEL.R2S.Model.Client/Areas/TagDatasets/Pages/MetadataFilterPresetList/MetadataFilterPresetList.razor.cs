@@ -74,9 +74,10 @@ public partial class MetadataFilterPresetSearchPage : ComponentBase
     if (confirmed)
     {
       await ErrorService.WithErrorHandlingAsync(async () =>
-        await ViewModel.DeleteMetadataFilterPreset(metadataFilterPresetId));
-
-      NotificationReference.ShowSuccess(ModelClientStrings.MetadataPresetSuccessfullyDeleted);
+      {
+        await ViewModel.DeleteMetadataFilterPreset(metadataFilterPresetId);
+        NotificationReference.ShowSuccess(ModelClientStrings.MetadataPresetSuccessfullyDeleted);
+      });
       await UpdateGrid();
     }
   }
@@ -88,9 +89,10 @@ public partial class MetadataFilterPresetSearchPage : ComponentBase
     var description = EditDialog.Description;
 
     await ErrorService.WithErrorHandlingAsync(async () =>
-      await ViewModel.EditMetadataFilterPreset(metadataFilterPresetId, name, description));
-
-    NotificationReference.ShowSuccess(ModelClientStrings.MetadataPresetSuccessfullyEdited);
+    {
+      await ViewModel.EditMetadataFilterPreset(metadataFilterPresetId, name, description);
+      NotificationReference.ShowSuccess(ModelClientStrings.MetadataPresetSuccessfullyEdited);
+    });
     await UpdateGrid();
   }
 
