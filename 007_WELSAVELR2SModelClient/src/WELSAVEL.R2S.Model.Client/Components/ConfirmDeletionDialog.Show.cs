@@ -12,8 +12,17 @@ public partial class ConfirmDeletionDialog : ComponentBase
         onConfirmation = () => _ = InvokeAsync(async () =>
         {
             IsDeleting = true;
-            await deleteAsync();
-            CloseDialogAfterDeletion();
+            try
+            {
+                await deleteAsync();
+                CloseDialogAfterDeletion();
+            }
+            catch (Exception ex)
+            {
+                IsDeleting = false;
+                StateHasChanged();
+                await ErrorService.ShowException(ex);
+            }
         });
         IsVisible = true;
         StateHasChanged();
