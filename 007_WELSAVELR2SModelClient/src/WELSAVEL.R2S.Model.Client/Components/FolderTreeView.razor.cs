@@ -315,7 +315,7 @@ public partial class FolderTreeView : ComponentBase
             return;
         }
 
-        ITreeItem destinationParentItem = TreeItemExtensions.FindRecursive(Items, item => destinationItem == item);
+        ITreeItem destinationParentItem = TreeItemExtensions.FindRecursive(Items, item => item.Items is not null && item.Items.Contains(destinationItem));
 
         ITreeItem sourceParentItem = sourceItem.ParentTreeItem;
 
