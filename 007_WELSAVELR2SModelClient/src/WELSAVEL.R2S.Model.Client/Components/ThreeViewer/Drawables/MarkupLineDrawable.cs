@@ -44,10 +44,19 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
 
         public static System.Collections.Generic.List<Vector2D> GenerateArrowPoints(Vector2D A, Vector2D B)
         {
-            var C1 = new Vector2D(B.X + 0.01, B.Y + 0.03);
-            var C2 = new Vector2D(B.X + 0.01, B.Y - 0.03);
-            var C3 = new Vector2D(B.X + 0.01, B.Y);
-            return new System.Collections.Generic.List<Vector2D>() { C1, C2, C3, B, A };
+            var dx = B.X - A.X;
+            var dy = B.Y - A.Y;
+            var len = Math.Sqrt(dx * dx + dy * dy);
+            if (len == 0)
+                return new System.Collections.Generic.List<Vector2D>() { B };
+            dx /= len;
+            dy /= len;
+            var bx = B.X - dx * 0.01;
+            var by = B.Y - dy * 0.01;
+            var C1 = new Vector2D(bx - dy * 0.03, by + dx * 0.03);
+            var C2 = new Vector2D(bx + dy * 0.03, by - dx * 0.03);
+            var C3 = new Vector2D(bx, by);
+            return new System.Collections.Generic.List<Vector2D>() { C1, C3, C2, B };
         }
         
         protected override async Task<Object3D> CreateMarkupObject(Object3D markupObject)
