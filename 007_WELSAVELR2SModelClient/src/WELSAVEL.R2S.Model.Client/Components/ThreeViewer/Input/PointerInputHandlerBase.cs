@@ -46,7 +46,7 @@ public abstract class PointerInputHandlerBase : IPointerInputHandler
             var toHandle = IntersectionTester.GetInteractiveFromIdentifier(hit);
 
             if (toHandle is null) continue;
-            if (MouseOverObjectRequestToExit.Remove(toHandle)) continue;
+            MouseOverObjectRequestToExit.Remove(toHandle);
 
             newMouseOverObjects.Add(toHandle);
             if (MouseOverObjects.Add(toHandle))
