@@ -155,22 +155,30 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		/// </summary>
 		private async void RedrawLowerLine()
 		{
-			if (this.viewer == null || this.LowerLineDrawable == null || this.LowerMeasurementPoint1 == null || this.LowerMeasurementPoint2 == null)
+			await this.semaphore.WaitAsync();
+			try
 			{
-				return;
+				if (this.viewer == null || this.LowerLineDrawable == null || this.LowerMeasurementPoint1 == null || this.LowerMeasurementPoint2 == null)
+				{
+					return;
+				}
+
+				var scene = this.IsPlanMeasurement ? this.viewer.Scene.Overlay2DScene : this.viewer.Scene.ImageScene;
+				await this.viewer.Scene.Remove(this.LowerLineDrawable, scene);
+
+				this.LowerLineDrawable = this.IsPlanMeasurement
+					? await MeasurementLine2DDrawable.Create(this, this.viewer, this.viewer.Three, this.viewer.Scene, Layer.Measurement)
+					: await MeasurementLine3DDrawable.Create(this, this.viewer, this.viewer.Three, this.viewer.Scene, Layer.Measurement);
+				await this.LowerLineDrawable.SetPosition(this.LowerMeasurementPoint1.Value);
+				await this.LowerLineDrawable.SetPosition(this.LowerMeasurementPoint2.Value);
+				this.LowerLineDrawable.IsLocked = true;
+				await this.viewer.Scene.Add(this.LowerLineDrawable, scene);
+				this.viewer.RequestRedraw();
 			}
-
-			var scene = this.IsPlanMeasurement ? this.viewer.Scene.Overlay2DScene : this.viewer.Scene.ImageScene;
-			await this.viewer.Scene.Remove(this.LowerLineDrawable, scene);
-
-			this.LowerLineDrawable = this.IsPlanMeasurement
-				? await MeasurementLine2DDrawable.Create(this, this.viewer, this.viewer.Three, this.viewer.Scene, Layer.Measurement)
-				: await MeasurementLine3DDrawable.Create(this, this.viewer, this.viewer.Three, this.viewer.Scene, Layer.Measurement);
-			await this.LowerLineDrawable.SetPosition(this.LowerMeasurementPoint1.Value);
-			await this.LowerLineDrawable.SetPosition(this.LowerMeasurementPoint2.Value);
-			this.LowerLineDrawable.IsLocked = true;
-			await this.viewer.Scene.Add(this.LowerLineDrawable, scene);
-			this.viewer.RequestRedraw();
+			finally
+			{
+				this.semaphore.Release();
+			}
 		}
 
 		/// <summary>
