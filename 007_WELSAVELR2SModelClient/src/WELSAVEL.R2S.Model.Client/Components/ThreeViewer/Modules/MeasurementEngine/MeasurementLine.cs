@@ -22,7 +22,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 	/// </summary>
 	public partial class MeasurementLine : IMeasurement, IPhotogrammetryMeasurement, IPointerInteractive
 	{
-		private readonly SemaphoreSlim semaphore;
+		private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
 		private readonly ThreeViewer viewer;
 		private readonly MeasurementService measurementService;
 
