@@ -49,6 +49,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
     private CancellationTokenSource? cts;
     private ModalManager modalManager = null!;
     private bool isViewerClicked;
+    private double? lastTagSearchRadius;
 
     public bool IsModalModeEnabled => modalManager.IsModalModeEnabled;
     public bool CanToggleShowAllAssetHotspots => PositionSearchState.HasSearchCriteria() && IsModalModeEnabled == false;
@@ -449,8 +450,8 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
 
     private void ClearPositionAndThenResults()
     {
-        PositionSearchState.CurrentPosition = null;
         ClearResults();
+        PositionSearchState.CurrentPosition = null;
     }
 
     private async Task Cancel()
@@ -592,8 +593,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
         // Skip the search if the position and the tag search radius has not changed.
         // It still needs to check against the tag search radius since it would change the results.
         if (PositionSearchState.LastSearchPosition == PositionSearchState.CurrentPosition
-            && (DatasetState.TagFilterPositionRadius is null
-                || DatasetState.TagFilterPositionRadius == VisualSettings.TagSearchRadius))
+            && lastTagSearchRadius == VisualSettings.TagSearchRadius)
             return;
 
         bool isSearchDone = false;
@@ -611,6 +611,7 @@ public partial class PositionSearch : ComponentBase, IAsyncDisposable
             PositionSearchState.LastSearchPosition = PositionSearchState.CurrentPosition;
 
             DatasetState.TagFilterPositionRadius = VisualSettings.TagSearchRadius;
+            lastTagSearchRadius = VisualSettings.TagSearchRadius;
             DatasetState.TagFilterPosition = PositionSearchState.CurrentPosition;
 
             await Task.WhenAll(
