@@ -118,7 +118,7 @@ public class FieldOfViewOverlayEngine
          }
          origin = new Vector2D(pin.XOrPan!.Value, pin.YOrTilt!.Value);
          var originAsset = await pin?.GetTargetAsset();
-         var assetConfig = await originAsset?.GetAssetHotspotPlacementConfig();
+         var assetConfig = originAsset is null ? null : await originAsset.GetAssetHotspotPlacementConfig();
          hotspotRadius = assetConfig?.HotspotRadius ?? DefaultHotspotRadius;
       }
       else
@@ -153,6 +153,7 @@ public class FieldOfViewOverlayEngine
    public void SetAssetPlanDetails(AssetPlanDetails assetPlanDetails)
    {
       AssetPlanDetails = assetPlanDetails;
+      mesaurementScale = assetPlanDetails?.MeasurementScale2D is > 0 ? assetPlanDetails.MeasurementScale2D : 1;
       shouldUpdateOrigin = true;
    }
 
