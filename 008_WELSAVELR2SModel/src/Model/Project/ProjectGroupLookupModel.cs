@@ -7,10 +7,13 @@ namespace WELSAVEL.R2S.Model
     [DataContract]
     public class ProjectGroupLookupModel
     {
+        [DataMember]
         public ProjectGroupId ProjectGroupId { get; set; }
 
+        [DataMember]
         public string Name { get; set; }
 
+        [DataMember]
         public bool IsEnabled { get; set; }
 
 
