@@ -95,6 +95,8 @@ public partial class TileLoader
 		CurrentLoadingCapacity = MaxParallelLoadCount;
 		PriorityQueueConsumerActive = true;
 
+		try
+		{
 		while (priorityQueue.Count > 0 && ActiveViewMode != ViewMode.PointCloud)
 		{
 			if (!priorityQueue.TryPeek(out TileInfo? _, out var priority) || priority > View.CurrentLevelOfDetail * 10)
@@ -123,8 +125,11 @@ public partial class TileLoader
 			// Broadcast after each batch incase we can render the lower levels.
 			ViewChanged?.Invoke(this, EventArgs.Empty);
 		}
-
-		PriorityQueueConsumerActive = false;
+		}
+		finally
+		{
+			PriorityQueueConsumerActive = false;
+		}
 	}
 
 	private async Task LoadTexture(TileInfo tileInfo, CancellationToken ct)
