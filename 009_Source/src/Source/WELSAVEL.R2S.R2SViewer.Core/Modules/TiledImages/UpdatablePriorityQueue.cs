@@ -43,6 +43,14 @@ public class UpdatablePriorityQueue<TElement, TPriority>
 	/// <param name="priority">The priority.</param>
 	public void Enqueue(TElement element, TPriority priority)
 	{
+		if (elementToPriorityLookup.TryGetValue(element, out var existing)
+			&& queue.TryGetValue(existing.Priority, out var oldList)
+			&& oldList.Remove(element)
+			&& oldList.Count == 0)
+		{
+			queue.Remove(existing.Priority);
+		}
+
 		if (!queue.TryGetValue(priority, out var list))
 		{
 			list = new List<TElement>();
