@@ -188,7 +188,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
 
         SelectedMarkupPolygon = await CurrentProject.Markups.GetPolygonMarkup(markupPolygonId);
 
-        EditPanel.HasCreatedOrLoadedEntity = false;
+        if (EditPanel != null) EditPanel.HasCreatedOrLoadedEntity = false;
 
         if (ViewerMarkupEngine.TryGetMarkupPolygon(markupPolygonId, out MarkupPolygonDrawable markupPolygonDrawable))
         {
@@ -297,7 +297,7 @@ public partial class AnnotationsSidePane : ComponentBase, IDisposable
         ViewerMarkupEngine.IsInEditMode = false;
 
         SelectedMarkupPolygon = null;
-        EditPanel.HasCreatedOrLoadedEntity = false;
+        if (EditPanel != null) EditPanel.HasCreatedOrLoadedEntity = false;
 
         StateHasChanged();
 
