@@ -132,6 +132,13 @@ public partial class FlatImageViewer
             await Viewer.Scene.Add(RootDrawable, Viewer.Scene.ImageScene);
 
             // Create Tile Manager
+            if (TileManager != null)
+            {
+                TileManager.RedrawRequested -= TileManagerOnRedrawRequested;
+                TileManager.TileImageLoaded -= TileManager_TileImageLoaded;
+                TileManager.Dispose();
+            }
+
             TileManager = await CreateTileManager(asset);
             TileManager.RedrawRequested += TileManagerOnRedrawRequested;
             TileManager.TileImageLoaded += TileManager_TileImageLoaded;
