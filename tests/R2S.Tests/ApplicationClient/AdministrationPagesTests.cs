@@ -163,6 +163,25 @@ public class AdministrationPagesTests : ApplicationClientContext
     }
 
     [Fact]
+    public async Task Inviting_users_from_a_project_groups_users_tab_invites_them_into_that_group()
+    {
+        await LoginAsAdministratorAsync();
+        var newGroup = new ProjectGroupEditDto { Name = "Site K", IsEnabled = true };
+        var group = await Caller<IProjectGroupAdminService>().CallAsync(s => s.SaveProjectGroup(newGroup));
+        Services.GetRequiredService<NavigationManager>().NavigateTo($"admin/project-groups/{group.ProjectGroupId}/users");
+        var users = Render<ProjectGroupEditLayout>(parameters => parameters.Add(p => p.Body, (RenderFragment)(builder =>
+        {
+            builder.OpenComponent<WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup.Users.ProjectGroupUsersEditPage>(0);
+            builder.AddAttribute(1, "EditableEntityId", group.ProjectGroupId!.Value.Value);
+            builder.CloseComponent();
+        })));
+        users.WaitForState(() => users.FindComponent<WELSAVEL.R2S.Application.Client.Areas.Administration.Pages.ProjectGroup.Users.ProjectGroupUsersEditPage>().Instance.MemberIds is not null);
+        await users.ClickAsync("Invite users");
+
+        users.WaitForAssertion(() => Assert.True(users.Find($"#invite-project-group-{group.ProjectGroupId}").HasAttribute("checked")));
+    }
+
+    [Fact]
     public async Task The_security_page_saves_the_allowed_domains()
     {
         await LoginAsAdministratorAsync();
