@@ -188,9 +188,10 @@ public class SearchDatasetPointCloudTests : ModelClientContext
     }
 
     [Fact]
-    public void A_position_typed_into_the_position_search_lists_the_tags_around_it()
+    public async Task A_position_typed_into_the_position_search_lists_the_tags_around_it_and_the_range_slider_narrows_them()
     {
         project.VisualSettings.TagSearchRadius = 5;
+        Services.GetRequiredService<IDatasetState>().IsQuickSearchResultsVisibleInModel = false; // the search results switched off in the model
         var search = Render<WELSAVEL.R2S.Model.Client.Components.PositionSearch.PositionSearch>(p => p.AddCascadingValue(project)
             .Add(x => x.Viewer, new WELSAVEL.R2S.Model.Client.Components.ThreeViewer.ThreeViewer()).Add(x => x.VisualSettings, project.VisualSettings));
 
@@ -198,6 +199,9 @@ public class SearchDatasetPointCloudTests : ModelClientContext
             search.Find(input).Change("0");
 
         search.WaitForAssertion(() => Assert.Equal(["V-1", "V-2"], search.FindAll(".tag-card .fw-bold").Select(e => e.TextContent.Trim())));
+
+        await search.InvokeAsync(() => search.FindComponent<WELSAVEL.R2S.Model.Client.Components.DistanceSlider>().Instance.ValueChanged.InvokeAsync(2));
+        search.WaitForAssertion(() => Assert.Equal(["V-1"], search.FindAll(".tag-card .fw-bold").Select(e => e.TextContent.Trim())));
     }
 
     [Fact]
