@@ -199,6 +199,8 @@ public class ViewerNavigationTests : ModelClientContext
 
         Assert.Equal(("Deck", false, true), (hidden!.Name, hidden.IsVisible, bridge.IsIndetermitate));
         Assert.Equal(("Pier", pier.Uuid), (focussed!.Name, selected));
+        tree.Render(parameters => parameters.Add(p => p.ShowControls, true)); // the page re-renders on the change
+        Assert.Contains(tree.FindAll(".component-tree-item"), e => e.TextContent.Contains("Deck"));
     }
 
     [Fact]
