@@ -177,6 +177,16 @@ public class VisualModelPageTests : ModelClientContext
     }
 
     [Fact]
+    public async Task An_asset_that_cannot_be_loaded_leaves_the_page_without_an_asset_instead_of_the_one_before()
+    {
+        var (page, _) = RenderPlan();
+        var viewModel = page.FindComponent<WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel.ProjectVisualModelPage>().Instance.ViewModel;
+
+        Assert.False(await page.InvokeAsync(() => viewModel.SetMainAssetsByIdsAsync(new AssetId(999999), null, null, false))); // e.g. a link to a deleted asset
+        Assert.Null(viewModel.Asset);
+    }
+
+    [Fact]
     public async Task A_rectangle_markup_drawn_by_click_move_click_on_the_plan_gets_its_four_corners_and_is_saved_linked_to_an_asset()
     {
         WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Locator.Services = Services; // as the program's start-up does
