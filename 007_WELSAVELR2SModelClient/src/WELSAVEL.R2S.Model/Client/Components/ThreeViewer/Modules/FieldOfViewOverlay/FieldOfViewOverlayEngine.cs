@@ -31,7 +31,7 @@ public class FieldOfViewOverlayEngine
    private Vector2D?                   origin;
    private double?                     pan;
    private double?                     fieldOfViewAngle;
-   private double?                      mesaurementScale;
+   private double?                      measurementScale;
    private double?                      hotspotRadius;
    private bool                        shouldUpdateViewerPosition;
    private ViewMode?                   viewMode;
@@ -86,9 +86,9 @@ public class FieldOfViewOverlayEngine
          await (fovCone?.RemoveFromThreeScene(TargetScene) ?? Task.CompletedTask);
          return;
       }
-      var micronVisibleX      = viewer.FlatImageViewer?.AssetView?.ReferenceAngleRadians ?? 0;
-      var finalPan            = pan.Value - micronVisibleX;
-      var finalHotspotRadius  = hotspotRadius.Value / mesaurementScale.Value;
+      var referenceAngle      = viewer.FlatImageViewer?.AssetView?.ReferenceAngleRadians ?? 0;
+      var finalPan            = pan.Value - referenceAngle;
+      var finalHotspotRadius  = hotspotRadius.Value / measurementScale.Value;
       fovCone.SetPosition(finalPan, fieldOfViewAngle.Value, finalHotspotRadius, origin.Value, viewMode.Value, out var overlayRequiresRedraw);
       if (shouldUpdateViewerPosition)
       {
@@ -153,7 +153,7 @@ public class FieldOfViewOverlayEngine
    public void SetAssetPlanDetails(AssetPlanDetails assetPlanDetails)
    {
       AssetPlanDetails = assetPlanDetails;
-      mesaurementScale = assetPlanDetails?.MeasurementScale2D is > 0 ? assetPlanDetails.MeasurementScale2D : 1;
+      measurementScale = assetPlanDetails?.MeasurementScale2D is > 0 ? assetPlanDetails.MeasurementScale2D : 1;
       shouldUpdateOrigin = true;
    }
 
