@@ -239,5 +239,24 @@ public class IntegratePagesTests : ModelClientContext
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".delete-component")));
     }
 
+    [Fact]
+    public async Task A_component_deletion_that_fails_leaves_the_deletion_dialog_usable()
+    {
+        using (var content = new MultipartFormDataContent { { new ByteArrayContent([1, 2, 3]), "files", "Hook.glb" } })
+        {
+            (await Services.GetRequiredService<HttpClient>().PostAsync(ComponentUploadUrl(), content)).EnsureSuccessStatusCode();
+        }
+        WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.Locator.Services = Services;
+        var page = RenderPage<ComponentSearchPage>();
+        page.WaitForAssertion(() => page.Find(".delete-component"));
+        await On(page, ".delete-component", e => e.Click());
+        await On(page, "#confirm-deletion-name", e => e.Input(page.Find("tbody td").TextContent.Trim()));
+
+        await project.Components.DeleteComponent((await project.Components.GetComponents(false)).Single().ComponentId!.Value); // deleted meanwhile elsewhere
+        await On(page, "#confirm-deletion-button", e => e.Click());
+
+        page.WaitForAssertion(() => Assert.False(page.Find("#confirm-deletion-button").HasAttribute("disabled")));
+    }
+
     private string ComponentUploadUrl() => $"api/model/projects/{project.ResourceId}/components/upload";
 }
