@@ -25,7 +25,6 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEn
 		{
 			this.viewer = viewer;
 			this.measurementService = measurementService;
-			this.semaphore = new SemaphoreSlim(1, 1);
 			this.Id = id;
 			this.IsProjection = isProjection;
 			this.IsPlanMeasurement = isPlanMeasurement;
