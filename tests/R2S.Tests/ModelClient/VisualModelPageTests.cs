@@ -160,8 +160,9 @@ public class VisualModelPageTests : ModelClientContext
     [Fact]
     public async Task A_distance_measured_by_two_clicks_on_the_plan_shows_its_length_and_is_saved_with_its_name_and_listed()
     {
-        var (page, _) = RenderPlan();
+        var (page, viewer) = RenderPlan();
         await page.InvokeAsync(() => page.FindAll(".view-toolbar button").Single(b => b.TextContent.Trim() == "Measure").Click());
+        page.WaitForState(() => viewer.ViewerMeasurementEngine.IsInMeasurementMode); // the pane has loaded the saved measurements
         await page.InvokeAsync(() => page.Find("#measurement-line").Click());
         await ClickCanvasAsync(page, 200, 300);
         await ClickCanvasAsync(page, 500, 300);
