@@ -17,6 +17,8 @@ public class ProjectMapper
         project.DefaultDisplayMeasurementUnit = dto.DefaultDisplayMeasurementUnit;
         project.ProjectGroup = dto.ProjectGroup;
 
+        project.VisualSettings.DefaultHotspotRange = dto.DefaultHotspotRange;
+
         // The viewer shows the hotspots within the project's default range until the user picks another one.
         if (project.VisualSettings.AssetHotspotRadius == 0 && project.VisualSettings.TagHotspotRadius == 0)
         {

@@ -6,7 +6,7 @@ namespace WELSAVEL.R2S.Model
         public double TagHotspotRadius { get; set; }
         public double TagSearchRadius { get; set; }
         public bool SplatHasMesh { get; set; }
-        public double DefaultHotspotRange { get; private set; }
+        public double DefaultHotspotRange { get; set; }
         public bool IsHotspotRadiusDefault => AssetHotspotRadius == DefaultHotspotRange;
     }
 }

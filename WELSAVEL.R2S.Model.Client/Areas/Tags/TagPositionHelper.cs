@@ -86,9 +86,7 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags
                 {
                     await Task.Delay(minimumNavigationInterval - elapsed);
                 }
-            }
-            finally
-            {
+
                 if (usePointCloud == true)
                 {
                     navigationManager.NavigateTo(ModelRoutes.GetAssetViewPointCloudRoute(asset.UrlSlug, url), false, currentViewMode == ViewMode.Point);
@@ -98,6 +96,9 @@ namespace WELSAVEL.R2S.Model.Client.Areas.Tags
                     navigationManager.NavigateTo(ModelRoutes.GetAssetViewRoute(asset.UrlSlug, asset.AssetId!.Value, url), false, currentViewMode == ViewMode.Point);
                 }
                 lastNavigateUtc = DateTime.UtcNow;
+            }
+            finally
+            {
                 semaphoreSlim.Release();
             }
         }

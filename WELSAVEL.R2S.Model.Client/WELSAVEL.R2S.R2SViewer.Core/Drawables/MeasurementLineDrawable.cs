@@ -97,6 +97,12 @@ internal abstract partial class MeasurementLineDrawable : IDrawable, IUpdateable
       float lineWidth = GetLineWidth(isProjection) * zoomScale;
       float heightPadding = IsLocked ? GetHeightPadding(isProjection) * zoomScale : 0;
 
+      if (this.line is not null)
+      {
+        await this.line.Geometry!.DisposeAsync();
+        await this.line.Material!.DisposeAsync();
+      }
+
       this.line = await GetCylinderBetweenPoints(this.measurementLine.CurrentColour, this.measurementLine.CurrentOpacity, GetDrawPosition(Point1!.Value), GetDrawPosition(Point2!.Value), lineWidth, heightPadding);
       var pointerInteractiveIdentifier = new PointerInteractiveIdentifier(this.measurementLine.Id, this.layer, "MeasurementLine");
       await Three.SetAsync(this.line.Reference, "pointerInteractiveIdentifier", pointerInteractiveIdentifier);
@@ -142,6 +148,8 @@ internal abstract partial class MeasurementLineDrawable : IDrawable, IUpdateable
       if (this.angleLine is not null)
       {
         await scene.Remove(this.angleLine);
+        await this.angleLine.Geometry!.DisposeAsync();
+        await this.angleLine.Material!.DisposeAsync();
         this.angleLine = null;
       }
 

@@ -58,6 +58,12 @@ namespace WELSAVEL.R2S.R2SViewer.Core.Drawables
 
         protected async Task DrawSphere()
         {
+            if (this.markupLineMarker is not null)
+            {
+                await this.markupLineMarker.Geometry!.DisposeAsync();
+                await this.markupLineMarker.Material!.DisposeAsync();
+            }
+
             var meshMaterial =
                 await MeshBasicMaterial.CreateAsync(this.Three, this.colour, opacity: this.opacity, transparent: true);
 

@@ -100,6 +100,7 @@ public class ViewerNavigationTests : ModelClientContext
         var panel = Render<HotspotRangeViewerSettingsPanel>(parameters => parameters
             .Add(p => p.CurrentProject, project)
             .Add(p => p.VisualSettings, project.VisualSettings));
+        Assert.True(project.VisualSettings.IsHotspotRadiusDefault);
 
         panel.Find(".asset-hotspot-range input[type=range]").Change("3");
         var shown = await project.Context.Hotspots.Get3DForPosition(new Vector3D(0, 0, 0), project.VisualSettings.AssetHotspotRadius);
@@ -108,6 +109,7 @@ public class ViewerNavigationTests : ModelClientContext
 
         Assert.Equal(["Near"], await Task.WhenAll(shown.Select(async h => (await project.Assets.GetById(h.TargetAssetId!.Value)).Name)));
         Assert.Equal((3.0, 8.0), (project.VisualSettings.AssetHotspotRadius, project.VisualSettings.TagHotspotRadius));
+        Assert.False(project.VisualSettings.IsHotspotRadiusDefault);
         Assert.Equal(2, changes);
     }
 

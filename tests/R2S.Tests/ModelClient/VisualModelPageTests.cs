@@ -7,6 +7,7 @@ using R2S.Server.Store;
 using WELSAVEL.R2S.Core.DataTransfer;
 using WELSAVEL.R2S.Core.DataTransfer.Ids;
 using WELSAVEL.R2S.Model.Client.Areas.Projects.Pages.ProjectVisualModel;
+using WELSAVEL.R2S.Model.Assets;
 using WELSAVEL.R2S.Model.Client.Areas.Tags;
 using WELSAVEL.R2S.Model.Source;
 using WELSAVEL.R2S.R2SViewer.Core;
@@ -48,7 +49,7 @@ public class VisualModelPageTests : ModelClientContext
     }
 
     [Fact]
-    public async Task A_tag_route_goes_to_the_closest_asset_turned_towards_the_tag()
+    public async Task A_tag_route_goes_to_the_closest_asset_turned_towards_the_tag_also_after_one_that_failed()
     {
         var dataset = await CreateDatasetAsync("Valves");
         var tag = await project.Tags.CreateNew();
@@ -59,7 +60,10 @@ public class VisualModelPageTests : ModelClientContext
         var navigationManager = Services.GetRequiredService<NavigationManager>();
 
         var closest = await project.Assets.GetClosestAssetsForTag(tag.TagId!.Value);
-        await TagPositionHelper.NavigateToAssetLookingAtPosition(tag, closest.Last(), ViewMode.Spherical, navigationManager);
+        var before = navigationManager.Uri;
+        await Assert.ThrowsAsync<InvalidOperationException>(() => TagPositionHelper.NavigateToAssetLookingAtPosition(tag, new TaggedAsset(project.Context), ViewMode.Spherical, navigationManager));
+        Assert.Equal(before, navigationManager.Uri);
+        await TagPositionHelper.NavigateToAssetLookingAtPosition(tag, closest.Last(), ViewMode.Spherical, navigationManager).WaitAsync(TimeSpan.FromSeconds(10));
 
         Assert.Contains($"model/projects/example/visual-model/asset/{AssetIdOf("Lobby 360").Value}?", navigationManager.Uri);
         Assert.Contains($"Tag={tag.TagId.Value}", navigationManager.Uri);
@@ -158,14 +162,19 @@ public class VisualModelPageTests : ModelClientContext
     }
 
     [Fact]
-    public async Task A_distance_measured_by_two_clicks_on_the_plan_shows_its_length_and_is_saved_with_its_name_and_listed()
+    public async Task A_distance_measured_by_two_clicks_on_the_plan_shows_its_length_releases_its_redrawn_lines_and_is_saved_with_its_name_and_listed()
     {
         var (page, viewer) = RenderPlan();
         await page.InvokeAsync(() => page.FindAll(".view-toolbar button").Single(b => b.TextContent.Trim() == "Measure").Click());
         page.WaitForState(() => viewer.ViewerMeasurementEngine.IsInMeasurementMode); // the pane has loaded the saved measurements
         await page.InvokeAsync(() => page.Find("#measurement-line").Click());
         await ClickCanvasAsync(page, 200, 300);
+        var measurementId = ((WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Modules.MeasurementEngine.MeasurementLine)viewer.ViewerMeasurementEngine.CurrentMeasurement).Id.Value;
+        ThreeCS.Mesh? firstLine = null;
+        page.WaitForAssertion(() => Assert.NotNull(firstLine = viewer.Scene.Overlay2DScene!.Children.OfType<ThreeCS.Mesh>().SingleOrDefault(m => m.Geometry is ThreeCS.CylinderGeometry
+            && m.Properties.GetValueOrDefault("pointerInteractiveIdentifier") is WELSAVEL.R2S.R2SViewer.Core.Drawables.PointerInteractiveIdentifier { Type: "MeasurementLine" } id && id.Id == measurementId)));
         await ClickCanvasAsync(page, 500, 300);
+        page.WaitForAssertion(() => Assert.True(((ThreeCS.ThreeReference)firstLine!.Geometry!).IsDisposed)); // the line drawn from the first point is released once redrawn
         page.WaitForAssertion(() => Assert.Equal("10 m", page.Find("#measurement-value").TextContent));
         await page.InvokeAsync(() => page.Find("#measurement-name").Change("Door width"));
         await page.InvokeAsync(() => page.Find("#measurement-save").Click());
@@ -213,6 +222,24 @@ public class VisualModelPageTests : ModelClientContext
 
         var store = server.Services.GetRequiredService<ModelStore>();
         page.WaitForAssertion(() => { lock (store) Assert.Equal(("Leak area", AssetIdOf(equipment), 4), store.MarkupPolygons.Select(m => (m.Name, m.AssociatedAssetId, m.PolygonPoints!.Count())).Single()); });
+    }
+
+    [Fact]
+    public async Task A_line_markup_on_the_plan_is_drawn_with_an_opaque_arrow_in_the_colour_of_its_line()
+    {
+        var store = server.Services.GetRequiredService<ModelStore>();
+        lock (store)
+            store.MarkupLines.Add(new WELSAVEL.R2S.Model.DataTransfer.DataTransferObjects.MarkupLineDto
+            {
+                MarkupLineId = new MarkupLineId(1), ProjectId = project.ProjectId, ParentAssetId = store.Hotspots.Single(h => h.AssociatedAssetId == AssetIdOf("Lobby 360")).ParentAssetId,
+                Colour = 0xFF0000, LineWidth = 2, IsHeadArrowVisible = true, HeadXOrPan = 2, HeadYOrTilt = 2, TailXOrPan = 6, TailYOrTilt = 2,
+            });
+        var (page, viewer) = RenderPlan();
+
+        ThreeCS.Object3DBase? markup = null;
+        page.WaitForAssertion(() => Assert.NotNull(markup = viewer.Scene.Overlay2DScene!.Children.FirstOrDefault(o => o.Children.OfType<ThreeCS.Line>().Any())), TimeSpan.FromSeconds(30));
+        var arrow = (ThreeCS.ThreeReference)markup!.Children.OfType<ThreeCS.Mesh>().Single().Material!;
+        Assert.Equal(((double)0xFF0000, 1d), ((double)arrow.Arguments[0]!, (double)arrow.Arguments[5]!));
     }
 
     [Fact]

@@ -39,7 +39,7 @@ namespace WELSAVEL.R2S.Model.Client.Components.ThreeViewer.Drawables
         private async Task<Mesh> CreateArrowMesh(Vector2D origin, Vector2D to)
         {
             var arrowPoints = GenerateArrowPoints(origin, to);
-            return await CreateFillMesh(true, (uint)Markup.Colour, arrowPoints, Markup.ZIndex ?? 0);
+            return await CreateFillMesh(true, Markup.Colour != 0 ? (uint)Markup.Colour + 0xFF000000 : 0, arrowPoints, Markup.ZIndex ?? 0);
         }
 
         public static System.Collections.Generic.List<Vector2D> GenerateArrowPoints(Vector2D A, Vector2D B)

@@ -294,7 +294,7 @@ public partial class FlatImageViewer
 
             ViewerHotspotEngine.DetachEvents();
             await ViewerHotspotEngine.Clear();
-            ViewerMarkupEngine.Clear();
+            await ViewerMarkupEngine.Clear();
             FieldOfViewOverlayEngine?.Clear();
 
             await Viewer.RemovePositionSearchPointDrawable();

@@ -212,7 +212,7 @@ public partial class SphericalImageViewer : ImageViewerBase, IDisposable
 
         this.Asset = null;
         this.AssetFileInfo = null;
-        this.ViewerMarkupEngine.Clear();
+        await this.ViewerMarkupEngine.Clear();
         await this.HotspotManager.Unload2DHotspots();
 
         if (TileManager != null)

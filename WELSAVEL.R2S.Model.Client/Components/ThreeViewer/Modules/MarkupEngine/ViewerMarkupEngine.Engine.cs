@@ -78,7 +78,7 @@ public abstract partial class ViewerMarkupEngine
     /// <summary>
     /// Removes every markup from the viewer.
     /// </summary>
-    public async void Clear()
+    public async Task Clear()
     {
         Polygons = [];
         Lines = [];

@@ -110,6 +110,17 @@ internal abstract class PointDragTranslationLineDrawable : IDrawable, IPointerIn
         var position = this.GetDrawPosition(this.Point!.Value);
         var zoomScale = this.GetZoomScale();
 
+        if (this.line != null)
+        {
+            foreach (var cone in this.line.Children.OfType<ThreeCS.Mesh>())
+            {
+                await cone.Geometry!.DisposeAsync();
+            }
+
+            await this.line.Geometry!.DisposeAsync();
+            await this.line.Material!.DisposeAsync();
+        }
+
         this.line = await GetArrowFromPoint1ToPoint2(
             Colour,
             Opacity,
